@@ -1,0 +1,15 @@
+namespace DORRIVIK.Droid
+{
+	using Android.App;
+	using Android.Content;
+	using Android.Views;
+	using Android.Widget;
+	using Zendanix.Belmerel.Shared;
+	using DORRIVIK.Shared;
+
+	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = (SoftInput.AdjustPan | SoftInput.StateUnchanged))]
+	[ViewRegistration("ZUSATZBLATT", DeviceFormEnum.Tablet | DeviceFormEnum.Phone | DeviceFormEnum.CastSurfaceDuo | DeviceFormEnum.DualScreenFoldable, DevicePlatformEnum.Windows | DevicePlatformEnum.ChromeOS | DevicePlatformEnum.Android | DevicePlatformEnum.CiscoWebEx)]
+	public partial class ZusatzblattFragment : EDKMFragmentBase
+	{
+	}
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace DORRIVIK.Shared.Backend.RR.V1_Level1
+{
+    /// <summary>
+    /// Room or equipment lookup entry, scoped per client through MandID.
+    /// </summary>
+    [DataContract]
+    public class RaumGeratRR : ResourceRepresentationBase
+    {
+        [DataMember]
+        public int ID { get; set; }
+        [DataMember]
+        public string MandID { get; set; }
+        [DataMember]
+        public string Bezeichnung { get; set; }
+        [DataMember]
+        public bool IsActive { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using Zendanix.Belmerel.Shared;
+using DORRIVIK.Shared.Backend.ApiModels.WebApi;
+
+namespace DORRIVIK.Shared
+{
+    /// <summary>
+    /// Target is not checked here; receivers decide how to read it.
+    /// </summary>
+    public class BewohnerNavigationRequestEventArgs : BroadcastEventArgs
+    {
+        public string Target { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Zendanix.Belmerel.Shared;
+using System.Runtime.Serialization;
+
+namespace DORRIVIK.Shared
+{
+	[DataContract]
+	public abstract class DTOBase : BOBase
+	{
+	}
+}

@@ -1,0 +1,20 @@
+using System.Linq;
+namespace DORRIVIK.Shared
+{
+  public static class LookUpTypeEnumExtensions
+  {
+    public static int GetMinAPILevel(this LookUpTypeEnum lut)
+    {
+      var attributes = typeof(LookUpTypeEnum).GetField(lut.ToString()).GetCustomAttributes(typeof(LookUpTypeMinAPILevelAttribute), false) as LookUpTypeMinAPILevelAttribute[];
+      var retVal = attributes?.FirstOrDefault();
+      if (retVal == null)
+      {
+        return 1; 
+      }
+      else
+      {
+        return retVal.MinApiLevel;
+      }
+    }
+  }
+}

@@ -1,0 +1,34 @@
+using System;
+using DORRIVIK.Shared.Backend.RR.V1_Level1;
+using SQLite;
+
+namespace DORRIVIK.Shared.WebQueue
+{
+	/// <summary>
+	/// Relies entirely on the standard handling; only the table and business object types are
+	/// supplied here.
+	/// </summary>
+	public class AusscheidungHandler : StandardHandlerBase
+	{
+		#region implemented abstract members of HandlerBase
+
+		protected override Type TableDefType
+		{
+			get
+			{
+				return typeof(AusscheidungDefBO);
+			}
+		}
+
+		protected override Type BOType
+		{
+			get
+			{
+				return typeof(AusscheidungBO);
+			}
+		}
+
+		#endregion
+
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+
+using DORRIVIK.Shared;
+using SQLite;
+using Newtonsoft.Json;
+using DORRIVIK.Shared.Backend.RR;
+using DORRIVIK.Shared.Backend.RR.V1_Level1;
+using DORRIVIK.Shared.Backend.RR.V1_Level2;
+using Zendanix.Belmerel.Shared;
+using Zendanix.Belmerel.Shared.REST;
+
+namespace DORRIVIK.Shared.WebQueue
+{
+    /// <summary>
+    /// Tenant handler; all processing is done by HandlerBase for the MandantDefBO and MandantBO
+    /// types.
+    /// </summary>
+    public class MandantHandler : HandlerBase
+    {
+        protected override List<ActionDoneResult> OnProcessObject(ResourceRepresentationBase rr, string login, string password)
+        {
+
+            return base.OnProcessObject(rr, login, password);
+        }
+        protected override void OnProcessList(IEnumerable<ResourceRepresentationBase> list, string login, string password)
+        {
+            base.OnProcessList(list, login, password);
+        }
+
+        protected override Type TableDefType
+        {
+            get { return typeof(MandantDefBO); }
+        }
+        protected override Type BOType
+        {
+            get { return typeof(MandantBO); }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace DORRIVIK.Shared.WebQueue
+{
+    [DataContract]
+    public class WebQueueUndoResult
+    {
+        public WebQueueUndoResult()
+        {
+        }
+
+        public UndoResult Result { get; set; }
+        /// <summary>
+        /// Nullable, so a result with no failing item can leave this unset.
+        /// </summary>
+        public int? FailedItemID { get; set; }
+    }
+}
