@@ -122,14 +122,14 @@ namespace Zendanix.Belmerel.Mobile {
 		
 		protected abstract Task<MobileDeviceInfo> OnGetMobileDeviceInfo();
 		/// <summary>
-		/// Returns Unknown until device info is loaded, or when the platform reports no mode.
+		/// Returns None until device info is loaded, or when the platform reports no mode.
 		/// </summary>
 		public virtual UserInteractionModeEnum CurrentUserInteractionMode
 		{
 			get {
 				if ((_mobileDeviceInfo == null)
 							|| !_mobileDeviceInfo.UserInteractionMode.HasValue) {
-					return UserInteractionModeEnum.Unknown;
+					return UserInteractionModeEnum.None;
 				}
 				else {
 					return _mobileDeviceInfo.UserInteractionMode.Value;
@@ -142,7 +142,7 @@ namespace Zendanix.Belmerel.Mobile {
 			get {
 				if ((_mobileDeviceInfo == null)
 							|| !_mobileDeviceInfo.DeviceForm.HasValue) {
-					return DeviceFormEnum.Unknown;
+					return DeviceFormEnum.None;
 				}
 				else {
 					return _mobileDeviceInfo.DeviceForm.Value;
@@ -155,7 +155,7 @@ namespace Zendanix.Belmerel.Mobile {
 			get {
 				if ((_mobileDeviceInfo == null)
 							|| !_mobileDeviceInfo.DevicePlatform.HasValue) {
-					return DevicePlatformEnum.Unknown;
+					return DevicePlatformEnum.None;
 				}
 				else {
 					return _mobileDeviceInfo.DevicePlatform.Value;

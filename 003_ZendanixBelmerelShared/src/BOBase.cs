@@ -45,7 +45,7 @@ namespace Zendanix.Belmerel.Shared
         /// Listeners are always notified, even during deserialization; only the change flag is held
         /// back then. Setting IsChanged raises no notification of its own.
         /// </summary>
-        protected virtual void OnPropertyChanged(string propertyName)
+        protected virtual void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             PropertyChangedEventArgs args = new PropertyChangedEventArgs(propertyName);
             PropertyChanged?.Invoke(this, args);

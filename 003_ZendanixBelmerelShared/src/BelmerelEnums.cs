@@ -91,7 +91,12 @@ namespace Zendanix.Belmerel.Shared
         /// and a HasFlag check for it is always true.
         /// </summary>
         Picture,
-        Document
+        Document,
+        Image = Picture,
+        /// <summary>
+        /// Any kind of file (no filter).
+        /// </summary>
+        Any = 2
     }
 
     public enum EnumViewLogicState

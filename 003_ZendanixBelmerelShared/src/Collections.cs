@@ -9,7 +9,11 @@ namespace Zendanix.Belmerel.Shared
         OKCancel = 2,
         YesNo = 3,
         YesNoCancel = 4,
-
+        // Other spellings used by the view logics.
+        OK = Close,
+        Ok = Close,
+        OkCancel = OKCancel,
+        YESNO = YesNo,
     }
     /// <summary>
     /// Starts at 1 as well, so a value of 0 means no result was set.
@@ -20,6 +24,9 @@ namespace Zendanix.Belmerel.Shared
         OK = 2,
         Close = 3,
         Yes = 4,
-        No = 5
+        No = 5,
+        // Other spellings used by the view logics.
+        YES = Yes,
+        Ok = OK,
     }
 }

@@ -12,7 +12,7 @@ namespace Zendanix.Belmerel.Shared.REST
     public static class RESTUtil
     {
         #region Logic Methods
-        public static string EncodeURLString(string text)
+        public static string EncodeURLString(this string text)
         {
             return WebUtility.UrlEncode(text);
         }
@@ -333,7 +333,7 @@ namespace Zendanix.Belmerel.Shared.REST
         /// Output is indented and uses the converters above, so DateTimeOffset and TimeSpan values
         /// follow the service's wire formats rather than the library defaults.
         /// </summary>
-        public static string SerializeToJson(object objectToSerialize)
+        public static string SerializeToJson(this object objectToSerialize)
         {
             string result = string.Empty;
 
@@ -352,7 +352,7 @@ namespace Zendanix.Belmerel.Shared.REST
             return result;
         }
 
-        public static T DeserializeFromJson<T>(string json) where T : class
+        public static T DeserializeFromJson<T>(this string json) where T : class
         {
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.DefaultValueHandling = DefaultValueHandling.Include;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Zendanix.Belmerel.Shared.IoC;
-using Zendanix.Belmerel.Shared.Entities;
-using Zendanix.Belmerel.Shared.Storage.Connections;
 using System.IO;
 
 namespace Zendanix.Belmerel.Shared.Storage
