@@ -1,6 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using DORRIVIK.Shared.Backend.ApiModels.Shared;
-using DORRIVIK.Shared.Backend.ApiModels.WebApi;
 using Newtonsoft.Json;
 using System;
 using System.Diagnostics;

@@ -1,8 +1,5 @@
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.Backend.ApiModels.Mobile;
-using DORRIVIK.Shared.Backend.ApiModels.Shared;
-using DORRIVIK.Shared.Backend.ApiModels.WebApi;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -34,7 +34,7 @@ namespace DORRIVIK.Shared {
             // is passed on unchanged.
             AddNotificationPair( pairs, "MandID", "MandID" );
             AddNotificationPair( pairs, nameof( BewohnerID ), nameof( BO.BewohnerID ) );
-            AddNotificationPair( pairs, nameof( ReiterTypID ), nameof( ReiterTyp ) );
+            AddNotificationPair( pairs, nameof( BO.ReiterTypID ), nameof( ReiterTyp ) );
             // A change of the full timestamp refreshes the separate date and time parts that bind
             // to it.
             AddNotificationPair( pairs, nameof( AnfallsDatum ), nameof( AnfallsDate ), nameof( AnfallsTime ) );
@@ -64,9 +64,7 @@ namespace DORRIVIK.Shared {
         }
 
         public DateTimeOffset AnfallsDate {
-            // Calls Value on the extracted date, so this depends on it never being empty for a
-            // non-nullable timestamp.
-            get { return BO.AnfallsDatum.ExtractLocalDate().Value; }
+            get { return BO.AnfallsDatum.ExtractLocalDate(); }
             set { BO.AnfallsDatum = BO.AnfallsDatum.SetLocalDate( value ); }
         }
 

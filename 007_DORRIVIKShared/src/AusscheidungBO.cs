@@ -71,7 +71,7 @@ namespace DORRIVIK.Shared
                 if (EDKMApplicationSource.IsDesignMode)
                     return "Artname";
                 // Returns an empty string, not null, when no cached lookup item has this ID.
-                return EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ausscheidungart).FirstOrDefault(x => x.ID == this.BO.AusscheidungartID).IfNotNull(l => l.BO.Bezeichnung, () => String.Empty);
+                return EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ausscheidungart).FirstOrDefault(x => x.ID == this.BO.AusscheidungartID)?.BO.Bezeichnung ?? String.Empty;
             }
         }
 
@@ -81,7 +81,7 @@ namespace DORRIVIK.Shared
             {
                 if (EDKMApplicationSource.IsDesignMode)
                     return "Bemerkungtype";
-                return EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ausscheidungbemerkung).FirstOrDefault(x => x.ID == this.BO.AusscheidungBemerkungID).IfNotNull(l => l.BO.Bezeichnung, () => String.Empty);
+                return EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ausscheidungbemerkung).FirstOrDefault(x => x.ID == this.BO.AusscheidungBemerkungID)?.BO.Bezeichnung ?? String.Empty;
             }
         }        
 
@@ -93,7 +93,7 @@ namespace DORRIVIK.Shared
                     return "XYZ";
                 // Shows the Kuerzel of the creating user. It is empty when that user is not in the
                 // user cache.
-                return EDKMApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == this.BO.CreatedBy).IfNotNull(u => u.BO.Kuerzel, () => String.Empty);
+                return EDKMApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == this.BO.CreatedBy)?.BO.Kuerzel ?? String.Empty;
             }
         }
 

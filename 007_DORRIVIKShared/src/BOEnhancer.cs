@@ -87,6 +87,11 @@ namespace DORRIVIK.Shared
                 pairs[defobjfieldname].AddIfNotExist(boobjfieldname);
             }
         }
+
+        protected void AddNotificationPair(IDictionary<string, IList<string>> pairs, string defobjfieldname, params string[] boobjfieldnames)
+        {
+            AddNotificationPair(pairs, defobjfieldname, new List<string>(boobjfieldnames));
+        }
         #endregion
 
         public TID ID
@@ -310,7 +315,7 @@ namespace DORRIVIK.Shared
         /// <summary>
         /// The event is raised only if someone is subscribed.
         /// </summary>
-        protected void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             if (this.PropertyChanged != null)
                 this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));

@@ -1,5 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using DORRIVIK.Shared.Backend.ApiModels.WebApi;
 
 namespace DORRIVIK.Shared
 {

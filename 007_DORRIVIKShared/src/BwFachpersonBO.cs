@@ -1,4 +1,4 @@
-using System;using System.Collections.Generic;using System.Linq;using System.Text;using BO = DORRIVIK.Shared.BwFachpersonDefBO;using DORRIVIK.Shared;using System.Diagnostics;using System.Runtime.Serialization;using Newtonsoft.Json;using Zendanix.Belmerel.Shared.Core;
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using BO = DORRIVIK.Shared.BwFachpersonDefBO;using DORRIVIK.Shared;using System.Diagnostics;using System.Runtime.Serialization;using Newtonsoft.Json;
 namespace DORRIVIK.Shared
 {
 	[DataContract]

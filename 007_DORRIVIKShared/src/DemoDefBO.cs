@@ -1,9 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
-using Zendanix.Belmerel.Support;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Interface.RepositoryExpectations;
 using DORRIVIK.Shared.Backend.RR;
 
 namespace DORRIVIK.Shared

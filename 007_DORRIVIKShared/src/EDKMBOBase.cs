@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Linq.Expressions;
-using Zendanix.Belmerel.Support;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Interface.RepositoryExpectations;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend.RR;
 

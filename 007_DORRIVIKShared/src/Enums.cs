@@ -461,6 +461,43 @@ namespace DORRIVIK.Shared
     }
 
     /// <summary>
+    /// Levels of the server API (ServiceInfoRR.MaxLevel). The value is the level number, compared
+    /// with AccountDefBO.MaxApiVersion.
+    /// </summary>
+    public enum ApiVersionEnum
+    {
+        V1 = 1
+        ,V2 = 2
+        ,V3 = 3
+        ,V4 = 4
+        ,V5 = 5
+        ,V6 = 6
+        ,V7 = 7
+        ,V8 = 8
+        ,V9 = 9
+        ,V10 = 10
+        ,V11 = 11
+        ,V12 = 12
+    }
+
+    /// <summary>
+    /// Undo marker sent with a write: the write created the content, so undoing it deletes it.
+    /// </summary>
+    public enum ResponseActionTypeEnum
+    {
+        NewContentCreated
+    }
+
+    /// <summary>
+    /// Special diet codes of a resident.
+    /// </summary>
+    public enum SonderkostEnum
+    {
+        [StringValueAttribute("EXITUS")]
+        Exitus
+    }
+
+    /// <summary>
     /// IPlanableItem is internal, so only this assembly can see it or implement it.
     /// </summary>
     internal interface IPlanableItem

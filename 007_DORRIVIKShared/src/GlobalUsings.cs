@@ -3,3 +3,4 @@ global using EDKMApplicationSource = DORRIVIK.Shared.DORRIVIKApplicationSource;
 global using DORRIVIKBackendBase = DORRIVIK.Shared.Backend.EDKMBackendBase;
 global using EDKMSettings = DORRIVIK.Shared.DORRIVIKSettings;
 global using EDKMData = DORRIVIK.Shared.DORRIVIKData;
+global using APIVersion = DORRIVIK.Shared.ApiVersionEnum;

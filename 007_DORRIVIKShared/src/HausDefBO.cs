@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.Runtime.Serialization;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend.RR;
+using V1_Level1 = DORRIVIK.Shared.Backend.RR.V1_Level1;
+using V1_Level2 = DORRIVIK.Shared.Backend.RR.V1_Level2;
 using SQLite;
 
 namespace DORRIVIK.Shared

@@ -6,7 +6,6 @@ using Zendanix.Belmerel.Shared.Diagnostics;
 using System.IO;
 using SQLite;
 using DORRIVIK.Shared.Backend;
-using Zendanix.Belmerel.Shared.Logging;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
 using System.Collections.Generic;

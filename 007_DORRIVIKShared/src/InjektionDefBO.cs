@@ -697,7 +697,7 @@ namespace DORRIVIK.Shared
             LoschBemerkung = rr.LoschBemerkung;
             // Only the group for the received plan type is written. Fields of the other groups are
             // left untouched, so after a change of plan type they keep their earlier values.
-            switch (rr.PlaningDescription.PlaningType)
+            switch ((PlaningTypeEnum)rr.PlaningDescription.PlaningType)
             {
                 case PlaningTypeEnum.Bedarf:
                     BedarfMenge = rr.PlaningDescription.BedarfMenge;

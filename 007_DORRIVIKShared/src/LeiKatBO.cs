@@ -7,7 +7,7 @@ using Zendanix.Belmerel.Shared;
 namespace DORRIVIK.Shared
 {
     [DataContract]
-    [DebuggerDisplay("{GetType()} {BO.Name}")]
+    [DebuggerDisplay("{GetType()} {BO.Bezeichnung}")]
     public class LeiKatBO : BOEnhancer<LeiKatDefBO, int>
     {
         /// <summary>

@@ -1030,7 +1030,7 @@ namespace DORRIVIK.Shared
         this.LoschBemerkung = rr.LoschBemerkung;
         
         //PlaningDef
-        switch (rr.PlaningDescription.PlaningType)
+        switch ((PlaningTypeEnum)rr.PlaningDescription.PlaningType)
         {
           case PlaningTypeEnum.Bedarf:
             this.BedarfMenge = rr.PlaningDescription.BedarfMenge;

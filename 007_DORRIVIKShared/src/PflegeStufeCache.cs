@@ -26,7 +26,7 @@ namespace DORRIVIK.Shared
         {
             var ok = BelmerelTask.Sync(async () =>
                 {
-                    return await DORRIVIKApplicationSource.Application.CoreBackend.GetPflegeStufes(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, activeonly: false);
+                    return await DORRIVIKApplicationSource.Application.CoreBackend.GetPflegeStufes(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, onlyactive: false);
                 }, null);
                 if (ok == null || ok.HasError)
                     return null;

@@ -24,14 +24,14 @@ namespace DORRIVIK.Shared
         {
             var dictionary = base.OnGetNotificationPairs();
 
-            AddNotificationPair(dictionary, nameof(EreignisCode), new List<string> { nameof(EreignisName) });
-            AddNotificationPair(dictionary, nameof(AktionCode), new List<string> { nameof(AktionName) });
-            AddNotificationPair(dictionary, nameof(BesondCode), new List<string> { nameof(BesondName) });
-            AddNotificationPair(dictionary, nameof(ReiterTypID), new List<string> { nameof(ReiterTyp) });
+            AddNotificationPair(dictionary, nameof(BO.EreignisCode), new List<string> { nameof(EreignisName) });
+            AddNotificationPair(dictionary, nameof(BO.AktionCode), new List<string> { nameof(AktionName) });
+            AddNotificationPair(dictionary, nameof(BO.BesondCode), new List<string> { nameof(BesondName) });
+            AddNotificationPair(dictionary, nameof(BO.ReiterTypID), new List<string> { nameof(ReiterTyp) });
             // Date and time are both read from EreignisDatum2, so a change to it refreshes both.
-            AddNotificationPair(dictionary, nameof(EreignisDatum2), new List<string> { nameof(EreignisDate2), nameof(EreignisTime2) });
-            AddNotificationPair(dictionary, nameof(MassnahmenID), new List<string> { nameof(MassnahmeName), nameof(MassnahmeAndMedikationPresent) });
-            AddNotificationPair(dictionary, nameof(MedikamentID), new List<string> { nameof(MedikamentName), nameof(MassnahmeAndMedikationPresent) });
+            AddNotificationPair(dictionary, nameof(BO.EreignisDatum2), new List<string> { nameof(EreignisDate2), nameof(EreignisTime2) });
+            AddNotificationPair(dictionary, nameof(BO.MassnahmenID), new List<string> { nameof(MassnahmeName), nameof(MassnahmeAndMedikationPresent) });
+            AddNotificationPair(dictionary, nameof(BO.MedikamentID), new List<string> { nameof(MedikamentName), nameof(MassnahmeAndMedikationPresent) });
 
             return dictionary;
         }

@@ -178,7 +178,7 @@ namespace DORRIVIK.Shared
         protected override IDictionary<string, IList<string>> OnGetNotificationPairs()
         {
             var baseResult = base.OnGetNotificationPairs();
-            AddNotificationPair(baseResult, nameof(BO.MandID), new List<string> { "MandID" });
+            AddNotificationPair(baseResult, "MandID", new List<string> { "MandID" });
             AddNotificationPair(baseResult, nameof(BO.BewohnerID), new List<string> { nameof(BewohnerID) });
             AddNotificationPair(baseResult, nameof(BO.ReiterTypID), new List<string> { nameof(ReiterTyp) });
             // Each entry maps a BO property to the wrapper properties announced along with it. A
@@ -189,7 +189,7 @@ namespace DORRIVIK.Shared
             AddNotificationPair(baseResult, nameof(BO.MassnahmeID), new List<string> { nameof(MassnahmeID), nameof(MassnahmeName), nameof(Massnahme) });
             AddNotificationPair(baseResult, nameof(BO.AufDauer), new List<string> { "AufDauer" });
             AddNotificationPair(baseResult, nameof(BO.Dauer), new List<string> { "Dauer" });
-            AddNotificationPair(baseResult, nameof(BO.DauerBemerkung), new List<string> { "DauerBemerkung" });
+            AddNotificationPair(baseResult, "DauerBemerkung", new List<string> { "DauerBemerkung" });
             AddNotificationPair(baseResult, nameof(BO.Von), new List<string> { nameof(Von), nameof(VonTime), nameof(VonDate), nameof(FromTo) });
             AddNotificationPair(baseResult, nameof(BO.Bis), new List<string> { nameof(Bis), nameof(BisTime), nameof(BisDate), nameof(FromTo) });
             AddNotificationPair(baseResult, nameof(BO.AbgesetztDatum), new List<string> { nameof(AbgesetztDatumPresent), nameof(AbgesetztDatumText), "AbgVorVisPresent", nameof(AbgesetztInfo) });
@@ -258,7 +258,7 @@ namespace DORRIVIK.Shared
         /// </summary>
         public DateTimeOffset ZeitpunktDate
         {
-            get { return BO.Zeitpunkt.ExtractLocalDate().Value; }
+            get { return BO.Zeitpunkt.ExtractLocalDate(); }
             set { BO.Zeitpunkt = BO.Zeitpunkt.SetLocalDate(value); }
         }
 
@@ -359,7 +359,7 @@ namespace DORRIVIK.Shared
         {
             get
             {
-                return BO.Von.ExtractLocalDate().Value;
+                return BO.Von.ExtractLocalDate();
             }
             set
             {

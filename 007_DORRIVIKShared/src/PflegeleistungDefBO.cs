@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System.Diagnostics;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend.RR;
-using DORRIVIK.Shared.Backend.Common;
 using V1_Level1 = DORRIVIK.Shared.Backend.RR.V1_Level1;
 using V1_Level3 = DORRIVIK.Shared.Backend.RR.V1_Level3;
 using V1_Level11 = DORRIVIK.Shared.Backend.RR.V1_Level11;

@@ -26,7 +26,7 @@ namespace DORRIVIK.Shared
         {
             var ok = BelmerelTask.Sync(async () =>
                 {
-                    return await DORRIVIKApplicationSource.Application.CoreBackend.GetPlSchichts(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, activeonly: true);
+                    return await DORRIVIKApplicationSource.Application.CoreBackend.GetPlSchichts(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, onlyactive: true);
                 },null);
                 if (ok == null || ok.HasError)
                     return null;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Zendanix.Belmerel.Shared;
 
 namespace DORRIVIK.Shared
 {

@@ -16,7 +16,7 @@ namespace DORRIVIK.Shared
     /// properties. Every setter raises a change notice only when the value differs.
     /// </summary>
     [DataContract]
-    [DebuggerDisplay("{GetType()} {SozDienstDatum}")]
+    [DebuggerDisplay("{GetType()} {SturzProtokollDatum}")]
     public class SturzProtokollDefBO : EDKMBOBase<int>
     {
         Guid? _reiterTypID;

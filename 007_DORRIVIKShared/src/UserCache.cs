@@ -25,7 +25,7 @@ namespace DORRIVIK.Shared
         {
             var ok = BelmerelTask.Sync(async () =>
                 {
-                    return await DORRIVIKApplicationSource.Application.CoreBackend.GetUsers(DORRIVIKApplicationSource.Application.CurrentAccount,DORRIVIKApplicationSource.Application.CurrentMandant,activeonly:false);
+                    return await DORRIVIKApplicationSource.Application.CoreBackend.GetUsers(DORRIVIKApplicationSource.Application.CurrentAccount,DORRIVIKApplicationSource.Application.CurrentMandant,onlyactive:false);
                 }, null);
 
             if (ok == null || ok.HasError)

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using DORRIVIK.Shared.Resource;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.Backend.RR;
 using System.Diagnostics;
@@ -64,8 +63,7 @@ namespace DORRIVIK.Shared
 
 		public DateTimeOffset VonDate {
 			get {
-				// Von is non-nullable, so the extracted date is taken as always present here.
-				return BO.Von.ExtractLocalDate ().Value;
+				return BO.Von.ExtractLocalDate ();
 			}
 			set {
 				BO.Von = BO.Von.SetLocalDate (value);

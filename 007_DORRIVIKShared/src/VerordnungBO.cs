@@ -6,8 +6,8 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Diagnostics;
 using System.ComponentModel;
-using VisitTimeManagement.Shared;
 using Zendanix.Belmerel.Shared;
+using DateTimeConverter = Zendanix.Belmerel.Shared.DateTimeConverter;
 
 
 namespace DORRIVIK.Shared

@@ -1,5 +1,6 @@
 using System;
 using DORRIVIK.Shared.Backend.RR;
+using V1_Level1 = DORRIVIK.Shared.Backend.RR.V1_Level1;
 
 using SQLite;
 using System.Runtime.Serialization;

@@ -39,43 +39,43 @@ namespace DORRIVIK.Shared
         {
             var pairs = base.OnGetNotificationPairs();
 
-            AddNotificationPair(pairs, nameof(MandID), new List<string> { nameof(MandID) });
+            AddNotificationPair(pairs, "MandID", new List<string> { "MandID" });
             AddNotificationPair(pairs, nameof(BewohnerID), new List<string> { nameof(BewohnerID) });
             // Changing VitalwerteDatum must also refresh VitalwerteDate and VitalwerteTime,
             // because both are computed from it and have no storage of their own.
             AddNotificationPair(pairs, nameof(VitalwerteDatum), new List<string> { nameof(VitalwerteDate), nameof(VitalwerteTime) });
             AddNotificationPair(pairs, nameof(MessungDatum), new List<string> { nameof(MessungDate), nameof(MessungTime) });
-            AddNotificationPair(pairs, nameof(ReiterTypID), new List<string> { nameof(ReiterTyp)});
+            AddNotificationPair(pairs, nameof(BO.ReiterTypID), new List<string> { nameof(ReiterTyp)});
             // Each reading raises its Has flag and its full text, since both are read from the
             // value. The ID-only pairs below raise just the full text, because the lookup label is
             // appended there. The Text2 and Text3 variants are not listed, so a change never
             // notifies them.
-            AddNotificationPair(pairs, nameof(Puls), new List<string> { nameof(HasPuls), nameof(PulsText) });
-            AddNotificationPair(pairs, nameof(PulsID), new List<string> { nameof(PulsText) });
-            AddNotificationPair(pairs, nameof(Temperatur), new List<string> { nameof(HasTemperatur), nameof(TemperaturText) });
-            AddNotificationPair(pairs, nameof(TemperaturID), new List<string> { nameof(TemperaturText) });
-            AddNotificationPair(pairs, nameof(BlutdruckSys), new List<string> { nameof(HasBlutdruck), nameof(BlutdruckText) });
+            AddNotificationPair(pairs, nameof(BO.Puls), new List<string> { nameof(HasPuls), nameof(PulsText) });
+            AddNotificationPair(pairs, nameof(BO.PulsID), new List<string> { nameof(PulsText) });
+            AddNotificationPair(pairs, nameof(BO.Temperatur), new List<string> { nameof(HasTemperatur), nameof(TemperaturText) });
+            AddNotificationPair(pairs, nameof(BO.TemperaturID), new List<string> { nameof(TemperaturText) });
+            AddNotificationPair(pairs, nameof(BO.BlutdruckSys), new List<string> { nameof(HasBlutdruck), nameof(BlutdruckText) });
             // The diastolic value feeds BlutdruckText but not HasBlutdruck, which looks only at
             // the systolic value. HasBlutdruck is still raised here, so subscribers re-read it on
             // either change.
-            AddNotificationPair(pairs, nameof(BlutdruckDia), new List<string> { nameof(HasBlutdruck), nameof(BlutdruckText) });
-            AddNotificationPair(pairs, nameof(BlutdruckID), new List<string> { nameof(BlutdruckText) });
-            AddNotificationPair(pairs, nameof(Blutzucker), new List<string> { nameof(HasBlutzucker), nameof(BlutzuckerText) });
-            AddNotificationPair(pairs, nameof(BlutzuckerID), new List<string> { nameof(BlutzuckerText) });
-            AddNotificationPair(pairs, nameof(Gewicht), new List<string> { nameof(HasGewicht), nameof(GewichtText) });
-            AddNotificationPair(pairs, nameof(GewichtID), new List<string> { nameof(GewichtText) });
-            AddNotificationPair(pairs, nameof(Grosse), new List<string> { nameof(HasGrosse), nameof(GrosseText) });
-            AddNotificationPair(pairs, nameof(GrosseID), new List<string> { nameof(GrosseText) });
-            AddNotificationPair(pairs, nameof(AtemFreq), new List<string> { nameof(HasAtem), nameof(AtemText) });
-            AddNotificationPair(pairs, nameof(AtemFreqID), new List<string> { nameof(AtemText) });
-            AddNotificationPair(pairs, nameof(O2), new List<string> { nameof(HasO2), nameof(O2Text) });
-            AddNotificationPair(pairs, nameof(O2ID), new List<string> { nameof(O2Text) });
-            AddNotificationPair(pairs, nameof(Kniehohe), new List<string> { nameof(HasKniehohe), nameof(KniehoheText) });
-            AddNotificationPair(pairs, nameof(KniehoheID), new List<string> { nameof(KniehoheText) });
-            AddNotificationPair(pairs, nameof(Quickwert), new List<string> { nameof(HasQuickwert), nameof(QuickwertText) });
-            AddNotificationPair(pairs, nameof(QuickwertID), new List<string> { nameof(QuickwertText) });
-            AddNotificationPair(pairs, nameof(Customwert), new List<string> { nameof(HasCustomwert), nameof(CustomText) });
-            AddNotificationPair(pairs, nameof(CustomwertID), new List<string> { nameof(CustomText) });
+            AddNotificationPair(pairs, nameof(BO.BlutdruckDia), new List<string> { nameof(HasBlutdruck), nameof(BlutdruckText) });
+            AddNotificationPair(pairs, nameof(BO.BlutdruckID), new List<string> { nameof(BlutdruckText) });
+            AddNotificationPair(pairs, nameof(BO.Blutzucker), new List<string> { nameof(HasBlutzucker), nameof(BlutzuckerText) });
+            AddNotificationPair(pairs, nameof(BO.BlutzuckerID), new List<string> { nameof(BlutzuckerText) });
+            AddNotificationPair(pairs, nameof(BO.Gewicht), new List<string> { nameof(HasGewicht), nameof(GewichtText) });
+            AddNotificationPair(pairs, nameof(BO.GewichtID), new List<string> { nameof(GewichtText) });
+            AddNotificationPair(pairs, nameof(BO.Grosse), new List<string> { nameof(HasGrosse), nameof(GrosseText) });
+            AddNotificationPair(pairs, nameof(BO.GrosseID), new List<string> { nameof(GrosseText) });
+            AddNotificationPair(pairs, nameof(BO.AtemFreq), new List<string> { nameof(HasAtem), nameof(AtemText) });
+            AddNotificationPair(pairs, nameof(BO.AtemFreqID), new List<string> { nameof(AtemText) });
+            AddNotificationPair(pairs, nameof(BO.O2), new List<string> { nameof(HasO2), nameof(O2Text) });
+            AddNotificationPair(pairs, nameof(BO.O2ID), new List<string> { nameof(O2Text) });
+            AddNotificationPair(pairs, nameof(BO.Kniehohe), new List<string> { nameof(HasKniehohe), nameof(KniehoheText) });
+            AddNotificationPair(pairs, nameof(BO.KniehoheID), new List<string> { nameof(KniehoheText) });
+            AddNotificationPair(pairs, nameof(BO.Quickwert), new List<string> { nameof(HasQuickwert), nameof(QuickwertText) });
+            AddNotificationPair(pairs, nameof(BO.QuickwertID), new List<string> { nameof(QuickwertText) });
+            AddNotificationPair(pairs, nameof(BO.Customwert), new List<string> { nameof(HasCustomwert), nameof(CustomText) });
+            AddNotificationPair(pairs, nameof(BO.CustomwertID), new List<string> { nameof(CustomText) });
 
             return pairs;
         }

@@ -1,4 +1,3 @@
-using DORRIVIK.Shared.BOs;
 using System.Runtime.Serialization;
 using System.Diagnostics;
 

@@ -1,5 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.DbShared;
 using DORRIVIK.Shared.Backend;
 using SQLite;
 using System;
@@ -80,8 +79,7 @@ namespace DORRIVIK.Shared
     
         public DateTimeOffset WunddokuDate
         {
-            // Value is taken unconditionally here, unlike the nullable Gultig date getters below.
-            get { return BO.WunddokuDatum.ExtractLocalDate().Value; }
+            get { return BO.WunddokuDatum.ExtractLocalDate(); }
             set { BO.WunddokuDatum = BO.WunddokuDatum.SetLocalDate(value); }
         }
        

@@ -1,5 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using DORRIVIK.Shared.DAO;
 using SQLite;
 using System;
 using System.Collections.Generic;

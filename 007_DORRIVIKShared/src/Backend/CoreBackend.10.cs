@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BackendService.MethodBody;
-using Zendanix.Belmerel.Shared.BackendService.Model;
 using Zendanix.Belmerel.Shared.REST;
-using DORRIVIK.Shared.BackendService.Model;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
-using DORRIVIK.Shared.BackendService.MethodParameter;
-using DORRIVIK.Shared.DataAccess;
 using DORRIVIK.Shared.WebQueue;
-using DORRIVIK.Shared.WebQueue.GenericMethodParam;
 using Newtonsoft.Json;
 using SQLite;
 
@@ -81,9 +75,9 @@ public async Task<ServiceResponse<WunddokuBO>> CreateWunddoku(AccountBO account,
 			// A linked care report is created only when the account settings enable one for wound
 			// records. It takes the same date and audit fields as the record, and its reference is
 			// the record's GlobalID.
-			if (DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(DORRIVIK.Shared.DataAccess.ReferenceFromEnum.Wunddoku) == true)
+			if (DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.Wunddoku) == true)
 			{
-				pflegebericht = (await CreatePflegeberichtForEntity(account, mandant, bewohnerid, returnVal.WunddokuDatum, returnVal.GlobalID, DORRIVIK.Shared.DataAccess.ReferenceFromEnum.Wunddoku)).Payload;
+				pflegebericht = (await CreatePflegeberichtForEntity(account, mandant, bewohnerid, returnVal.WunddokuDatum, returnVal.GlobalID, ReferenceFromEnum.Wunddoku)).Payload;
 				pflegebericht.BO.IsActive = true;
 				pflegebericht.BO.CreatedOn = returnVal.CreatedOn;
 				pflegebericht.BO.CreatedBy = returnVal.CreatedBy;
@@ -600,9 +594,9 @@ public async Task<ServiceResponse<AusscheidungBO>> CreateAusscheidung(AccountBO 
 			returnVal.ModifiedBy = DORRIVIKApplicationSource.Application.CurrentUser.BO.ID;
 
 			PflegeberichtBO pflegebericht = null;
-			if (DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(DORRIVIK.Shared.DataAccess.ReferenceFromEnum.Ausscheidung) == true)
+			if (DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.Ausscheidung) == true)
 			{
-				pflegebericht = (await CreatePflegeberichtForEntity(account, mandant, bewohnerid, returnVal.AusscheidungDatum, returnVal.GlobalID, DORRIVIK.Shared.DataAccess.ReferenceFromEnum.Ausscheidung)).Payload;
+				pflegebericht = (await CreatePflegeberichtForEntity(account, mandant, bewohnerid, returnVal.AusscheidungDatum, returnVal.GlobalID, ReferenceFromEnum.Ausscheidung)).Payload;
 				pflegebericht.BO.IsActive = true;
 				pflegebericht.BO.CreatedOn = returnVal.CreatedOn;
 				pflegebericht.BO.CreatedBy = returnVal.CreatedBy;

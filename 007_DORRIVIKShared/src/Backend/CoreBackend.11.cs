@@ -8,7 +8,6 @@ using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
 using SQLite;
-using Zendanix.Belmerel.Shared.Logging;
 using Level5 = DORRIVIK.Shared.Backend.RR.V1_Level5;
 
 namespace DORRIVIK.Shared.Backend
@@ -121,7 +120,7 @@ namespace DORRIVIK.Shared.Backend
             string requestcontent = RESTUtil.SerializeToJson(req);
             int resthandlertimeout = 1;
             int queueentriesperhour = 1;
-            // The returned queue entry number o1 is passed as mbf to the refresh request below,
+            // The returned queue entry number o1 is passed as predecessorid to the refresh request below,
             // which ties the GET to this POST.
             int o1 = WebQueueProcessor.Current.EnqueueItem(
                 action,
@@ -131,19 +130,19 @@ namespace DORRIVIK.Shared.Backend
 
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                maxtimestamp: null,
-                queueentriesperhour: queueentriesperhour,
+                modifiedsince: null,
+                priority: queueentriesperhour,
                 slang,
                 operationtype: OperationTypeEnum.AusscheidungUpdate,
-                responsetype: typeof(AusscheidungRR),
-                enquenewebrequest: false,
-                timeout: null,
-                requestcontent: requestcontent,
+                resulttype: typeof(AusscheidungRR),
+                resultislist: false,
+                minage: null,
+                content: requestcontent,
                 static_data_json,
-                mbf: null,
-                referenceguid: req.GlobalID,
+                predecessorid: null,
+                contentglobalid: req.GlobalID,
                 serialgroupid,
-                ignore400: false
+                mustbedone: false
             );
 
             // The refresh is scoped to the resident, while the POST above goes to the client-wide
@@ -171,19 +170,19 @@ namespace DORRIVIK.Shared.Backend
 
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                maxtimestamp: maxdate,
-                queueentriesperhour: queueentriesperhour,
+                modifiedsince: maxdate,
+                priority: queueentriesperhour,
                 slang,
                 operationtype: OperationTypeEnum.AusscheidungList,
-                responsetype: typeof(AusscheidungRR),
-                enquenewebrequest: true,
-                timeout: null,
-                requestcontent: null,
-                static_data_json: null,
-                mbf: o1,
-                referenceguid: null,
+                resulttype: typeof(AusscheidungRR),
+                resultislist: true,
+                minage: null,
+                content: null,
+                contentforundo: null,
+                predecessorid: o1,
+                contentglobalid: null,
                 serialgroupid: null,
-                ignore400: true);
+                mustbedone: true);
             return new ServiceResponse<AusscheidungBO>(new AusscheidungBO(item_def, pb_data));
         }
 
@@ -255,19 +254,19 @@ namespace DORRIVIK.Shared.Backend
 
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                        maxtimestamp: maxdate,
-                        queueentriesperhour: 1,
+                        modifiedsince: maxdate,
+                        priority: 1,
                         slang,
                         operationtype: OperationTypeEnum.GespracheList,
-                        responsetype: typeof(Level5.GespracheRR),
-                        enquenewebrequest: true,
-                        timeout: null,
-                        requestcontent: null,
-                        static_data_json: null,
-                        mbf: null,
-                        referenceguid: null,
+                        resulttype: typeof(Level5.GespracheRR),
+                        resultislist: true,
+                        minage: null,
+                        content: null,
+                        contentforundo: null,
+                        predecessorid: null,
+                        contentglobalid: null,
                         serialgroupid: null,
-                        ignore400: maxdate == null);
+                        mustbedone: maxdate == null);
                 }
                 else
                 {
@@ -292,19 +291,19 @@ namespace DORRIVIK.Shared.Backend
 
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                        maxtimestamp: maxdate,
-                        queueentriesperhour: 1,
+                        modifiedsince: maxdate,
+                        priority: 1,
                         slang,
                         operationtype: OperationTypeEnum.GespracheList,
-                        responsetype: typeof(GespracheRR),
-                        enquenewebrequest: true,
-                        timeout: null,
-                        requestcontent: null,
-                        static_data_json: null,
-                        mbf: null,
-                        referenceguid: null,
+                        resulttype: typeof(GespracheRR),
+                        resultislist: true,
+                        minage: null,
+                        content: null,
+                        contentforundo: null,
+                        predecessorid: null,
+                        contentglobalid: null,
                         serialgroupid: null,
-                        ignore400: maxdate == null);
+                        mustbedone: maxdate == null);
                 }
             }
             return sr;
@@ -462,7 +461,7 @@ namespace DORRIVIK.Shared.Backend
                 requestcontent = RESTUtil.SerializeToJson(req);
                 resthandlertimeout = 5;
                 queueentriesperhour = 1;
-                // o1 links the list refresh below to this update through mbf.
+                // o1 links the list refresh below to this update through predecessorid.
                 int o1 = WebQueueProcessor.Current.EnqueueItem(
                     action,
                     url,
@@ -471,19 +470,19 @@ namespace DORRIVIK.Shared.Backend
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                    maxtimestamp: null,
-                    queueentriesperhour: queueentriesperhour,
+                    modifiedsince: null,
+                    priority: queueentriesperhour,
                     slang,
                     operationtype: OperationTypeEnum.GespracheUpdate,
-                    responsetype: typeof(Level5.GespracheRR),
-                    enquenewebrequest: false,
-                    timeout: null,
-                    requestcontent: requestcontent,
+                    resulttype: typeof(Level5.GespracheRR),
+                    resultislist: false,
+                    minage: null,
+                    content: requestcontent,
                     static_data_json,
-                    mbf: null,
-                    referenceguid: req.GlobalID,
+                    predecessorid: null,
+                    contentglobalid: req.GlobalID,
                     serialgroupid,
-                    ignore400: false
+                    mustbedone: false
                 );
 
                 url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())}/Gespraches";
@@ -504,19 +503,19 @@ namespace DORRIVIK.Shared.Backend
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                    maxtimestamp: maxdate,
-                    queueentriesperhour: queueentriesperhour,
+                    modifiedsince: maxdate,
+                    priority: queueentriesperhour,
                     slang,
                     operationtype: OperationTypeEnum.GespracheList,
-                    responsetype: typeof(Level5.GespracheRR),
-                    enquenewebrequest: true,
-                    timeout: null,
-                    requestcontent: null,
-                    static_data_json: null,
-                    mbf: o1,
-                    referenceguid: null,
+                    resulttype: typeof(Level5.GespracheRR),
+                    resultislist: true,
+                    minage: null,
+                    content: null,
+                    contentforundo: null,
+                    predecessorid: o1,
+                    contentglobalid: null,
                     serialgroupid: null,
-                    ignore400: true);
+                    mustbedone: true);
             }
             else
             {
@@ -553,19 +552,19 @@ namespace DORRIVIK.Shared.Backend
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                    maxtimestamp: null,
-                    queueentriesperhour: queueentriesperhour,
+                    modifiedsince: null,
+                    priority: queueentriesperhour,
                     slang,
                     operationtype: OperationTypeEnum.GespracheUpdate,
-                    responsetype: typeof(GespracheRR),
-                    enquenewebrequest: false,
-                    timeout: null,
-                    requestcontent: requestcontent,
+                    resulttype: typeof(GespracheRR),
+                    resultislist: false,
+                    minage: null,
+                    content: requestcontent,
                     static_data_json,
-                    mbf: null,
-                    referenceguid: req.GlobalID,
+                    predecessorid: null,
+                    contentglobalid: req.GlobalID,
                     serialgroupid: null,
-                    ignore400: false
+                    mustbedone: false
                 );
 
                 url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())}/Gespraches";
@@ -586,19 +585,19 @@ namespace DORRIVIK.Shared.Backend
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                    maxtimestamp: maxdate,
-                    queueentriesperhour: queueentriesperhour,
+                    modifiedsince: maxdate,
+                    priority: queueentriesperhour,
                     slang,
                     operationtype: OperationTypeEnum.GespracheList,
-                    responsetype: typeof(GespracheRR),
-                    enquenewebrequest: true,
-                    timeout: null,
-                    requestcontent: null,
-                    static_data_json: null,
-                    mbf: o1,
-                    referenceguid: null,
+                    resulttype: typeof(GespracheRR),
+                    resultislist: true,
+                    minage: null,
+                    content: null,
+                    contentforundo: null,
+                    predecessorid: o1,
+                    contentglobalid: null,
                     serialgroupid: null,
-                    ignore400: true);
+                    mustbedone: true);
             }
             return new ServiceResponse<GespracheBO>(new GespracheBO(item_def, pb_data));
         }
@@ -661,19 +660,19 @@ namespace DORRIVIK.Shared.Backend
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                    maxtimestamp: maxdate,
-                    queueentriesperhour: 1,
+                    modifiedsince: maxdate,
+                    priority: 1,
                     slang,
                     operationtype: OperationTypeEnum.ArztBefundList,
-                    responsetype: typeof(ArztBefundRR),
-                    enquenewebrequest: true,
-                    timeout: null,
-                    requestcontent: null,
-                    static_data_json: null,
-                    mbf: null,
-                    referenceguid: null,
+                    resulttype: typeof(ArztBefundRR),
+                    resultislist: true,
+                    minage: null,
+                    content: null,
+                    contentforundo: null,
+                    predecessorid: null,
+                    contentglobalid: null,
                     serialgroupid: null,
-                    ignore400: maxdate == null);
+                    mustbedone: maxdate == null);
             }
             return sr;
         }

@@ -224,21 +224,7 @@ namespace DORRIVIK.Shared.Backend
 			return new ServiceResponse<ArztBefundBO>(new ArztBefundBO(item_def, pb_def));
 		}
 
-		public async Task<ServiceResponse<List<VerfugungBO>>> GetVerfugungList(AccountBO account, MandantBO mandant, int bewohnerid, bool onlyactive)
-		{
-			PrepareBackendCall();
-
-			var query_cond = $"BewohnerID={bewohnerid}";
-			// With onlyactive, rows with no deactivation date count as active even when IsActive
-			// is false.
-			if (onlyactive == true)
-				query_cond = $"BewohnerID={bewohnerid} and (IsActive=={onlyactive.UpcastToInt()} or DeactivationDate is NULL)";
-
-			var value = GetLocalList<VerfugungDefBO, VerfugungBO>(DORRIVIKApplicationSource.Application.DB, query_cond);
-
-			ServiceResponse<List<VerfugungBO>> svcresult = new ServiceResponse<List<VerfugungBO>>(value);
-			return svcresult;
-		}
+		// GetVerfugungList: built once, in CoreBackend.29.cs (the fuller copy, with the web-queue refresh).
 
 		public async Task<ServiceResponse<VerfugungBO>> GetVerfugung(AccountBO account, MandantBO mandant, Guid gsprid)
 		{
@@ -424,7 +410,7 @@ namespace DORRIVIK.Shared.Backend
 			var rawcond = $"BewohnerID={bewohnerid}";
 
 			if (onlyactive == true)
-				rawcond += $" and (IsActive={onlyactive.UpcastToInt()} or DeactivationDate is NULL)";
+				rawcond += $" and IsActive={(onlyactive ? 1 : 0)}";
 
 			// Den LookUp holen
 			var lkdok = DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.DokumentKategorie)?.FirstOrDefault(x => x.BO.ValueName == dokkat.GetStringValue());
@@ -437,6 +423,19 @@ namespace DORRIVIK.Shared.Backend
 
 			ServiceResponse<List<ExtDokumentBO>> svcresult = new ServiceResponse<List<ExtDokumentBO>>(value);
 			return svcresult;
+		}
+
+		/// <summary>
+		/// Reads the local rows of TDef that match the SQL condition and wraps each one in TBO,
+		/// whose constructor takes the TDef row.
+		/// </summary>
+		private List<TBO> GetLocalList<TDef, TBO>(SQLiteConnection db, string where) where TDef : new()
+		{
+			lock (DORRIVIKApplicationSource.Application.DBLock)
+			{
+				TableMapping mapping = db.GetMapping(typeof(TDef));
+				return db.Query<TDef>($"SELECT * FROM \"{mapping.TableName}\" WHERE {where}").Select(x => (TBO)Activator.CreateInstance(typeof(TBO), x)).ToList();
+			}
 		}
 
 		public async Task<ServiceResponse<ExtDokumentBO>> GetExtDokument(AccountBO account, MandantBO mandant, Guid extdokid)

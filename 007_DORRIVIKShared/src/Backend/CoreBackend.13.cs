@@ -7,9 +7,8 @@ namespace DORRIVIK.Shared.Backend
     using System.Threading.Tasks;
     using Zendanix.Belmerel.Shared;
     using Zendanix.Belmerel.Shared.REST;
-    using DORRIVIK.Shared.Entities;
     using DORRIVIK.Shared.WebQueue;
-    using EDKMApplicationSource;
+    using static DORRIVIK.Shared.DORRIVIKApplicationSource;
     using Newtonsoft.Json;
     using SQLite;
     using ConfigurationItemRR = DORRIVIK.Shared.Backend.RR.V1_Level1.ConfigurationItemRR;
@@ -46,7 +45,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                maxvalidity = base.GetMaxValidityTimestamp(db, typeof(ZusatzblattDefBO), $"BewohnerID={bewohnerid}");
+                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(ZusatzblattDefBO), $"BewohnerID={bewohnerid}");
 
                 TableQuery<ZusatzblattDefBO> resultsdb = db.Table<ZusatzblattDefBO>()
                     .Where(x => x.BewohnerID == bewohnerid && (x.CreatedOn >= datefrom || x.ID < 0));
@@ -202,7 +201,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                maxvalidity = base.GetMaxValidityTimestamp(db, typeof(ZusatzblattDefBO), $"BewohnerID={itemtowrite.BewohnerID}");
+                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(ZusatzblattDefBO), $"BewohnerID={itemtowrite.BewohnerID}");
 
                 item_def = db.Table<ZusatzblattDefBO>().Where(x => x.GlobalID == itemtowrite.GlobalID).FirstOrDefault();
                 if (item_def != null)
@@ -330,7 +329,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                maxvalidity = base.GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={bewohnerid}");
+                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={bewohnerid}");
 
                 TableQuery<BezugsPersonDefBO> resultsdb = db.Table<BezugsPersonDefBO>()
                     .Where(x => x.BewohnerID == bewohnerid);
@@ -492,7 +491,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                maxvalidity = base.GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={itemtowite.BewohnerID}");
+                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={itemtowite.BewohnerID}");
 
                 item_def = db.Table<BezugsPersonDefBO>().Where(x => x.GlobalID == itemtowite.GlobalID).FirstOrDefault();
                 if (item_def != null)
@@ -590,7 +589,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                maxvalidity = base.GetMaxValidityTimestamp(db, typeof(FreiheitMassnahmeDefBO), $"BewohnerID={bewohnerid}");
+                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(FreiheitMassnahmeDefBO), $"BewohnerID={bewohnerid}");
 
                 TableQuery<FreiheitMassnahmeDefBO> resultsdb = db.Table<FreiheitMassnahmeDefBO>()
                     .Where(x => x.BewohnerID == bewohnerid && (x.CreatedOn >= datefrom || x.ID < 0));
@@ -616,7 +615,7 @@ namespace DORRIVIK.Shared.Backend
             if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
                 HttpMethod method = HttpMethod.Get;
-                string address = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/FmMassnahmen";
+                string address = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/FreiheitMassnahmes";
                 string language = EDKMApplicationSource.Application.SprachCode;
                 // This value goes into the version argument of EnqueueItem.
                 int requestedInactive = 1;
@@ -658,7 +657,7 @@ namespace DORRIVIK.Shared.Backend
                 {
                     // A missing measure is reported as GeneralError. Details and the care report
                     // are only loaded when the measure exists.
-                    return new ServiceResponse<FreiheitMassnahmeBO>(Zendanix.Belmerel.Shared.ServiceErrorCodeEnum.GeneralError);
+                    return new ServiceResponse<FreiheitMassnahmeBO>(ServiceErrorCodeEnum.GeneralError);
                 }
             }
         }

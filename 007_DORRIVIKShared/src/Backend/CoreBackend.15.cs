@@ -5,15 +5,12 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using DORRIVIK.Shared.Backend.RR.V1_Level2;
-using DORRIVIK.Shared.LogbuchAnzeige;
-using DORRIVIK.Shared.PflegeberichtFilter;
 using DORRIVIK.Shared.WebQueue;
 using Zendanix.Belmerel.Shared.REST;
 using Zendanix.Belmerel.Shared;
 using SQLite;
 using System.Linq.Expressions;
 
-using EDKMApplicationSource = DORRIVIK.Shared.EDKMApplication;
 
 
 namespace DORRIVIK.Shared.Backend

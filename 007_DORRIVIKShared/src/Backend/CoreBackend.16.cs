@@ -7,8 +7,7 @@ using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
 using System.Data.SqlTypes;
 using SQLite;
-using DORRIVIKApplicationSource;
-using Zendanix.Belmerel.Shared.ActionExecution;
+using static DORRIVIK.Shared.DORRIVIKApplicationSource;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using DORRIVIK.Shared.WebQueue;
 using System.Runtime;
@@ -56,10 +55,10 @@ namespace DORRIVIK.Shared.Backend
 
             if (Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
-                WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, url: $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/BwFachpersons",
-                    urlparams: (maxdatetime.HasValue ? String.Empty : "OnlyActive=true"),
-                      authloginname: Application.CurrentUser.BO.Login, authpassword: Application.CurrentUser.BO.Password, maxdatetime: maxdatetime, language: Application.SprachCode, operation: OperationTypeEnum.BwFachpersonList, resultidtype: typeof(BwFachpersonRR), priority: 1,
-                      executenow: true, forcewait: !maxdatetime.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, path: $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/BwFachpersons",
+                    query: (maxdatetime.HasValue ? String.Empty : "OnlyActive=true"),
+                      username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: maxdatetime, language: Application.SprachCode, apilevel: 1, operationtype: OperationTypeEnum.BwFachpersonList, resulttype: typeof(BwFachpersonRR), priority: 1,
+                      resultislist: true, mustbedone: !maxdatetime.HasValue);
             }
 
             return ret;
@@ -197,8 +196,8 @@ namespace DORRIVIK.Shared.Backend
 
             // The upload is queued without executing now; its queue ID is returned so the
             // following refresh can depend on it.
-            var webqueueitemid = WebQueueProcessor.Current.EnqueueItem(method: method, url: uriString, urlparams: param, priority: priority, authloginname: Application.CurrentUser.BO.Login, authpassword: Application.CurrentUser.BO.Password, maxdatetime: null, language: lang, operation: OperationTypeEnum.BwFachpersonUpdate,
-                resultidtype: typeof(BwFachpersonRR), executenow: false, pldjsondata: jsondata, undojsondata: undopld, concurrencyid: null, entityidtowrite: payload.GlobalID, serialgroupid: serialgroupid, forcewait: false);
+            var webqueueitemid = WebQueueProcessor.Current.EnqueueItem(method: method, path: uriString, query: param, priority: priority, username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: null, language: lang, apilevel: 1, operationtype: OperationTypeEnum.BwFachpersonUpdate,
+                resulttype: typeof(BwFachpersonRR), resultislist: false, content: jsondata, contentforundo: undopld, predecessorid: null, contentglobalid: payload.GlobalID, serialgroupid: serialgroupid, mustbedone: false);
 
             uriString = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{itemtowrite.BewohnerID.ToString().EncodeURLString()}/BwFachpersons";
 
@@ -209,10 +208,10 @@ namespace DORRIVIK.Shared.Backend
                 param = string.Format("OnlyActive=true");
             }
 
-            // The list refresh runs now but passes the upload's queue ID as concurrencyid and
-            // forces a wait, so the server list is fetched only after the write it must reflect.
-            WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, url: uriString, urlparams: param, priority: priority, authloginname: Application.CurrentUser.BO.Login, authpassword: Application.CurrentUser.BO.Password, maxdatetime: maxdatetime, language: lang, operation: OperationTypeEnum.BwFachpersonList,
-                resultidtype: typeof(BwFachpersonRR), executenow: true, pldjsondata: null, undojsondata: null, concurrencyid: webqueueitemid, entityidtowrite: null, serialgroupid: null, forcewait: true);
+            // The list refresh runs now but passes the upload's queue ID as predecessorid and
+            // must be done, so the server list is fetched only after the write it must reflect.
+            WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, path: uriString, query: param, priority: priority, username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: maxdatetime, language: lang, apilevel: 1, operationtype: OperationTypeEnum.BwFachpersonList,
+                resulttype: typeof(BwFachpersonRR), resultislist: true, content: null, contentforundo: null, predecessorid: webqueueitemid, contentglobalid: null, serialgroupid: null, mustbedone: true);
 
             return (new ServiceResponse<BwFachpersonBO>(new BwFachpersonBO(BwFachpersonDef)));
         }
@@ -263,10 +262,10 @@ namespace DORRIVIK.Shared.Backend
 
             if (Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
-                WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, url: $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/SturzProtokolls",
-                    urlparams: (maxdatetime.HasValue ? String.Empty : $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"),
-                      authloginname: Application.CurrentUser.BO.Login, authpassword: Application.CurrentUser.BO.Password, maxdatetime: maxdatetime, language: Application.SprachCode, operation: OperationTypeEnum.SturzProtokollList, resultidtype: typeof(SturzProtokollRR), priority: 1,
-                      executenow: true, forcewait: !maxdatetime.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, path: $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/SturzProtokolls",
+                    query: (maxdatetime.HasValue ? String.Empty : $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"),
+                      username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: maxdatetime, language: Application.SprachCode, apilevel: 1, operationtype: OperationTypeEnum.SturzProtokollList, resulttype: typeof(SturzProtokollRR), priority: 1,
+                      resultislist: true, mustbedone: !maxdatetime.HasValue);
             }
 
             return ret;
@@ -429,8 +428,8 @@ namespace DORRIVIK.Shared.Backend
 
             int priority = 1;
 
-            var webqueueitemid = WebQueueProcessor.Current.EnqueueItem(method: method, url: uriString, urlparams: param, priority: priority, authloginname: Application.CurrentUser.BO.Login, authpassword: Application.CurrentUser.BO.Password, maxdatetime: null, language: lang, operation: OperationTypeEnum.SturzProtokollUpdate,
-                resultidtype: typeof(SturzProtokollRR), executenow: false, pldjsondata: jsondata, undojsondata: undopld, concurrencyid: null, entityidtowrite: payload.GlobalID, serialgroupid: serialgroupid, forcewait: false);
+            var webqueueitemid = WebQueueProcessor.Current.EnqueueItem(method: method, path: uriString, query: param, priority: priority, username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: null, language: lang, apilevel: 1, operationtype: OperationTypeEnum.SturzProtokollUpdate,
+                resulttype: typeof(SturzProtokollRR), resultislist: false, content: jsondata, contentforundo: undopld, predecessorid: null, contentglobalid: payload.GlobalID, serialgroupid: serialgroupid, mustbedone: false);
 
             if (itemtowrite.Pflegebericht != null)
             {
@@ -453,8 +452,8 @@ namespace DORRIVIK.Shared.Backend
                 param = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * Application.CurrentAccountSettings.MOB_DaysGeneralPast));
             }
 
-            WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, url: uriString, urlparams: param, priority: priority, authloginname: Application.CurrentUser.BO.Login, authpassword: Application.CurrentUser.BO.Password, maxdatetime: maxdatetime, language: lang, operation: OperationTypeEnum.SturzProtokollList,
-                resultidtype: typeof(SturzProtokollRR), executenow: true, pldjsondata: null, undojsondata: null, concurrencyid: webqueueitemid, entityidtowrite: null, serialgroupid: null, forcewait: true);
+            WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, path: uriString, query: param, priority: priority, username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: maxdatetime, language: lang, apilevel: 1, operationtype: OperationTypeEnum.SturzProtokollList,
+                resulttype: typeof(SturzProtokollRR), resultislist: true, content: null, contentforundo: null, predecessorid: webqueueitemid, contentglobalid: null, serialgroupid: null, mustbedone: true);
 
             return (new ServiceResponse<SturzProtokollBO>(new SturzProtokollBO(item_def, pblist)));
         }

@@ -10,7 +10,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using static Zendanix.Belmerel.Shared.UserExceptionManager;
 
 namespace DORRIVIK.Shared.Backend
 {
@@ -347,29 +346,11 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
 
         public async Task<ServiceResponse<bool>> GetPNVerlaufNeed(AccountBO account, MandantBO mandant, PflegenachweisBO pn)
         {
-            //  XP = pn.VerlaufDateFrom
-            /*	Alle Leistungen mit VerlaufIntervallID > 1 (2..4)
-                wenn AusdruckMarkierung = 1 && Leistung.VerlaufIntervall = 3 und day % 7 == XP die Leistung.
-                wenn AusdruckMarkierung = 3 && Leistung.VerlaufIntervall = 4 und day == XP, die Leistung
-                wenn AusdruckMarkierung = 4 && Leistung.VerlaufIntervall = 2 und day == XP, die Leistung
-            */
-
-            // VerlaufIntervall: 2= täglich 3=wöchentlich 4=monatlich
-            //AusdruckMarkierung 1=aufgespielte 3 = monatliche 4 = täglich (be or not in print)
-            //a complete month always starts and ends with a Print day
-
-            DateTime XP = pn.VerlaufDateFrom.UtcDateTime.Date;
-
-            // The three queries pair AusdruckMarkierung with VerlaufIntervall as described above,
-            // each over the month starting at XP and ending the day before the same date a month
-            // later.
-            List<PflegeleistungDefBO> pl2 = PflegeleistungBO.GetVerlaufBOForDVMPrint(account, mandant, XP, XP.AddMonths(1).AddDays(-1), 0, 3, 1, "de"); // fest RangSort14
-            List<PflegeleistungDefBO> pl3 = PflegeleistungBO.GetVerlaufBOForDVMPrint(account, mandant, XP, XP.AddMonths(1).AddDays(-1), 0, 4, 1, "de"); // fest RangSort14
-            List<PflegeleistungDefBO> pl4 = PflegeleistungBO.GetVerlaufBOForDVMPrint(account, mandant, XP, XP.AddMonths(1).AddDays(-1), 0, 2, 1, "de"); // fest RangSort14
-
-            // True as soon as any of the three lists has an entry.
-            bool retval = (pl2.Count + pl3.Count + pl4.Count) > 0;
-            return new ServiceResponse<bool>(retval);
+            // Built once: the Verlauf rule over the plan's interval and the earlier notes is
+            // IsPflegenachweisObsolete (CoreBackend.28.cs); a Verlauf is needed where the note is not
+            // obsolete.
+            var obsolete = await this.IsPflegenachweisObsolete(pn);
+            return obsolete.HasError ? obsolete : new ServiceResponse<bool>(!obsolete.Payload);
         }
 
         public async Task<ServiceResponse<bool>> RemovePflegenachweis(AccountBO account, MandantBO mandant, Guid globalid)
@@ -445,7 +426,7 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
         {
             // Fixed defaults for the longer overload; the onlyactive flag and planungtyp are
             // passed through unchanged.
-            return await GetPflegeleistungList(account, mandant, bewohnerid, validfrom, validto, onlyactive, false, 0, 0, 1, "de", planungtyp);
+            return await GetPflegeLeistungsForBewohner(bewohnerid, validto, validfrom, planungtyp, onlyactive, account, mandant);
         }
 
 

@@ -14,11 +14,10 @@ using System.Dynamic;
 using Zendanix.Belmerel.Shared;
 
 using Zendanix.Belmerel.Shared.REST;
-using BelmerelTools.BelmerelCoreService.Tools;
 
 namespace DORRIVIK.Shared.Backend
 {
-    public class CoreBackend : EDKMBackendBase
+    public partial class CoreBackend : EDKMBackendBase
     {
         #region Pflegeleistung
         private int SchedulePflegeLeistungUpdate(AccountBO account, MandantBO mandant, int bewohnerid, DateTimeOffset? modifiedsince, int? predecessorid = null, Guid? serialgroupid = null, bool mustbedone = false, int prio = 1)
@@ -40,8 +39,8 @@ namespace DORRIVIK.Shared.Backend
                     RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                     query,
                    11, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, EDKMApplicationSource.Application.SprachCode,
-                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR), true, null, predecessorRequestID: predecessorid,
-                   serialgroupId: serialgroupid, doaddwebdata: mustbedone);
+                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR), true, null, predecessorid: predecessorid,
+                   serialgroupid: serialgroupid, mustbedone: mustbedone);
                 return qid;
             }
 
@@ -52,8 +51,8 @@ namespace DORRIVIK.Shared.Backend
                     RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                     query,
                    3, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, EDKMApplicationSource.Application.SprachCode,
-                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level3.PflegeleistungRR), true, null, predecessorRequestID: predecessorid,
-                   serialgroupId: serialgroupid, doaddwebdata: mustbedone);
+                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level3.PflegeleistungRR), true, null, predecessorid: predecessorid,
+                   serialgroupid: serialgroupid, mustbedone: mustbedone);
                 return qid;
             }
 
@@ -63,8 +62,8 @@ namespace DORRIVIK.Shared.Backend
                    RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                    query,
                   1, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, EDKMApplicationSource.Application.SprachCode,
-                  OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR), true, null, predecessorRequestID: predecessorid,
-                  serialgroupId: serialgroupid, doaddwebdata: mustbedone);
+                  OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR), true, null, predecessorid: predecessorid,
+                  serialgroupid: serialgroupid, mustbedone: mustbedone);
             return qid1;
         }
 
@@ -282,15 +281,15 @@ namespace DORRIVIK.Shared.Backend
                        pldef.GlobalID, serialgroupid, false);
 
                     // The list refresh names the POST as its predecessor request, so the server
-                    // copy is only re-read after the update request. doaddwebdata is always true
+                    // copy is only re-read after the update request. mustbedone is always true
                     // here.
                     int qid1 = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                         string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
                         RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())),
                         query,
                        11, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalidfrom, 1, EDKMApplicationSource.Application.SprachCode,
-                       OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR), true, null, predecessorRequestID: qid,
-                       doaddwebdata: true);
+                       OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR), true, null, predecessorid: qid,
+                       mustbedone: true);
 
                     // epitem is never set in this method, so the result always carries no care
                     // report.
@@ -315,8 +314,8 @@ namespace DORRIVIK.Shared.Backend
                     RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())),
                     query,
                    1, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalidfrom, 1, EDKMApplicationSource.Application.SprachCode,
-                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR), true, null, predecessorRequestID: qid2,
-                   doaddwebdata: true);
+                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR), true, null, predecessorid: qid2,
+                   mustbedone: true);
             }
             return new ServiceResponse<PflegeleistungBO>(new PflegeleistungBO(pldef, times, epitem));
 
@@ -378,7 +377,7 @@ namespace DORRIVIK.Shared.Backend
                         RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                         query,
                        12, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalidfrom, 1, EDKMApplicationSource.Application.SprachCode,
-                       OperationTypeEnum.ComburTestList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level12.ComburTestRR), true, null, doaddwebdata: maxvalidfrom == null);
+                       OperationTypeEnum.ComburTestList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level12.ComburTestRR), true, null, mustbedone: maxvalidfrom == null);
                 }
                 else
                 {
@@ -387,7 +386,7 @@ namespace DORRIVIK.Shared.Backend
                        RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                        query,
                       1, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalidfrom, 1, EDKMApplicationSource.Application.SprachCode,
-                      OperationTypeEnum.ComburTestList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.ComburTestRR), true, null, doaddwebdata: maxvalidfrom == null);
+                      OperationTypeEnum.ComburTestList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.ComburTestRR), true, null, mustbedone: maxvalidfrom == null);
                 }
             }
 

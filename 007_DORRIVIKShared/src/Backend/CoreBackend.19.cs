@@ -10,7 +10,6 @@ using Zendanix.Belmerel.Shared.REST;
 
 using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.WebQueue;
-using DORRIVIK.Shared.SQLtF;
 
 using Newtonsoft.Json;
 using SQLite;
@@ -18,7 +17,7 @@ using SQLite;
 
 namespace DORRIVIK.Shared.Backend
 {
-	public class CoreBackend : EDKMBackendBase
+	public partial class CoreBackend : EDKMBackendBase
 	{
         /// <summary>
         /// This reads a single urine test strip check by GlobalID from the local database, along

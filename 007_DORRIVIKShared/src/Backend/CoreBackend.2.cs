@@ -16,7 +16,7 @@ namespace DORRIVIK.Shared.Backend
     /// <summary>
     /// Kernfunktionen, die am EDKM Backend angebunden sind
     /// </summary>
-    public class CoreBackend : EDKMBackendBase
+    public partial class CoreBackend : EDKMBackendBase
     {
         #region H E L P E R S ------------------------------------------------------------------------------------
 

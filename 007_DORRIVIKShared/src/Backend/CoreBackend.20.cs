@@ -6,7 +6,7 @@ using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using DORRIVIK.Shared.WebQueue;
-using DORRIVIKApplicationSource;
+using static DORRIVIK.Shared.DORRIVIKApplicationSource;
 using SQLite;
 namespace DORRIVIK.Shared.Backend
 {
@@ -76,25 +76,25 @@ namespace DORRIVIK.Shared.Backend
                 // once, so the server's answer only shows up on a later call.
                 WebQueueProcessor.Current.EnqueueItem
                                        (
-                                            requesttyp: method,
-                                            urlpath: urlpath_relative,
-                                            queryparams: queryparams,
-                                            apiversion: 1,
-                                            login: Application.CurrentUser.BO.Login,
+                                            method: method,
+                                            path: urlpath_relative,
+                                            query: queryparams,
+                                            apilevel: 1,
+                                            username: Application.CurrentUser.BO.Login,
                                             password: Application.CurrentUser.BO.Password,
-                                            clientside_validity: maxvaliiditytimestamp_client,
+                                            modifiedsince: maxvaliiditytimestamp_client,
                                             priority: 1,
                                             language: sprache,
-                                            OperationDescriptionShort: OperationTypeEnum.TerminList,
-                                            serializationtarget: serializationtarget,
-                                            viadataprocessor: true,
-                                            deserializationtarget: null,
-                                            serialized_source_object: null,
-                                            serialized_source_object_type: null,
-                                            relatedserialgroupid: null,
-                                            contentid: null,
+                                            operationtype: OperationTypeEnum.TerminList,
+                                            resulttype: serializationtarget,
+                                            resultislist: true,
+                                            minage: null,
+                                            content: null,
+                                            contentforundo: null,
+                                            predecessorid: null,
+                                            contentglobalid: null,
                                             serialgroupid: null,
-                                            subserialgroup: maxvaliiditytimestamp_client == null
+                                            mustbedone: maxvaliiditytimestamp_client == null
                                        );
             }
 
@@ -336,29 +336,29 @@ namespace DORRIVIK.Shared.Backend
                 var serializationtarget = typeof(TerminRR);
 
                 // Each update passes the ID returned by the previous enqueue as
-                // relatedserialgroupid, which chains the items in the order they were added. The
+                // predecessorid, which chains the items in the order they were added. The
                 // first one gets null.
                 TerminUpdateNewID = WebQueueProcessor.Current.EnqueueItem
                                                         (
-                                                             requesttyp: method,
-                                                             urlpath: urlpath_relative,
-                                                             queryparams: queryparams,
-                                                             apiversion: 1,
-                                                             login: Application.CurrentUser.BO.Login,
+                                                             method: method,
+                                                             path: urlpath_relative,
+                                                             query: queryparams,
+                                                             apilevel: 1,
+                                                             username: Application.CurrentUser.BO.Login,
                                                              password: Application.CurrentUser.BO.Password,
-                                                             clientside_validity: null,
+                                                             modifiedsince: null,
                                                              priority: 1,
                                                              language: language,
-                                                             OperationDescriptionShort: OperationTypeEnum.TerminUpdate,
-                                                             serializationtarget: serializationtarget,
-                                                             viadataprocessor: false,
-                                                             deserializationtarget: null,
-                                                             serialized_source_object: termin_serialized,
-                                                             serialized_source_object_type: terminrroriginal_serialized,
-                                                             relatedserialgroupid: TerminUpdateNewID,
-                                                             contentid: terminsequence.TerminRRCurrent.GlobalID,
+                                                             operationtype: OperationTypeEnum.TerminUpdate,
+                                                             resulttype: serializationtarget,
+                                                             resultislist: false,
+                                                             minage: null,
+                                                             content: termin_serialized,
+                                                             contentforundo: terminrroriginal_serialized,
+                                                             predecessorid: TerminUpdateNewID,
+                                                             contentglobalid: terminsequence.TerminRRCurrent.GlobalID,
                                                              serialgroupid: currentserialgroupid,
-                                                             subserialgroup: false
+                                                             mustbedone: false
                                                         );
             }
             // Nochmalige WQ-Füllung von App aus...
@@ -376,25 +376,25 @@ namespace DORRIVIK.Shared.Backend
             }
             WebQueueProcessor.Current.EnqueueItem
                                        (
-                                            requesttyp: System.Net.Http.HttpMethod.Get,
-                                            urlpath: urlpath_relative,
-                                            queryparams: queryparams,
-                                            apiversion: 1,
-                                            login: Application.CurrentUser.BO.Login,
+                                            method: System.Net.Http.HttpMethod.Get,
+                                            path: urlpath_relative,
+                                            query: queryparams,
+                                            apilevel: 1,
+                                            username: Application.CurrentUser.BO.Login,
                                             password: Application.CurrentUser.BO.Password,
-                                            clientside_validity: maxvaliiditytimestamp_client,
+                                            modifiedsince: maxvaliiditytimestamp_client,
                                             priority: 1,
                                             language: language,
-                                            OperationDescriptionShort: OperationTypeEnum.TerminList,
-                                            serializationtarget: typeof(TerminRR),
-                                            viadataprocessor: true,
-                                            deserializationtarget: null,
-                                            serialized_source_object: null,
-                                            serialized_source_object_type: null,
-                                            relatedserialgroupid: TerminUpdateNewID,
-                                            contentid: null,
+                                            operationtype: OperationTypeEnum.TerminList,
+                                            resulttype: typeof(TerminRR),
+                                            resultislist: true,
+                                            minage: null,
+                                            content: null,
+                                            contentforundo: null,
+                                            predecessorid: TerminUpdateNewID,
+                                            contentglobalid: null,
                                             serialgroupid: null,
-                                            subserialgroup: true
+                                            mustbedone: true
                                        );
 
             return new ServiceResponse<TerminBO>(termin_result);

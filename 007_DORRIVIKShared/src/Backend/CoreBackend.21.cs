@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace DORRIVIK.Shared.Backend
 {
-    public class CoreBackend : DORRIVIKBackendBase
+    public partial class CoreBackend : DORRIVIKBackendBase
     {
         #region BACHED BACKEND CALLS GENERATION (PAGING)
         #region GenerateMonatlich

@@ -8,7 +8,6 @@ using System.Net.Http;
 
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
-using Zendanix.Belmerel.Shared.X;
 
 using DORRIVIK.Shared.WebQueue;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.Backend.RR.V1_Level0;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
 using SQLite;

@@ -73,15 +73,15 @@ namespace DORRIVIK.Shared.Backend
           string resource = string.Format("/DACs/{0}/DiagnoseKats", RESTUtil.EncodeURLString(account.BO.DAC));
           string para = string.Empty;
           // With no validity stamp yet the local table counts as never loaded. The request then
-          // asks only for active entries and marks deletions as updates (deletionisupdate),
-          // because there is no earlier state to compare against.
+          // asks only for active entries and must be done (mustbedone), because there is no
+          // earlier state to fall back on.
           if(maxvali.HasValue == false)
             para = string.Format("OnlyActive=true");
           string culturename = DORRIVIKApplicationSource.Application.SprachCode;
           int apiversion = 2;
 
           WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, deletionisupdate: !maxvali.HasValue);
+                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, mustbedone: !maxvali.HasValue);
         }
         else
         {
@@ -96,7 +96,7 @@ namespace DORRIVIK.Shared.Backend
           int apiversion = 1;
 
           WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.DiagnoseKatRR), true, deletionisupdate: !maxvali.HasValue);
+                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.DiagnoseKatRR), true, mustbedone: !maxvali.HasValue);
         }
       }
 
@@ -169,7 +169,7 @@ namespace DORRIVIK.Shared.Backend
           int apiversion = 2;
 
           WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, deletionisupdate: !maxvali.HasValue);
+                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, mustbedone: !maxvali.HasValue);
         }
         else
         {
@@ -183,7 +183,7 @@ namespace DORRIVIK.Shared.Backend
           int apiversion = 1;
 
           WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
-                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.DiagnoseKatRR), true, deletionisupdate: !maxvali.HasValue);
+                                                maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.DiagnoseKatRR), true, mustbedone: !maxvali.HasValue);
         }
       }
 
@@ -220,7 +220,7 @@ namespace DORRIVIK.Shared.Backend
         {
           DiagnoseKatDefBO def = DORRIVIKApplicationSource.Application.DB.Table<DiagnoseKatDefBO>().Where(x => x.ID == id).ToList().FirstOrDefault();
           // Only an unknown ID on an API 2 or later server triggers a fetch. On older servers
-          // nothing is queued. The fetch passes a null stamp and deletionisupdate true, as for a
+          // nothing is queued. The fetch passes a null stamp and mustbedone true, as for a
           // first load.
           if(def == null && DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
           {
@@ -232,7 +232,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 2;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                                  null, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, deletionisupdate: true);
+                                                  null, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, mustbedone: true);
           }
         }
       }
@@ -308,7 +308,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 8;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
-                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, id: globalid, deletionisupdate: false);
+                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: globalid, mustbedone: false);
           }
           else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
           {
@@ -320,7 +320,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 7;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
-                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, id: globalid, deletionisupdate: false);
+                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, contentglobalid: globalid, mustbedone: false);
           }
           else
           {
@@ -332,7 +332,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 1;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
-                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, id: globalid, deletionisupdate: false);
+                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, contentglobalid: globalid, mustbedone: false);
           }
         }
       }
@@ -389,7 +389,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 9;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level9.BinaryDataRR), false, id: idld, deletionisupdate: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level9.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
       }
       else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
       {
@@ -401,7 +401,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 8;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, id: idld, deletionisupdate: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
       }
       else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
       {
@@ -413,7 +413,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 7;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, id: idld, deletionisupdate: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
       }
       else
       {
@@ -425,7 +425,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 1;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, id: idld, deletionisupdate: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
       }
     }
 

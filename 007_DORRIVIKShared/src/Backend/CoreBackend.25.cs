@@ -144,7 +144,7 @@ namespace DORRIVIK.Shared.Backend
 				// The predecessor and serial group are passed through unchanged, so the caller
 				// controls ordering against other queued entries. The entry is keyed by the
 				// record's GlobalID.
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level9.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, globalid: remoteobj.GlobalID, serialgroupid: serialgroupid, suppressuserinput: false);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level9.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				// The response holds the queue entry ID, not a server result; the upload has only
 				// been queued at this point.
@@ -164,7 +164,7 @@ namespace DORRIVIK.Shared.Backend
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
 				string methodparam = RESTUtil.SerializeToJson(remoteobj);
 				int targetApiVersion = 8, maxuploadfailures = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level8.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, globalid: remoteobj.GlobalID, serialgroupid: serialgroupid, suppressuserinput: false);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level8.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -182,7 +182,7 @@ namespace DORRIVIK.Shared.Backend
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
 				string methodparam = RESTUtil.SerializeToJson(remoteobj);
 				int targetApiVersion = 7, maxuploadfailures = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level7.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, globalid: remoteobj.GlobalID, serialgroupid: serialgroupid, suppressuserinput: false);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level7.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -200,7 +200,7 @@ namespace DORRIVIK.Shared.Backend
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
 				string methodparam = RESTUtil.SerializeToJson(remoteobj);
 				int targetApiVersion = 1, maxuploadfailures = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level1.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, globalid: remoteobj.GlobalID, serialgroupid: serialgroupid, suppressuserinput: false);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level1.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -283,13 +283,13 @@ namespace DORRIVIK.Shared.Backend
 				requestinfo.PflegeberichtModifiedSince = GetMaxValidityTimestamp(db, typeof(PflegeberichtDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.SchmerzprotModifiedSince = GetMaxValidityTimestamp(db, typeof(SchmerzprotDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.VerordnungModifiedSince = GetMaxValidityTimestamp(db, typeof(VerordnungDefBO), $"BewohnerID={bewohnerid}");
-				requestinfo.VitalwerteModifiedSince = GetMaxValidityTimestamp(db, typeof(MedikationDefBO), $"BewohnerID={bewohnerid}");
+				requestinfo.VitalwerteModifiedSince = GetMaxValidityTimestamp(db, typeof(VitalwerteDefBO), $"BewohnerID={bewohnerid}");
 				// Left null on every call.
 				requestinfo.VitalwerteOptionsModifiedSince = null;
 				requestinfo.WunddokuModifiedSince = GetMaxValidityTimestamp(db, typeof(WunddokuDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.GespracheModifiedSince = GetMaxValidityTimestamp(db, typeof(GespracheDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.BezugsPersonModifiedSince = GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={bewohnerid}");
-				requestinfo.FreiheitmassnahmeModifiedSince = GetMaxValidityTimestamp(db, typeof(MedikationDefBO), $"BewohnerID={bewohnerid}");
+				requestinfo.FreiheitmassnahmeModifiedSince = GetMaxValidityTimestamp(db, typeof(FreiheitMassnahmeDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.ZusatzblattModifiedSince = GetMaxValidityTimestamp(db, typeof(ZusatzblattDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.ArztBefundModifiedSince = GetMaxValidityTimestamp(db, typeof(ArztBefundDefBO), $"BewohnerID={bewohnerid}");
 				requestinfo.VerfugungModifiedSince = GetMaxValidityTimestamp(db, typeof(VerfugungDefBO), $"BewohnerID={bewohnerid}");
@@ -315,7 +315,7 @@ namespace DORRIVIK.Shared.Backend
 			int maxuploadfailures = 1;
 			string body = RESTUtil.SerializeToJson(requestinfo);
 			// Always targets API level 1, whatever level the account supports.
-			WebQueueProcessor.Current.EnqueueItem(method, url, some_id, 1, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, methodeffectivedate, maxuploadfailures, langcode, OperationTypeEnum.OfflineDataUpdate, typeof(RR.V1_Level1.OfflineDataRR), false,null, body, successmessage_newcontent: null, predecessorid: null, globalid: null, serialgroupid: null, suppressuserinput: false);
+			WebQueueProcessor.Current.EnqueueItem(method, url, some_id, 1, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, methodeffectivedate, maxuploadfailures, langcode, OperationTypeEnum.OfflineDataUpdate, typeof(RR.V1_Level1.OfflineDataRR), false,null, body, contentforundo: null, predecessorid: null, contentglobalid: null, serialgroupid: null);
 
 			return new ServiceResponse();
 		}

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
-using DORRIVIK.Shared.PlaningDescriptor;
 using DORRIVIK.Shared.WebQueue;
 using Newtonsoft.Json;
 

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EDKMApplicationSource;
+using static DORRIVIK.Shared.DORRIVIKApplicationSource;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
 using System.Net.Http;
-using DORRIVIK.Shared.DataSourceRR;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using System.Data;
 using DORRIVIK.Shared.WebQueue;
@@ -167,73 +166,15 @@ namespace DORRIVIK.Shared.Backend
 
         public async Task<ServiceResponse<bool>> SavePflegenachweis(PflegenachweisBO pn)
         {
-            // Login is requested before the entry is queued, so the queued operation has a current
-            // user to send with.
-            await EDKMApplicationSource.Application.RequestLoginHandler();
-
-            lock (EDKMApplicationSource.Application.DBLock)
-            {
-                SQLite.SQLiteConnection db = EDKMApplicationSource.Application.DB;
-
-                var op = new WQPflegenachweisOp()
-                {
-                    Args = pn,
-                    ConsumptionRules = RESTCallConsumptionRules.NoRetryMethod,
-                    IsLast = true,
-                    OperationType = EDKMApplicationSource.OperationTypeEnum.Pflegenachweis,
-                    DownloadRange = DBConstants.DEFAULT_DOWNLOADRANGE,
-                    CreatedDate = DateTimeOffset.Now,
-                    ETag = null,
-                    MobilityID = Application.MobilityID,
-                    InProgress = false
-                };
-
-                // These casts throw if GlobalID or AssignedByGuid is null. In that case nothing is
-                // inserted into the queue.
-                op.GlobalID = (Guid)pn.GlobalID;
-                op.UserGuid = (Guid)pn.AssignedByGuid;
-                // The queue entry is stored in the local database, so it remains there until the
-                // web queue processes it.
-                db.Insert(op);
-            }
-            // Called after the lock is released, so the queue processor can pick up the new row
-            // without waiting on this method.
-            WebQueueProcessor.Current.ResetAssignedTimer();
-            return new ServiceResponse<bool>(true);
+            // Built once: the local row and its queued upload are written by WritePflegenachweis.
+            var res = await this.WritePflegenachweis(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, pn);
+            return new ServiceResponse<bool>(!res.HasError);
         }
 
-        [ManualSource]
         private async Task<ServiceResponse<List<BewohnerBeobachtungBO>>> ScheduleBewohnerBeobachtungDownload(AccountBO account, MandantBO mandant, int bewohnerid, DateTimeOffset? validfrom)
         {
-            await EDKMApplicationSource.Application.RequestLoginHandler();
-
-            //--------[ Fetch from Database ]---------
-            List<BewohnerBeobachtungBO> currentlist = new List<BewohnerBeobachtungBO>();
-
-            // Local rows are read only when validfrom is null. For any other value, an empty list
-            // is returned.
-            if (validfrom == null)
-            {
-                lock (EDKMApplicationSource.Application.DBLock)
-                {
-                    SQLite.SQLiteConnection db = EDKMApplicationSource.Application.DB;
-
-                    var full = db.Table<BewohnerBeobachtungDefBO>().Where(x => x.BewohnerID == bewohnerid);
-                    foreach (var x in full.ToList())
-                    {
-                        string reftyp = ReferenceFromEnum.Beobachtung.GetStringValue();
-                        // Care reports are matched by both the observation's GlobalID and the
-                        // reference type string. Reports that belong to other record types with
-                        // the same GUID are therefore not matched.
-                        List<PflegeberichtDefBO> pflegeberichte = db.Table<PflegeberichtDefBO>().Where(y => y.ReferenceGuid == x.GlobalID && y.ReferenceFrom == reftyp).ToList();
-                        currentlist.Add(new BewohnerBeobachtungBO(x, pflegeberichte.FirstOrDefault()));
-                    }
-                }
-            }
-
-            ServiceResponse<List<BewohnerBeobachtungBO>> ret = new ServiceResponse<List<BewohnerBeobachtungBO>>(currentlist);
-
-            return ret;
+            // Built once: the local observation rows are read by GetBewohnerBeobachtungs.
+            return await this.GetBewohnerBeobachtungs(account, mandant, bewohnerid, true);
         }
    }
 }

@@ -27,17 +27,17 @@ namespace DORRIVIK.Shared.Backend
 			var verlaufIntervall = pn.Pflegeleistung.BO.VerlaufIntervall;
 
 			// A behaviour observation can replace the plan's interval, but only when the resident
-			// has that behaviour, the observation type matches or is unset, its lookup value is
-			// OVERRIDE_VERLAUF and an override interval is set.
+			// has an observation of the plan's type (or the plan names none), the plan's behaviour
+			// lookup value is OVERRIDE_VERLAUF and an override interval is set.
 			if (pn.Pflegeleistung.BO.BeobachtungVerhaltenID != null) {
 				var response = await EDKMApplicationSource.Application.CoreBackend.GetBewohnerBeobachtungs(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, pn.BO.BewohnerID, true);
 
 				// If the observations cannot be loaded, the plan's own interval is used.
 				if (!response.HasError) {
-					var behav = response.Payload.FirstOrDefault(x => x.BO.BeobachtungVerhaltenID == pn.Pflegeleistung.BO.BeobachtungVerhaltenID);
+					var behav = response.Payload.FirstOrDefault(x => x.BO.BeobachtungTypID == pn.Pflegeleistung.BO.BeobachtungstypID || pn.Pflegeleistung.BO.BeobachtungstypID == null);
 
 					if (behav != null && (behav.BO.BeobachtungTypID == pn.Pflegeleistung.BO.BeobachtungstypID || pn.Pflegeleistung.BO.BeobachtungstypID == null)) {
-						var type = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.BeobachtungVerhalten).FirstOrDefault(x => x.BO.ID == behav.BO.ValueID);
+						var type = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.BeobachtungVerhalten).FirstOrDefault(x => x.BO.ID == pn.Pflegeleistung.BO.BeobachtungVerhaltenID);
 
 						if (type != null && type.BO.ValueName == "OVERRIDE_VERLAUF" && pn.Pflegeleistung.BO.BeobachtungVerlauf != null)
 							verlaufIntervall = pn.Pflegeleistung.BO.BeobachtungVerlauf.Value;
@@ -138,35 +138,8 @@ namespace DORRIVIK.Shared.Backend
                                                                                            AccountBO account,
                                                                                            MandantBO mandant)
         {
-            this.PrepareBackendCall();
-
-            DateTimeOffset? serverts = null;
-            var spi = new List<SchmerzprotBO>();
-
-            var dblck = EDKMApplicationSource.Application.DBLock;
-            lock (dblck)
-            {
-                var sql = EDKMApplicationSource.Application.DB.Table<SchmerzprotDefBO>()
-                                               .Where(x => x.BewohnerID == bewohnerid);
-
-                if (onlyactive)
-                    sql = sql.Where(x => x.IsActive);
-
-                foreach (var pl in sql.ToList())
-                    spi.Add(new SchmerzprotBO(pl));
-
-                // This timestamp limits the scheduled refresh to pain protocols changed on the
-                // server after it.
-                serverts = GetMaxValidityTimestamp(EDKMApplicationSource.Application.DB, typeof(SchmerzprotDefBO), string.Format("BewohnerID = {0}", bewohnerid));
-            }
-
-            // A refresh is scheduled only in occasionally connected mode; the local rows are
-            // returned right away without waiting for it.
-            if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected &&
-                EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
-                this.ScheduleRoutineRequestUpdate(account, mandant, bewohnerid, serverts);
-
-            return new ServiceResponse<List<SchmerzprotBO>>(spi);
+            // Built once: the list with its web-queue refresh is GetSchmerzprotList in CoreBackend.29.cs.
+            return await this.GetSchmerzprotList(account, mandant, bewohnerid, onlyactive, validfrom, validto);
         }
 		#endregion
 	}

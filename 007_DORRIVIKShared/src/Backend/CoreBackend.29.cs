@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Net;
 using Zendanix.Belmerel.Shared.REST;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
@@ -87,9 +86,9 @@ namespace DORRIVIK.Shared.Backend
                 String language = EDKMApplicationSource.Application.SprachCode;
                 int connectionmode = 1;
                 // When a max validity timestamp is known, it is handed over as maxvalto and
-                // doWebUpdate is false. When none is known, the request carries the date filter
-                // and doWebUpdate is true.
-                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.SchmerzprotList, typeof(SchmerzprotRR), true, null, null, null, null, null, null, doWebUpdate: !maxvalto.HasValue);
+                // mustbedone is false. When none is known, the request carries the date filter
+                // and mustbedone is true.
+                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.SchmerzprotList, typeof(SchmerzprotRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;
@@ -139,7 +138,7 @@ namespace DORRIVIK.Shared.Backend
 
                 String language = EDKMApplicationSource.Application.SprachCode;
                 int connectionmode = 1;
-                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.VerfugungList, typeof(VerfugungRR), true, null, null, null, null, null, null, doWebUpdate: !maxvalto.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.VerfugungList, typeof(VerfugungRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;
@@ -177,8 +176,8 @@ namespace DORRIVIK.Shared.Backend
             if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
                 // The medication order request is built in ScheduleVerordnungUpdate, with the same
-                // doWebUpdate rule as the other lists.
-                ScheduleVerordnungUpdate(account, mandant, bewohnerid, maxvalto, doWebUpdate: !maxvalto.HasValue);
+                // mustbedone rule as the other lists.
+                ScheduleVerordnungUpdate(account, mandant, bewohnerid, maxvalto, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;
@@ -199,10 +198,10 @@ namespace DORRIVIK.Shared.Backend
                 // row with GultigBis null passes on the first branch only when
                 // WunddokuDatumDokuStart <= validto. With validto left at default, an open-ended
                 // wound therefore matches only if its start equals the minimum date.
-                var founds = db.Table<WunddokuDefBO>().Where(x => x.BewohnerID == bewohnerid && ((((x.WunddokuDatumDokuStart <= validto && (x.GultigBis == null || (x.GultigVon < x.GultigBis))) || (validfrom <= x.GultigBis && (x.GultigBis == null || x.GultigVon < x.GultigBis)))) && x.ID >= 0));
+                var founds = db.Table<WunddokuDefBO>().Where(x => x.BewohnerID == bewohnerid && ((((x.WunddokuDatum <= validto && (x.GultigBisDatum == null || (x.GultigVonDatum < x.GultigBisDatum))) || (validfrom <= x.GultigBisDatum && (x.GultigBisDatum == null || x.GultigVonDatum < x.GultigBisDatum)))) && x.ID >= 0));
                 if (onlyactive) founds = founds.Where(x => x.IsActive);
                 // A wound counts as not cured only while GheiltAm is null.
-                if (onlynotcured) founds = founds.Where(x => x.GheiltAm == null);
+                if (onlynotcured) founds = founds.Where(x => x.VerheiltDatum == null);
                 foreach (var wun in founds.ToList())
                 {
                     string reftyp = ReferenceFromEnum.Wunddoku.GetStringValue();
@@ -234,7 +233,7 @@ namespace DORRIVIK.Shared.Backend
                 String language = EDKMApplicationSource.Application.SprachCode;
                 int connectionmode = 1;
 
-                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.WunddokuList, typeof(WunddokuRR), true, null, null, null, null, null, null, doWebUpdate: !maxvalto.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.WunddokuList, typeof(WunddokuRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;

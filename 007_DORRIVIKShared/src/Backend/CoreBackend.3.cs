@@ -60,10 +60,10 @@ namespace DORRIVIK.Shared.Backend
                 if (DORRIVIKApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
                 {
                     // With no stored timestamp, this is a first full load: only active entries are
-                    // requested and the call is marked low priority. With a stored timestamp, the
-                    // query string is empty and the timestamp drives a delta request at normal
-                    // priority. For example, a list with nothing stored gets "OnlyActive=true" and
-                    // isLowPrio true.
+                    // requested and the call must be done (retried until it succeeds). With a stored timestamp, the
+                    // query string is empty and the timestamp drives a delta request that may
+                    // fail. For example, a list with nothing stored gets "OnlyActive=true" and
+                    // mustbedone true.
                     if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
                     {
                         // Each branch overwrites backendCallID, so after the loop it names the
@@ -83,7 +83,7 @@ namespace DORRIVIK.Shared.Backend
                             OperationTypeEnum.LookUpList,
                             typeof(RR.V1_Level6.LookupItemRR),
                             true,
-                            isLowPrio: validityTimeStamp == null);
+                            mustbedone: validityTimeStamp == null);
                     }
                     else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
                     {
@@ -102,7 +102,7 @@ namespace DORRIVIK.Shared.Backend
                             OperationTypeEnum.LookUpList,
                             typeof(RR.V1_Level4.LookupItemRR),
                             true,
-                            isLowPrio: validityTimeStamp == null);
+                            mustbedone: validityTimeStamp == null);
                     }
                     else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
                     {
@@ -121,7 +121,7 @@ namespace DORRIVIK.Shared.Backend
                             OperationTypeEnum.LookUpList,
                             typeof(RR.V1_Level2.LookupItemRR),
                             true,
-                            isLowPrio: validityTimeStamp == null);
+                            mustbedone: validityTimeStamp == null);
                     }
                     else
                     {
@@ -144,7 +144,7 @@ namespace DORRIVIK.Shared.Backend
                             OperationTypeEnum.LookUpList,
                             typeof(RR.V1_Level1.LookupItemRR),
                             true,
-                            isLowPrio: validityTimeStamp == null);
+                            mustbedone: validityTimeStamp == null);
                     }
                 }
             }
@@ -167,8 +167,8 @@ namespace DORRIVIK.Shared.Backend
 
             // LeiKat has its own level steps: 7, 5, 2 and 1. An account at level 6 therefore uses
             // the level 5 result type. Unlike the lookup lists, these requests are sent with the
-            // current user's login and password, are enqueued in every queue mode, and are never
-            // low priority.
+            // current user's login and password, are enqueued in every queue mode, and need
+            // not be done.
             if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
             {
                 // Links this request to the last lookup request through the value seeded just
@@ -187,8 +187,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.LeiKatList,
                     typeof(RR.V1_Level7.LeiKatRR),
                     true,
-                    associatedBackendCallID: lastUpdateItemId,
-                    isLowPrio: false);
+                    predecessorid: lastUpdateItemId,
+                    mustbedone: false);
             }
             else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
             {
@@ -206,8 +206,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.LeiKatList,
                     typeof(RR.V1_Level5.LeiKatRR),
                     true,
-                    associatedBackendCallID: lastUpdateItemId,
-                    isLowPrio: false);
+                    predecessorid: lastUpdateItemId,
+                    mustbedone: false);
             }
             else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
             {
@@ -225,8 +225,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.LeiKatList,
                     typeof(RR.V1_Level2.LeiKatRR),
                     true,
-                    associatedBackendCallID: lastUpdateItemId,
-                    isLowPrio: false);
+                    predecessorid: lastUpdateItemId,
+                    mustbedone: false);
             }
             else
             {
@@ -247,8 +247,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.LeiKatList,
                     typeof(RR.V1_Level1.LeiKatRR),
                     true,
-                    associatedBackendCallID: lastUpdateItemId,
-                    isLowPrio: false);
+                    predecessorid: lastUpdateItemId,
+                    mustbedone: false);
             }
             #endregion
 
@@ -280,8 +280,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.RaumGeratList,
                     typeof(RR.V1_Level2.RaumGeratRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -300,8 +300,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.RaumGeratList,
                     typeof(RR.V1_Level1.RaumGeratRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 
@@ -330,8 +330,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.FachPersonList,
                     typeof(RR.V1_Level2.FachPersonRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -350,8 +350,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.FachPersonList,
                     typeof(RR.V1_Level1.FachPersonRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 
@@ -381,8 +381,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.SchichtList,
                     typeof(RR.V1_Level2.SchichtRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -401,8 +401,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.SchichtList,
                     typeof(RR.V1_Level1.SchichtRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 
@@ -431,8 +431,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.PlSchichtList,
                     typeof(RR.V1_Level2.PlSchichtRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -451,8 +451,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.PlSchichtList,
                     typeof(RR.V1_Level1.PlSchichtRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 
@@ -481,8 +481,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.PflegeStufeList,
                     typeof(RR.V1_Level2.PflegeStufeRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -501,8 +501,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.PflegeStufeList,
                     typeof(RR.V1_Level1.PflegeStufeRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 
@@ -531,8 +531,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.ReiterTypList,
                     typeof(RR.V1_Level2.ReiterTypRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -551,8 +551,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.ReiterTypList,
                     typeof(RR.V1_Level1.ReiterTypRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 
@@ -581,8 +581,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.DiagnoseKatList,
                     typeof(RR.V1_Level2.DiagnoseKatRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             else
             {
@@ -601,8 +601,8 @@ namespace DORRIVIK.Shared.Backend
                     OperationTypeEnum.DiagnoseKatList,
                     typeof(RR.V1_Level1.DiagnoseKatRR),
                     true,
-                    associatedBackendCallID: backendCallID,
-                    isLowPrio: false);
+                    predecessorid: backendCallID,
+                    mustbedone: false);
             }
             #endregion
 

@@ -85,7 +85,7 @@ namespace DORRIVIK.Shared.Backend
                                                             EDKMApplicationSource.Application.SprachCode,
                                                             OperationTypeEnum.PlSchichtList,
                                                             typeof(RR.V1_Level2.PlSchichtRR),
-                                                            onlyupdate: lastsync == null);
+                                                            true, mustbedone: lastsync == null);
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace DORRIVIK.Shared.Backend
                                                             EDKMApplicationSource.Application.SprachCode,
                                                             OperationTypeEnum.PlSchichtList,
                                                             typeof(RR.V1_Level1.PlSchichtRR),
-                                                            onlyupdate: lastsync == null);
+                                                            true, mustbedone: lastsync == null);
                 }
             }
 
@@ -143,7 +143,7 @@ namespace DORRIVIK.Shared.Backend
                                                                     EDKMApplicationSource.Application.SprachCode,
                                                                     OperationTypeEnum.PlSchichtList,
                                                                     typeof(RR.V1_Level2.PlSchichtRR),
-                                                                    onlyupdate: true);
+                                                                    true, mustbedone: true);
                         }
                     }
                 }
@@ -218,7 +218,7 @@ namespace DORRIVIK.Shared.Backend
                                                             EDKMApplicationSource.Application.SprachCode,
                                                             OperationTypeEnum.SchichtList,
                                                             typeof(RR.V1_Level2.SchichtRR),
-                                                            onlyupdate: lastsync == null);
+                                                            true, mustbedone: lastsync == null);
                 }
                 else
                 {
@@ -247,7 +247,7 @@ namespace DORRIVIK.Shared.Backend
                                                             EDKMApplicationSource.Application.SprachCode,
                                                             OperationTypeEnum.SchichtList,
                                                             typeof(RR.V1_Level1.SchichtRR),
-                                                            onlyupdate: lastsync == null);
+                                                            true, mustbedone: lastsync == null);
                 }
             }
 
@@ -285,7 +285,7 @@ namespace DORRIVIK.Shared.Backend
                                                                     EDKMApplicationSource.Application.SprachCode,
                                                                     OperationTypeEnum.SchichtList,
                                                                     typeof(RR.V1_Level2.SchichtRR),
-                                                                    onlyupdate: true);
+                                                                    true, mustbedone: true);
                         }
                     }
                 }
@@ -355,7 +355,7 @@ namespace DORRIVIK.Shared.Backend
                                                         EDKMApplicationSource.Application.SprachCode,
                                                         OperationTypeEnum.MandantList,
                                                         typeof(RR.V1_Level1.MandantRR),
-                                                        onlyupdate: lastsync == null);
+                                                        true, mustbedone: lastsync == null);
             }
 
             return resp;
@@ -481,7 +481,7 @@ namespace DORRIVIK.Shared.Backend
 
                         u.PIN = Crypt.DecryptString(u.PIN);
 
-                        return new UserBO(u);
+                        return new UserBO(u, db.Table<AccessRightDefBO>().Where(x => x.UserID == u.GlobalID).ToList());
                     }).ToList());
             }
 
@@ -515,7 +515,7 @@ namespace DORRIVIK.Shared.Backend
                                                             EDKMApplicationSource.Application.SprachCode,
                                                             OperationTypeEnum.MitartbeiterList,
                                                             typeof(RR.V1_Level2.MitarbeiterRR),
-                                                            onlyupdate: lastsync == null);
+                                                            true, mustbedone: lastsync == null);
                 }
                 else
                 {
@@ -545,7 +545,7 @@ namespace DORRIVIK.Shared.Backend
                                                             EDKMApplicationSource.Application.SprachCode,
                                                             OperationTypeEnum.MitartbeiterList,
                                                             typeof(RR.V1_Level1.MitarbeiterRR),
-                                                            onlyupdate: lastsync == null);
+                                                            true, mustbedone: lastsync == null);
                 }
             }
 
@@ -555,7 +555,7 @@ namespace DORRIVIK.Shared.Backend
         /// <summary>
         /// Schedules the synchronization of the complete table or a single id
         /// </summary>
-        public void ScheduleMitarbeiterUpdate(AccountBO account, Int32? id)
+        public void ScheduleMitarbeiterUpdate(AccountBO account, Int32? id = null)
         {
             if (account == null) return;
 
@@ -605,7 +605,7 @@ namespace DORRIVIK.Shared.Backend
                                                                 EDKMApplicationSource.Application.SprachCode,
                                                                 OperationTypeEnum.MitartbeiterList,
                                                                 typeof(RR.V1_Level2.MitarbeiterRR),
-                                                                onlyupdate: lastsync == null);
+                                                                true, mustbedone: lastsync == null);
                     }
                 }
             }
@@ -627,7 +627,7 @@ namespace DORRIVIK.Shared.Backend
 
                     user.PIN = Crypt.DecryptString(user.PIN);
                     
-                    return new ServiceResponse<UserBO>(new UserBO(user));
+                    return new ServiceResponse<UserBO>(new UserBO(user, EDKMApplicationSource.Application.DB.Table<AccessRightDefBO>().Where(x => x.UserID == user.GlobalID).ToList()));
                 }
                 else
                 {

@@ -9,7 +9,6 @@ using DORRIVIK.Shared.WebQueue;
 using Zendanix.Belmerel.Shared.Extensions;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.REST;
-using DORRIVIK.Shared.Exceptions;
 using DORRIVIK.Shared.Backend.RR.V1_Level12;
 
 namespace DORRIVIK.Shared.Backend
@@ -77,7 +76,7 @@ namespace DORRIVIK.Shared.Backend
             return new ServiceResponse<PflegeberichtBO>(pb);
 		}
 
-        public async Task<ServiceResponse<PflegeberichtBO>> WritePflegebericht(AccountBO account, MandantBO mandant, PflegeberichtBO pb, int? queuepredecessorid, Guid? serialgroupid = null)
+        public async Task<ServiceResponse<PflegeberichtBO>> WritePflegebericht(AccountBO account, MandantBO mandant, PflegeberichtBO pb, int? queuepredecessorid = null, Guid? serialgroupid = null)
 		{
             PrepareBackendCall();
             PflegeberichtDefBO retVal;
@@ -304,7 +303,7 @@ namespace DORRIVIK.Shared.Backend
 
         public async Task<ServiceResponse<List<MedikationBO>>> GetMedikationList(AccountBO account, MandantBO mandant, int bewohnerid, DateTimeOffset validfrom, DateTimeOffset validto, bool onlyactive)
         {
-            ServiceResponse<List<MedikationBO>> retVal = await ReadMedikationListFromDBscache(account, mandant, bewohnerid, validfrom, validto, onlyactive);
+            ServiceResponse<List<MedikationBO>> retVal = await GetAllMedikationBOs(bewohnerid, validfrom, validto, onlyactive, account, mandant);
             return retVal;
         }
 

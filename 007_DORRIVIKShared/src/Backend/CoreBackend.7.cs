@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DORRIVIK.Shared.WebQueue;
-using EDKMApplicationSource;
+using static DORRIVIK.Shared.DORRIVIKApplicationSource;
 using SQLite;
 using System.Net.Http;
 using Zendanix.Belmerel.Shared;
@@ -11,7 +11,6 @@ using Zendanix.Belmerel.Shared.REST;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using Newtonsoft.Json;
 using DORRIVIK.Shared.Backend.RR.V1_Level2;
-using EDKMAccess;
 using System.Linq.Expressions;
 using DORRIVIK.Shared.Backend.RR.V1_Level10;
 
@@ -340,20 +339,20 @@ namespace DORRIVIK.Shared.Backend
                     method,
                     ressource,
                     options,
-                    minapiversion: minapiversion,
-                    login: Application.CurrentUser.BO.Login,
+                    apilevel: minapiversion,
+                    username: Application.CurrentUser.BO.Login,
                     password: Application.CurrentUser.BO.Password,
-                    datetimepredecessorid: predecessorid,
-                    prio: prio,
-                    languagecode: localssprache,
+                    modifiedsince: predecessorid,
+                    priority: prio,
+                    language: localssprache,
                     operationtype: OperationTypeEnum.MedikationUpdate,
-                    expectedresulttyp: typeof(MedikationRR),
-                    responseisarray: false,
-                    timeout: null,
-                    payloaddef: payloaddef,
-                    answeraction: answeraction,
-                    answerrefoperation: null,
-                    modifiedguidentityid: medikationrr.GlobalID,
+                    resulttype: typeof(MedikationRR),
+                    resultislist: false,
+                    minage: null,
+                    content: payloaddef,
+                    contentforundo: answeraction,
+                    predecessorid: null,
+                    contentglobalid: medikationrr.GlobalID,
                     serialgroupid: serialgroupid,
                     mustbedone: false);
 
@@ -383,20 +382,20 @@ namespace DORRIVIK.Shared.Backend
                     method,
                     ressource,
                     options,
-                    minapiversion: minapiversion,
-                    login: Application.CurrentUser.BO.Login,
+                    apilevel: minapiversion,
+                    username: Application.CurrentUser.BO.Login,
                     password: Application.CurrentUser.BO.Password,
-                    datetimepredecessorid: predecessorid,
-                    prio: prio,
-                    languagecode: localssprache,
+                    modifiedsince: predecessorid,
+                    priority: prio,
+                    language: localssprache,
                     operationtype: OperationTypeEnum.MedikationList,
-                    expectedresulttyp: typeof(MedikationRR),
-                    responseisarray: true,
-                    timeout: null,
-                    payloaddef: null,
-                    answeraction: null,
-                    answerrefoperation: newlop,
-                    modifiedguidentityid: null,
+                    resulttype: typeof(MedikationRR),
+                    resultislist: true,
+                    minage: null,
+                    content: null,
+                    contentforundo: null,
+                    predecessorid: newlop,
+                    contentglobalid: null,
                     serialgroupid: null,
                     mustbedone: true);
 
@@ -510,20 +509,20 @@ namespace DORRIVIK.Shared.Backend
                     method,
                     resource,
                     options,
-                    minapiversion: 10,
-                    login: Application.CurrentUser.BO.Login,
+                    apilevel: 10,
+                    username: Application.CurrentUser.BO.Login,
                     password: Application.CurrentUser.BO.Password,
-                    datetimepredecessorid: null,
-                    prio: 1,
-                    languagecode: localssprache,
+                    modifiedsince: null,
+                    priority: 1,
+                    language: localssprache,
                     operationtype: OperationTypeEnum.BestellungDetailUpdate,
-                    expectedresulttyp: typeof(BestellungDetailCreateRR),
-                    responseisarray: false,
-                    timeout: null,
-                    payloaddef: payloaddef,
-                    answeraction: answeraction,
-                    answerrefoperation: null,
-                    modifiedguidentityid: payload.GlobalID,
+                    resulttype: typeof(BestellungDetailCreateRR),
+                    resultislist: false,
+                    minage: null,
+                    content: payloaddef,
+                    contentforundo: answeraction,
+                    predecessorid: null,
+                    contentglobalid: payload.GlobalID,
                     serialgroupid: serialgroupid,
                     mustbedone: false);
 
@@ -570,20 +569,20 @@ namespace DORRIVIK.Shared.Backend
                 method,
                 ressource,
                 options,
-                minapiversion: minapiversion,
-                login: Application.CurrentUser.BO.Login,
+                apilevel: minapiversion,
+                username: Application.CurrentUser.BO.Login,
                 password: Application.CurrentUser.BO.Password,
-                datetimepredecessorid: modifiedsince,
-                prio: prio,
-                languagecode: localssprache,
+                modifiedsince: modifiedsince,
+                priority: prio,
+                language: localssprache,
                 operationtype: OperationTypeEnum.InjektionList,
-                expectedresulttyp: typeof(InjektionRR),
-                responseisarray: true,
-                timeout: null,
-                payloaddef: null,
-                answeraction: null,
-                answerrefoperation: predecessorid,
-                modifiedguidentityid: null,
+                resulttype: typeof(InjektionRR),
+                resultislist: true,
+                minage: null,
+                content: null,
+                contentforundo: null,
+                predecessorid: predecessorid,
+                contentglobalid: null,
                 serialgroupid: serialgroupid,
                 mustbedone: mustbedone);
 

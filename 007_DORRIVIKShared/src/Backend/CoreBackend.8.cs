@@ -96,7 +96,7 @@ namespace DORRIVIK.Shared.Backend
                     conn.Delete(del);
                 }
 
-                if (itemtowrite.PlanDescriptor.PlaningType == PlaningTypeEnum.Tabelle)
+                if (itemtowrite.PlanDescriptor.PlaningType == DORRIVIK.Shared.PlaningTypeEnum.Tabelle)
                 {
                     var minid = 0;
                     if (conn.Table<VerordnungTimeEntryDefBO>().ToList().FirstOrDefault() != null)
@@ -140,7 +140,7 @@ namespace DORRIVIK.Shared.Backend
 
                 }
 
-                if (itemtowrite.PlanDescriptor.PlaningType == PlaningTypeEnum.Custom)
+                if (itemtowrite.PlanDescriptor.PlaningType == DORRIVIK.Shared.PlaningTypeEnum.Custom)
                 {
                     var minid = 0;
                     if (conn.Table<VerordnungCustomEntryDefBO>().ToList().FirstOrDefault() != null)
@@ -446,52 +446,20 @@ namespace DORRIVIK.Shared.Backend
 
             List<Tuple<FragenBO, BewohnerBO>> resdata = new List<Tuple<FragenBO, BewohnerBO>>();
 
-            var res = await this.GetList<BewohnerBO, BewohnerDefBO>(account, mandant, x => {
-                var result = x.BO;
-
-                if (haus != null)
-                {
-                    result = result.Where(y => y.HausNummer == haus.Nummer);
-                }
-
-                if (station != null)
-                {
-                    result = result.Where(y => y.StationID == station.ID);
-                }
-
-                return result;
-            },
-                string.Format("MandID={0} AND Sonderkost!='{1}' AND ISNULL(KMStationID, -1)>=0",
-                (EDKMApplicationSource.Application.CurrentMandant.BO.MandID),
-                SonderkostEnum.Exitus.GetStringValue()),
-                OperationTypeEnum.BewohnerList, "V1/Bewohners");
-
-
-            if (res.Count != 0)
+            // The residents of the house/station from the local store, then one question query per
+            // resident through the single-resident overload (its date window and server refresh).
+            var res = await this.GetBewohners(account, mandant, haus, station, true);
+            if (res.HasError)
             {
-                foreach (var duser in res.Items)
+                return new ServiceResponse<List<Tuple<FragenBO, BewohnerBO>>>(res.ErrorCode, res.ErrorMessage);
+            }
+
+            foreach (var duser in res.Payload)
+            {
+                var fragens = await this.GetFragenList(account, mandant, duser.ID, onlyactive);
+                foreach (var fragen in fragens.Payload.Where(y => !onlynotanswered || y.BO.ErledigtDatum == null))
                 {
-
-                    // One question query runs per resident. The date window here is on
-                    // KontaktDatum, while the single-resident overload filters on FragenDatum.
-                    var fragens = await this.GetList<FragenBO, FragenDefBO>(account, mandant, x => {
-                        var result = x.BO.Where(y => y.BewohnerID == duser.ID && y.KontaktDatum >= DateTimeOffset.Now - new TimeSpan(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysFragenPast, 0, 0, 0));
-
-                        if (onlyactive)
-                            result = result.Where(y => y.IsActive);
-
-                        if (onlynotanswered)
-                            result = result.Where(y => y.ErledigtDatum == null);
-
-                        return result;
-                    },
-                    null,
-                    OperationTypeEnum.FragenList, $"V1/Bewohners/{duser.ID}/Fragens", queryfromoffset: 0);
-
-                    foreach (var fragen in fragens.Items)
-                    {
-                        resdata.Add(new Tuple<FragenBO, BewohnerBO>(fragen, duser));
-                    }
+                    resdata.Add(new Tuple<FragenBO, BewohnerBO>(fragen, duser));
                 }
             }
 
@@ -759,21 +727,8 @@ namespace DORRIVIK.Shared.Backend
 
             PrepareBackendCall();
 
-            List<SchmerzprotBO> resdata = new List<SchmerzprotBO>();
-
-            var res = await this.GetList<SchmerzprotBO, SchmerzprotDefBO>(account, mandant, x => {
-                // Both bounds are inclusive, so a record taken exactly at validto is included.
-                var result = x.BO.Where(y => (y.Erfassungsdatum >= validfrom) && (y.Erfassungsdatum <= validto));
-
-                if (onlyactive)
-                    result = result.Where(y => y.IsActive);
-
-                return result;
-            },
-                $"BewohnerID={bewohnerid}",
-                OperationTypeEnum.SchmerzprotList, $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Schmerzprots");
-
-            return res;
+            // Built once: the list with its web-queue refresh is the overload in CoreBackend.29.cs.
+            return await this.GetSchmerzprotList(account, mandant, bewohnerid, onlyactive, validfrom, validto);
         }
 
 

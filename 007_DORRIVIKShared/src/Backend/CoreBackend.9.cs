@@ -265,7 +265,7 @@ namespace DORRIVIK.Shared.Backend
 				// Retrieve Max of timestamp from either:
 				// a) last to server updated entity or
 				// b) entity that has been modified since than on Device
-				maxvaliditytimestampA = GetMaxValidityTimestamp(db, typeof(MedikationDefBO), string.Format("BewohnerID={0}", bewohnerid));
+				maxvaliditytimestampA = GetMaxValidityTimestamp(db, typeof(VitalwerteDefBO), string.Format("BewohnerID={0}", bewohnerid));
 			}
 
 			ServiceResponse<List<VitalwerteBO>> resp;

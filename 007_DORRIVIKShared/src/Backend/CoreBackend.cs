@@ -4,8 +4,6 @@ using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using DORRIVIK.Shared.Backend.RR.V1_Level2;
 using DORRIVIK.Shared.Backend.RR.V1_Level4;
 using DORRIVIK.Shared.Backend.RR.V1_Level6;
-using DORRIVIK.Shared.Data;
-using DORRIVIK.Shared.Settings;
 using DORRIVIK.Shared.Telemetry;
 using DORRIVIK.Shared.WebQueue;
 using SQLite;

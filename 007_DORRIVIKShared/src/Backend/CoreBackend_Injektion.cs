@@ -166,7 +166,7 @@ namespace DORRIVIK.Shared.Backend
 			var prio = 1;
 			DateTimeOffset? modsince = null;
 			TimeSpan? cachetime = null;
-			int webqueueid1 = WebQueueProcessor.Current.EnqueueItem (reqtyp, url, query, prio, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modsince, prio, lang, OperationTypeEnum.InjektionUpdate, typeof (InjektionRR), false, cachetime, jsonbody, oldinjdata, referenceid: data.GlobalID, serialgroupid: serialgroupid);
+			int webqueueid1 = WebQueueProcessor.Current.EnqueueItem (reqtyp, url, query, prio, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modsince, prio, lang, OperationTypeEnum.InjektionUpdate, typeof (InjektionRR), false, cachetime, jsonbody, oldinjdata, contentglobalid: data.GlobalID, serialgroupid: serialgroupid);
 
 			//B.2: Schedule data reload for webjob
 			url = string.Format ("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Injektions", RESTUtil.EncodeURLString (account.BO.DAC), RESTUtil.EncodeURLString (mandant.BO.MandID), RESTUtil.EncodeURLString (itemtowrite.BewohnerID.ToString ()));
@@ -180,7 +180,7 @@ namespace DORRIVIK.Shared.Backend
 			}
 			// Waits for the update as its predecessor, so the reload sees the server state after
 			// the write.
-			WebQueueProcessor.Current.EnqueueItem (reqtyp: HttpMethod.Get, backendurl: url, backendquery: query, operationpriority: prio, challengelogin: DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, challengepassword: DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, referencedatetimeoffset: maxTimestamp, cachepriority: prio, langcode: lang, operationtype: OperationTypeEnum.InjektionList, resultobjecttyp: typeof (InjektionRR), wantsliteralresult: true, cachetimespan: cachetime, predecessorid: webqueueid1, mustbedone: true);
+			WebQueueProcessor.Current.EnqueueItem (method: HttpMethod.Get, path: url, query: query, apilevel: prio, username: DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, password: DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince: maxTimestamp, priority: prio, language: lang, operationtype: OperationTypeEnum.InjektionList, resulttype: typeof (InjektionRR), resultislist: true, minage: cachetime, predecessorid: webqueueid1, mustbedone: true);
 
 			return new ServiceResponse<InjektionBO> (new InjektionBO (inj_def, timeentries, customentries));
 		}
@@ -225,6 +225,14 @@ namespace DORRIVIK.Shared.Backend
 			}
 
 			return new ServiceResponse<bool> (true);
+		}
+
+		/// <summary>
+		/// The resident's injections valid in the period, from the local store (with a queued refresh).
+		/// </summary>
+		public async Task<ServiceResponse<List<InjektionBO>>> GetInjektionList (AccountBO account, MandantBO mandant, int bewohnerid, DateTimeOffset validfrom, DateTimeOffset validto, bool onlyactive)
+		{
+			return await GetAllInjektionBOs (bewohnerid, validfrom, validto, onlyactive, account, mandant);
 		}
 	}
 }

@@ -926,7 +926,7 @@ namespace DORRIVIK.Shared.Backend
 
                     // Finished or failed GET requests are dropped outright; they are not retried
                     // on startup.
-                    db.Execute($"DELETE FROM WebQueueItem WHERE MethodString = 'GET' AND (StateInt={(int)WebQueueItem.State.Completed} OR StateInt={(int)WebQueueItem.State.Failed})");
+                    db.Execute($"DELETE FROM WebQueueItem WHERE MethodString = 'GET' AND (StateInt={(int)QueueItemStateEnum.Done} OR StateInt={(int)QueueItemStateEnum.Failed})");
                     // GET requests and error-log POSTs that exceeded MaxRetryCountSuper are given
                     // up for good. Requests at exactly the limit remain.
                     db.Execute($"DELETE FROM WebQueueItem WHERE MethodString = 'GET' AND RetryCount>?", WebQueueProcessor.MaxRetryCountSuper);
@@ -941,7 +941,7 @@ namespace DORRIVIK.Shared.Backend
                     {
                         if (db.Table<WebQueueItem>().Where(x => x.ID == wi.Predecessor.Value).ToList().FirstOrDefault() == null)
                         {
-                            db.Execute($"UPDATE WebQueueItem SET Predecessor=NULL, StateInt = {(int)WebQueueItem.State.ReadyForProcessing} WHERE ID = ?", wi.ID);
+                            db.Execute($"UPDATE WebQueueItem SET Predecessor=NULL, StateInt = {(int)QueueItemStateEnum.Waiting} WHERE ID = ?", wi.ID);
                         }
                     }
                     
@@ -960,8 +960,8 @@ namespace DORRIVIK.Shared.Backend
                     // At startup nothing is being processed yet. So both failed and in-progress
                     // items go back to ready and get another attempt. Failed GETs were already
                     // deleted above, so this mainly resets other methods.
-                    db.Execute($"UPDATE WebQueueItem SET StateInt = {(int)WebQueueItem.State.ReadyForProcessing} WHERE StateInt = {(int)WebQueueItem.State.Failed}");
-                    db.Execute($"UPDATE WebQueueItem SET StateInt = {(int)WebQueueItem.State.ReadyForProcessing} WHERE StateInt = {(int)WebQueueItem.State.Processing}");
+                    db.Execute($"UPDATE WebQueueItem SET StateInt = {(int)QueueItemStateEnum.Waiting} WHERE StateInt = {(int)QueueItemStateEnum.Failed}");
+                    db.Execute($"UPDATE WebQueueItem SET StateInt = {(int)QueueItemStateEnum.Waiting} WHERE StateInt = {(int)QueueItemStateEnum.Processing}");
                 }
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using DORRIVIK.Shared.Data.RR.V1;
 
 namespace DORRIVIK.Shared.Backend
 {
@@ -59,7 +58,7 @@ namespace DORRIVIK.Shared.Backend
         /// </summary>
         public Boolean HasError
         {
-            get { return ErrorCode != ServiceErrorCodeEnum.NONE; }
+            get { return ErrorCode != ServiceErrorCodeEnum.NoError; }
         }
     }
 }

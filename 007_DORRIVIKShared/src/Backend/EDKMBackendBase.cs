@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Zendanix.Belmerel.Shared.JSON;
 using Zendanix.Belmerel.Shared.REST;
 using DORRIVIK.Shared.Backend.RR;
 
@@ -23,7 +22,7 @@ namespace DORRIVIK.Shared.Backend
         /// Generic GET that returns the shared response wrapper. TResult must be a reference type
         /// so it can be absent when the call fails.
         /// </summary>
-        protected Task<WebResponse<TResult>> GetAsync<TResult>(HttpClient client, String baseurl, String path, String query)
+        protected Task<WebResponse<TResult>> GetAsync<TResult>(HttpClient client, String baseurl, String path, String query = null)
         where TResult : class
         {
             // The service path comes from the application source, not from the caller. Only the

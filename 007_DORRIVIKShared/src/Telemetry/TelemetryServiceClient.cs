@@ -98,7 +98,7 @@ namespace DORRIVIK.Shared.Telemetry
                     string data = JsonConvert.SerializeObject(rr);
                     HttpRequestMessage request = new HttpRequestMessage();
                     request.Method = HttpMethod.Post;
-                    request.RequestUri = new Uri(RESTUtil.BuildUri(telemetryServer, _apipath, "ErrorReport"), UriKind.Absolute);
+                    request.RequestUri = new Uri(RESTUtil.BuildUri(telemetryServer, _apipath, "ErrorReport", null), UriKind.Absolute);
                     request.Content = new StringContent(data);
                     request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                     // The response body is read but never used in either branch.
@@ -139,7 +139,7 @@ namespace DORRIVIK.Shared.Telemetry
                     string data = JsonConvert.SerializeObject(rr, Formatting.Indented);
                     HttpRequestMessage request = new HttpRequestMessage();
                     request.Method = HttpMethod.Post;
-                    request.RequestUri = new Uri(RESTUtil.BuildUri(telemetryServer, _apipath, "BinaryContents"), UriKind.Absolute);
+                    request.RequestUri = new Uri(RESTUtil.BuildUri(telemetryServer, _apipath, "BinaryContents", null), UriKind.Absolute);
                     request.Content = new StringContent(data);
                     request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
                     HttpResponseMessage wr = await GetTelemetryClient().SendAsync(request);

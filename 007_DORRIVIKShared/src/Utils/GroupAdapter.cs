@@ -21,7 +21,7 @@ namespace DORRIVIK.Shared.Utils
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             if (PropertyChanged != null)
             {

@@ -271,7 +271,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Changes during initialization are dropped, so restored state does not trigger
                 // filtering before the data exists.
-                if (String.Equals(value, FullTextSearch) || Status == Zendanix.Belmerel.Shared.EnumViewLogicState.Initializing)
+                if (String.Equals(value, FullTextSearch) || Status == Zendanix.Belmerel.Shared.EnumViewLogicState.Loading)
                     return;
 
                 _fullTextSearch = value;

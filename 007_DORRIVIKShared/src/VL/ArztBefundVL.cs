@@ -256,7 +256,7 @@ namespace DORRIVIK.Shared.VL
 			{
 				// Changes made during initialization are dropped, which keeps restored state from
 				// running the filter early.
-				if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Initializing)
+				if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading)
 					return;
 
 				_fullTextSearch = value;

@@ -401,7 +401,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Ignored after disposal so that a late binding update does not touch a torn-down
                 // view.
-                if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Disposed)
+                if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading)
                     return;
 
                 _fullTextSearch = value;

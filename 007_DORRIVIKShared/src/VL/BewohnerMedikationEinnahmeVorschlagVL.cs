@@ -8,7 +8,6 @@ using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.WebQueue;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using DORRIVIK.Shared.Entity;
 using DORRIVIK.Shared.Utils;
 using DORRIVIK.Shared.VL;
 
@@ -333,7 +332,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Changes made while data is loading are dropped, so a restored search text does
                 // not trigger filtering before the list exists.
-                if (string.Equals(value, FullTextSearch) || Status == EnumViewLogicState.LoadData)
+                if (string.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading)
                     return;
 
                 _fullTextSearch = value;

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.BO;
 
 namespace DORRIVIK.Shared.VL
 {

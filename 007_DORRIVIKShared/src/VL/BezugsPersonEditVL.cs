@@ -8,7 +8,6 @@ using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.BO;
 
 namespace DORRIVIK.Shared.VL
 {

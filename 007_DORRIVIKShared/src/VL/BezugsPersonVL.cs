@@ -311,7 +311,7 @@ namespace DORRIVIK.Shared.VL
                 // too early.
                 if (string.Equals(value, this.FullTextSearch))
                     return;
-                if (Status == EnumViewLogicState.Initialization)
+                if (Status == EnumViewLogicState.Loading)
                     return;
                 _fullTextSearch = value;
                 OnPropertyChanged("FullTextSearch");

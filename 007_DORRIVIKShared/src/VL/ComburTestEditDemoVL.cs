@@ -1,6 +1,4 @@
 using System;
-using DORRIVIK.Shared.DL;
-using DORRIVIK.Shared.BO;
 
 namespace DORRIVIK.Shared.VL
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.BO;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 
@@ -343,7 +342,7 @@ namespace DORRIVIK.Shared.VL
 			set 
 			{
 				// Ignored while the view is in DANGER state, so the filter is not rebuilt then.
-				if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.DANGER)
+				if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading)
 					return;
 				_fullTextSearch = value;
 				OnPropertyChanged("FullTextSearch");

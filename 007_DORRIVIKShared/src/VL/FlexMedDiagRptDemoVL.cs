@@ -1,5 +1,4 @@
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.BO;
 using Zendanix.Belmerel.Shared;
 using Newtonsoft.Json;
 using DORRIVIK.Shared.Backend;

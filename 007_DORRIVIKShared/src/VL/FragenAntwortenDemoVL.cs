@@ -1,6 +1,5 @@
 using System;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.BO;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 

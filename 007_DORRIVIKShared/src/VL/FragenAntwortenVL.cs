@@ -326,7 +326,7 @@ namespace DORRIVIK.Shared.VL
             Commands.Add(new PageCommand<Guid>(nameof(ReiterCommand), OnReiterCommand));
             Commands.Add(new PageCommand<Guid>(nameof(DeleteCommand), OnDeleteCommand));
 
-            Commands.Add(new PageCommand(nameof(FilterSettings), OnFilterSettings));
+            Commands.Add(new PageCommand(nameof(FilterSettingsCommand), OnFilterSettings));
 
             Commands.Add(new PageCommand(nameof(BrowseFachPersonCommand), OnBrowseFachPersonCommand));
             Commands.Add(new PageCommand(nameof(ClearFachPersonCommand), OnClearFachPersonCommand));
@@ -364,7 +364,7 @@ namespace DORRIVIK.Shared.VL
         {
             get
             {
-                return (PageCommand)Commands.FirstOrDefault(x => x.Key == nameof(FilterSettings));
+                return (PageCommand)Commands.FirstOrDefault(x => x.Key == nameof(FilterSettingsCommand));
             }
         }
 

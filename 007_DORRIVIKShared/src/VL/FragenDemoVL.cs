@@ -1,7 +1,6 @@
 using System;
 
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Expressions;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.WebQueue;
 

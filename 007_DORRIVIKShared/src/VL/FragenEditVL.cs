@@ -196,7 +196,7 @@ namespace DORRIVIK.Shared.VL
                                                                DORRIVIKApplicationSource.Application.CurrentAccount,
                                                                DORRIVIKApplicationSource.Application.CurrentMandant,
                                                                bewohnerid,
-                                                               excludepersonal: true);
+                                                               onlyactive: true);
 
             if (response == null || response.HasError)
                 return null;

@@ -284,7 +284,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // While the status is Loaded, search input is ignored and the filter is not
                 // rebuilt.
-                if (String.Equals(value, this.FullTextSearch) || this.Status == EnumViewLogicState.Loaded)
+                if (String.Equals(value, this.FullTextSearch) || this.Status == EnumViewLogicState.Loading)
                     return;
 
                 _fullTextSearch = value;

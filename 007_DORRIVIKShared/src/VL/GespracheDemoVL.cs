@@ -2,11 +2,6 @@ using DORRIVIK.Shared.Backend;
 using System;
 using Zendanix.Belmerel;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.SQLite;
-using Zendanix.Belmerel.SQLite.Query;
-using Zendanix.Belmerel.Shared.Query;
-using Zendanix.Belmerel.Shared.Events;
-using Zendanix.Belmerel.Shared.Utils;
 using DORRIVIK.Shared.WebQueue;
 
 namespace DORRIVIK.Shared.VL

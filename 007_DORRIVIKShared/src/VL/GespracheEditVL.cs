@@ -5,11 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Zendanix.Belmerel;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.SQLite;
-using Zendanix.Belmerel.SQLite.Query;
-using Zendanix.Belmerel.Shared.Query;
-using Zendanix.Belmerel.Shared.Events;
-using Zendanix.Belmerel.Shared.Utils;
 using DORRIVIK.Shared.WebQueue;
 
 
@@ -208,14 +203,14 @@ namespace DORRIVIK.Shared.VL
             // inclusive; for example, 180 passes and 181 is rejected.
             if (this.CurrentGESP.BO.ThemaID.HasValue == false)
             {
-                await ShowMessageBoxAsync(GetStringTranslation("ThemaFehler", "Choose 'Thema' please."), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_Error2"), MessageButton.OK);
+                await ShowMessageBoxAsync(GetStringTranslation("ThemaFehler", "Choose 'Thema' please."), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_Error2", "Error"), MessageButton.OK);
                 return false;
             }
 
             if (this.CurrentGESP.BO.Dauer.HasValue)
                 if (this.CurrentGESP.BO.Dauer.Value < 0 || this.CurrentGESP.BO.Dauer.Value > 180)
                 {
-                    await ShowMessageBoxAsync(GetStringTranslation("DauerFehler", "'Dauer' must be between 0 - 180."), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_Error2"), MessageButton.OK);
+                    await ShowMessageBoxAsync(GetStringTranslation("DauerFehler", "'Dauer' must be between 0 - 180."), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_Error2", "Error"), MessageButton.OK);
                     return false;
                 }
             return true;

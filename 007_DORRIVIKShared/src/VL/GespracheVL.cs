@@ -235,7 +235,7 @@ namespace DORRIVIK.Shared.VL {
 		public string FullTextSearch {
 			get {return _fullTextSearch;}
 			set {
-				if (String.Equals(value,FullTextSearch) || (Status == EnumViewLogicState.Deinitialized)) return;
+				if (String.Equals(value,FullTextSearch) || (Status == EnumViewLogicState.Loading)) return;
 				_fullTextSearch = value;
 				OnPropertyChanged ("FullTextSearch"); UpdateFilter();
 			}

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORRIVIK.Shared.BO;
 using System.Linq;
 using Zendanix.Belmerel.Shared;
 using Newtonsoft.Json;
-using DORRIVIK.Shared.Enums;
 
 namespace DORRIVIK.Shared.VL
 {

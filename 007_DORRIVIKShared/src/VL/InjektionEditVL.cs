@@ -7,7 +7,6 @@ using Zendanix.Belmerel.Shared.Extensions;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend;
 using Newtonsoft.Json;
-using DORRIVIK.Shared.CacheProvider;
 using DORRIVIK.Shared.WebQueue;
 
 namespace DORRIVIK.Shared.VL

@@ -1,4 +1,5 @@
 using Zendanix.Belmerel.Shared;
+using Zendanix.Belmerel.Shared.Extensions;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.WebQueue;
 using System;

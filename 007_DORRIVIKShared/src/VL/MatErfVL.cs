@@ -367,7 +367,7 @@ namespace DORRIVIK.Shared.VL
             {
 
                 // Changes made while the view is Busy are dropped, and the filter is not updated.
-                if (String.Equals(value, FullTextSearch) || (this.Status == EnumViewLogicState.Busy))
+                if (String.Equals(value, FullTextSearch) || (this.Status == EnumViewLogicState.Loading))
                     return;
 
                 _fullTextSearch = value;

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORRIVIK.Shared.Models.BusinessObjects;
-using DORRIVIK.Shared.Models.Entities;
-using Zendanix.Belmerel.Shared.Base;
-using Zendanix.Belmerel.Shared.Backend;
-using Zendanix.Belmerel.Shared.Backend.Entities;
-using Zendanix.Belmerel.Shared.Backend.Connectivity;
 using DORRIVIK.Shared.Backend;
 
 namespace DORRIVIK.Shared.VL

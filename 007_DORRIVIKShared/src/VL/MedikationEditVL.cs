@@ -1,7 +1,6 @@
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.Extensions;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.BO;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,3 @@
-using DORRIVIK.Shared.Models.BusinessObjects;
-using DORRIVIK.Shared.Models.Entities;
 
 namespace DORRIVIK.Shared.VL
 {

@@ -164,7 +164,7 @@ namespace DORRIVIK.Shared.VL
                         return;
                     
 					var lst = t.Result;
-					var dif = MedikationList.SyncList(lst, x=>x.Item.GlobalID, (target, source) => {
+					MedikationList.SyncList(lst, x=>x.Item.GlobalID, (target, source) => {
 							if (source.Item.BO.ModifiedOn > target.Item.BO.ModifiedOn || source.Item.BO.Rejected)
 							{
 								// update entity
@@ -727,7 +727,7 @@ namespace DORRIVIK.Shared.VL
 
 			MedikationBO med = item.Item;
 
-			var args = new Shared.BrowseAbsetzenArgs(DateTimeOffset.Now, string.Empty);
+			var args = new BrowseAbsetzenArgs(DateTimeOffset.Now, string.Empty);
 			await RequestViewAction(args);
 
 			if (args.Chosen == true)
@@ -784,7 +784,7 @@ namespace DORRIVIK.Shared.VL
 				return;
 
 			// The dialog is bounded by now and the planned end date.
-			var args = new Shared.BrowseVorzeitigAbsetzenArgs(DateTimeOffset.Now, med.Bis.Value, string.Empty, false, 0, String.Empty);
+			var args = new BrowseVorzeitigAbsetzenArgs(DateTimeOffset.Now, med.Bis.Value, string.Empty, false, 0, String.Empty);
 			await RequestViewAction(args);
 
 			if (args.Chosen == true)
@@ -891,7 +891,7 @@ namespace DORRIVIK.Shared.VL
 			if (item == null)
 				return;
 
-			var args = new Shared.BrowseReiterTypArgs(item.Item.BO.ReiterTypID);
+			var args = new BrowseReiterTypArgs(item.Item.BO.ReiterTypID);
 			await RequestViewAction(args);
 
 			if (args.Chosen == true)

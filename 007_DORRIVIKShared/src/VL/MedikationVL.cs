@@ -1,14 +1,7 @@
 namespace DORRIVIK.Shared.VL
 {
-    using Zendanix.Belmerel.Shared.Backend.Entities;
     using DORRIVIK.Shared.Backend;
-    using DORRIVIK.Shared.Models.BusinessObjects;
-    using DORRIVIK.Shared.Models.Entities;
-    using Zendanix.Belmerel.Shared.Base;
-    using Zendanix.Belmerel.Shared.Backend;
     using Zendanix.Belmerel.Shared;
-    using DORRIVIK.Shared.SystemModels;
-    using Zendanix.Belmerel.Shared.Models.Entities;
 
     /// <summary>
     /// Medication report view. It differs from MedikationRRptVL only in ViewID and ReportBinType.

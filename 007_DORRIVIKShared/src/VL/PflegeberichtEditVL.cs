@@ -1,6 +1,5 @@
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Shared.Extensions;
-using Zendanix.Belmerel.Shared.IO;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -264,7 +264,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Changes are ignored while a long action runs, so the search text cannot change
                 // during a reload.
-                if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.ExecuteLongAction) return;
+                if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading) return;
                 _fullTextSearch = value;
                 OnPropertyChanged("FullTextSearch");
                 UpdateFilter();

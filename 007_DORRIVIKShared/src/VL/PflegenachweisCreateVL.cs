@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
+using Zendanix.Belmerel.Shared.Extensions;
 using DORRIVIK.Shared.Backend;
 
 namespace DORRIVIK.Shared.VL

@@ -1,15 +1,5 @@
 using System;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.TypeReferences;
-using Zendanix.Belmerel.Shared.VL;
-using DORRIVIK.Shared.BL;
-using DORRIVIK.Shared.DL.SQL;
-using DORRIVIK.Shared.DL.SQL.Types;
-using EDVB.Shared.BL;
-using EDVB.Shared.BL.TypeRef;
-using EDVB.Shared.Utils;
-using LsgVL.BL;
-using static Zendanix.Belmerel.Shared.Trace;
 
 namespace DORRIVIK.Shared.VL {
     public class PflegenachweisDemoVL: PflegenachweisVL {

@@ -1,5 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using EDKM.BL;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Shared.WebQueue;
@@ -7,6 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+// Shared code reaches the app only through its contract.
+using EDKMApplication = DORRIVIK.Shared.IEDKMApplication;
+
 namespace DORRIVIK.Shared.VL
 {
 /// <summary>

@@ -1502,7 +1502,7 @@ namespace DORRIVIK.Shared.VL
 			{
 				// Changes made during the Initial state are ignored, so restoring state does not
 				// trigger filtering before the views exist.
-				if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Initial)
+				if (String.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading)
 					return;
 				this._fullTextSearch = value;
 
@@ -2149,7 +2149,7 @@ namespace DORRIVIK.Shared.VL
 			// for a full EnableDisable.
 			item.ErledigtEnabled = ErledigtCommand.Enabled && !item.EditForbidden &&
 								!item.HasError &&
-								(item.ErfassungsTyp == LNErfassungstyp.ImLNMitFixerLeistung ||
+								(item.ErfassungsTyp == LNErfassungstyp.ImLNAnzeigen ||
 								 item.ErfassungsTyp == LNErfassungstyp.ImLNMitMengenangabe ||
 								(item.ErfassungsTyp == LNErfassungstyp.ImLNMitPraziserDauer && item.BO.ErledigtDatum != null));
 
@@ -2241,7 +2241,7 @@ namespace DORRIVIK.Shared.VL
 
 				// Precise-duration entries can only be ticked once they are completed, which means
 				// undo. Before that they go through Start and Stop.
-				item.ErledigtEnabled = ErledigtCommand.Enabled && !item.EditForbidden && !item.HasError && (item.ErfassungsTyp == LNErfassungstyp.ImLNMitFixerLeistung || item.ErfassungsTyp == LNErfassungstyp.ImLNMitMengenangabe || (item.ErfassungsTyp == LNErfassungstyp.ImLNMitPraziserDauer && item.BO.ErledigtDatum != null));
+				item.ErledigtEnabled = ErledigtCommand.Enabled && !item.EditForbidden && !item.HasError && (item.ErfassungsTyp == LNErfassungstyp.ImLNAnzeigen || item.ErfassungsTyp == LNErfassungstyp.ImLNMitMengenangabe || (item.ErfassungsTyp == LNErfassungstyp.ImLNMitPraziserDauer && item.BO.ErledigtDatum != null));
 				item.StartEnabled = StartCommand.Enabled && !item.EditForbidden && !item.HasError && (item.ErfassungsTyp == LNErfassungstyp.ImLNMitPraziserDauer && item.ZeitVonDatum == null && item.ZeitBisDatum == null && item.BO.ErledigtDatum == null);
 				item.StopEnabled = StopCommand.Enabled && !item.EditForbidden && !item.HasError && (item.ErfassungsTyp == LNErfassungstyp.ImLNMitPraziserDauer && item.ZeitVonDatum != null && item.ZeitBisDatum == null && item.BO.ErledigtDatum == null);
 				item.CancelEnabled = CancelCommand.Enabled && !item.EditForbidden && !item.HasError && (item.ErfassungsTyp == LNErfassungstyp.ImLNMitPraziserDauer && item.ZeitVonDatum != null && item.ZeitBisDatum == null && item.BO.ErledigtDatum == null);

@@ -1,7 +1,6 @@
 using System;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.Backend.ServiceMessages;
 
 namespace DORRIVIK.Shared.VL
 {

@@ -1,7 +1,6 @@
 using System;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.Framework;
 using DORRIVIK.Shared.WebQueue;
 
 namespace DORRIVIK.Shared.VL

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.Framework;
 using System.Threading.Tasks;
 using DORRIVIK.Shared.WebQueue;
 

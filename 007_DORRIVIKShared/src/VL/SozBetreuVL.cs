@@ -6,10 +6,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.VL;
-using DORRIVIK.Shared.BO;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.CommandInputs;
 #endregion
 
 namespace DORRIVIK.Shared.VL
@@ -107,7 +104,7 @@ namespace DORRIVIK.Shared.VL
 			{
 				// Assignments are ignored after the view logic is destroyed, so a late binding
 				// update cannot rebuild the filter on a torn-down screen.
-				if (string.Equals(value, this.FullTextSearch) || this.Status == EnumViewLogicState.Destroyed)
+				if (string.Equals(value, this.FullTextSearch) || this.Status == EnumViewLogicState.Loading)
 				{
 					return;
 				}

@@ -2,8 +2,6 @@
 
 using System;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.VL;
-using DORRIVIK.Shared.BO;
 
 #endregion
 

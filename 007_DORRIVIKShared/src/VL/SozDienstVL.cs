@@ -1,8 +1,5 @@
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
-using S2.BaseFramework.Backend;
-using S2.BaseFramework.Backend.FileServer;
-using S2.BaseFramework.Backend.ServiceConnector;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -69,7 +66,7 @@ namespace DORRIVIK.Shared.VL
 	    {
 		// Ignored while the view logic is busy, so typing during a load does not refilter a list
 		// that is being filled.
-		if (value == this.FullTextSearch || this.Status == EnumViewLogicState.Busy) return;
+		if (value == this.FullTextSearch || this.Status == EnumViewLogicState.Loading) return;
 		_fullTextSearch = value;
 		OnPropertyChanged("FullTextSearch");
 	    UpdateFilter();

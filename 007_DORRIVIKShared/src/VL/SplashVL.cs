@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
-using S2.BaseFramework.Backend.Permissions;
 using DORRIVIK.Shared.Backend;
-using S2.BaseFramework.Backend;
-using S2.BaseFramework.Backend.Caching.ContentCache;
-using S2.BaseFramework.Backend.FileServer;
 using System.ComponentModel.DataAnnotations.Schema;
-using Zendanix.Belmerel.Shared.SQLiteModel;
 using System.Linq.Expressions;
-using S2.BaseFramework.Backend.ServiceConnector;
 
 namespace DORRIVIK.Shared.VL
 {

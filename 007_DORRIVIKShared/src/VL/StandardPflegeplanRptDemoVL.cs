@@ -1,5 +1,3 @@
-using S2.BaseFramework.Backend;
-using S2.BaseFramework.Backend.FileServer;
 using DORRIVIK.Shared.Backend;      
 namespace DORRIVIK.Shared.VL
 {

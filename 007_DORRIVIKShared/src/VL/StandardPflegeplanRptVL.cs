@@ -1,7 +1,5 @@
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
-using S2.BaseFramework.Backend;
-using S2.BaseFramework.Backend.FileServer;
 
 namespace DORRIVIK.Shared.VL
 {

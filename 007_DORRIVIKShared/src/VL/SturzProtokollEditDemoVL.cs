@@ -1,6 +1,4 @@
 using System;
-using S2.BaseFramework.Backend;
-using S2.BaseFramework.Backend.FileServer;
 using DORRIVIK.Shared.Backend;
 using System.IO.Compression;
 

@@ -493,7 +493,7 @@ namespace DORRIVIK.Shared.VL
             }
             set
             {
-                if (string.Equals(value, FullTextSearch) || Status == EnumViewLogicState.LongAction)
+                if (string.Equals(value, FullTextSearch) || Status == EnumViewLogicState.Loading)
                     return;
                 _fullTextSearch = value;
                 OnPropertyChanged("FullTextSearch");

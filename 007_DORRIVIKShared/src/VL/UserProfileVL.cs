@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using Zendanix.Belmerel.Shared.Backend;
 using System.Collections.ObjectModel;
 using DORRIVIK.Shared.Backend;
 using System.Resources;

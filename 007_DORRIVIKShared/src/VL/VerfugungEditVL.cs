@@ -142,9 +142,9 @@ namespace DORRIVIK.Shared.VL
                         var dres = await DORRIVIKApplicationSource.Application.CoreBackend.GetExtDokumentList(
                             DORRIVIKApplicationSource.Application.CurrentAccount,
                             DORRIVIKApplicationSource.Application.CurrentMandant,
-                            chidlId: CurrentVERFUGUNG.BewohnerID,
-                            isLocalOnly: true,
-                            kategorie: EnumDokumentKategorie.PathVerfue);
+                            bewohnerid: CurrentVERFUGUNG.BewohnerID,
+                            onlyactive: true,
+                            dokkat: EnumDokumentKategorie.PathVerfue);
 
                         if (dres.HasError == false)
                         {

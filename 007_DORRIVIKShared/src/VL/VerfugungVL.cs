@@ -415,7 +415,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Search text is ignored while the view has unsaved changes, so the filter cannot
                 // change under an edit in progress.
-                if (string.Equals(value, FullTextSearch) || this.Status == EnumViewLogicState.DataModified)
+                if (string.Equals(value, FullTextSearch) || this.Status == EnumViewLogicState.Loading)
                     return;
                 _fullTextSearch = value;
                 OnPropertyChanged("FullTextSearch");

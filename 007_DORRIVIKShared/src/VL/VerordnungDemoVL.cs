@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zendanix.Belmerel.Shared.Cql;
 
 namespace DORRIVIK.Shared.VL
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DORRIVIK.Shared.Services;
-using DORRIVIK.Shared.Repositories.Web;
 using Zendanix.Belmerel.Shared;
 
 namespace DORRIVIK.Shared.VL
@@ -75,7 +73,7 @@ namespace DORRIVIK.Shared.VL
                     AufDauer = true,
                     Dauer = 10,
                     DauerBemerkung = "Dauerbemerkung",
-                    PlaningType = PlanningTypeEnum.TZ,
+                    PlaningType = (int)PlaningTypeEnum.Tabelle,
                     BedarfMenge = MengeTimes,
                     BedarfMaxMenge = MengeMaxTimes,
                     BedarfBemerkung = "Bedarfbemerkung",

@@ -7,7 +7,6 @@ using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.WebQueue;
 using Zendanix.Belmerel.Shared.Extensions;
-using Zendanix.Belmerel.Shared.ZendanixEDM.v2;
 
 namespace DORRIVIK.Shared.VL
 {

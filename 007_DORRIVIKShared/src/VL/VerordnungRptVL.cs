@@ -1,13 +1,8 @@
 using System.Linq.Expressions;
 
-using Zendanix.Belmerel.Shared.VL;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Common;
-using Zendanix.Belmerel.Shared.Cql;
 using Newtonsoft.Json;
 
-using Zendanix.GaHCommon;
-using Zendanix.BasisCommon;
 
 using DORRIVIK.Shared.Backend;
 

@@ -1,11 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-using DORRIVIK.Shared.DF;
-using DORRIVIK.Shared.MR;
-using DORRIVIK.Shared.BO;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.VL;
 namespace DORRIVIK.Shared.VL
 {
     public class VitalwerteDemoVL : VitalwerteVL

@@ -1,5 +1,3 @@
-using DORRIVIK.Shared.BO;
-using DORRIVIK.Shared.DefinitionBO;
 
 namespace DORRIVIK.Shared.VL
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.VM;
 using DORRIVIK.Shared.WebQueue;
 
 namespace DORRIVIK.Shared.VL

@@ -136,7 +136,7 @@ namespace DORRIVIK.Shared.VL
 		/// </summary>
 		public VitalwerteVL()
 		{
-			if (DORRIVIKApplicationSource.Application.CurrentDevicePlatform == DevicePlatformEnum.Phone)
+			if (DORRIVIKApplicationSource.Application.CurrentDeviceForm == DeviceFormEnum.Phone)
 			{
 				ListviewOn = true;
 			}

@@ -1,11 +1,7 @@
 using System;
-using Zendanix.Belmerel.Shared.BO;
 using Zendanix.Belmerel.Shared.Extensions;
-using DORRIVIK.Shared.BO;
 
 using Newtonsoft.Json;
-using DORRIVIK.Shared.Rest;
-using Zendanix.Belmerel.Shared.Rest;
 using DORRIVIK.Shared.VL;
 
 namespace DORRIVIK.Shared.VL

@@ -1,7 +1,5 @@
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Dataset;
 using DORRIVIK.Shared.Backend;
-using DORRIVIK.Shared.Constants;
 using DORRIVIK.Shared.WebQueue;
 using System;
 using System.Collections;
@@ -203,10 +201,10 @@ namespace DORRIVIK.Shared.VL
                 Application.CurrentAccount,
                 Application.CurrentMandant,
                 bewohnerid,
-                DateTimeOffset.Now,
-                DateTimeOffset.Now,
-                true, //inklHinweise
-                true); //inklHeilungen
+                onlyactive: true,
+                onlynotcured: false,
+                validfrom: DateTimeOffset.Now,
+                validto: DateTimeOffset.Now);
 
             if (repsonse == null || repsonse.HasError)
             {

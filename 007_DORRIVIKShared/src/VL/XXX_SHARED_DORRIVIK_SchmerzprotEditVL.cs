@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.WebQueue;
-using Zendanix.Belmerel.Shared.Format;
-using DORRIVIK.Shared.Backend.ServiceMessages;
 
 namespace DORRIVIK.Shared.VL
 {
@@ -96,7 +94,7 @@ namespace DORRIVIK.Shared.VL
             Int32.TryParse(Parameters["BewohnerID"], out _bewohnerid);
             if (_bewohnerid != 0)
             {
-               var schmprot = (await this.DORRIVIKApplicationSource.Application.CoreBackend.CreateSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, _bewohnerid)).Payload;
+               var schmprot = (await DORRIVIKApplicationSource.Application.CoreBackend.CreateSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, _bewohnerid)).Payload;
                CurrentSCHMPROT = schmprot;
                // Whether the backend already attached a report entry decides the initial toggle.
                // This runs while loading, so the PBOn setter does not create or drop an entry.
@@ -247,7 +245,7 @@ namespace DORRIVIK.Shared.VL
                CurrentSCHMPROT.Pflegebericht.BO.CreatedOn = CurrentSCHMPROT.BO.CreatedOn;
             }
 
-            var resp = await this.DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentSCHMPROT);
+            var resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentSCHMPROT);
             if (resp == null || resp.HasError)
             {
                return false;
@@ -280,14 +278,14 @@ namespace DORRIVIK.Shared.VL
 
             // The original is written before the new record; if this first write fails, nothing of
             // the new record is sent and the old one stays open.
-            var resp = await this.DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, this.OriginalSCHMPROT, saveid);
+            var resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, this.OriginalSCHMPROT, saveid);
             if (resp == null || resp.HasError)
             {
                await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
                return false;
             }
 
-            resp = await this.DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentSCHMPROT, saveid);
+            resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentSCHMPROT, saveid);
             if (resp == null || resp.HasError)
             {
                await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
@@ -305,7 +303,7 @@ namespace DORRIVIK.Shared.VL
       /// </summary>
       private async Task<SchmerzprotBO> LoadSCHMPROT(Guid schmprotid)
       {
-         var resp = await this.DORRIVIKApplicationSource.Application.CoreBackend.GetSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, schmprotid);
+         var resp = await DORRIVIKApplicationSource.Application.CoreBackend.GetSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, schmprotid);
 
          if (resp == null || resp.HasError)
             return null;
@@ -371,7 +369,7 @@ namespace DORRIVIK.Shared.VL
          {
             // The list is built once and cached. Read-only mode uses the full ordered cache, other
             // modes only the active items. In design mode it returns null.
-            if (this.DORRIVIKApplicationSource.IsDesignMode) return null; if (_ereignisList == null)
+            if (DORRIVIKApplicationSource.IsDesignMode) return null; if (_ereignisList == null)
                _ereignisList = new CollectionView<LookUpItemBO>(IsReadOnlyMode ? DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ereignis).Ordered : DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ereignis).ActiveItems);
             return _ereignisList;
          }
@@ -381,7 +379,7 @@ namespace DORRIVIK.Shared.VL
       {
          get
          {
-            if (this.DORRIVIKApplicationSource.IsDesignMode) return null; if (_reiterTypList == null)
+            if (DORRIVIKApplicationSource.IsDesignMode) return null; if (_reiterTypList == null)
                _reiterTypList = new CollectionView<ReiterTypBO>(IsReadOnlyMode ? DORRIVIKApplicationSource.Application.ReiterTypCache.Ordered : DORRIVIKApplicationSource.Application.ReiterTypCache.ActiveItems);
             return _reiterTypList;
          }
@@ -391,7 +389,7 @@ namespace DORRIVIK.Shared.VL
       {
          get
          {
-            if (this.DORRIVIKApplicationSource.IsDesignMode) return null; if (_hauptschmerzList == null)
+            if (DORRIVIKApplicationSource.IsDesignMode) return null; if (_hauptschmerzList == null)
                _hauptschmerzList = new CollectionView<LookUpItemBO>(IsReadOnlyMode ? DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Hauptschmerz).Ordered : DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Hauptschmerz).ActiveItems);
             return _hauptschmerzList;
          }
@@ -402,7 +400,7 @@ namespace DORRIVIK.Shared.VL
       {
          get
          {
-            if (this.DORRIVIKApplicationSource.IsDesignMode) return null; if (_schmerzauslList == null)
+            if (DORRIVIKApplicationSource.IsDesignMode) return null; if (_schmerzauslList == null)
                _schmerzauslList = new CollectionView<LookUpItemBO>(IsReadOnlyMode ? DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Schmerzausl).Ordered : DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Schmerzausl).ActiveItems);
             return _schmerzauslList;
          }
@@ -413,7 +411,7 @@ namespace DORRIVIK.Shared.VL
       {
          get
          {
-            if (this.DORRIVIKApplicationSource.IsDesignMode) return null; if (_schmerzlindList == null)
+            if (DORRIVIKApplicationSource.IsDesignMode) return null; if (_schmerzlindList == null)
                _schmerzlindList = new CollectionView<LookUpItemBO>(IsReadOnlyMode ? DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Schmerzlind).Ordered : DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Schmerzlind).ActiveItems);
             return _schmerzlindList;
          }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zendanix.Belmerel.Shared.Logging;
 using System.Net.Http;
 using Zendanix.Belmerel.Shared.REST;
 using DORRIVIK.Shared;

@@ -1,6 +1,5 @@
 using SQLite;
 using System;
-using Zendanix.Belmerel.Shared.Logging;
 using Zendanix.Belmerel.Shared.REST;
 using Newtonsoft.Json;
 using DORRIVIK.Shared.Backend.RR;

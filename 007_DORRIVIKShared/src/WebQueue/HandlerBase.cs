@@ -306,7 +306,7 @@ namespace DORRIVIK.Shared.WebQueue
                     var connection = EDKMApplicationSource.Application.DB;
                     switch (referenced.ReferenceType)
                     {
-                        case ReferenceFieldType.LookUpItem:
+                        case ReferenceFieldType.LookUp:
                             {
                                 LookUpTypeEnum? referencedlookup = referenced.LookUpType;
                                 if (referencedlookup != null)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BOs;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BOs;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;

@@ -1,6 +1,5 @@
 using System;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BOs;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;

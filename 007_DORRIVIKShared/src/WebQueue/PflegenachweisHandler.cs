@@ -1,9 +1,7 @@
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.REST.Responses;
 using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level3;
 using DORRIVIK.Shared.Backend.RR.V1_Level6;
-using DORRIVIK.Shared.Backend.RR.V11_Level1;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using DORRIVIK.Shared.Backend.RR;
-using DORRIVIK.Shared.Backend.RR.V3_Level6;
 using System;
 using System.Collections.Generic;
 

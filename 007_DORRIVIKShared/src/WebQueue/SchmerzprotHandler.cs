@@ -1,5 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.REST.Responses;
 using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level4;
 using DORRIVIK.Shared.Backend.RR.V1_Level6;

@@ -9,7 +9,6 @@ using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using DORRIVIK.Shared.WebQueue;
 using Zendanix.Belmerel.Shared.REST;
 using System.Diagnostics;
-using Zendanix.Belmerel.Shared.Database;
 using Zendanix.Belmerel.Shared.Extensions;
 
 

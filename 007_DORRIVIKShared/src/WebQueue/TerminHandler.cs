@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Zendanix.Belmerel.Shared.REST;
+using DORRIVIK.Shared.Backend.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 
 namespace DORRIVIK.Shared.WebQueue

@@ -2,7 +2,7 @@ namespace DORRIVIK.Shared.WebQueue
 {
 	using System;
 	using Zendanix.Belmerel.Shared;
-	using REST;
+	using Zendanix.Belmerel.Shared.REST;
 
 	using SQLite;
 

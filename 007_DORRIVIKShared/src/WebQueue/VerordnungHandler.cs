@@ -4,7 +4,7 @@ namespace DORRIVIK.Shared.WebQueue
 	using System.Collections.Generic;
 	using System.Linq;
 	using Zendanix.Belmerel.Shared;
-	using REST;
+	using Zendanix.Belmerel.Shared.REST;
 
 	using SQLite;
 

@@ -444,13 +444,13 @@ namespace DORRIVIK.Shared.WebQueue
                                OperationTypeEnum operationtype,
                                Type resulttype,
                                bool resultislist,
-                               TimeSpan? minage,
-                               string content,
+                               TimeSpan? minage = null,
+                               string content = null,
                                string contentforundo = null,
                                int? predecessorid = null,
                                Guid? contentglobalid = null,
                                Guid? serialgroupid = null,
-                               bool? mustBeDone = false)
+                               bool? mustbedone = false)
         {
             WebQueueItem qitem;
             lock (DORRIVIKApplicationSource.Application.WebQueueLock)
@@ -577,7 +577,7 @@ namespace DORRIVIK.Shared.WebQueue
 
                 qitem.ContentGlobalID = contentglobalid;
                 qitem.SerialGroupID = serialgroupid;
-                qitem.MustBeDone = mustBeDone.GetValueOrDefault();
+                qitem.MustBeDone = mustbedone.GetValueOrDefault();
 
                 // A new item waits (Postponed) while its predecessor is unfinished. If the
                 // predecessor is Done or no longer in the queue it can run at once.
@@ -1960,6 +1960,7 @@ namespace DORRIVIK.Shared.WebQueue
             _handlers.Add(OperationTypeEnum.BwFachpersonUpdate, new BwFachpersonHandler());
             _handlers.Add(OperationTypeEnum.SturzProtokollUpdate, new SturzProtokollHandler());
             _handlers.Add(OperationTypeEnum.PflegenachweisUpdate, new PflegenachweisHandler());
+            _handlers.Add(OperationTypeEnum.PflegeleistungUpdate, new PflegeleistungHandler());
             _handlers.Add(OperationTypeEnum.ComburTestUpdate, new ComburTestHandler());
             _handlers.Add(OperationTypeEnum.MaterialErfassungUpdate, new MatErfHandler());
 

@@ -3,7 +3,7 @@ namespace DORRIVIK.Shared.WebQueue
 	using System;
 	using System.Collections.Generic;
 	using Zendanix.Belmerel.Shared;
-	using REST;
+	using Zendanix.Belmerel.Shared.REST;
 
 	using SQLite;
 

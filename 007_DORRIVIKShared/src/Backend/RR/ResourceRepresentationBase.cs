@@ -2,11 +2,6 @@ using System;
 using System.Net.Http;
 using System.Runtime.Serialization;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BO;
-using Zendanix.Belmerel.Shared.JSON;
-using Zendanix.Belmerel.Shared.Logging;
-using Zendanix.Belmerel.Shared.RR;
-using DORRIVIK.Shared.Auth;
 
 namespace DORRIVIK.Shared.Backend.RR
 {

@@ -1,6 +1,5 @@
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.Backend.BO.Base;
 using System;
 using System.Diagnostics;
 using System.Linq;

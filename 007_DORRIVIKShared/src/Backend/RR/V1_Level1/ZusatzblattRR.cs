@@ -1,5 +1,4 @@
 using System;
-using DORRIVIK.Shared.BO.V1.Level1;
 using DORRIVIK.Shared.Backend.RR.V1_Level12;
 using System.Runtime.Serialization;
 

@@ -1,8 +1,5 @@
 using System.Runtime.Serialization;
-using DORRIVIK.Shared.Data.BO.V1;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BO;
-using Zendanix.Belmerel.Shared.RR;
 
 namespace DORRIVIK.Shared.Backend.RR.V1_Level4
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using DORRIVIK.Shared.Data.RR.V1;
 using DORRIVIK.Shared.Backend.RR.V1_Level5;
 
 namespace DORRIVIK.Shared.Backend.RR.V1_Level5

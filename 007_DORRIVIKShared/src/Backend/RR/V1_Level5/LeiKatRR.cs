@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.BO;
-using Zendanix.Belmerel.Shared.RR;
 using DORRIVIK.Shared.Backend.RR.V1_Level5;
 
 namespace DORRIVIK.Shared.Backend.RR.V1_Level5

@@ -1,5 +1,4 @@
 using Zendanix.Belmerel.Shared;
-using DORRIVIK.Shared.Data.BO.V1;
 using DORRIVIK.Shared.Backend.RR.V1_Level5;
 
 namespace DORRIVIK.Shared.Backend.RR.V1_Level5

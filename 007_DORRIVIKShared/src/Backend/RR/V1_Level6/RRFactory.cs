@@ -1,6 +1,5 @@
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.Backend.RR.V1_Level6;
-using DORRIVIK.Shared.Data.BO.V1;
 
 namespace DORRIVIK.Shared.Backend.RR.V1_Level6
 
