@@ -6,6 +6,10 @@ namespace Zendanix.Belmerel.Mobile {
 		Portrait,
 		PortraitFlipped,
 		Landscape,
-		LandscapeFlipped
+		LandscapeFlipped,
+		Upright = Portrait,
+		UpsideDown = PortraitFlipped,
+		RotatedRight = Landscape,
+		RotatedLeft = LandscapeFlipped
 	}
 }

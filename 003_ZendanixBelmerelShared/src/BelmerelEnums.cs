@@ -45,7 +45,19 @@ namespace Zendanix.Belmerel.Shared
         /// <summary>
         /// 127 is the OR of the seven form bits 1 through 64.
         /// </summary>
-        All = 127
+        All = 127,
+        // the screen classes the Android framework reports, overlapping the forms views register with
+        SmallPhone = 128,
+        BigPhone = 256,
+        SmallTablet = 512,
+        Computer = 1024,
+        ApplianceInterface = 2048,
+        SScreen = Phone | SmallPhone,
+        MScreen = Phone,
+        LScreen = Phablet | BigPhone,
+        XLScreen = Tablet,
+        XTVScreen = Desktop | Computer,
+        XXTVScreen = Surface | ApplianceInterface
     }
 
     [Flags]
@@ -59,6 +71,7 @@ namespace Zendanix.Belmerel.Shared
         /// 7 is Touch | Mouse | RemoteControl.
         /// </summary>
         All = 7,
+        TouchByFinger = Touch,
     }
 
 
