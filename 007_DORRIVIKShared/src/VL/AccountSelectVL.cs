@@ -275,7 +275,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Changes are ignored while validating, so a binding cannot swap the selection
                 // mid-validation.
-                if (value == _currentAccount || Status == EnumViewLogicState.Loading) return;
+                if (value == _currentAccount || Status == EnumViewLogicState.Finished) return;
                 _currentAccount = value;
                 OnPropertyChanged("CurrentAccount");
                 // Edit, Delete and Choose depend on the selection, so their enabled state is

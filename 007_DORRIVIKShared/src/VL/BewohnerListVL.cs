@@ -517,7 +517,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Changes are ignored while the view logic is Invalid. Assigning the same value
                 // raises no notifications.
-                if (value == this.CurrentHaus || this.Status == EnumViewLogicState.Loading) return;
+                if (value == this.CurrentHaus || this.Status == EnumViewLogicState.Finished) return;
 
                 _currentHaus = value;
                 this.OnPropertyChanged("CurrentHaus");
@@ -539,7 +539,7 @@ namespace DORRIVIK.Shared.VL
             }
             set
             {
-                if (value == this.CurrentStation || this.Status == EnumViewLogicState.Loading) return;
+                if (value == this.CurrentStation || this.Status == EnumViewLogicState.Finished) return;
 
                 _currentStation = value;
                 this.OnPropertyChanged("CurrentStation");
@@ -576,7 +576,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Every status change reapplies the filter and persists the choice, unless there
                 // is no application instance yet.
-                if (value == this.CurrentBewohnerStatus || this.Status == EnumViewLogicState.Loading) return;
+                if (value == this.CurrentBewohnerStatus || this.Status == EnumViewLogicState.Finished) return;
 
                 _currentBewohnerStatus = value;
                 this.OnPropertyChanged("CurrentBewohnerStatus");
@@ -619,7 +619,7 @@ namespace DORRIVIK.Shared.VL
             }
             set
             {
-                if (value == this.FullTextSearch || this.Status == EnumViewLogicState.Loading) return;
+                if (value == this.FullTextSearch || this.Status == EnumViewLogicState.Finished) return;
                 _fullTextSearch = value;
 
                 this.OnPropertyChanged("FullTextSearch");
@@ -641,7 +641,7 @@ namespace DORRIVIK.Shared.VL
             }
             set
             {
-                if (value == this.OrderByLastname || this.Status == EnumViewLogicState.Loading) return;
+                if (value == this.OrderByLastname || this.Status == EnumViewLogicState.Finished) return;
 
                 _orderByLastname = value;
                 this.OnPropertyChanged("OrderByLastname");
@@ -673,7 +673,7 @@ namespace DORRIVIK.Shared.VL
             }
             set
             {
-                if (value == this.OrderByZimmerNr || this.Status == EnumViewLogicState.Loading) return;
+                if (value == this.OrderByZimmerNr || this.Status == EnumViewLogicState.Finished) return;
 
                 _orderByZimmerNr = value;
                 this.OnPropertyChanged("OrderByZimmerNr");

@@ -214,7 +214,16 @@ namespace DORRIVIK.Shared.VL
 
         private static int Pending(SyncAreaType area)
         {
-            return area == SyncAreaType.PendingWrites ? WebQueueProcessor.Current.GetPendingWritesCount() : WebQueueProcessor.Current.GetPendingReadsCount();
+            switch (area)
+            {
+                case SyncAreaType.PendingWrites:
+                    return WebQueueProcessor.Current.GetPendingWrites().Count();
+                case SyncAreaType.BewohnerData:
+                    // The residents' data is asked for by posts to /OfflineData, which GetPendingWrites leaves out.
+                    return WebQueueProcessor.Current.GetPendingWritesCount() - WebQueueProcessor.Current.GetPendingWrites().Count();
+                default:
+                    return WebQueueProcessor.Current.GetPendingReadsCount();
+            }
         }
 
         #region Commands

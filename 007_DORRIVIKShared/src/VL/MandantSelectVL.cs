@@ -584,7 +584,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // Assignments during the Reset state are ignored, as are assignments of the same
                 // instance.
-                if (ReferenceEquals(value, _currentMandant) || Status == EnumViewLogicState.Loading)
+                if (ReferenceEquals(value, _currentMandant) || Status == EnumViewLogicState.Finished)
                     return;
                 _currentMandant = value;
                 OnPropertyChanged("CurrentMandant");
@@ -624,7 +624,7 @@ namespace DORRIVIK.Shared.VL
             {
                 // _currentUser_lock stops re-entry while the single-item user list is rebuilt, in
                 // case the list change sets CurrentUser again.
-                if (ReferenceEquals(value, CurrentUser) || Status == EnumViewLogicState.Loading || _currentUser_lock)
+                if (ReferenceEquals(value, CurrentUser) || Status == EnumViewLogicState.Finished || _currentUser_lock)
                     return;
                 _currentUser = value;
                 OnPropertyChanged("CurrentUser");
@@ -665,7 +665,7 @@ namespace DORRIVIK.Shared.VL
             get { return _currentPT; }
             set
             {
-                if (ReferenceEquals(value, CurrentPT) || Status == EnumViewLogicState.Loading)
+                if (ReferenceEquals(value, CurrentPT) || Status == EnumViewLogicState.Finished)
                     return;
                 _currentPT = value;
                 OnPropertyChanged("CurrentPT");

@@ -854,7 +854,10 @@ namespace DORRIVIK.Shared.VL
 
 			VerordnungBO med = item.Item;
 
-			if (await ShowMessageBoxAsync(GetStringTranslation("ReallyVisieren", "Really visieren?"), String.Empty, MessageButton.OKCancel) == MessageResult.OK)
+			// The text names the entry and its period: *1* name, *2* from, *3* until.
+			var question = GetStringTranslation("ReallyVisieren", "'*1*\\nZeitraum: *2* - *3*\\n\\n\\nEintrag wirklich visieren?").Replace("\\n", "\n")
+				.Replace("*1*", med.VerordnungName).Replace("*2*", med.Von.ToString("d")).Replace("*3*", med.Bis?.ToString("d") ?? String.Empty);
+			if (await ShowMessageBoxAsync(question, String.Empty, MessageButton.OKCancel) == MessageResult.OK)
 			{
 				var oldvis = med.BO.VisiertID;
 				DateTimeOffset? oldvisdat = med.BO.VisiertDatum;

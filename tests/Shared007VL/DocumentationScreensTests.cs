@@ -1,0 +1,77 @@
+using System.Linq;
+using Xunit;
+using Zendanix.Belmerel.Shared;
+using DORRIVIK.Shared;
+using DORRIVIK.Shared.VL;
+
+namespace DORRIVIK.Tests.Shared007VL
+{
+    /// <summary>
+    /// Documentation screens of a resident: a list and its edit screen through their view logics.
+    /// </summary>
+    [Collection("BelmerelApplication")]
+    public class DocumentationScreensTests
+    {
+        [Fact]
+        public void SupplementarySheetIsSavedOnlyWhenFilledAndAcceptedByTheView()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var list = host.Show(new ZusatzblattVL(), "BewohnerID=7");
+                Assert.Empty(list.ZusatzblattList);
+                list.EnableDisable();
+                list.AddCommand.Execute(null);
+                var nav = host.Requests.OfType<NavigateToRequestArgs>().Last();
+                Assert.Equal(("ZUSATZBLATT_EDIT", "7", "1"), (nav.ViewID, nav.Parameters["BewohnerID"], nav.Parameters["CreateNew"]));
+
+                var edit = host.Show(new ZusatzblattEditVL(), nav.Parameters.Select(x => x.Key + "=" + x.Value).ToArray());
+                Assert.False(edit.SaveDataAsync().Result);
+                Assert.Equal("Enter the 'Zusatzblatt' please!", host.Requests.OfType<MessageBoxRequestArgs>().Last().Text);
+
+                edit.CurrentZUSATZBLATT.BO.Bemerkung = "Schläft schlecht";
+                // The view refuses its input (a field in error): nothing is saved.
+                host.Answer = args => { if (args is EDKMViewLogicBase.ViewValidationRequest v) v.Validated = false; return true; };
+                Assert.False(edit.SaveDataAsync().Result);
+                Assert.Empty(host.App.Object.CoreBackend.GetZusatzblattList(host.App.Object.CurrentAccount, host.App.Object.CurrentMandant, 7, true).Result.Payload);
+
+                host.Answer = args => true;
+                Assert.True(edit.SaveDataAsync().Result);
+                list.RefreshDataAsync().Wait();
+                Assert.Equal("Schläft schlecht", Assert.Single(list.ZusatzblattList).BO.Bemerkung);
+                Assert.Single(host.App.Object.WebQueue, x => x.Method == System.Net.Http.HttpMethod.Post);
+            }
+        }
+    
+        [Fact]
+        public void InjectionPlanIsListedUnderItsPlanTypeAndCanBeStopped()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var app = host.App.Object;
+                var injektion = app.CoreBackend.CreateInjektion(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                injektion.BO.MedikamentID = 12;
+                Assert.False(app.CoreBackend.WriteInjektion(app.CurrentAccount, app.CurrentMandant, injektion, true).Result.HasError);
+
+                var vl = host.Show(new InjektionVL(), "BewohnerID=7");
+                var item = Assert.Single(vl.FilteredInjektionList);
+                Assert.Single(vl.ZeittabelleInjektionList);
+                Assert.Empty(vl.BedarfInjektionList);
+                Assert.Equal((true, false, false), (vl.TimeTableOn, vl.OnDemandOn, vl.IntervalOn));
+                // The last plan type shown cannot be switched off.
+                vl.TimeTableOn = false;
+                Assert.True(vl.TimeTableOn);
+                Assert.True(item.AbsetzenEnabled);
+
+                var stop = new System.DateTimeOffset(2030, 1, 2, 8, 0, 0, System.TimeSpan.Zero);
+                host.Answer = args => { if (args is BrowseAbsetzenArgs a) { a.AbsetzenDate = stop; a.Bemerkung = "Arzt"; a.Chosen = true; } return true; };
+                vl.AbsetzenCommand.Execute(item);
+                Assert.Equal(stop, app.CoreBackend.GetInjektion(app.CurrentAccount, app.CurrentMandant, injektion.GlobalID).Result.Payload.BO.Bis);
+                Assert.False(item.AbsetzenEnabled);
+            }
+        }
+    }
+}
