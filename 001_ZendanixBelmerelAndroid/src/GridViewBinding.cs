@@ -50,7 +50,7 @@ namespace Zendanix.Belmerel.Android
 
             // The adapter calls back on every data-set change, so the checked cell is found again
             // after the items are reloaded or reordered.
-            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate,takesStableIds: false, notifyDataSetChanged: () =>
+            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate,insertNullItem: false, listchangedcallback: () =>
             {
                 UpdateSelection();
             });
@@ -252,7 +252,7 @@ namespace Zendanix.Belmerel.Android
 
             GridView = gridview;
 
-            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate, takesStableIds: false, notifyDataSetChanged: () =>
+            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate, insertNullItem: false, listchangedcallback: () =>
             {
                 UpdateSelection();
             });

@@ -50,7 +50,7 @@ namespace Zendanix.Belmerel.Android
 
             // On every data-set change, the list is resized first and the selection restored after
             // that, since a reload can shift row positions.
-            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate , takesStableIds:false, notifyDataSetChanged: () =>
+            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate , insertNullItem:false, listchangedcallback: () =>
              {
                  if (autoResize) ListViewExtensions.ExpandToAllItems(ListView);
                  UpdateSelection();
@@ -258,7 +258,7 @@ namespace Zendanix.Belmerel.Android
 
             ListView = listview;
 
-            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate, takesStableIds:false, notifyDataSetChanged: () =>
+            _adapter = new BelmerelItemAdapter<TItem>(_context, _itemList, _renderItemDelegate, insertNullItem:false, listchangedcallback: () =>
             {
                 if (autoResize) ListViewExtensions.ExpandToAllItems(ListView);
                 UpdateSelection();

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 using Android.Views;
 using Android.Widget;
-using Graphic = Zendanix.Belmerel.Shared.Graphic;
 using Zendanix.Belmerel.Shared;
 
 namespace Zendanix.Belmerel.Android

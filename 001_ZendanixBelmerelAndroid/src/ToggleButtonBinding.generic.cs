@@ -4,7 +4,6 @@ using System.Reflection;
 using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Shared;
-using Graphic = Zendanix.Belmerel.Shared.Graphic;
 using System.Globalization;
 
 namespace Zendanix.Belmerel.Android

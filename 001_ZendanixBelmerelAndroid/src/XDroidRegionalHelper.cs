@@ -34,6 +34,25 @@ namespace Zendanix.Belmerel.Android
             else return defaulttext;
         }
 
+        /// <summary>
+        /// Reads text in the current culture, as FormatNumber writes it (with currency, its symbol
+        /// may be given). Empty text or text that is no number gives null.
+        /// </summary>
+        public override T? ParseNumber<T>(string text, bool currency)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return null;
+            var style = currency ? NumberStyles.Currency : NumberStyles.Number;
+            if (!decimal.TryParse(text.Trim(), style, CultureInfo.CurrentCulture, out var number)) return null;
+            try
+            {
+                return (T)Convert.ChangeType(number, typeof(T), CultureInfo.CurrentCulture);
+            }
+            catch (OverflowException)
+            {
+                return null;
+            }
+        }
+
         public override string FormatShortDate(object value, string defaulttext = "")
         {
             if (value == null) return defaulttext;

@@ -20,6 +20,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Environment = System.Environment;
 using File = System.IO.File;
+using UserAccountData = Zendanix.Belmerel.Mobile.UserAccountData;
 
 namespace Zendanix
 {
@@ -129,7 +130,7 @@ namespace Zendanix
 
           if (!e.Handled)
           {
-            ((Activity)(Current.CurrentActivity)).FinishAffinity();
+            ((global::Android.App.Activity)(Current.CurrentActivity)).FinishAffinity();
             Java.Lang.JavaSystem.Exit(0);
             e.Handled = true;
           }
@@ -751,7 +752,7 @@ namespace Zendanix
             }
           }
 
-          return(new UserAccountData.UserInfo());
+          return(result);
         }
 
         public override async Task<List<UserAccountData.Contact>> GetContacts()
@@ -1237,10 +1238,9 @@ namespace Zendanix
                   result.BatteryLevel = null;
                 }
 
-                // Status starts as null. The nullable |= keeps it null, so a status that is only
-                // null means nothing could be read. Any exception leaves the partly filled result
-                // as it is.
-                result.Status = null;
+                // Status starts with no flag set, so the flags read below can be added to it. Any
+                // exception leaves the partly filled result as it is.
+                result.Status = 0;
 
                 int status = batteryStatus.GetIntExtra(BatteryManager.ExtraStatus, -1);
                 int chargePlug = batteryStatus.GetIntExtra(BatteryManager.ExtraPlugged, -1);
