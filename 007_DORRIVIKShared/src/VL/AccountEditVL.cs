@@ -299,7 +299,6 @@ namespace DORRIVIK.Shared.VL
         public ObservableCollection<DAC> FoundDACs
         {
             get { return _foundDACs; }
-            protected set { if (value == _foundDACs) return; _foundDACs = value; OnPropertyChanged(); }
         }
 
         /// <summary>

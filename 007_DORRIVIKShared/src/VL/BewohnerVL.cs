@@ -157,12 +157,6 @@ namespace DORRIVIK.Shared.VL
         public ObservableCollection<IMenuItem> MenuItems
         {
             get { return _menuItems; }
-            protected set
-            {
-                if (value == _menuItems) return;
-                _menuItems = value;
-                OnPropertyChanged();
-            }
         }
 
         public IMenuItem CurrentMenuItem

@@ -282,7 +282,6 @@ namespace DORRIVIK.Shared.VL
         public ObservableCollection<SyncArea> SyncAreaList
         {
             get { return _syncAreaList; }
-            protected set { if (value == _syncAreaList) return; _syncAreaList = value; OnPropertyChanged(); }
         }
 
         /// <summary>

@@ -13,12 +13,6 @@ namespace DORRIVIK.Shared.VL
 {
 	public class InjektionVL : EDKMViewLogicBase
 	{
-		#region Constructors
-		public InjektionVL()
-		{
-		}
-		#endregion
-
 		#region State ViewID
 		protected override string ViewID { get {
 			return "INJEKTION";
@@ -1201,39 +1195,20 @@ namespace DORRIVIK.Shared.VL
 					return null;
 				}
 			}
-			public string MengeCaption
-			{
-				get
-				{
-                    if (EDKMApplicationSource.IsDesignMode)
-                        return "Mo - Vm - Mi - Na - Ab - Na";
-
-                    var sb = new System.Text.StringBuilder();
-
-                    for (int i = 1; i <= 6; i++)
-                    {
-                        var item = EDKMApplicationSource.Application.SchichtCache.FirstOrDefault(x => x.BO.MediSort == i);
-                        if (item != null)
-                            sb.AppendFormat("{0} - ", item.BO.Kuerzel.Trim());
-                    }
-                    return sb.ToString().TrimEnd(' ', '-');
-				}
-			}
-            public string Menge { get { return GetMenge(false); } }
-            public string CustomMenge { get { return GetMenge(true); } }
+            public string Menge { get { return GetMenge(); } }
             /// <summary>
             /// Builds a fixed-width row over shifts 1 to 6. Each amount is left-padded to 3
             /// characters, "-" is shown as 0, and every cell is followed by 5 spaces. For example,
             /// amounts 1, none and 2 give "  1       0       2", then the trailing spaces are
             /// trimmed.
             /// </summary>
-            private string GetMenge(bool isCustom)
+            private string GetMenge()
             {
                 if (EDKMApplicationSource.IsDesignMode) return "1 - 0.4 - 1 - 2 - 3 - 1";
                 var sb = new System.Text.StringBuilder();
                 for (int mediSort = 1; mediSort <= 6; mediSort++)
                 {
-                    string menge =  isCustom ? GetCustomMenge(mediSort) : GetZTMenge(mediSort);
+                    string menge = GetZTMenge(mediSort);
                     if (menge != "-")
                         sb.AppendFormat("{0}     ", menge.PadLeft(3, ' '));
                     else

@@ -22,10 +22,6 @@ namespace DORRIVIK.Shared.VL
         [ViewLogicState()]
         private string _fullTextSearch = string.Empty;
         public ZusatzblattBO _currentZUSATZBLATT = null;
-        public ZusatzblattVL()
-            : base()
-        {
-        }
         protected override string ViewID
         {
             get { return "ZUSATZBLATT"; }
@@ -210,30 +206,11 @@ namespace DORRIVIK.Shared.VL
         public PageCommand<Guid> ReiterCommand { get { return Commands.FirstOrDefault(x => x.Key == "ReiterCommand") as PageCommand<Guid>; } }
         public PageCommand<Guid> DeleteCommand { get { return Commands.FirstOrDefault(x => x.Key == "DeleteCommand") as PageCommand<Guid>; } }
 
-        protected override void OnInitializeFeatureStates()
-        {
-            base.OnInitializeFeatureStates();
-
-            this.FeatureStates.Add(new FeatureState("ImportNewMediaFS"));
-        }
-
-        public FeatureState ImportNewMediaFS { get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "ImportNewMediaFS"); } }
-
-
         public ObservableCollection<ZusatzblattBO> ZusatzblattList
         {
             get
             {
                 return _zusatzblattList;
-            }
-
-            protected set
-            {
-                if (value == ZusatzblattList)
-                    return;
-
-                _zusatzblattList = value;
-                OnPropertyChanged();
             }
         }
 
