@@ -10,37 +10,36 @@ using L6 = DORRIVIK.Shared.Backend.RR.V1_Level6;
 
 namespace DORRIVIK.Tests.Shared007BO
 {
+    [Collection("BelmerelApplication")]
     public class LookUpItemTests
     {
         /// <summary>
         /// Lookups arrive in four RR levels, are stored by the handler in the table the DB update
-        /// creates (key ID + LookUpName) and are read back through the cache per lookup list and mandant.
+        /// creates (key ID + LookUpName) and are read back through the cache per lookup list and
+        /// mandant.
         /// </summary>
         [Fact]
         public void LookUpsFromEveryLevelAreStoredAndShownPerMandant()
         {
-            lock (TestApp.Gate)
-            {
-                var m1 = TestApp.Mandant("M1");
-                var app = TestApp.Create(m1);
-                Assert.False(new DBUpdateBackend().CheckAndUpdateDB(System.IO.Path.GetTempPath()).Result.HasError);
+            var m1 = TestApp.Mandant("M1");
+            var app = TestApp.Create(m1);
+            Assert.False(new DBUpdateBackend().CheckAndUpdateDB(System.IO.Path.GetTempPath()).Result.HasError);
 
-                var handler = new LookUpHandler();
-                handler.ProcessObject(new L1.LookupItemRR { LookUpName = "PLANTYP ", ValueID = 1, Bezeichnung = "all (L1)", IsActive = true }, "u", "p");
-                handler.ProcessObject(new L2.LookupItemRR { LookUpName = "ANREDE", ValueID = 1, Bezeichnung = "Frau", MandIDs = "M1", IsActive = true }, "u", "p");
-                handler.ProcessObject(new L4.LookupItemRR { LookUpName = "PLANTYP", ValueID = 2, Bezeichnung = "other mandant", MandIDs = "M2", IsActive = true }, "u", "p");
-                var l6 = new L6.LookupItemRR { LookUpName = "PLANTYP", ValueID = 3, Bezeichnung = "old", MandIDs = "M3, M1", Color = 5, IsActive = true };
-                handler.ProcessObject(l6, "u", "p");
-                l6.Bezeichnung = "M1 and M3";
-                handler.ProcessObject(l6, "u", "p");
+            var handler = new LookUpHandler();
+            handler.ProcessObject(new L1.LookupItemRR { LookUpName = "PLANTYP ", ValueID = 1, Bezeichnung = "all (L1)", IsActive = true }, "u", "p");
+            handler.ProcessObject(new L2.LookupItemRR { LookUpName = "ANREDE", ValueID = 1, Bezeichnung = "Frau", MandIDs = "M1", IsActive = true }, "u", "p");
+            handler.ProcessObject(new L4.LookupItemRR { LookUpName = "PLANTYP", ValueID = 2, Bezeichnung = "other mandant", MandIDs = "M2", IsActive = true }, "u", "p");
+            var l6 = new L6.LookupItemRR { LookUpName = "PLANTYP", ValueID = 3, Bezeichnung = "old", MandIDs = "M3, M1", Color = 5, IsActive = true };
+            handler.ProcessObject(l6, "u", "p");
+            l6.Bezeichnung = "M1 and M3";
+            handler.ProcessObject(l6, "u", "p");
 
-                var backend = new CoreBackend();
-                app.SetupGet(a => a.CoreBackend).Returns(backend);
-                var plantyp = new LookUpItemCache(LookUpTypeEnum.PlanungTyp).ActiveItems;
-                Assert.Equal(new[] { "1 all (L1)", "3 M1 and M3" }, plantyp.Select(x => $"{x.ID} {x.BO.Bezeichnung}").OrderBy(x => x));
-                Assert.Equal("Frau", Assert.Single(new LookUpItemCache(LookUpTypeEnum.Anrede).ActiveItems).BO.Bezeichnung);
-                Assert.Empty(backend.GetLookUpItems(app.Object.CurrentAccount, TestApp.Mandant("M9"), LookUpTypeEnum.Anrede, true).Result.Payload);
-            }
+            var backend = new CoreBackend();
+            app.SetupGet(a => a.CoreBackend).Returns(backend);
+            var plantyp = new LookUpItemCache(LookUpTypeEnum.PlanungTyp).ActiveItems;
+            Assert.Equal(new[] { "1 all (L1)", "3 M1 and M3" }, plantyp.Select(x => $"{x.ID} {x.BO.Bezeichnung}").OrderBy(x => x));
+            Assert.Equal("Frau", Assert.Single(new LookUpItemCache(LookUpTypeEnum.Anrede).ActiveItems).BO.Bezeichnung);
+            Assert.Empty(backend.GetLookUpItems(app.Object.CurrentAccount, TestApp.Mandant("M9"), LookUpTypeEnum.Anrede, true).Result.Payload);
         }
     }
 }

@@ -12,8 +12,6 @@ namespace DORRIVIK.Tests.Shared007BO
     /// </summary>
     internal static class TestApp
     {
-        public static readonly object Gate = new object();
-
         public static Mock<IEDKMApplication> Create(MandantBO mandant, int maxApiVersion = 6)
         {
             var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bo-" + Guid.NewGuid());
