@@ -101,20 +101,11 @@ namespace Zendanix.Belmerel.Android
             return -1;
         }
 
-        public override View View
-        {
-            get
-            {
-                return Spinner;
-            }
-        }
+        public override View View { get { return Spinner; } }
 
         public Spinner Spinner
         {
-            get
-            {
-                return _spinner;
-            }
+            get { return _spinner; }
             protected set
             {
                 if (!(_spinner is null)) _spinner.ItemSelected -= _spinner_ItemSelected;
@@ -151,17 +142,11 @@ namespace Zendanix.Belmerel.Android
             return _adapter.ItemList[position];
         }
 
-        protected BelmerelItemAdapter<TItem> Adapter
-        {
-            get { return _adapter; }
-        }
+        protected BelmerelItemAdapter<TItem> Adapter { get { return _adapter; } }
 
         public object DataObject
         {
-            get
-            {
-                return _dataObject;
-            }
+            get { return _dataObject; }
             protected set
             {
                 if (_dataObject is INotifyPropertyChanged oldN)
@@ -169,23 +154,11 @@ namespace Zendanix.Belmerel.Android
 
                 _dataObject = value as INotifyPropertyChanged;
                 if (_dataObject is INotifyPropertyChanged n)
-                {
                     n.PropertyChanged += _dataObject_PropertyChanged;
-                }
             }
         }
 
-        public string SelectedItemPropertyName
-        {
-            get
-            {
-                return _selectedItemPropertyName;
-            }
-            protected set
-            {
-                _selectedItemPropertyName = value;
-            }
-        }
+        public string SelectedItemPropertyName { get { return _selectedItemPropertyName; } protected set { _selectedItemPropertyName = value; } }
 
         protected override void OnDispose()
         {

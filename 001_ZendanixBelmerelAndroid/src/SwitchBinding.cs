@@ -192,156 +192,31 @@ namespace Zendanix.Belmerel.Android
     }
 
     /// <summary>
-    /// Two-way binding between a Switch and a bool property of DataObject, with no converter.
+    /// Two-way binding between a Switch and a bool property of DataObject, with no converter: the
+    /// converter binding over object, where any non-bool value, null included, shows as unchecked.
     /// </summary>
-    public class SwitchBinding : BindingBase
+    public class SwitchBinding : SwitchBinding<object>
     {
-        #region Constructors
-
         /// <summary>
-        /// The view and data object must be non-null; the switch is synchronised from the data
-        /// object before the constructor returns.
+        /// The checked state is written straight into the property as a bool, so a writable
+        /// property of a type other than bool throws ArgumentException from SetValue.
         /// </summary>
         public SwitchBinding(Switch view, object dataObject, string propertyName)
+            : base(view, dataObject, propertyName, new BoolConverter())
         {
-            if (view == null)
-                throw new ArgumentNullException("'view' must be non-null.");
-            if (dataObject == null)
-                throw new ArgumentNullException("'obj2' must be non-null.");
-            Switch = view;
-            DataObject = dataObject;
-            PropertyName = propertyName;
-            _dataObject_PropertyChanged(this, new PropertyChangedEventArgs(PropertyName));
         }
 
-        #endregion
-
-        #region Event handlers
-
-        /// <summary>
-        /// Writes the checked state straight into the property, so a writable property of a type
-        /// other than bool throws ArgumentException from SetValue.
-        /// </summary>
-        void _view_CheckedChanged(object sender, CompoundButton.CheckedChangeEventArgs e)
+        class BoolConverter : IValueConverter<object, bool>
         {
-            if (_settingViewValue)
-                return;
-            PropertyInfo pi = null;
-            try
+            public bool Convert(object value, object parameter, string language)
             {
-                if (!string.IsNullOrEmpty(PropertyName))
-                    pi = DataObject.GetType().GetRuntimeProperty(PropertyName);
+                return value is bool && (bool)value;
             }
-            catch (System.Reflection.AmbiguousMatchException)
+
+            public object ConvertBack(bool value, object parameter, string language)
             {
-            }
-            if (pi == null)
-                return;
-            bool temp = Switch.Checked;
-            if (pi.CanWrite)
-            {
-                // Keeps the resulting PropertyChanged from flowing back into the switch.
-                _settingObjectValue = true;
-                pi.SetValue(DataObject, temp);
-                _settingObjectValue = false;
+                return value;
             }
         }
-
-        #endregion
-
-        #region Properties
-
-        public override View View { get { return _view; } }
-
-        Switch _view;
-        public Switch Switch
-        {
-            get { return _view; }
-            protected set
-            {
-                if (_view != null)
-                    _view.CheckedChange -= _view_CheckedChanged;
-                _view = value;
-                if (_view != null)
-                    _view.CheckedChange += _view_CheckedChanged;
-            }
-        }
-
-        object _dataObject;
-        public object DataObject
-        {
-            get { return _dataObject; }
-            // Resubscribes the new object so it ends up with exactly one handler.
-            protected set
-            {
-                var npc = value as INotifyPropertyChanged;
-                if (npc != null)
-                    npc.PropertyChanged -= _dataObject_PropertyChanged;
-                _dataObject = value;
-                if (npc != null)
-                    npc.PropertyChanged += _dataObject_PropertyChanged;
-            }
-        }
-
-        string _propertyName;
-        public string PropertyName { get { return _propertyName; } protected set { _propertyName = value; } }
-
-        #endregion
-
-        #region Methods
-
-        bool _settingViewValue = false;
-        bool _settingObjectValue = false;
-
-        /// <summary>
-        /// Any non-bool value, null included, shows as unchecked instead of throwing.
-        /// </summary>
-        void _dataObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == PropertyName)
-            {
-                bool value;
-                if (_settingObjectValue)
-                    return;
-                if (!string.IsNullOrEmpty(PropertyName))
-                {
-                    PropertyInfo pi = null;
-                    try
-                    {
-                        pi = DataObject.GetType().GetRuntimeProperty(PropertyName);
-                    }
-                    catch (AmbiguousMatchException)
-                    {
-                    }
-                    if (pi == null)
-                        return;
-                    object temp = pi.GetValue(DataObject);
-                    if (temp is bool)
-                        value = (bool)temp;
-                    else
-                        value = false;
-                }
-                else
-                    value = (DataObject is bool) ? (bool)DataObject : false;
-                // The guard keeps the CheckedChange raised by this assignment from writing back to
-                // the object.
-                _settingViewValue = true;
-                Switch.Checked = value;
-                _settingViewValue = false;
-            }
-        }
-
-        /// <summary>
-        /// Removes both subscriptions so the view and the data object release this binding.
-        /// </summary>
-        protected override void OnDispose()
-        {
-            base.OnDispose();
-            if (_view != null)
-                _view.CheckedChange -= _view_CheckedChanged;
-            if (DataObject != null && DataObject is INotifyPropertyChanged)
-                ((INotifyPropertyChanged)DataObject).PropertyChanged -= _dataObject_PropertyChanged;
-        }
-        #endregion
     }
 }
