@@ -13,7 +13,6 @@ namespace DORRIVIK.Droid
     using Android.Views;
     using Android.Widget;
 
-    using Zendanix.Belmerel.Mobile.Droid;
     using Zendanix.Belmerel.Shared;
 
     using DORRIVIK.Shared;
@@ -21,7 +20,7 @@ namespace DORRIVIK.Droid
     using DORRIVIK.Droid.PlatformHelpers;
 
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged, ScreenOrientation = ScreenOrientation.SensorLandscape)]
-    [ViewRegistration("AccountEditView", DeviceFormEnum.All, DevicePlatformEnum.WinMobile_Standardgui_Touch | DevicePlatformEnum.WPF_Standardgui_Touch | DevicePlatformEnum.WindowsForms)]
+    [ViewRegistration("AccountEditView", DeviceFormEnum.All, DevicePlatformEnum.All)]
     public class AccountEditActivity : DORRIVIKActivityBase
     {
         protected override ViewLogicBase CreateViewLogic()

@@ -9,7 +9,6 @@ namespace DORRIVIK.Droid
     using Android.Views;
 
     using Zendanix.Belmerel.Shared;
-    using Zendanix.Belmerel.Mobile.Droid;
     
     using DORRIVIK.Shared;
     using DORRIVIK.Shared.VL;
@@ -21,7 +20,7 @@ namespace DORRIVIK.Droid
     using AndroidX.Fragment.App;
 
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("AccountSelectView", DeviceFormEnum.All, DevicePlatformEnum.WinMobile_Standardgui_Touch | DevicePlatformEnum.WPF_Standardgui_Touch | DevicePlatformEnum.WindowsForms)]
+    [ViewRegistration("AccountSelectView", DeviceFormEnum.All, DevicePlatformEnum.All)]
     public class AccountSelectActivity : DORRIVIKActivityBase
     {
         protected override ViewLogicBase CreateViewLogic()

@@ -16,9 +16,7 @@ using Zendanix.Belmerel.Android;
 
 using DORRIVIK.Shared.VL;
 
-using DORRIVIK.Shared.Controls;
 
-using DORRIVIK.Droid.PlatformHelpers.Share;
 using DORRIVIK.Shared;
 
 
@@ -131,8 +129,8 @@ namespace DORRIVIK.Droid
             };
 
             var dialog = new BrowseActionDialog_Phone(this);
-            var result = await dialog.ShowDialogAsync<List<ActionDescriptor>>(actionItemList);
-            if (result.Result == DialogResultEnum.OK)
+            var result = await dialog.ShowDialogAsync(actionItemList);
+            if (result.Result == DialogResultEnum.Ok)
             {
                 // The dialog hands back the list with the chosen entry marked Selected; the first
                 // such entry wins.

@@ -18,7 +18,7 @@ namespace DORRIVIK.Droid
     /// Screen for showing progress during a long task, using AccountSelectVL as its view logic.
     /// </summary>
     [Activity(Label = "Activity1")]
-    [ViewRegistration("XXX", DeviceFormEnum.Any, DevicePlatformEnum.Android)]
+    [ViewRegistration("XXX", DeviceFormEnum.All, DevicePlatformEnum.Android)]
     public class Activity1 : ActivityBase
     {
         private ProgressBar progressBar;

@@ -16,7 +16,7 @@ using AndroidX.Fragment.App;
 namespace DORRIVIK.Droid
 {
   [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-  [ViewRegistration("ANFALLSLEIDEN_EDIT", DeviceFormEnum.NarrowPhone | DeviceFormEnum.DoubleWidePhone | DeviceFormEnum.Tablet | DeviceFormEnum.Portrait | DeviceFormEnum.LandscapeLeft | DeviceFormEnum.LandscapeRight, DevicePlatformEnum.Droid)]
+  [ViewRegistration("ANFALLSLEIDEN_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
   public class AnfallsLeidenEditFragment : EDKMFragmentBase
   {
     #region custom instance vars
@@ -243,17 +243,17 @@ namespace DORRIVIK.Droid
       // Every editable control below is tied to SaveCommand.Enabled, so the whole form becomes
       // read-only whenever saving is not allowed. A newly added input needs the same binding, or
       // it stays editable on a read-only record.
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_EreignisDateFS), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_EreignisTimeFS), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtDauer), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAnfallsArt), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtVorboten), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtAblauf), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtStadien), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtVerletzungen), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<Switch>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_chkInkontinenz), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtSonstiges), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_EreignisDateFS), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_EreignisTimeFS), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtDauer), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAnfallsArt), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtVorboten), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtAblauf), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtStadien), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtVerletzungen), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Switch>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_chkInkontinenz), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_txtSonstiges), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
       SetupSpinnerBezugPersonBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAngehoeriger), Logic.BezugsPersonList, Logic, nameof(AnfallsLeidenVL.CurrentANFALL) + ".BO." + nameof(AnfallsLeidenDefBO.BezugsPersonID));
       SetupEditTextBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbBezPersKontaktKomm), Logic, nameof(AnfallsLeidenVL.CurrentANFALL) + ".BO." + nameof(AnfallsLeidenDefBO.BezugsPersonBemerkung));
 
@@ -265,12 +265,12 @@ namespace DORRIVIK.Droid
       SetupButtonBinding(FindViewById<Button>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnBzFachpersonLoeschen), Logic.ClearFachPersonCommand);
 
       SetupEditTextBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbArztKontaktKomm), Logic, nameof(AnfallsLeidenVL.CurrentANFALL) + ".BO." + nameof(AnfallsLeidenDefBO.FachPersonBemerkung));
-      SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAngehoeriger), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbBezPersKontaktKomm), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbFachperson), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnInFachpersonenBrowsen), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnBzFachpersonLoeschen), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
-      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbArztKontaktKomm), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAngehoeriger), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbBezPersKontaktKomm), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbFachperson), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnInFachpersonenBrowsen), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnBzFachpersonLoeschen), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbArztKontaktKomm), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
 
 
       // The property paths here are literal strings, not built with nameof, so renaming PBOn or
@@ -280,15 +280,15 @@ namespace DORRIVIK.Droid
       SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbPflegeberichtEreignis), Logic.EreignisList, Logic, "CurrentANFALL.Pflegebericht.BO.EreignisCode");
       SetupEditTextBinding(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_etEreigniskomment), Logic, "CurrentANFALL.Pflegebericht.BO.EreignisBemerkung");
       SetupSpinnerReiterTypBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbReiterTyp), Logic.ReiterTypList, Logic, nameof(AnfallsLeidenVL.CurrentANFALL) + ".BO." + nameof(AnfallsLeidenDefBO.ReiterTypID));
-      SetupViewEnabledBinding(FindViewById<Switch>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_swEintragPB), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Switch>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_swEintragPB), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
       // The Pflegebericht event spinner must be enabled only when both PflegeberichtFS.Enabled and
       // SaveCommand.Enabled are true. This binding and the next each react to one of the two
       // sources and read the other at that moment, so a change in either one recomputes the
       // result. If one binding is dropped, a change in its source would leave the spinner in a
       // stale state.
-      SetupSetterBinding<bool, Spinner>(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbPflegeberichtEreignis), Logic, nameof(AnfallsLeidenVL.PflegeberichtFS) + ".Enabled",
+      SetupSetterBinding<bool, Spinner>(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbPflegeberichtEreignis), Logic, nameof(AnfallsLeidenEditVL.PflegeberichtFS) + ".Enabled",
           (pfs, et) => { et.Enabled = pfs && Logic.SaveCommand.Enabled; });
-      SetupSetterBinding<bool, Spinner>(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbPflegeberichtEreignis), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled),
+      SetupSetterBinding<bool, Spinner>(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbPflegeberichtEreignis), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled),
           (se, et) => { et.Enabled = se && Logic.PflegeberichtFS.Enabled; });
       // The event spinner and its label share the PBEreignisFS.Visible source, so they always show
       // and hide together.
@@ -298,11 +298,11 @@ namespace DORRIVIK.Droid
       // Same pair of bindings as for the event spinner: the comment field is editable only when
       // the care report entry is enabled and saving is allowed. Each binding covers a change in
       // one of the two sources.
-      SetupSetterBinding<bool, EditText>(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_etEreigniskomment), Logic, nameof(AnfallsLeidenVL.PflegeberichtFS) + ".Enabled",
+      SetupSetterBinding<bool, EditText>(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_etEreigniskomment), Logic, nameof(AnfallsLeidenEditVL.PflegeberichtFS) + ".Enabled",
           (pfs, et) => { et.Enabled = pfs && Logic.SaveCommand.Enabled; });
-      SetupSetterBinding<bool, EditText>(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_etEreigniskomment), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled),
+      SetupSetterBinding<bool, EditText>(FindViewById<EditText>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_etEreigniskomment), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled),
           (se, et) => { et.Enabled = se && Logic.PflegeberichtFS.Enabled; });
-      SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbReiterTyp), Logic, nameof(AnfallsLeidenVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
+      SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbReiterTyp), Logic, nameof(AnfallsLeidenEditVL.SaveCommand) + "." + nameof(EditEnableStatefulCommand.Enabled));
 
     }
 

@@ -7,11 +7,9 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Droid;
 
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.ImageEditProcessors;
 
 namespace DORRIVIK.Droid
 {

@@ -19,11 +19,8 @@ using AndroidX.AppCompat.App;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Android;
-using DORRIVIK.Shared.Localizations;
 using DORRIVIK.Shared;
-using Zendanix.Belmerel.Droid;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.Services;
 
 namespace DORRIVIK.Droid
 {

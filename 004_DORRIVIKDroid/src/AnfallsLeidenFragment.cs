@@ -13,7 +13,7 @@ using AndroidColor = Android.Graphics.Color;
 namespace DORRIVIK.Droid
 {
 	[Android.App.Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-	[ViewRegistration("ANFALLSLEIDEN", DeviceFormEnum.Tablet | DeviceFormEnum.Phone | DeviceFormEnum.LargeTablet, DevicePlatformEnum.Android | DevicePlatformEnum.Windows | DevicePlatformEnum.Desktop)]
+	[ViewRegistration("ANFALLSLEIDEN", DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.Android | DevicePlatformEnum.UWP)]
 	public class AnfallsLeidenFragment : DORRIVIKFragmentBase
 	{
 		/// <summary>

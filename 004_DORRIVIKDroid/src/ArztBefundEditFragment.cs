@@ -12,7 +12,6 @@ using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Shared;
 using Android.Graphics;
-using static Zendanix.Belmerel.Android.DroidApplicationBase;
 using Java.Util;
 using Newtonsoft.Json;
 using AndroidX.Fragment.App;
@@ -24,7 +23,7 @@ namespace DORRIVIK.Droid
 		MainLauncher = false,
 		Icon = "@drawable/applogo_icon",
 		WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-	[ViewRegistration("ARZTDIAG_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Desktop | DeviceFormEnum.Tablet7 | DeviceFormEnum.Tablet9, DevicePlatformEnum.All)]
+	[ViewRegistration("ARZTDIAG_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Desktop | DeviceFormEnum.Tablet, DevicePlatformEnum.All)]
 	public class ArztBefundEditFragment : EDKMFragmentBase
 	{
 		/// <summary>

@@ -11,11 +11,7 @@ using Android.Content.Res;
 using Android.Net;
 using Android.Views;
 using Android.Widget;
-using Android.Animation;
 using Android.Graphics;
-using Android.Webkit;
-using Android.Telephony;
-using Android.Media;
 using AndroidX.AppCompat.App;
 
 using Zendanix.Belmerel.Shared;

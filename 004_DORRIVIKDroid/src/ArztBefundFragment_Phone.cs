@@ -20,7 +20,7 @@ using DORRIVIK.Shared;
 namespace DORRIVIK.Droid {
 
   [Activity(Label="EDKMDroid.App", MainLauncher=false, Icon="@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-  [Zendanix.Belmerel.Shared.ViewRegistration("ARZTDIAG", DeviceFormEnum.Phone, DevicePlatformEnum.Droid)]
+  [Zendanix.Belmerel.Shared.ViewRegistration("ARZTDIAG", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
   public class ArztBefundFragment_Phone : EDKMFragmentBase  {
 
     /// <summary>
@@ -87,7 +87,7 @@ namespace DORRIVIK.Droid {
       this.RemoveBindings(_layout.FindViewById<View>(Resource.Id.eDoInvListItemReitButton));
       // With no tag type the row shows the light gray default; otherwise it shows the tag's
       // colour, converted with the "mild" parameter and the UI culture's two-letter language code.
-      this.SetupSetterBinding<ReiterTypBO, RelativeLayout>(_layout.FindViewById<RelativeLayout>(Resource.Id.eDoInvListItemReitButton), item, nameof(ArztBefundDefBO.ReiterTyp), (reiter, ll) => {
+      this.SetupSetterBinding<ReiterTypBO, RelativeLayout>(_layout.FindViewById<RelativeLayout>(Resource.Id.eDoInvListItemReitButton), item, nameof(ArztBefundBO.ReiterTyp), (reiter, ll) => {
         if (reiter == null) {
           ll.SetBackgroundColor(this.Resources.GetColor(Resource.Color.GrayLight, null));
         } else ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, "mild", Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
@@ -95,7 +95,7 @@ namespace DORRIVIK.Droid {
       this.RemoveBindings(_layout.FindViewById<View>(Resource.Id.eDoInvListItemReitButton));
       // The text strip uses the same colour rule as the tag button, so both show the same tag
       // state.
-      this.SetupSetterBinding<ReiterTypBO, RelativeLayout>(_layout.FindViewById<RelativeLayout>(Resource.Id.eDoInvListItemReitTextural), item, nameof(ArztBefundDefBO.ReiterTyp), (reiter, ll) => {
+      this.SetupSetterBinding<ReiterTypBO, RelativeLayout>(_layout.FindViewById<RelativeLayout>(Resource.Id.eDoInvListItemReitTextural), item, nameof(ArztBefundBO.ReiterTyp), (reiter, ll) => {
         if (reiter == null) {
           ll.SetBackgroundColor(this.Resources.GetColor(Resource.Color.GrayLight, null));
         } else ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, "mild", Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
@@ -120,9 +120,9 @@ namespace DORRIVIK.Droid {
       this.SetupButtonBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_DeleteBtn), Logic.DeleteCommand, item.GlobalID);
 
       // Each enabled state follows the item's own flag, so permissions can differ from row to row.
-      this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_EditBefundBtn), item, nameof(ArztBefundDefBO.EditEnabled));
-      this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_ReiterBtn), item, nameof(ArztBefundDefBO.ReiterEnabled));
-      this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_DeleteBtn), item, nameof(ArztBefundDefBO.DeleteEnabled));
+      this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_EditBefundBtn), item, nameof(ArztBefundBO.EditEnabled));
+      this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_ReiterBtn), item, nameof(ArztBefundBO.ReiterEnabled));
+      this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_DeleteBtn), item, nameof(ArztBefundBO.DeleteEnabled));
 
       lblDate = (TextView)_layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_FachpersonVal);
       this.RemoveBindings(lblDate);

@@ -12,8 +12,6 @@ using Android.Graphics;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Mobile;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.BO;
-using DORRIVIK.Shared.DA;
 using DORRIVIK.Localizations;
 
 namespace DORRIVIK.Droid

@@ -25,7 +25,7 @@ using DORRIVIK.Shared.VL;
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration("AUSSCHEIDUNG_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Droid)]
+    [ViewRegistration("AUSSCHEIDUNG_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class AusscheidungEditFragment_Phone : DORRIVIKFragmentBase
     {
         protected override ViewLogicBase CreateViewLogic()

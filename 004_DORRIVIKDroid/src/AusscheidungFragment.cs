@@ -14,16 +14,13 @@ using Android.OS;
 using Android.Runtime;
 using AndroidX.AppCompat.App;
 using Android.Text;
-using Android.Text.Style;
 using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
-using Android.Webkit;
 using Android.Widget;
 
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Database;
 
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
@@ -35,7 +32,7 @@ using Uri = Android.Net.Uri;
 namespace DORRIVIK.Droid
 {
     [Activity( Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan )]
-    [ViewRegistration( "AUSSCHEIDUNG", DeviceFormEnum.Phone | DeviceFormEnum.Tablet7 | DeviceFormEnum.Tablet10 | DeviceFormEnum.Tablet, DevicePlatformEnum.Android | DevicePlatformEnum.Windows )]
+    [ViewRegistration("AUSSCHEIDUNG", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android | DevicePlatformEnum.UWP)]
 
     public class AusscheidungFragment : EDKMFragmentBase
     {

@@ -20,7 +20,6 @@ namespace DORRIVIK.Droid
 	using System.Collections;
 	using Android.Content;
 	using System.ComponentModel;
-	using Syncfusion.Linq.Android;
 
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
 	[ViewRegistration("BewohnerView", Zendanix.Belmerel.Shared.DeviceFormEnum.All, Zendanix.Belmerel.Shared.DevicePlatformEnum.All)]

@@ -22,9 +22,7 @@ namespace DORRIVIK.Droid
         MainLauncher = false,
         Icon = "@drawable/applogo_icon",
         WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration("BewohnerListView",
-        DeviceFormEnum.Smartphone | DeviceFormEnum.Tablet | DeviceFormEnum.PC | DeviceFormEnum.NoDevice,
-        DevicePlatformEnum.NetCore | DevicePlatformEnum.Droid)]
+    [ViewRegistration("BewohnerListView", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, DevicePlatformEnum.Android)]
     public partial class BewohnerListFragment : EDKMFragmentBase
     {
         private static System.Random _randomNumber = new System.Random(DateTime.Now.Millisecond);
@@ -42,7 +40,7 @@ namespace DORRIVIK.Droid
         private static string _medizinischeAllergieMsg = EDKMApplication.Current.GetStringTranslation("BewohnerListView_MedizinischeAllergie", "Alergy:");
         private static string _falligkeitenMsg = EDKMApplication.Current.GetStringTranslation("BewohnerListView_Falligkeiten", "Fälligkeiten:");
         private static string _pflegeStufeMsg = EDKMApplication.Current.GetStringTranslation("BewohnerListView_PflegeStufe", "Pflegestufe:");
-        private static string _beobachtungMsg = DORRIVIK.Shared.EDKMApplicationSource.Application.GetStringTranslation("BewohnerBO_Beobachtung", "Beobachtungsphase");
+        private static string _beobachtungMsg = DORRIVIK.Shared.DORRIVIKApplicationSource.Application.GetStringTranslation("BewohnerBO_Beobachtung", "Beobachtungsphase");
 
         public BewohnerListFragment()
         {
@@ -207,7 +205,7 @@ namespace DORRIVIK.Droid
                         var bezeichnung = string.Empty;
                         // If the observation type cannot be found in the lookup cache, the line
                         // ends without a type name instead of failing.
-                        var beobachtungTyp = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.BEOBACHTUNGTYP).FirstOrDefault(x => x.ID == bwbeo.BO.BeobachtungTypID);
+                        var beobachtungTyp = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Beobachtungstyp).FirstOrDefault(x => x.ID == bwbeo.BO.BeobachtungTypID);
                         if (beobachtungTyp != null)
                             bezeichnung = beobachtungTyp.BO.Bezeichnung;
 
@@ -243,7 +241,7 @@ namespace DORRIVIK.Droid
                 RemoveBindings(imageView);
                 // Falls back to the default resident drawable when no image is found for this
                 // GlobalID.
-                SetupImageBinding(imageView, item, "GlobalID", EnumBinaryDataType.Bewohner, Resource.Drawable.bewohner_default);
+                SetupImageBinding(imageView, item, "GlobalID", EnumBinaryDataType.BewohnerPhoto, Resource.Drawable.bewohner_default);
             }
 
             var gesundInfoViews = new Dictionary<int, (RelativeLayout Layout, TextView Text)>

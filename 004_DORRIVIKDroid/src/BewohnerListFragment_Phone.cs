@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Zendanix.Belmerel.Mobile.Android;
 using System.Threading;
 using System.Threading.Tasks;
 using Zendanix.Belmerel.Shared;
@@ -216,7 +215,7 @@ namespace DORRIVIK.Droid
                         var btyp = string.Empty;
                         // If the observation type is not in the lookup cache, the type name is
                         // left empty and the date range is still shown.
-                        var typ = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.BeobachtungsTyp).FirstOrDefault(x => x.ID == bwbeo.BO.BeobachtungTypID);
+                        var typ = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Beobachtungstyp).FirstOrDefault(x => x.ID == bwbeo.BO.BeobachtungTypID);
                         if (typ != null)
                         {
                             btyp = typ.BO.Bezeichnung;
@@ -275,7 +274,7 @@ namespace DORRIVIK.Droid
             {
                 RemoveBindings(iv);
                 // Loads the thumbnail by GlobalID and falls back to the default icon drawable.
-                SetupImageBinding(iv, item, nameof(item.GlobalID), EnumBinaryDataType.Thumbnail, Resource.Drawable.woman_icon_15);
+                SetupImageBinding(iv, item, nameof(item.GlobalID), EnumBinaryDataType.BewohnerPhoto, Resource.Drawable.woman_icon_15);
             }
 
             // The index is declared outside the loop on purpose. Resetting it for each group would

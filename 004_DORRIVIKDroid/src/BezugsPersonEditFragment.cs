@@ -21,7 +21,7 @@ namespace DORRIVIK.Droid
            , MainLauncher = false
            , Icon = "@drawable/applogo_icon"
            , WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-  [ViewRegistration("BEZUGSPERSONEN_EDIT", DeviceFormEnum.Default, DevicePlatformEnum.Android)]
+  [ViewRegistration("BEZUGSPERSONEN_EDIT", DeviceFormEnum.All, DevicePlatformEnum.Android)]
   public class BezugsPersonEditFragment : EDKMFragmentBase
   {
     /// <summary>

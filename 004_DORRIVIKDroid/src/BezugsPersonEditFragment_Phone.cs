@@ -20,7 +20,7 @@ namespace DORRIVIK.Droid
 	/// opens.
 	/// </summary>
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = (SoftInput.AdjustPan | SoftInput.StateUnchanged))]
-	[ViewRegistration("BEZUGSPERSONEN_EDIT", DeviceFormEnum.AllForms, DevicePlatformEnum.Phone)]
+	[ViewRegistration("BEZUGSPERSONEN_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
 	public class BezugsPersonEditFragment_Phone : EDKMFragmentBase
 	{
 		static DateTimeConverter _dateTimeCnv = new DateTimeConverter();

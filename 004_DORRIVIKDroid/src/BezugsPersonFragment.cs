@@ -14,7 +14,7 @@ using System.Linq;
 namespace DORRIVIK.Droid
 {
 	[Android.App.Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[Zendanix.Belmerel.Shared.ViewRegistration("BEZUGSPERSONEN", Zendanix.Belmerel.Shared.DeviceFormEnum.AllForms, Zendanix.Belmerel.Shared.DevicePlatformEnum.Android)]
+	[Zendanix.Belmerel.Shared.ViewRegistration("BEZUGSPERSONEN", Zendanix.Belmerel.Shared.DeviceFormEnum.All, Zendanix.Belmerel.Shared.DevicePlatformEnum.Android)]
 	public class BezugsPersonFragment : EDKMFragmentBase
 	{
 		private static Zendanix.Belmerel.Shared.DateTimeConverter _dateTimeCnv = new Zendanix.Belmerel.Shared.DateTimeConverter();

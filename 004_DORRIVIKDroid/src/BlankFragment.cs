@@ -12,7 +12,7 @@ using DORRIVIK.Shared.VL;
 namespace DORRIVIK.Droid
 {
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[ViewRegistration("BlankView", DeviceFormEnum.AllForms, DevicePlatformEnum.Android)]
+	[ViewRegistration("BlankView", DeviceFormEnum.All, DevicePlatformEnum.Android)]
 	public class BlankFragment : EDKMFragmentBase
 	{
 		protected override ViewLogicBase CreateViewLogic()

@@ -40,7 +40,7 @@ namespace DORRIVIK.Droid
 		{
 			base.OnCreate(savedInstanceState);
 			// Default in case user closes using 'Back' button
-			DataContext.Result = DialogResultEnum.Back;
+			DataContext.Result = DialogResultEnum.Close;
 
 		}
 

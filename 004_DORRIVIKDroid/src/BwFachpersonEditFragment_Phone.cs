@@ -14,8 +14,6 @@ using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Android;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.VL.Shared;
-using AndroidX.AppCompat.Widget;
 
 namespace DORRIVIK.Droid
 {

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.FF;
 
 namespace DORRIVIK.Droid
 {

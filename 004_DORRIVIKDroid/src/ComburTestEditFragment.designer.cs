@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
 using Android;
-using Android.Database.Sqlite;
 using Android.OS;
 using Android.Graphics;
 using Android.Views;
@@ -16,7 +15,6 @@ using DORRIVIK.Droid;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Localizations;
-using Android.Locations;
 using Android.Content;
 using Android.App;  // wird gebraucht für DatePickerDialog, OnDateSet und für TimePicker()
 
@@ -24,7 +22,7 @@ namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
     [ViewRegistration("COMBURTEST_EDIT", DeviceFormEnum.All, DevicePlatformEnum.All)]
-    public class ComburTestEditFragment : DORRIVIK.Droid.DORRIVIKFragmentBase
+    public class ComburTestEditFragment : DORRIVIK.Droid.EDKMFragmentBase
     {
         private Button _TabGeneralButton;
         private Button _TabOptionsButton;
@@ -183,7 +181,7 @@ namespace DORRIVIK.Droid
             Button btnLCFS = FindViewById<Button>(2131231734/*Id.btnClearLC*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvLCFS, Logic.CBLcList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.LcID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231734/*Id.btnClearLC*/), Logic.ClearCommand, nameof(Logic.LC));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231734/*Id.btnClearLC*/), Logic.ClearCommand, "LC");
             SetupSetterBinding(lblLCFS, Logic, nameof(Logic.LCFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblLCFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -212,7 +210,7 @@ namespace DORRIVIK.Droid
             Button btnNitritFS = FindViewById<Button>(2131231957/*Id.btnClearNitrit*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvNitritFS, Logic.CBNitritList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.NitritID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231957/*Id.btnClearNitrit*/), Logic.ClearCommand, nameof(Logic.Nitrit));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231957/*Id.btnClearNitrit*/), Logic.ClearCommand, "Nitrit");
             SetupSetterBinding(lblNitritFS, Logic, nameof(Logic.NitritFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblNitritFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -244,7 +242,7 @@ namespace DORRIVIK.Droid
             Button btnPHFS = FindViewById<Button>(2131232019/*Id.btnClearPH*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvPHFS, Logic.CBPHList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.PHID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131232019/*Id.btnClearPH*/), Logic.ClearCommand, nameof(Logic.PH));
+            SetupButtonBinding<string>(FindViewById<Button>(2131232019/*Id.btnClearPH*/), Logic.ClearCommand, "PH");
             SetupSetterBinding(lblPHFS, Logic, nameof(Logic.PHFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblPHFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -276,7 +274,7 @@ namespace DORRIVIK.Droid
             Button btnEiweissFS = FindViewById<Button>(2131231331/*Id.btnClearEiweiss*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvEiweissFS, Logic.CBEiweissList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.EiweissID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231331/*Id.btnClearEiweiss*/), Logic.ClearCommand, nameof(Logic.Eiweiss));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231331/*Id.btnClearEiweiss*/), Logic.ClearCommand, "Eiweiss");
             SetupSetterBinding(lblEiweissFS, Logic, nameof(Logic.EiweissFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblEiweissFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -306,7 +304,7 @@ namespace DORRIVIK.Droid
             Button btnGlucoseFS = FindViewById<Button>(2131231533/*Id.btnClearGlucose*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvGlucoseFS, Logic.CBGlucoseList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.GlucoseID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231533/*Id.btnClearGlucose*/), Logic.ClearCommand, nameof(Logic.Glucose));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231533/*Id.btnClearGlucose*/), Logic.ClearCommand, "Glucose");
             SetupSetterBinding(lblGlucoseFS, Logic, nameof(Logic.GlucoseFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblGlucoseFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -335,7 +333,7 @@ namespace DORRIVIK.Droid
             Button btnKetonFS = FindViewById<Button>(2131231697/*Id.btnClearKeton*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvKetonFS, Logic.CBKetonList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.KetonID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231697/*Id.btnClearKeton*/), Logic.ClearCommand, nameof(Logic.Keton));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231697/*Id.btnClearKeton*/), Logic.ClearCommand, "Keton");
             SetupSetterBinding(lblKetonFS, Logic, nameof(Logic.KetonFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblKetonFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -364,7 +362,7 @@ namespace DORRIVIK.Droid
             Button btnUrobilinogenFS = FindViewById<Button>(2131232623/*Id.btnClearUrobilinogen*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvUrobilinogenFS, Logic.CBUrobilinogenList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.UrobilinogenID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131232623/*Id.btnClearUrobilinogen*/), Logic.ClearCommand, nameof(Logic.Urobilinogen));
+            SetupButtonBinding<string>(FindViewById<Button>(2131232623/*Id.btnClearUrobilinogen*/), Logic.ClearCommand, "Urobilinogen");
             SetupSetterBinding(lblUrobilinogenFS, Logic, nameof(Logic.UrobilinogenFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblUrobilinogenFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -394,7 +392,7 @@ namespace DORRIVIK.Droid
             Button btnBilirubinFS = FindViewById<Button>(2131231035/*Id.btnClearBilirubin*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvBilirubinFS, Logic.CBBilirubinList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.BilirubinID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231035/*Id.btnClearBilirubin*/), Logic.ClearCommand, nameof(Logic.Bilirubin));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231035/*Id.btnClearBilirubin*/), Logic.ClearCommand, "Bilirubin");
             SetupSetterBinding(lblBilirubinFS, Logic, nameof(Logic.BilirubinFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblBilirubinFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -423,7 +421,7 @@ namespace DORRIVIK.Droid
             Button btnBlutFS = FindViewById<Button>(2131231051/*Id.btnClearBlut*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvBlutFS, Logic.CBBlutList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.BlutID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231051/*Id.btnClearBlut*/), Logic.ClearCommand, nameof(Logic.Blut));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231051/*Id.btnClearBlut*/), Logic.ClearCommand, "Blut");
             SetupSetterBinding(lblBlutFS, Logic, nameof(Logic.BlutFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblBlutFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -452,7 +450,7 @@ namespace DORRIVIK.Droid
             Button btnHaemoglobinFS = FindViewById<Button>(2131231571/*Id.btnClearHaemoglobin*/);
             SetupGridViewBinding<LookUpItemBO, int>(gvHaemoglobinFS, Logic.CBHaemoglobinList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.HaemoglobinID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231571/*Id.btnClearHaemoglobin*/), Logic.ClearCommand, nameof(Logic.Haemoglobin));
+            SetupButtonBinding<string>(FindViewById<Button>(2131231571/*Id.btnClearHaemoglobin*/), Logic.ClearCommand, "Haemoglobin");
             SetupSetterBinding(lblHaemoglobinFS, Logic, nameof(Logic.HaemoglobinFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblHaemoglobinFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -489,11 +487,11 @@ namespace DORRIVIK.Droid
             SetupEditTextBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.CurrentCT) + "." + nameof(Logic.CurrentCT.Pflegebericht) + ".BO." + nameof(DORRIVIK.Shared.PflegeberichtDefBO.EreignisBemerkung));
             SetupSpinnerReiterTypBinding(FindViewById<Spinner>(2131232165/*Id.cbReiterTyp*/), Logic.ReiterTypList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.ReiterTypID), true);
             SetupViewEnabledBinding(FindViewById<Switch>(2131232017/*Id.swPflegebericht*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupSetterBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(DORRIVIK.Shared.FCStyleDefBO.Enabled), (bool pfs, Spinner et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
+            SetupSetterBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(FCStyleDefBO.Enabled), (bool pfs, Spinner et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
             SetupSetterBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled), (bool se, Spinner et) => et.Enabled = se && Logic.PflegeberichtFS.Enabled);
-            SetupViewVisibilityBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(DORRIVIK.Shared.FCStyleDefBO.Visible));
-            SetupViewVisibilityBinding(FindViewById<TextView>(2131231357/*Id.lblEreignis*/), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(DORRIVIK.Shared.FCStyleDefBO.Visible));
-            SetupSetterBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(DORRIVIK.Shared.FCStyleDefBO.Enabled), (bool pfs, EditText et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
+            SetupViewVisibilityBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(FCStyleDefBO.Visible));
+            SetupViewVisibilityBinding(FindViewById<TextView>(2131231357/*Id.lblEreignis*/), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(FCStyleDefBO.Visible));
+            SetupSetterBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(FCStyleDefBO.Enabled), (bool pfs, EditText et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
             SetupSetterBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled), (bool se, EditText et) => et.Enabled = se && Logic.PflegeberichtFS.Enabled);
             SetupViewEnabledBinding(FindViewById<Spinner>(2131232165/*Id.cbReiterTyp*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
 

@@ -5,12 +5,12 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Shared;
+using ICommand = Zendanix.Belmerel.Shared.IBelmerelCommand;
 using Android.Content;
 using DORRIVIK.Shared;
 using System.Collections.Generic;
 using Zendanix.Belmerel.Android;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Droid.Controls;
 using Android.Graphics;
 
 namespace DORRIVIK.Droid

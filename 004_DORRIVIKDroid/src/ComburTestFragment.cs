@@ -11,9 +11,6 @@ using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Lists;
-using Zendanix.Belmerel.Shared.P100;
-using Zendanix.Belmerel.Shared.P90;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
@@ -26,7 +23,7 @@ namespace DORRIVIK.Droid
     /// for the phone layout of the COMBURTEST view on Android.
     /// </summary>
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged, Icon = "@drawable/applogo_icon")]
-    [ViewRegistration("COMBURTEST", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
+    [ViewRegistration("COMBURTEST", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
     public class ComburTestFragment : EDKMFragmentBase
     {
         #region Static fields

@@ -12,7 +12,6 @@ using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Shared;
 using AndroidX.Fragment.App;
-using DataAccess;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using Microsoft.AppCenter.Crashes;
@@ -22,7 +21,7 @@ namespace DORRIVIK.Droid
   /// <summary>
   /// Registers this fragment as the phone layout for the COMBURTEST view on Android.
   /// </summary>
-  [ViewRegistration("COMBURTEST", DeviceFormEnum.Phone, DevicePlatformEnum.ANDROID)]
+  [ViewRegistration("COMBURTEST", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
   [Android.App.Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
   public class ComburTestFragment_Phone : DORRIVIKFragmentBase
   {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DORRIVIK.Shared.PlaningDescriptor;
+using static DORRIVIK.Shared.PlaningDescriptor;
 
 namespace DORRIVIK.Droid
 {

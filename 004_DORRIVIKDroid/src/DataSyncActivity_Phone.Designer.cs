@@ -91,11 +91,11 @@ namespace DORRIVIK.Droid
 			SetupViewVisibilityBinding(FindViewById<ProgressBar>(Resource.Id.DataSyncView_LongActionProgress), Logic, 
 				DataSyncVL.Property_LongActionInProgress);
 			SetupTextViewBinding(FindViewById<TextView>(Resource.Id.DataSyncView_ApplicationVersionInfo), 
-				DORRIVIKApplication.Current, BelmerelApplicationBase.Property_ApplicationVersionInfo);
+				DORRIVIKApplication.Current, nameof(BelmerelApplicationBase.ApplicationVersionInfo));
 			SetupViewVisibilityBinding(FindViewById<TextView>(Resource.Id.DataSyncView_StatusAvailableCaption), 
-				DORRIVIKApplication.Current, BelmerelApplicationBase.Property_IsServerAvailable);
+				DORRIVIKApplication.Current, nameof(EDKMApplication.IsServerAvailable));
 			SetupViewVisibilityBinding(FindViewById<TextView>(Resource.Id.DataSyncView_StatusNotAvailableCaption), 
-				DORRIVIKApplication.Current, BelmerelApplicationBase.Property_IsServerAvailable, true);
+				DORRIVIKApplication.Current, nameof(EDKMApplication.IsServerAvailable), true);
 			SetupTextViewBinding(FindViewById<TextView>(Resource.Id.DataSyncView_LastSyncDate), 
 				Logic, DataSyncVL.Property_LastSyncDateName);
 			SetupButtonBinding(FindViewById<Button>(Resource.Id.DataSyncView_DoSyncButton), Logic.DoSyncCommand);
@@ -168,7 +168,7 @@ namespace DORRIVIK.Droid
 			});
 
 			var tv = view.FindViewById<TextView>(Resource.Id.DataSyncView_AreaItemStatus);
-			tv.Text = Translator.GetString("DataSyncView_Status", "Status:");
+			tv.Text = DORRIVIKApplication.Current.GetStringTranslation("DataSyncView_Status", "Status:");
 			RemoveBindings(view);
 			SetupSetterBinding(view.FindViewById<TextView>(Resource.Id.DataSyncView_AreaItemStatusValue), 
 				item, DataSyncVL.SyncArea.Property_Status, (string status, TextView tv) => 

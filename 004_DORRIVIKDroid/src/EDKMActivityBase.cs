@@ -97,7 +97,7 @@ namespace DORRIVIK.Droid
         /// Makes a text field open the number dialog on click or when it gains focus. Throws
         /// ArgumentNullException when the field is null.
         /// </summary>
-        protected void SetupNumericValueBrowser(EditText v, decimal min, decimal max, decimal step, int decimalplaces, string resourcekey, 
+        protected internal void SetupNumericValueBrowser(EditText v, decimal min, decimal max, decimal step, int decimalplaces, string resourcekey, 
             string defaulttext, string parentname = null, string itemname = null, string gridcolumnname = null, 
             Func<decimal, bool> donehandler = null)
         {
@@ -202,7 +202,7 @@ namespace DORRIVIK.Droid
             {
                 NumericValueDialog_Phone dlg = new NumericValueDialog_Phone(this);
                 DialogData<BrowseNumericValueArgs> data = await dlg.ShowDialogAsync(args);
-                if (data != null && data.Result == DialogResultEnum.OK)
+                if (data != null && data.Result == DialogResultEnum.Ok)
                 {
                     bool veto = false;
                     if (data.Data.Value.HasValue)
@@ -230,7 +230,7 @@ namespace DORRIVIK.Droid
             {
                 NumericValueDialog dlg = new NumericValueDialog(this);
                 DialogData<BrowseNumericValueArgs> data = await dlg.ShowDialogAsync(args);
-                if (data != null && data.Result == DialogResultEnum.OK)
+                if (data != null && data.Result == DialogResultEnum.Ok)
                 {
                     bool veto = false;
                     if (data.Data.Value.HasValue)
@@ -360,13 +360,13 @@ namespace DORRIVIK.Droid
                 BrowseActionDialog dlg = new BrowseActionDialog(this);
                 result = (await dlg.ShowDialogAsync(ba.Actions, ba.Caption)).Result;
             }
-            if (result == DialogResultEnum.OK)
+            if (result == DialogResultEnum.Ok)
             {
                 // The dialog marks the chosen action as Selected; its ID picks the branch.
                 switch (ba.Actions.FirstOrDefault(x => x.Selected).ID)
                 {
                     case 2:
-                        EDKMApplication.Current.WebQueueOperationMode = ConnectionModeEnum.Occasionally;
+                        EDKMApplication.Current.WebQueueOperationMode = ConnectionModeEnum.OccasionallyConnected;
                         break;
                     case 3:
                         EDKMApplication.Current.WebQueueOperationMode = ConnectionModeEnum.Offline;
@@ -378,7 +378,7 @@ namespace DORRIVIK.Droid
                             // An OK with a queue item ID opens the undo dialog for that item; OK
                             // without an ID or a cancel does nothing more.
                             DialogData<int?> data = await dlg.ShowDialogAsync(null);
-                            if (data.Result == DialogResultEnum.OK)
+                            if (data.Result == DialogResultEnum.Ok)
                             {
                                 if (data.Data.HasValue)
                                 {
@@ -391,7 +391,7 @@ namespace DORRIVIK.Droid
                         {
                             WebQueueDialog dlg = new WebQueueDialog(this);
                             DialogData<int?> data = await dlg.ShowDialogAsync(null);
-                            if (data.Result == DialogResultEnum.OK)
+                            if (data.Result == DialogResultEnum.Ok)
                             {
                                 if (data.Data.HasValue)
                                 {
@@ -472,7 +472,7 @@ namespace DORRIVIK.Droid
         {
             switch (value)
             {
-                case ConnectionModeEnum.Occasionally:
+                case ConnectionModeEnum.OccasionallyConnected:
                     image.SetImageDrawable(this.Resources.GetDrawable(Resource.Drawable.webworking24, null));
                     break;
                 case ConnectionModeEnum.Offline:
@@ -553,7 +553,7 @@ namespace DORRIVIK.Droid
         /// <summary>
         /// Convert views are reused, so every branch must reset what an earlier item may have set.
         /// </summary>
-        private View RenderLookUpItem(LookUpItemBO item, int position, IEnumerable<LookUpItemBO> items, View convertView, ViewGroup parent)
+        internal View RenderLookUpItem(LookUpItemBO item, int position, IEnumerable<LookUpItemBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -620,7 +620,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? Guid.Empty : x.GlobalID, insertNullItem);
         }
 
-        private View RenderReiterTypItem(ReiterTypBO item, int position, IEnumerable<ReiterTypBO> items, View convertView, ViewGroup parent)
+        internal View RenderReiterTypItem(ReiterTypBO item, int position, IEnumerable<ReiterTypBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -672,7 +672,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderFachPersonItem(FachPersonBO item, int position, IEnumerable<FachPersonBO> items, View convertView, ViewGroup parent)
+        internal View RenderFachPersonItem(FachPersonBO item, int position, IEnumerable<FachPersonBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -721,7 +721,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderFachPersonItem(BezugsPersonBO item, int position, IEnumerable<BezugsPersonBO> items, View convertView, ViewGroup parent)
+        internal View RenderFachPersonItem(BezugsPersonBO item, int position, IEnumerable<BezugsPersonBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -758,7 +758,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderLeiKatItem(LeiKatBO item, int position, IEnumerable<LeiKatBO> items, View convertView, ViewGroup parent)
+        internal View RenderLeiKatItem(LeiKatBO item, int position, IEnumerable<LeiKatBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -795,7 +795,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderDiagnoseKatItem(DiagnoseKatBO item, int position, IEnumerable<DiagnoseKatBO> items, View convertView, ViewGroup parent)
+        internal View RenderDiagnoseKatItem(DiagnoseKatBO item, int position, IEnumerable<DiagnoseKatBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -832,7 +832,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderSchichtItem(SchichtBO item, int position, IEnumerable<SchichtBO> items, View convertView, ViewGroup parent)
+        internal View RenderSchichtItem(SchichtBO item, int position, IEnumerable<SchichtBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -869,7 +869,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderPlSchichtItem(PlSchichtBO item, int position, IEnumerable<PlSchichtBO> items, View convertView, ViewGroup parent)
+        internal View RenderPlSchichtItem(PlSchichtBO item, int position, IEnumerable<PlSchichtBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -906,7 +906,7 @@ namespace DORRIVIK.Droid
                 x => x == null ? default(int?) : x.ID, insertNullItem);
         }
 
-        private View RenderUserItem(UserBO item, int position, IEnumerable<UserBO> items, View convertView, ViewGroup parent)
+        internal View RenderUserItem(UserBO item, int position, IEnumerable<UserBO> items, View convertView, ViewGroup parent)
         {
             View returnView = convertView;
             if (returnView == null)
@@ -973,7 +973,7 @@ namespace DORRIVIK.Droid
                 // The current type ID preselects the dialog; on OK the chosen ID, which may be
                 // null, replaces it.
                 DialogData<Guid?> data = await dlg.ShowDialogAsync(brta.ReiterTypID);
-                if (data.Result == DialogResultEnum.OK)
+                if (data.Result == DialogResultEnum.Ok)
                 {
                     brta.Chosen = true;
                     brta.ReiterTypID = data.Data;
@@ -986,7 +986,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseMedikamentArgs bm = e as BrowseMedikamentArgs;
                 MedikamentBrowseDialog dlg = new MedikamentBrowseDialog(this);
-                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.Ok)
                 {
                     bm.Chosen = true;
                 }
@@ -998,7 +998,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseAbsetzenArgs bm = e as BrowseAbsetzenArgs;
                 AbsetzenBrowseDialog dlg = new AbsetzenBrowseDialog(this);
-                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.Ok)
                 {
                     bm.Chosen = true;
                 }
@@ -1010,7 +1010,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseVorzeitigAbsetzenArgs bm = e as BrowseVorzeitigAbsetzenArgs;
                 VorzeitigAbsetzenDialog dlg = new VorzeitigAbsetzenDialog(this);
-                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.Ok)
                 {
                     bm.Chosen = true;
                 }
@@ -1022,7 +1022,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseLoschBemerkungArgs bm = e as BrowseLoschBemerkungArgs;
                 LoschBemerkungDialog dlg = new LoschBemerkungDialog(this);
-                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.Ok)
                 {
                     bm.Chosen = true;
                 }
@@ -1036,7 +1036,7 @@ namespace DORRIVIK.Droid
                 if (EDKMApplication.Current.IsPhoneDevice)
                 {
                     BrowseTextDialog_Phone dlg = new BrowseTextDialog_Phone(this);
-                    if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.OK)
+                    if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.Ok)
                     {
                         bm.Chosen = true;
                     }
@@ -1044,7 +1044,7 @@ namespace DORRIVIK.Droid
                 else
                 {
                     BrowseTextDialog dlg = new BrowseTextDialog(this);
-                    if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.OK)
+                    if ((await dlg.ShowDialogAsync(bm)).Result == DialogResultEnum.Ok)
                     {
                         bm.Chosen = true;
                     }
@@ -1059,7 +1059,7 @@ namespace DORRIVIK.Droid
                 if (EDKMApplication.Current.IsPhoneDevice)
                 {
                     BrowseActionDialog_Phone dlg = new BrowseActionDialog_Phone(this);
-                    if ((await dlg.ShowDialogAsync(ba.Actions, ba.Caption)).Result == DialogResultEnum.OK)
+                    if ((await dlg.ShowDialogAsync(ba.Actions, ba.Caption)).Result == DialogResultEnum.Ok)
                     {
                         ba.Chosen = true;
                     }
@@ -1067,7 +1067,7 @@ namespace DORRIVIK.Droid
                 else
                 {
                     BrowseActionDialog dlg = new BrowseActionDialog(this);
-                    if ((await dlg.ShowDialogAsync(ba.Actions, ba.Caption)).Result == DialogResultEnum.OK)
+                    if ((await dlg.ShowDialogAsync(ba.Actions, ba.Caption)).Result == DialogResultEnum.Ok)
                     {
                         ba.Chosen = true;
                     }
@@ -1080,7 +1080,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseItemArgs bi = e as BrowseItemArgs;
                 BrowseItemDialog dlg = new BrowseItemDialog(this);
-                if ((await dlg.ShowDialogAsync(bi)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(bi)).Result == DialogResultEnum.Ok)
                 {
                     bi.Chosen = true;
                 }
@@ -1092,7 +1092,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseDateArgs ba = e as BrowseDateArgs;
                 BrowseDateDialog dlg = new BrowseDateDialog(this);
-                if ((await dlg.ShowDialogAsync(ba.Date, ba.Caption)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(ba.Date, ba.Caption)).Result == DialogResultEnum.Ok)
                 {
                     ba.Chosen = true;
                 }
@@ -1104,7 +1104,7 @@ namespace DORRIVIK.Droid
             {
                 BrowseDateTimeArgs ba = e as BrowseDateTimeArgs;
                 BrowseDateTimeDialog dlg = new BrowseDateTimeDialog(this);
-                if ((await dlg.ShowDialogAsync(ba.DateTime, ba.Caption)).Result == DialogResultEnum.OK)
+                if ((await dlg.ShowDialogAsync(ba.DateTime, ba.Caption)).Result == DialogResultEnum.Ok)
                 {
                     ba.Chosen = true;
                 }
@@ -1143,7 +1143,7 @@ namespace DORRIVIK.Droid
                     DialogData<BrowseNumericValueArgs> data = await dlg.ShowDialogAsync(bnv);
                     // Unlike the field dialog above, a cancel here clears the value and sets
                     // Chosen to false.
-                    if (data.Result == DialogResultEnum.OK)
+                    if (data.Result == DialogResultEnum.Ok)
                     {
                         bnv.Chosen = true;
                         bnv.Value = data.Data.Value;
@@ -1160,7 +1160,7 @@ namespace DORRIVIK.Droid
                 {
                     NumericValueDialog dlg = new NumericValueDialog(this);
                     DialogData<BrowseNumericValueArgs> data = await dlg.ShowDialogAsync(bnv);
-                    if (data.Result == DialogResultEnum.OK)
+                    if (data.Result == DialogResultEnum.Ok)
                     {
                         bnv.Chosen = true;
                         bnv.Value = data.Data.Value;

@@ -100,7 +100,7 @@ namespace DORRIVIK.Droid
             serveraddress = null;
             DAC = null;
             ssqlerrorignore = false;
-            conmode = ConnectionModeEnum.OnlineMode;
+            conmode = ConnectionModeEnum.OccasionallyConnected;
             fixedconmode = true;
             defaultaccount = true;
             preferedwlan = null;
@@ -133,10 +133,10 @@ namespace DORRIVIK.Droid
                                 switch (right)
                                 {
                                     case "otg":
-                                        conmode = ConnectionModeEnum.OnlineMode;
+                                        conmode = ConnectionModeEnum.OccasionallyConnected;
                                         break;
                                     case "offline":
-                                        conmode = ConnectionModeEnum.OfflineMode;
+                                        conmode = ConnectionModeEnum.Offline;
                                         break;
                                 }
                                 continue;
@@ -450,13 +450,13 @@ namespace DORRIVIK.Droid
                     foreach (WebQueueItem item in queueitems.ToList())
                     {
                         if (item.State == QueueItemStateEnum.Processing)
-                            item.State = QueueItemStateEnum.Ready;
+                            item.State = QueueItemStateEnum.Waiting;
 
                         if (item.Predecessor != null)
                         {
                             if (queueitems.FirstOrDefault(x => x.ID == item.Predecessor.Value) == null)
                             {
-                                item.State = QueueItemStateEnum.Ready;
+                                item.State = QueueItemStateEnum.Waiting;
                             }
                         }
                     }
@@ -612,7 +612,7 @@ namespace DORRIVIK.Droid
         private string _webQueueDownCount = null;
         private string _webqueueStatus = string.Empty;
         private bool _webqueueError = false;
-        private ConnectionModeEnum _webQueueOperationMode = ConnectionModeEnum.OnlineMode;
+        private ConnectionModeEnum _webQueueOperationMode = ConnectionModeEnum.OccasionallyConnected;
         private WebQueueItem _webQueueCurrentItem = null;
 
         private bool _emergencyMode = false;
@@ -702,7 +702,7 @@ namespace DORRIVIK.Droid
                     && currentbewohnerlist != null && currentbewohnerlist.Count > 0
                     && currentmandant != null 
                     && currentuser != null
-                    && operationmode == ConnectionModeEnum.OnlineMode)
+                    && operationmode == ConnectionModeEnum.OccasionallyConnected)
                 {
                     CoreBackend.ScheduleDownloadedReportsRefresh(currentaccount, currentmandant, currentuser.BO.Login, currentuser.BO.Password, currentbewohnerlist.Select(x => x.GlobalID).ToList()).Sync();
                     // Wait a while according to the delay
@@ -917,7 +917,7 @@ namespace DORRIVIK.Droid
             ServerVersionInfo = "-";
             OnPropertyChanged("ApplicationVersionInfo");
 
-            if (WebQueueOperationMode == ConnectionModeEnum.OnlineMode)
+            if (WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
  
                 // Check last time server was available, if longer than x hours
@@ -1011,7 +1011,7 @@ namespace DORRIVIK.Droid
         private void UpdateWebWarning()
         {
             // Check if we are on webqueue to query warning
-            if (WebQueueOperationMode == ConnectionModeEnum.OnlineMode)
+            if (WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
                 // Check as well min time since last queue flowoff
                 var maxage = DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.GetPendingItemsMaxRequestDate();
@@ -1054,6 +1054,17 @@ namespace DORRIVIK.Droid
             }
         }
 
+        /// <summary>
+        /// Phone screens get the _Phone views and dialogs; every other form gets the others.
+        /// </summary>
+        public bool IsPhoneDevice
+        {
+            get
+            {
+                return CurrentDeviceForm == DeviceFormEnum.Phone;
+            }
+        }
+
         private void ServerAvailabilityChanged(Type t, BroadcastEventArgs args)
         {
             OnPropertyChanged(nameof(IsServerAvailable));
@@ -1077,7 +1088,7 @@ namespace DORRIVIK.Droid
                         _isServerAvailable = value;
 
                         EventBroadcaster.Current.FireEventAsync(new DORRIVIK.Shared.WebQueue.ServerAvailabilityChangedEventArgs(value));
-                        if (WebQueueOperationMode == ConnectionModeEnum.OnlineMode)
+                        if (WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
                         {
                             WebQueueProcessor.Current.Kick();
                         }
@@ -1087,7 +1098,7 @@ namespace DORRIVIK.Droid
                         _isServerAvailable = value;
 
                         EventBroadcaster.Current.FireEventAsync(new DORRIVIK.Shared.WebQueue.ServerAvailabilityChangedEventArgs(value));
-                        if (WebQueueOperationMode == ConnectionModeEnum.OnlineMode)
+                        if (WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
                         {
                             WebQueueProcessor.Current.Pause();
                         }
@@ -1222,7 +1233,7 @@ namespace DORRIVIK.Droid
                     account.BO.DAC = "test.example";
                     account.BO.URL = "http://test.example";
                     account.BO.IsDefault = true;
-                    account.BO.ConnectionMode = ConnectionModeEnum.OnlineMode;
+                    account.BO.ConnectionMode = ConnectionModeEnum.OccasionallyConnected;
                     await Current.CoreBackend.WriteAccount(account);
 
                     accounts.Clear();
@@ -1230,7 +1241,7 @@ namespace DORRIVIK.Droid
                     {
                         if (!Enum.IsDefined(typeof(ConnectionModeEnum), c.BO.ConnectionMode))
                         {
-                            c.BO.ConnectionMode = ConnectionModeEnum.OnlineMode;
+                            c.BO.ConnectionMode = ConnectionModeEnum.OccasionallyConnected;
                         }
 
                         accounts.Add(c);
@@ -1427,7 +1438,7 @@ namespace DORRIVIK.Droid
                     foreach (WebQueueItem item in queueitems.ToList())
                     {
                         if (item.State == QueueItemStateEnum.Processing)
-                            item.State = QueueItemStateEnum.Ready;
+                            item.State = QueueItemStateEnum.Waiting;
 
                         if (item.Predecessor != null)
                         {
@@ -1435,7 +1446,7 @@ namespace DORRIVIK.Droid
                             // happens with disrupted records
                             if (queueitems.FirstOrDefault(x => x.ID == item.Predecessor.Value) == null)
                             {
-                                item.State = QueueItemStateEnum.Ready;
+                                item.State = QueueItemStateEnum.Waiting;
                             }
                         }
                     }
@@ -1643,14 +1654,14 @@ namespace DORRIVIK.Droid
                 _webQueueOperationMode = value;
                 OnPropertyChanged("WebQueueOperationMode");
 
-                if (WebQueueOperationMode == ConnectionModeEnum.OnlineMode)
+                if (WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
                 {
                     if (IsServerAvailable == true)
                     {
                         WebQueueProcessor.Current.Kick();
                     }
                 }
-                else if (WebQueueOperationMode == ConnectionModeEnum.OfflineMode)
+                else if (WebQueueOperationMode == ConnectionModeEnum.Offline)
                 {
                     WebQueueProcessor.Current.Pause();
                 }
@@ -1967,9 +1978,6 @@ namespace DORRIVIK.Droid
 
         public LookUpItemCache GetLookUpItemCache(LookUpTypeEnum lookuptype)
         {
-            if (lookuptype == LookUpTypeEnum.GL_2 && System.Diagnostics.Debugger.IsAttached)
-                System.Diagnostics.Debugger.Break();
-
             lock (_lookUpItemCache_lock)
             {
                 if (_lookUpItemCaches.ContainsKey(lookuptype))

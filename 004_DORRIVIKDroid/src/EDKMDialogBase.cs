@@ -70,6 +70,24 @@ namespace DORRIVIK.Droid
         }
 
         /// <summary>
+        /// Makes the radio buttons exclusive: checking one unchecks the others.
+        /// </summary>
+        protected void SetupRadioGroup(params RadioButton[] buttons)
+        {
+            foreach (var button in buttons)
+            {
+                button.CheckedChange += (s, e) =>
+                {
+                    if (!button.Checked)
+                        return;
+                    foreach (var other in buttons)
+                        if (other != button)
+                            other.Checked = false;
+                };
+            }
+        }
+
+        /// <summary>
         /// Registers v so tapping or focusing it opens a numeric picker. A matching UI
         /// customization overrides the caption and, where its values parse, min and max. Otherwise
         /// the caption comes from the translation of resourcekey, falling back to defaulttext.

@@ -22,7 +22,7 @@ namespace DORRIVIK.Droid
 	/// one created for that view on phones.
 	/// </summary>
 	[Activity(Label = "EDKMDroid.App", Icon = "@drawable/applogo_icon", MainLauncher=false, WindowSoftInputMode= Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
-	[ViewRegistration("EXTDOC_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Droid)]
+	[ViewRegistration("EXTDOC_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
 	public class ExtDokumentEditFragment_Phone : EDKMFragmentBase
 	{
     

@@ -21,7 +21,7 @@ namespace DORRIVIK.Droid
 	/// Registered under EXTDOC for the phone form on Android; the edit screen uses EXTDOC_EDIT.
 	/// </summary>
 	[Activity(Label = "EDKMDroid.App", Icon = "@drawable/applogo_icon", MainLauncher=false, WindowSoftInputMode= Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
-	[ViewRegistration("EXTDOC", DeviceFormEnum.Phone, DevicePlatformEnum.Droid)]
+	[ViewRegistration("EXTDOC", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
 	public class ExtDokumentFragment_Phone : EDKMFragmentBase
 	{
     

@@ -184,7 +184,7 @@ namespace DORRIVIK.Droid
                 var dlgResult = await dlg.ShowDialogAsync(ofa);
                 // Done is true only when the dialog closes with OK; any other result, such as
                 // cancel, counts as not done.
-                if (dlgResult.Result == DialogResultEnum.OK)
+                if (dlgResult.Result == DialogResultEnum.Ok)
                 {
                     ofa.Done = true;
                 }

@@ -13,13 +13,12 @@ using DORRIVIK.Droid.PlatformHelpers;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using Android.Util;
-using static Zendanix.Belmerel.Shared.UIConst;
 using Android.App;
 
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration("FRAGEN_EDIT", DeviceFormEnum.PhoneOrTablet, DevicePlatformEnum.Droid)]
+    [ViewRegistration("FRAGEN_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
     public class FragenEditFragment : DORRIVIKFragmentBase
     {
         /// <summary>
@@ -132,7 +131,7 @@ namespace DORRIVIK.Droid
 
             // setup progressbar visibility bindings
             // which belongs to all fragments where longrunning tasks are there
-            SetupViewVisibilityBinding(FindViewById<ProgressBar>(UIConst.PROGRESSBARCAPTION_ID),
+            SetupViewVisibilityBinding(FindViewById<ProgressBar>(Resource.Id.ProgressBar),
                                        Logic, "LongActionInProgress");
 
             SetupButtonBinding(FindViewById<Button>(Resource.Id.title_bar_backbutton), Logic.GoBackCommand);
@@ -256,7 +255,7 @@ namespace DORRIVIK.Droid
             // The event choices come from the shared look-up cache for care-report event codes.
             // Editing the event writes to the linked care report, not to the question record.
             SetupSpinnerLookUpBinding(spPBErigis,
-                 DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.PflegeberichtEreignisCode),
+                 DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.Ereignis),
                  Logic, "CurrentFRG.Pflegebericht.BO.EreignisCode", true);
 
             var etKomm = FindViewById<EditText>(Resource.Id.lpFragen_PBKommTb);

@@ -4,7 +4,6 @@ using Android.Widget;
 using Zendanix.Belmerel;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using EDKM;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using System;

@@ -7,7 +7,6 @@ using Android.Widget;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using Zendanix.Belmerel.Shared;
-using DateTimeConverter = Zendanix.Belmerel.Shared.DateTimeConverter;
 using DecimalToStringConverter = Zendanix.Belmerel.Shared.DecimalToStringConverter;
 using IntToBoolConverter = Zendanix.Belmerel.Shared.IntToBoolConverter;
 using IntToStringConverter = Zendanix.Belmerel.Shared.IntToStringConverter;
@@ -462,7 +461,7 @@ namespace DORRIVIK.Droid
 		{
 			var args = new MultipleItemSelectionArgs(
 				DORRIVIKApplication.Current.GetStringTranslation("FreiheitMassnahmenEditView_Verhalten", "Verhalten"),
-				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.FreiheitMassnahmeVerhalten).ActiveItems
+				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmVerhalt).ActiveItems
 					.Select(x => new Tuple<int, String>(x.ID, x.BO.Bezeichnung)),
 				Logic.CurrentFM.VerhaltenIDs.ToList());
 			
@@ -485,7 +484,7 @@ namespace DORRIVIK.Droid
 		{
 			var args = new MultipleItemSelectionArgs(
 				DORRIVIKApplication.Current.GetStringTranslation("FreiheitMassnahmenEditView_Ursache", "Ursachen"),
-				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.FreiheitMassnahmeUrsache).ActiveItems
+				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmUrsache).ActiveItems
 					.Select(x => new Tuple<int, String>(x.ID, x.BO.Bezeichnung)),
 				Logic.CurrentFM.UrsacheIDs.ToList());
 			
@@ -507,7 +506,7 @@ namespace DORRIVIK.Droid
 		{
 			var args = new MultipleItemSelectionArgs(
 				DORRIVIKApplication.Current.GetStringTranslation("FreiheitMassnahmenEditView_Alternative", "Alternativen"),
-				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.FreiheitMassnahmeAlternative).ActiveItems
+				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmAlternative).ActiveItems
 					.Select(x => new Tuple<int, String>(x.ID, x.BO.Bezeichnung)),
 				Logic.CurrentFM.AlternativeIDs.ToList());
 			
@@ -527,7 +526,7 @@ namespace DORRIVIK.Droid
 		{
 			var args = new MultipleItemSelectionArgs(
 				DORRIVIKApplication.Current.GetStringTranslation("FreiheitMassnahmenEditView_BeglMassnahmen", "Begleitende Massnahmen"),
-				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.FreiheitMassnahmeBeglMassnahme).ActiveItems
+				DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmBeglMassname).ActiveItems
 					.Select(x => new Tuple<int, String>(x.ID, x.BO.Bezeichnung)),
 				Logic.CurrentFM.BeglMassnahmeIDs.ToList());
 			

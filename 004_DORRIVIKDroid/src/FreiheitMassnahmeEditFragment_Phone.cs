@@ -1,7 +1,6 @@
 using System;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
-using Zendanix.Belmerel.Mobile.Shared;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using System.Linq;
@@ -22,7 +21,7 @@ namespace DORRIVIK.Droid
     /// instead of resizing the layout. StateUnchanged keeps the keyboard in its previous state.
     /// </summary>
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration("FREIHEITMASS_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.AndroidCore)]
+    [ViewRegistration("FREIHEITMASS_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class FreiheitMassnahmeEditFragment_Phone : EDKMFragmentBase
     {
         Button _TabGeneralButton;
@@ -585,13 +584,13 @@ namespace DORRIVIK.Droid
             // Only active look-up items are offered. The current VerhaltenIDs are passed in so
             // that they appear preselected.
             var args = new MultipleItemSelectionArgs(EDKMApplication.Current.GetStringTranslation("FreiheitMassnahmenEditView_Verhalten", "Verhalten"),
-                EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmVerhalten).ActiveItems
+                EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmVerhalt).ActiveItems
                     .Select(x => new Tuple<int, string>(x.ID, x.BO.Bezeichnung)),
                     Logic.CurrentFM.VerhaltenIDs.ToList());
 
             var dialog = new MultipleItemSelectionDialog_Phone(Activity);
             var result = await dialog.ShowDialogAsync(args);
-            if (result.Result == DialogResultEnum.OK)
+            if (result.Result == DialogResultEnum.Ok)
             {
                 // The chosen IDs are stored as one comma-separated string. Selecting items 3, 7
                 // and 12 stores "3,7,12", and an empty selection stores an empty string. If the
@@ -608,7 +607,7 @@ namespace DORRIVIK.Droid
 
             var dialog = new MultipleItemSelectionDialog_Phone(Activity);
             var result = await dialog.ShowDialogAsync(args);
-            if (result.Result == DialogResultEnum.OK)
+            if (result.Result == DialogResultEnum.Ok)
             {
                 // The causes are stored as a comma-joined ID string, for example "2,5". Cancelling
                 // keeps the previous value.
@@ -625,7 +624,7 @@ namespace DORRIVIK.Droid
 
             var dialog = new MultipleItemSelectionDialog_Phone(Activity);
             var result = await dialog.ShowDialogAsync(args);
-            if (result.Result == DialogResultEnum.OK)
+            if (result.Result == DialogResultEnum.Ok)
             {
                 // The alternatives are stored as comma-joined IDs in the business object. Any
                 // result other than OK changes nothing.
@@ -636,13 +635,13 @@ namespace DORRIVIK.Droid
         private async void BeglMassnahmen_Click(object sender, EventArgs e)
         {
             var args = new MultipleItemSelectionArgs(EDKMApplication.Current.GetStringTranslation("FreiheitMassnahmenEditView_BeglMassnahmen", "Begleitende Massnahmen"),
-                EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmBeglmassnahme).ActiveItems
+                EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.EmBeglMassname).ActiveItems
                 .Select(x => new Tuple<int, string>(x.ID, x.BO.Bezeichnung)),
                     Logic.CurrentFM.BeglMassnahmeIDs.ToList());
 
             var dialog = new MultipleItemSelectionDialog_Phone(Activity);
             var result = await dialog.ShowDialogAsync(args);
-            if (result.Result == DialogResultEnum.OK)
+            if (result.Result == DialogResultEnum.Ok)
             {
                 // The accompanying measures are stored as comma-joined IDs, for example "1,4,9".
                 // If nothing is selected, the string is empty.

@@ -389,7 +389,7 @@ namespace DORRIVIK.Droid
                 FreiheitMassnahmeDetailDialog d = new FreiheitMassnahmeDetailDialog(this.Activity);
 
                 var dlgResult = await d.ShowDialogAsync(bm);
-                if (dlgResult.Result == DialogResultEnum.OK)
+                if (dlgResult.Result == DialogResultEnum.Ok)
                     bm.Choosen = true;
                 e.Handled = true;
                 return;
@@ -419,7 +419,7 @@ namespace DORRIVIK.Droid
 
             BrowseActionDialog dlg = new BrowseActionDialog(this.Activity);
             var dlgResult = await dlg.ShowDialogAsync(actions);
-            if (dlgResult.Result == DialogResultEnum.OK)
+            if (dlgResult.Result == DialogResultEnum.Ok)
             {
                 // Only the first selected action runs. A dialog confirmed with nothing selected
                 // does nothing.

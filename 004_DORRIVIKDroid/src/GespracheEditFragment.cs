@@ -15,8 +15,6 @@ using E = System.Linq.Enumerable;
 using DORRIVIK.Droid;
 using DORRIVIK.Shared;
 using Java.Lang;
-using Java.Util.Concurrent;
-using Java.Util.Functions;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

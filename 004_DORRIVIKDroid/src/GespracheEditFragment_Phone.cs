@@ -3,7 +3,6 @@ using System.Text;
 
 using Android.App;
 using Android.Content;
-using Android.Locations;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -15,11 +14,8 @@ using Zendanix.Belmerel.Shared;
 
 using Syncfusion.SfDataGrid;
 
-using DORRIVIK.Droid.VLSupport;
 using DORRIVIK.Shared;
-using DORRIVIK.Platform.VLSupport;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.Reports;
 
 using DataGrid = Syncfusion.SfDataGrid.SfDataGrid;
 using Context = Android.Content.Context;
@@ -28,7 +24,7 @@ using AndroidX;
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", Icon = "@drawable/applogo_icon", MainLauncher = false, WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("GESPRACHE_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Droid)]
+    [ViewRegistration("GESPRACHE_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class GespracheEditFragment_Phone : DORRIVIKFragmentBase
     {
 

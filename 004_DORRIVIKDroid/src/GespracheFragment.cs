@@ -21,7 +21,7 @@ namespace DORRIVIK.Droid
     /// come from GespracheVL.
     /// </summary>
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("GESPRACHE", DeviceFormEnum.Tab10 | DeviceFormEnum.Tab7 | DeviceFormEnum.Phone | DeviceFormEnum.Other, DevicePlatformEnum.iOSiPhone | DevicePlatformEnum.iOSiPad | DevicePlatformEnum.WinTablet | DevicePlatformEnum.AndroidTablet)]
+    [ViewRegistration("GESPRACHE", DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.iOS | DevicePlatformEnum.UWP | DevicePlatformEnum.Android)]
     public class GespracheFragment : EDKMFragmentBase
     {
         /// <summary>

@@ -12,12 +12,11 @@ using Android.Runtime;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
-using Zendanix.Belmerel.Service;
 
 namespace DORRIVIK.Droid
 {
 	[Activity (Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode=SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[ViewRegistration("GESPRACHE", DeviceFormEnum.Phone, DevicePlatformEnum.AndroidApp)]
+	[ViewRegistration("GESPRACHE", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
 	public class GespracheFragment_Phone : EDKMFragmentBase
 	{
 		protected override Zendanix.Belmerel.Shared.ViewLogicBase CreateViewLogic()

@@ -30,7 +30,7 @@ namespace DORRIVIK.Droid
         private Guid? _id;
 
         // Typ des Bildes. In EnumBinaryDataType befinden sich alle Typen.
-        private EnumBinaryDataType _pictureType = EnumBinaryDataType.NoType;
+        private EnumBinaryDataType _pictureType;
 
         // Ressource ID, falls Bild nicht vorhanden ist
         private int? _defaultPictureID;

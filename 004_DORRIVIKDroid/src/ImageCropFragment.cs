@@ -14,7 +14,7 @@ using DORRIVIK.Shared.VL;
 namespace DORRIVIK.Droid
 {
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[ViewRegistration("IMAGECROP", DeviceFormEnum.AllForms, DevicePlatformEnum.Android)]
+	[ViewRegistration("IMAGECROP", DeviceFormEnum.All, DevicePlatformEnum.Android)]
 	public class ImageCropFragment : EDKMFragmentBase
 	{
 		private Syncfusion.SfImageEditor.Android.SfImageEditor _imageEditor;

@@ -11,23 +11,19 @@ using Android.Views;
 using Android.Widget;
 using Android.Util;
 using Android.Views.InputMethods;
-using Zendanix.Belmerel.Core;
 using Zendanix.Belmerel.Android;
 using DORRIVIK.Shared.VL;
 using Android.Database;
 using ZXing.Mobile;
 using DORRIVIK.Shared;
-using ZoomImage_Xamarin.Droid;
 using Android.Graphics;
 using Android.Content;
-using Syncfusion.Linq;
-using DORRIVIK.Shared.AppPl;
 using static DORRIVIK.Shared.PlaningDescriptor;
 
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration(viewName: "INJEKTION_EDIT", deviceform: DeviceFormEnum.PhoneP | DeviceFormEnum.PhoneL | DeviceFormEnum.TablP | DeviceFormEnum.TablL | DeviceFormEnum.PhonePSF | DeviceFormEnum.PhoneLSF | DeviceFormEnum.TablPSF | DeviceFormEnum.TablLSF, deviceplattform: DevicePlatformEnum.Android)]
+    [ViewRegistration("INJEKTION_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
     public class InjektionEditFragment : EDKMFragmentBase
     {
         protected override ViewLogicBase CreateViewLogic()
@@ -95,17 +91,17 @@ namespace DORRIVIK.Droid
                         // The header can be clicked before a record is loaded; without a current
                         // record there is no descriptor to update.
                         if (Logic?.CurrentINJ != null)
-                            Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.OnDemand;
+                            Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Bedarf;
                     }
                     else if (clickedheader == _SubTabIntervalButton)
                     {    //"InjektionEditView_Intervall", "Interval"
                         if (Logic?.CurrentINJ != null)
-                            Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Interval;
+                            Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Intervall;
                     }
                     else if (clickedheader == _SubTabTableButton)
                     {    //"InjektionEditView_Tabelle", "Table"
                         if (Logic?.CurrentINJ != null)
-                            Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.ZeitTabelle;
+                            Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Tabelle;
                     }
                 }
             }
@@ -486,7 +482,7 @@ namespace DORRIVIK.Droid
                     // list is still bound below.
                     switch (Logic.CurrentINJ.PlanDescriptor.PlaningType)
                     {
-                        case PlaningTypeEnum.OnDemand:
+                        case PlaningTypeEnum.Bedarf:
                             // Set before the programmatic tab switch so OnTabSwitched sees it and
                             // does not write the planning type back into the record it was just
                             // read from; cleared right after so later user clicks still change the
@@ -495,12 +491,12 @@ namespace DORRIVIK.Droid
                             HandleTabHeaderClick("PlaningType", _SubTabOnDemandButton);
                             _planingTabChanging = false;
                             break;
-                        case PlaningTypeEnum.Interval:
+                        case PlaningTypeEnum.Intervall:
                             _planingTabChanging = true;
                             HandleTabHeaderClick("PlaningType", _SubTabIntervalButton);
                             _planingTabChanging = false;
                             break;
-                        case PlaningTypeEnum.ZeitTabelle:
+                        case PlaningTypeEnum.Tabelle:
                             _planingTabChanging = true;
                             HandleTabHeaderClick("PlaningType", _SubTabTableButton);
                             _planingTabChanging = false;

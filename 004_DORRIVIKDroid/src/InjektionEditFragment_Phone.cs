@@ -99,17 +99,17 @@ namespace DORRIVIK.Droid
                     // A sub-tab can be clicked before any record is loaded. In that case only the
                     // visible tab changes and nothing is written.
                     if (Logic?.CurrentINJ != null)
-                        Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.OnDemand;
+                        Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Bedarf;
                 }
                 else if (clickedheader == _SubTabIntervalButton)
                 {
                     if (Logic?.CurrentINJ != null)
-                        Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Interval;
+                        Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Intervall;
                 }
                 else if (clickedheader == _SubTabTableButton)
                 {
                     if (Logic?.CurrentINJ != null)
-                        Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Table;
+                        Logic.CurrentINJ.PlanDescriptor.PlaningType = PlaningTypeEnum.Tabelle;
                 }
             }
         }
@@ -126,7 +126,7 @@ namespace DORRIVIK.Droid
                 // sub-tab selected.
                 switch (Logic.CurrentINJ.PlanDescriptor.PlaningType)
                 {
-                    case PlaningTypeEnum.OnDemand:
+                    case PlaningTypeEnum.Bedarf:
                         // The flag has to be raised before HandleTabHeaderClick and cleared after
                         // it. Otherwise OnTabSwitched treats the programmatic selection as a user
                         // click.
@@ -134,12 +134,12 @@ namespace DORRIVIK.Droid
                         HandleTabHeaderClick("PlaningType", _SubTabOnDemandButton);
                         _planingTabChanging = false;
                         break;
-                    case PlaningTypeEnum.Interval:
+                    case PlaningTypeEnum.Intervall:
                         _planingTabChanging = true;
                         HandleTabHeaderClick("PlaningType", _SubTabIntervalButton);
                         _planingTabChanging = false;
                         break;
-                    case PlaningTypeEnum.Table:
+                    case PlaningTypeEnum.Tabelle:
                         _planingTabChanging = true;
                         HandleTabHeaderClick("PlaningType", _SubTabTableButton);
                         _planingTabChanging = false;
@@ -616,7 +616,7 @@ namespace DORRIVIK.Droid
             // If this removal is skipped, the recycled TextView keeps the binding of its previous
             // item and its picker writes into that item.
             RemoveBindings(l1);
-            SetupBrowserBinding(l1, item, nameof(item.Von),
+            SetupBrowserBinding<TimeSpan?>(l1, item, nameof(item.Von),
                 (existingvalue, editordone) =>
                 {
                     // The picker result is passed to editordone, which writes the chosen time back
@@ -660,7 +660,7 @@ namespace DORRIVIK.Droid
             l1 = view.FindViewById<TextView>(Resource.Id.tblItemTimeUntil);
             RemoveBindings(l1);
             // This mirrors the start-time cell, but binds item.Bis.
-            SetupBrowserBinding(l1, item, nameof(item.Bis),
+            SetupBrowserBinding<TimeSpan?>(l1, item, nameof(item.Bis),
                 (existingvalue, editordone) =>
                 {
                     EventHandler<TimePickerDialog.TimeSetEventArgs> timeset = (sender, e) =>

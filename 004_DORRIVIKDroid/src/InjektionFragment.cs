@@ -15,7 +15,6 @@ using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Mobile;
-using Zendanix.Belmerel.Mobile.Wizards;
 
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
@@ -28,7 +27,7 @@ using Android.Content;
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", Icon = "@drawable/applogo_icon", MainLauncher = false, WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
-	[ViewRegistration("INJEKTION", DeviceFormEnum.Phone | DeviceFormEnum.SmallTablet | DeviceFormEnum.BigTablet | DeviceFormEnum.Desktop, DevicePlatformEnum.Android | DevicePlatformEnum.iOS | DevicePlatformEnum.Windows | DevicePlatformEnum.WinRT)]
+	[ViewRegistration("INJEKTION", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, DevicePlatformEnum.Android | DevicePlatformEnum.iOS | DevicePlatformEnum.UWP)]
 	public class InjektionFragment : DORRIVIKFragmentBase
 	{
         #region Control Variables
@@ -192,7 +191,7 @@ namespace DORRIVIK.Droid
 			BrowseActionDialog dlg = new BrowseActionDialog(this.Activity);
 
 			var chosenAction = await dlg.ShowDialogAsync(actionDescrList);
-			if (chosenAction.Result == DialogResultEnum.OK)
+			if (chosenAction.Result == DialogResultEnum.Ok)
 			{
 				// The dialog returns the whole list, with the chosen action marked Selected; OK
 				// without a selection does nothing.
@@ -819,17 +818,17 @@ namespace DORRIVIK.Droid
 			// it's a ztmedication so lööoad the list adapter values and set the table text.
 			switch (item.Item.BO.PlaningType)
 			{
-				case PlanTypePlan.PlanTypPlanBACKING:
+				case (int)PlaningTypeEnum.Bedarf:
 					// tex still points at the dosage TextView from above, so each case rebinds the
 					// dosage text according to the plan type.
 					RemoveBindings(tex);
 					SetupTextViewBinding(tex, item, "Item.BedarfDescription");
 					break;
-				case PlanTypePlan.PlanTypPlanINTERVALL:
+				case (int)PlaningTypeEnum.Intervall:
 					RemoveBindings(tex);
 					SetupTextViewBinding(tex, item, "Item.IntervallDescription");
 					break;
-				case PlanTypePlan.PlanTypePlanTable:
+				case (int)PlaningTypeEnum.Tabelle:
 					RemoveBindings(tex);
 					SetupTextViewBinding(tex, item, "Item.TabelleDescription");
 					zCharakterPanel.Visibility = ViewStates.Visible;
@@ -920,7 +919,7 @@ namespace DORRIVIK.Droid
 			BrowseActionDialog dlg = new BrowseActionDialog(this.Activity);
 
 			var chosenAction = await dlg.ShowDialogAsync(actionDescrList);
-			if (chosenAction.Result == DialogResultEnum.OK)
+			if (chosenAction.Result == DialogResultEnum.Ok)
 			{
 				var act = chosenAction.Data.FirstOrDefault(x => x.Selected);
 				if (act == null)
@@ -1338,7 +1337,7 @@ namespace DORRIVIK.Droid
 			{
 				BrowseBestellungDetailDialog dlg = new BrowseBestellungDetailDialog(this.Activity);
 				var d = await dlg.ShowDialogAsync(bbda);
-				if (d.Result == DialogResultEnum.OK)
+				if (d.Result == DialogResultEnum.Ok)
 					bbda.Chosen = true;
 
 				e.Handled = true;

@@ -21,7 +21,7 @@ namespace DORRIVIK.Droid
     /// AdjustPan keeps the search field visible above the soft keyboard without resizing the list.
     /// </summary>
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("INJEKTION", DeviceFormEnum.Mobil, DevicePlatformEnum.Android)]
+    [ViewRegistration("INJEKTION", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class InjektionFragment_Phone : DORRIVIK.Droid.EDKMFragmentBase
     {
         private Button _onDemandButton;

@@ -27,7 +27,7 @@ using FragmentManager = AndroidX.Fragment.App.FragmentManager;
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration(identifier: "MainView", deviceForm: DeviceFormEnum.Tablet | DeviceFormEnum.Phone | DeviceFormEnum.bible | DeviceFormEnum.Passport, devicePlatform: DevicePlatformEnum.iPhone | DevicePlatformEnum.Android | DevicePlatformEnum.UWP | DevicePlatformEnum.Web)]
+    [ViewRegistration("MainView", DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.iOS | DevicePlatformEnum.Android | DevicePlatformEnum.UWP)]
     public class MainActivity : DORRIVIKActivityBase
     {
         FragmentNavigator _navigator;

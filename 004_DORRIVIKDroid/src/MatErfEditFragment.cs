@@ -5,10 +5,8 @@ using AndroidX.Fragment.App;
 using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Android.PlatformHelpers;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using Android.Text.Format;
 using Android.App;
 
 namespace DORRIVIK.Droid
@@ -196,7 +194,7 @@ namespace DORRIVIK.Droid
             // The unit is stored as an ID and shown by its name from the cached Einheit lookup
             // list. An ID not found in the cache leaves the field empty instead of throwing.
             this.SetupSetterBinding<LeiKatBO, EditText>(this.FindViewById<EditText>(Resource.Id.tbEinheit), Logic, "CurrentME.Material",
-                 (l, et) => { if (l != null && l.BO.Einheit.HasValue) { et.Text = DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum .Einheit).FirstOrDefault(x => x.ID == l.BO.Einheit.Value )?.BO.Bezeichnung; } else { et.Text = string.Empty; } });
+                 (l, et) => { if (l != null && l.BO.Einheit.HasValue) { et.Text = DORRIVIKApplication.Current.GetLookUpItemCache(LookUpTypeEnum .LeistungsEinheit).FirstOrDefault(x => x.ID == l.BO.Einheit.Value )?.BO.Bezeichnung; } else { et.Text = string.Empty; } });
 
             this.SetupSetterBinding<LeiKatBO, EditText>(this.FindViewById<EditText>(Resource.Id.tbMigelCode), Logic, "CurrentME.Material",
                  (l, et) => { if (l != null) { et.Text = l.BO.MiguelCode; } else { et.Text = string.Empty; } });

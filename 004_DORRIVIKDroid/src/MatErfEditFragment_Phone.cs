@@ -182,7 +182,7 @@ namespace DORRIVIK.Droid
 				// unit list. If the ID is not in the cache, the field is left empty, because of
 				// the null-conditional access.
 				if (l != null)
-					et.Text = l.BO.Einheit.HasValue ? EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.Einheit).FirstOrDefault(x => x.ID == l.BO.Einheit.Value)?.BO.Bezeichnung : string.Empty;
+					et.Text = l.BO.Einheit.HasValue ? EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.LeistungsEinheit).FirstOrDefault(x => x.ID == l.BO.Einheit.Value)?.BO.Bezeichnung : string.Empty;
 				else
 					et.Text = string.Empty;
 				});

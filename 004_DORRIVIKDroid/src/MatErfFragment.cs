@@ -16,7 +16,7 @@ using System.Collections.Generic;
 namespace DORRIVIK.Droid
 {
   [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = Android.Views.SoftInput.StateUnchanged | Android.Views.SoftInput.AdjustPan)]
-  [ViewRegistration("MATERIALERFASSUNG", DeviceFormEnum.LargeTablet | DeviceFormEnum.SmallTablet, DevicePlatformEnum.Android)]
+  [ViewRegistration("MATERIALERFASSUNG", DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
   public class MatErfFragment : EDKMFragmentBase
   {
     private readonly static DateTimeConverter _dateTimeCnv = new DateTimeConverter();
@@ -66,7 +66,7 @@ namespace DORRIVIK.Droid
 
       // The empty-state label is shown only while the filtered list has zero entries and is
       // removed from layout otherwise.
-      SetupSetterBinding(FindViewById<View>(Resource.Id.lblEmptyView), Logic.FilteredMatErfList, nameof(EDKMViewLogicBase.CurrentMLList.Count), (value, v) => v.Visibility = value == 0 ? ViewStates.Visible : ViewStates.Gone);
+      SetupSetterBinding(FindViewById<View>(Resource.Id.lblEmptyView), Logic.FilteredMatErfList, nameof(Logic.FilteredMatErfList.Count), (value, v) => v.Visibility = value == 0 ? ViewStates.Visible : ViewStates.Gone);
     }
 
     #region List rendering
@@ -87,7 +87,7 @@ namespace DORRIVIK.Droid
       RemoveBindings(itemView.FindViewById<RelativeLayout>(Resource.Id.header));
       // The header takes the mild variant of the tab type's colour, localised by the current UI
       // language; rows with no tab type fall back to white.
-      SetupSetterBinding(itemView.FindViewById<RelativeLayout>(Resource.Id.header), item, nameof(MatErfDefBO.ReiterTyp), (reiter, ll) => {
+      SetupSetterBinding(itemView.FindViewById<RelativeLayout>(Resource.Id.header), item, nameof(MatErfBO.ReiterTyp), (reiter, ll) => {
         if (reiter == null)
           ll.SetBackgroundColor(Resources.GetColor(global::Android.Resource.Color.White, null));
         else ll.SetBackgroundColor((Color)_colorCnv.Convert(reiter.BO.Color, "mild", System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
@@ -96,7 +96,7 @@ namespace DORRIVIK.Droid
       RemoveBindings(itemView.FindViewById<RelativeLayout>(Resource.Id.dokheader));
       // The document header is coloured by the same rule as the main header, so both areas of a
       // row always agree.
-      SetupSetterBinding(itemView.FindViewById<RelativeLayout>(Resource.Id.dokheader), item, nameof(MatErfDefBO.ReiterTyp), (reiter, ll) => {
+      SetupSetterBinding(itemView.FindViewById<RelativeLayout>(Resource.Id.dokheader), item, nameof(MatErfBO.ReiterTyp), (reiter, ll) => {
         if (reiter == null)
           ll.SetBackgroundColor(Resources.GetColor(global::Android.Resource.Color.White, null));
         else ll.SetBackgroundColor((Color)_colorCnv.Convert(reiter.BO.Color, "mild", System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
@@ -104,11 +104,11 @@ namespace DORRIVIK.Droid
 
       var lcontrol = itemView.FindViewById<TextView>(Resource.Id.dtDatum);
       RemoveBindings(lcontrol);
-      SetupTextViewBinding(lcontrol, item, $"{nameof(MatErfDefBO.BO)}.{nameof(MatErfBO.MatErfDatum)}", _dateTimeCnv, null);
+      SetupTextViewBinding(lcontrol, item, $"{nameof(MatErfBO.BO)}.{nameof(MatErfBO.MatErfDatum)}", _dateTimeCnv, null);
 
       lcontrol = itemView.FindViewById<TextView>(Resource.Id.lblPersonal);
       RemoveBindings(lcontrol);
-      SetupTextViewBinding(lcontrol, item, nameof(ModelBase.CreatedBy));
+      SetupTextViewBinding(lcontrol, item, nameof(MatErfBO.CreatedBy));
 
       RemoveBindings(itemView.FindViewById<Button>(Resource.Id.btnEdit));
       // Each row command carries the item's GlobalID, so the logic acts on the row's own entry and
@@ -121,13 +121,13 @@ namespace DORRIVIK.Droid
 
       // Enablement is bound per item, so edit, tab and delete buttons follow each entry's own
       // rights.
-      SetupViewEnabledBinding(itemView.FindViewById<Button>(Resource.Id.btnEdit), item, nameof(MatErfDefBO.EditEnabled));
-      SetupViewEnabledBinding(itemView.FindViewById<Button>(Resource.Id.btnReiter), item, nameof(MatErfDefBO.ReiterEnabled));
-      SetupViewEnabledBinding(itemView.FindViewById<Button>(Resource.Id.btnDelete), item, nameof(MatErfDefBO.DeleteEnabled));
+      SetupViewEnabledBinding(itemView.FindViewById<Button>(Resource.Id.btnEdit), item, nameof(MatErfBO.EditEnabled));
+      SetupViewEnabledBinding(itemView.FindViewById<Button>(Resource.Id.btnReiter), item, nameof(MatErfBO.ReiterEnabled));
+      SetupViewEnabledBinding(itemView.FindViewById<Button>(Resource.Id.btnDelete), item, nameof(MatErfBO.DeleteEnabled));
 
       lcontrol = itemView.FindViewById<TextView>(Resource.Id.tbMaterial);
       RemoveBindings(lcontrol);
-      SetupTextViewBinding(lcontrol, item, $"{nameof(item.Material)}.{nameof(MaterialDefBO.BO)}.{nameof(MaterialBO.Bezeichnung)}");
+      SetupTextViewBinding(lcontrol, item, $"{nameof(item.Material)}.{nameof(LeiKatBO.BO)}.{nameof(LeiKatDefBO.Bezeichnung)}");
       UICustMgr.CustomizeElement(this, lcontrol, null, null, "MaterialDialog", "dtDatum", null, true);
 
       UICustMgr.CustomizeElement(this, itemView.FindViewById<TextView>(Resource.Id.lblMaterial), "MatErfView_Material", "Material:", "MaterialDialog", "lblMaterial");

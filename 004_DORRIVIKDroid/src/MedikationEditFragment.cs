@@ -12,7 +12,7 @@ using System.Linq;
 namespace DORRIVIK.Droid
 {
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[ViewRegistration("MEDIKATION_EDIT", DeviceFormEnum.Droid | DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
+	[ViewRegistration("MEDIKATION_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
 	public class MedikationEditFragment : EDKMFragmentBase
 	{
 		Button _TabGeneralButton, _TabPlanningButton, _TabOptionsButton;
@@ -93,7 +93,7 @@ namespace DORRIVIK.Droid
 				if (clickedheader == _SubTabOnDemandButton)
 				{
 					if (Logic?.CurrentMED != null)
-						Logic.CurrentMED.PlanDescriptor.PlaningType = Shared.PlaningTypeEnum.OnDemand;
+						Logic.CurrentMED.PlanDescriptor.PlaningType = Shared.PlaningTypeEnum.Bedarf;
 
 					FindViewById<Button>(Resource.Id.MedikationEditView_buttonAddCustomDay).Visibility = ViewStates.Gone;
 					FindViewById<Button>(Resource.Id.MedikationEditView_buttonToday).Visibility = ViewStates.Gone;
@@ -101,7 +101,7 @@ namespace DORRIVIK.Droid
 				else if (clickedheader == _SubTabIntervalButton)
 				{
 					if (Logic?.CurrentMED != null)
-						Logic.CurrentMED.PlanDescriptor.PlaningType = Shared.PlaningTypeEnum.Interval;
+						Logic.CurrentMED.PlanDescriptor.PlaningType = Shared.PlaningTypeEnum.Intervall;
 
 					FindViewById<Button>(Resource.Id.MedikationEditView_buttonAddCustomDay).Visibility = ViewStates.Gone;
 					FindViewById<Button>(Resource.Id.MedikationEditView_buttonToday).Visibility = ViewStates.Gone;
@@ -109,7 +109,7 @@ namespace DORRIVIK.Droid
 				else if (clickedheader == _SubTabTableButton)
 				{
 					if (Logic?.CurrentMED != null)
-						Logic.CurrentMED.PlanDescriptor.PlaningType = Shared.PlaningTypeEnum.Table;
+						Logic.CurrentMED.PlanDescriptor.PlaningType = Shared.PlaningTypeEnum.Tabelle;
 
 					FindViewById<Button>(Resource.Id.MedikationEditView_buttonAddCustomDay).Visibility = ViewStates.Gone;
 					FindViewById<Button>(Resource.Id.MedikationEditView_buttonToday).Visibility = ViewStates.Gone;
@@ -145,7 +145,7 @@ namespace DORRIVIK.Droid
 			{
 				switch(Logic.CurrentMED.PlanDescriptor.PlaningType)
 				{
-					case Shared.PlaningTypeEnum.OnDemand:
+					case Shared.PlaningTypeEnum.Bedarf:
 						// The flag stops HandleTabHeaderClick from writing the same type back
 						// through OnTabSwitched. It must be cleared again after the switch.
 						_planingTabChanging = true;
@@ -154,14 +154,14 @@ namespace DORRIVIK.Droid
 						FindViewById<Button>(Resource.Id.MedikationEditView_buttonToday).Visibility = ViewStates.Gone;
 						_planingTabChanging = false;
 						break;
-					case Shared.PlaningTypeEnum.Interval:
+					case Shared.PlaningTypeEnum.Intervall:
 						_planingTabChanging = true;
 						HandleTabHeaderClick("PlaningType", _SubTabIntervalButton);
 						FindViewById<Button>(Resource.Id.MedikationEditView_buttonAddCustomDay).Visibility = ViewStates.Gone;
 						FindViewById<Button>(Resource.Id.MedikationEditView_buttonToday).Visibility = ViewStates.Gone;
 						_planingTabChanging = false;
 						break;
-					case Shared.PlaningTypeEnum.Table:
+					case Shared.PlaningTypeEnum.Tabelle:
 						_planingTabChanging = true;
 						HandleTabHeaderClick("PlaningType", _SubTabTableButton);
 						FindViewById<Button>(Resource.Id.MedikationEditView_buttonAddCustomDay).Visibility = ViewStates.Gone;
@@ -754,7 +754,7 @@ namespace DORRIVIK.Droid
 
 			var result = await ced.ShowDialogAsync(tmpgroup);
 			// Any result other than OK drops the copy and changes nothing.
-			if(result.Result == DialogResultEnum.OK)
+			if(result.Result == DialogResultEnum.Ok)
 			{ 
 				//updated group => update item in collection
 				//get item in collection

@@ -135,7 +135,7 @@ namespace DORRIVIK.Droid
 						// write is skipped.
 						if (Logic?.CurrentMED != null)
 						{
-							Logic.CurrentMED.PlanDescriptor.PlaningType = PlaningTypeEnum.OnDemand;
+							Logic.CurrentMED.PlanDescriptor.PlaningType = PlaningTypeEnum.Bedarf;
 						}
 						// The two day buttons belong only to the custom schedule. Every other type
 						// hides them.
@@ -146,7 +146,7 @@ namespace DORRIVIK.Droid
 					{
 						if (Logic?.CurrentMED != null)
 						{
-							Logic.CurrentMED.PlanDescriptor.PlaningType = PlaningTypeEnum.Interval;
+							Logic.CurrentMED.PlanDescriptor.PlaningType = PlaningTypeEnum.Intervall;
 						}
 						FindViewById<Button>(Resource.Id.buttonAddCustomDay).Visibility = ViewStates.Gone;
 						FindViewById<Button>(Resource.Id.btnAddToday).Visibility = ViewStates.Gone;
@@ -155,7 +155,7 @@ namespace DORRIVIK.Droid
 					{
 						if (Logic?.CurrentMED != null)
 						{
-							Logic.CurrentMED.PlanDescriptor.PlaningType = PlaningTypeEnum.Table;
+							Logic.CurrentMED.PlanDescriptor.PlaningType = PlaningTypeEnum.Tabelle;
 						}
 						FindViewById<Button>(Resource.Id.buttonAddCustomDay).Visibility = ViewStates.Gone;
 						FindViewById<Button>(Resource.Id.btnAddToday).Visibility = ViewStates.Gone;
@@ -190,7 +190,7 @@ namespace DORRIVIK.Droid
 
 					switch (Logic.CurrentMED.PlanDescriptor.PlaningType)
 					{
-						case PlaningTypeEnum.OnDemand:
+						case PlaningTypeEnum.Bedarf:
 							{
 								// The flag must be set before HandleTabHeaderClick and cleared
 								// after it. If it were left out, OnTabSwitched would run its
@@ -202,7 +202,7 @@ namespace DORRIVIK.Droid
 								_planingTabChanging = false;
 							}
 							break;
-						case PlaningTypeEnum.Interval:
+						case PlaningTypeEnum.Intervall:
 							{
 								_planingTabChanging = true;
 								this.HandleTabHeaderClick("PlaningType", _SubTabIntervalButton);
@@ -211,7 +211,7 @@ namespace DORRIVIK.Droid
 								_planingTabChanging = false;
 							}
 							break;
-						case PlaningTypeEnum.Table:
+						case PlaningTypeEnum.Tabelle:
 							{
 								_planingTabChanging = true;
 								this.HandleTabHeaderClick("PlaningType", _SubTabTableButton);

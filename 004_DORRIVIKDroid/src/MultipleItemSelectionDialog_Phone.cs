@@ -12,16 +12,12 @@ using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using System.Collections.ObjectModel;
-using AndroidX.AppCompat.Widget;
-using DORRIVIK.Shared.Entities;
 using Activity = AndroidX.Fragment.App.FragmentActivity;
 using Syncfusion.SfDataGrid;
 using Android.Content;
 using AndroidX.Fragment.App;
 using Syncfusion.SfImageEditor;
-using Android.Animation;
 using Android.Graphics;
-using Syncfusion.SfBusyIndicator;
 
 
 namespace DORRIVIK.Droid
@@ -30,7 +26,7 @@ namespace DORRIVIK.Droid
 	/// Dialog listing id/description pairs with a switch each; on Ok the caller's SelectedItems is
 	/// replaced by the checked ids, on Cancel it is left untouched.
 	/// </summary>
-	public class MultipleItemSelectionDialog_Phone : DORRIVIKDialogBase<MultipleItemSelectionArgs>
+	public class MultipleItemSelectionDialog_Phone : EDKMDialogBase<MultipleItemSelectionArgs>
 	{
 		public MultipleItemSelectionDialog_Phone(Activity parentActivity) : base(parentActivity)
 		{

@@ -10,23 +10,19 @@ using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using AndroidX.AppCompat.Widget;
-using DORRIVIK.Shared.Entities;
 using Activity = AndroidX.Fragment.App.FragmentActivity;
 using Syncfusion.SfDataGrid;
 using Android.Content;
 using AndroidX.Fragment.App;
 using Syncfusion.SfImageEditor;
-using Android.Animation;
 using Android.Graphics;
 using System.Threading;
 using Android.Text;
-using Syncfusion.SfBusyIndicator;
 
 
 namespace DORRIVIK.Droid
 {
-	public class NumericValueDialog_Phone : DORRIVIKDialogBase<BrowseNumericValueArgs>
+	public class NumericValueDialog_Phone : EDKMDialogBase<BrowseNumericValueArgs>
 	{
 		public NumericValueDialog_Phone(Activity parentActivity) : base(parentActivity)
 		{

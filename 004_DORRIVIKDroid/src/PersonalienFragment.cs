@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using AndroidCommon;
 using DORRIVIK.Localizations;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend;
@@ -292,7 +291,7 @@ namespace DORRIVIK.Droid
 			var iv = FindViewById<ImageView>(Resource.Id.ivPersonalienPhoto);
 			// The image is keyed by the resident's GlobalID and the profile-photo data type. When
 			// no photo is available, the noPhoto drawable is shown instead.
-			SetupImageBinding(iv, Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.GlobalID)}", EnumBinaryDataType.BewohnerPersProfilePhoto, Resource.Drawable.noPhoto);
+			SetupImageBinding(iv, Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.GlobalID)}", EnumBinaryDataType.BewohnerPhoto, Resource.Drawable.noPhoto);
 			iv = FindViewById<ImageView>(Resource.Id.ivBirthdayIcon);
 			// Gone is used instead of Invisible, so the hidden birthday icon takes no layout space
 			// and the neighbouring views close up.

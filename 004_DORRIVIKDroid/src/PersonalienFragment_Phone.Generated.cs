@@ -9,8 +9,8 @@ namespace DORRIVIK.Droid
   /// view for the same key on another form or platform needs its own registration.
   /// </summary>
   [global::Android.App.ActivityAttribute(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon="@drawable/applogo_icon", WindowSoftInputMode=global::Android.Views.SoftInput.AdjustResize)]
-  [global::Zendanix.Belmerel.Shared.ViewRegistrationAttribute("PERSONALIEN", (global::Zendanix.Belmerel.Shared.DeviceFormEnum)(Zendanix.Belmerel.Shared.DeviceFormEnum.Phone_Fragment), (global::Zendanix.Belmerel.Shared.DevicePlatformEnum)(Zendanix.Belmerel.Shared.DevicePlatformEnum.Droid))]
-  public class PersonalienFragment_Phone : global::DORRIVIK.Droid.DORRIVIKFragmentBase
+  [global::Zendanix.Belmerel.Shared.ViewRegistrationAttribute("PERSONALIEN", Zendanix.Belmerel.Shared.DeviceFormEnum.Phone, Zendanix.Belmerel.Shared.DevicePlatformEnum.Android)]
+  public class PersonalienFragment_Phone : global::DORRIVIK.Droid.EDKMFragmentBase
   {
     /// <summary>
     /// One converter instance per kind is shared by all bindings of this fragment that use it.
@@ -136,7 +136,7 @@ namespace DORRIVIK.Droid
 
       // The photo is loaded by the resident's GlobalID as Bewohner binary data. The user drawable
       // is the fallback image.
-      this.SetupImageBinding(icon1, Logic, "Bewohner.GlobalID", global::DORRIVIK.Shared.Backend.EnumBinaryDataType.Bewohner, global::DORRIVIK.Droid.Resource.Drawable.user);
+      this.SetupImageBinding(icon1, Logic, "Bewohner.GlobalID", global::DORRIVIK.Shared.Backend.EnumBinaryDataType.BewohnerPhoto, global::DORRIVIK.Droid.Resource.Drawable.user);
       ImageView icon2 = base.FindViewById<Android.Widget.ImageView>(global::DORRIVIK.Droid.Resource.Id.imgBirthday);
       // Gone rather than Invisible, so the header closes the gap when it is not the resident's
       // birthday.

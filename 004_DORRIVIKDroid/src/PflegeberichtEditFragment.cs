@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.App;
-using Android.Print;
 using Zendanix.Belmerel.Android;
 using DORRIVIK.Shared;
 using Zendanix.Belmerel.Shared;

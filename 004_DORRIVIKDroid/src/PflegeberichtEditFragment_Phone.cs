@@ -15,9 +15,6 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
-using Google.Android.Material.FloatingActionButton;
-using AndroidX.AppCompat.Widget;
-using AndroidX.ConstraintLayout.Widget;
 
 
 namespace DORRIVIK.Droid

@@ -9,16 +9,14 @@ using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Util;
 using DORRIVIK.Localizations;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.VL.Geraeteverwaltung;
 
 namespace DORRIVIK.Droid
 {
   [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan|SoftInput.StateUnchanged)]
-  [ViewRegistration("PFLEGEBERICHT", DeviceFormEnum.AllKnownDevices, DevicePlatformEnum.Android)]
+  [ViewRegistration("PFLEGEBERICHT", DeviceFormEnum.All, DevicePlatformEnum.Android)]
   public class PflegeberichtFragment : EDKMFragmentBase
   {
     protected override ViewLogicBase CreateViewLogic()

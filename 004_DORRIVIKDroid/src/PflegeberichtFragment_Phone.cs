@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using AndroidX.RecyclerView.Widget;
 using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Android;
 using DORRIVIK.Droid.PlatformHelpers;
@@ -14,10 +13,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text;
 using Android.Views;
-using Android.Webkit;
 using DORRIVIK.Shared;
 using Fragment = AndroidX.Fragment.App.Fragment;
-using Java.Text;
 using Android.Content.Res;
 
 

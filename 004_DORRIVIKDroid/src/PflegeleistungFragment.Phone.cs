@@ -10,22 +10,18 @@ using Android.Views;
 using Android.Widget;
 using Android.Runtime;
 using AndroidX.Fragment.App;
-using AndroidX.RecyclerView.Widget;
-using Zendanix.Belmerel.Shared.Util;
 using Zendanix.Belmerel.Android;
-using Zendanix.Belmerel.Shared.VL;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Droid;
 using static DORRIVIK.Shared.VL.MedikationVL;
 using static DORRIVIK.Shared.VL.PflegeleistungVL;
-using static Android.InputMethodServices.Keyboard;
 
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "EDKMDroid.App", Icon = "@drawable/applogo_icon", MainLauncher = false, WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
-    [ViewRegistration("LEISTUNGSPLANUNG", DeviceFormEnum.Phone, DevicePlatformEnum.AndroidApp)]
+    [ViewRegistration("LEISTUNGSPLANUNG", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class PflegeleistungFragment_Phone : EDKMFragmentBase
     {
         /// <summary>
@@ -299,17 +295,17 @@ namespace DORRIVIK.Droid
             switch (item.Item.BO.PlaningType)
             {
 
-                case (int)PlaningTypEnum.OnDemand:
+                case (int)PlaningTypeEnum.Bedarf:
                     intervalIcon.Visibility = ViewStates.Visible;
                     RenderBedarf(view, item);
                     break;
 
-                case (int)PlaningTypEnum.Interval:
+                case (int)PlaningTypeEnum.Intervall:
                     onDemandIcon.Visibility = ViewStates.Visible;
                     RenderIntervall(view, item);
                     break;
 
-                case (int)PlaningTypEnum.Table:
+                case (int)PlaningTypeEnum.Tabelle:
                     tableIcon.Visibility = ViewStates.Visible;
                     RenderZeitTabelle(view, item);
                     break;

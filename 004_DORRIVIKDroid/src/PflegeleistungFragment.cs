@@ -258,18 +258,18 @@ namespace DORRIVIK.Droid
             // other value it keeps the empty text set above, and the slot table stays hidden.
             switch (item.Item.BO.PlaningType)
             {
-                case PflegeleistungPlaningTypEnum.OnDemand:
+                case (int)PlaningTypeEnum.Bedarf:
 
                     RemoveBindings(tv);
                     SetupTextViewBinding(tv, item, "Item.BedarfDescription");
                     break;
-                case PflegeleistungPlaningTypEnum.Fix:
+                case (int)PlaningTypeEnum.Intervall:
 
                     RemoveBindings(tv);
                     SetupTextViewBinding(tv, item, "Item.IntervallDescription");
 
                     break;
-                case PflegeleistungPlaningTypEnum.TimeTable:
+                case (int)PlaningTypeEnum.Tabelle:
 
                     RemoveBindings(tv);
                     SetupTextViewBinding(tv, item, "Item.TabelleDescription");

@@ -10,7 +10,6 @@ using Android.Widget;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Localizations;
-using Syncfusion.Pdf;
 using Xamarin.Essentials;
 
 using System.Text;
@@ -19,7 +18,6 @@ using Zendanix.Belmerel.Shared;
 using System.Runtime.CompilerServices;
 using DORRIVIK.Droid.PlatformHelpers;
 using AndroidX.Fragment.App;
-using AndroidX.Core.Content;
 using Android;
 
 namespace DORRIVIK.Droid

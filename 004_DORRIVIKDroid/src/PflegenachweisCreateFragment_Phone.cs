@@ -19,7 +19,7 @@ namespace DORRIVIK.Droid
     /// Pflegenachweis anlegen
     /// </summary>
     [Activity(Label = "EDKMDroid.App", Icon = "@drawable/applogo_icon", MainLauncher = false, WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration(ViewID.LEISTUNGSNACHWEIS2_CREATE, DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
+    [ViewRegistration("LEISTUNGSNACHWEIS2_CREATE", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class PflegenachweisCreateFragment_Phone : EDKMFragmentBase
     {
         #region UL

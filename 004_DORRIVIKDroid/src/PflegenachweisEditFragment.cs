@@ -7,19 +7,17 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Javax.Xml.Validation;
 using Zendanix.Belmerel.Shared;
 using Android.Content.Res;
 using Android.Graphics;
 using AndroidX.Fragment.App;
-using AndroidX.DrawerLayout.Widget;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration("LEISTUNGSNACHWEIS2_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.ESP32P4_7, DevicePlatformEnum.Android)]
+    [ViewRegistration("LEISTUNGSNACHWEIS2_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
 
     public class PflegenachweisEditFragment : DORRIVIKFragmentBase
     {

@@ -3,7 +3,6 @@ using System.Text;
 using System.Threading.Tasks;
 
 using Android.App;
-using Android.Appwidget;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;

@@ -19,12 +19,11 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Droid;
 
-using Android.Icu.Text;
 using Android.Views.InputMethods;
 
 namespace DORRIVIK.Droid
 {
-    [Zendanix.Belmerel.Shared.ViewRegistration("LEISTUNGSNACHWEIS2", Zendanix.Belmerel.Shared.DeviceFormEnum.UIPattern9|Zendanix.Belmerel.Shared.DeviceFormEnum.UIPattern8|Zendanix.Belmerel.Shared.DeviceFormEnum.UIPattern7|Zendanix.Belmerel.Shared.DeviceFormEnum.UIPattern6, Zendanix.Belmerel.Shared.DevicePlatformEnum.Phone)]
+    [Zendanix.Belmerel.Shared.ViewRegistration("LEISTUNGSNACHWEIS2", Zendanix.Belmerel.Shared.DeviceFormEnum.All, Zendanix.Belmerel.Shared.DevicePlatformEnum.Android)]
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
     public class PflegenachweisFragment : DORRIVIKFragmentBase
     {
@@ -588,8 +587,8 @@ namespace DORRIVIK.Droid
 
             // Soll and Ist are looked up separately and joined as "Soll/Ist", so each part can be
             // translated on its own.
-            var soll = ((Zendanix.Belmerel.Shared.BelmerelApplicationBase)DORRIVIK.Droid.DORRIVIKApplication.Current).GetStringTranslation("PflegenachweisView_SollColumn", "Soll");
-            var ist = ((Zendanix.Belmerel.Shared.BelmerelApplicationBase)DORRIVIK.Droid.DORRIVIKApplication.Current).GetStringTranslation("PflegenachweisView_IstColumn", "Ist");
+            var soll = ((Zendanix.Belmerel.Shared.BelmerelApplicationBase)DORRIVIK.Droid.EDKMApplication.Current).GetStringTranslation("PflegenachweisView_SollColumn", "Soll");
+            var ist = ((Zendanix.Belmerel.Shared.BelmerelApplicationBase)DORRIVIK.Droid.EDKMApplication.Current).GetStringTranslation("PflegenachweisView_IstColumn", "Ist");
             var sollist = string.Format("{0}/{1}", soll, ist);
             view.FindViewById<TextView>(Resource.Id.TimeSollIst_TextView).Text = sollist;
 

@@ -9,12 +9,10 @@ using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.ViewModels;
 using AndroidX.Fragment.App;
 using DORRIVIK.Shared;
 using Newtonsoft.Json;
 using Syncfusion.SfDataGrid;
-using Syncfusion.SfRangeSlider;
 using System;
 using System.Linq;
 
@@ -167,7 +165,7 @@ namespace DORRIVIK.Droid
 
         private void SetReiterButton_Click(object sender, EventArgs e)
         {
-            this.DataContext.Result = DialogResultEnum.OK;
+            this.DataContext.Result = DialogResultEnum.Ok;
             this.Dismiss();
         }
 
@@ -176,7 +174,7 @@ namespace DORRIVIK.Droid
             // Clearing returns OK with null data, which the caller can tell apart from Cancel with
             // null data.
             this.DataContext.Data = null;
-            this.DataContext.Result = DialogResultEnum.OK;
+            this.DataContext.Result = DialogResultEnum.Ok;
             this.Dismiss();
         }
 

@@ -28,7 +28,7 @@ namespace DORRIVIK.Droid
             base.OnCreate(savedInstanceState);
             // Start as an abort with no selection, so closing the dialog by back or outside tap
             // reports ABORT and no ID to the caller.
-            DataContext.Result = DialogResultEnum.ABORT;
+            DataContext.Result = DialogResultEnum.Abort;
             DataContext.Data = null;
         }
 
@@ -157,7 +157,7 @@ namespace DORRIVIK.Droid
 
         private void SetReiterButton_Click(object sender, EventArgs e)
         {
-            DataContext.Result = DialogResultEnum.OK;
+            DataContext.Result = DialogResultEnum.Ok;
             Dismiss();
         }
 
@@ -166,7 +166,7 @@ namespace DORRIVIK.Droid
             // Clearing sends OK with a null ID. The caller tells "remove the assignment" from
             // "cancel" by the result, not by the data.
             DataContext.Data = null;
-            DataContext.Result = DialogResultEnum.OK;
+            DataContext.Result = DialogResultEnum.Ok;
             Dismiss();
         }
 

@@ -12,7 +12,7 @@ namespace DORRIVIK.Droid
     /// <summary>
     /// Registers this view under the key SCHMERZPROTOKOLL_EDIT for phones and tablets on Android.
     /// </summary>
-    [Zendanix.Belmerel.Shared.ViewRegistration("SCHMERZPROTOKOLL_EDIT", Zendanix.Belmerel.Shared.DeviceFormEnum.PhoneAndTablet, Zendanix.Belmerel.Shared.DevicePlatformEnum.Android)]
+    [Zendanix.Belmerel.Shared.ViewRegistration("SCHMERZPROTOKOLL_EDIT", Zendanix.Belmerel.Shared.DeviceFormEnum.Phone | Zendanix.Belmerel.Shared.DeviceFormEnum.Tablet, Zendanix.Belmerel.Shared.DevicePlatformEnum.Android)]
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
     public class SchmerzprotEditFragment : EDKMFragmentBase
     {

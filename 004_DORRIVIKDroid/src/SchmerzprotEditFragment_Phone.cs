@@ -24,7 +24,7 @@ namespace DORRIVIK.Droid
     /// phones.
     /// </summary>
     [Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
-    [ViewRegistration("SCHMERZPROTOKOLL_EDIT", DeviceFormEnum.DevicePhone, DevicePlatformEnum.Android)]
+    [ViewRegistration("SCHMERZPROTOKOLL_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class SchmerzprotEditFragment_Phone : DORRIVIKFragmentBase
     {
         /// <summary>

@@ -8,9 +8,7 @@ using Android.Widget;
 using Android.App;
 using AndroidX.Fragment.App;
 using Zendanix.Belmerel.Android;
-using Zendanix.Belmerel.Android.Widgets;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.Commands;
 using ZXing.Mobile;
 using Android.Content;
 using Android.Views.InputMethods;
@@ -19,12 +17,8 @@ using Android.Content.Res;
 using Android.Content.PM;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.LocDBAssets;
 using static Android.Resource;
 using System.Collections.Generic;
-using static Android.Provider.CalendarContract;
-using DORRIVIK.Droid.Dialogs;
-using Syncfusion.Data.Extensions;
 
 namespace DORRIVIK.Droid
 {
@@ -688,7 +682,7 @@ namespace DORRIVIK.Droid
 			var rv = new BrowseActionDialog(Activity);
 			var request = await rv.ShowDialogAsync(actList);
 			// Cancelling the dialog, or confirming without a selection, does nothing.
-			if (request.Result == DialogResultEnum.OK)
+			if (request.Result == DialogResultEnum.Ok)
 			{
 				var action = request.Data.FirstOrDefault(x => x.Selected == true);
 				if (action == null)

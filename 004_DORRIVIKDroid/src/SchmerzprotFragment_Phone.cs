@@ -312,7 +312,7 @@ namespace DORRIVIK.Droid
 
       var dlg = new BrowseActionDialog_Phone(Activity);
       var result = await dlg.ShowDialogAsync(rows);
-      if(result.Result == DialogResultEnum.Left)
+      if(result.Result == DialogResultEnum.Ok)
       {
         var action = result.Data.FirstOrDefault(x => x.Selected);
         if(action != null)

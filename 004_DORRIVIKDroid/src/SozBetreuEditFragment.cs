@@ -7,13 +7,11 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Zendanix.Belmerel.Android.PlatformHelpers;
 using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Droid.PlatformHelpers;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using Syncfusion.Linq;
 
 namespace DORRIVIK.Droid
 {

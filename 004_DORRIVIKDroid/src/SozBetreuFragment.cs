@@ -7,11 +7,8 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using DORRIVIK.Droid.Views.Base;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using EDKM.Platform.Droid;
-using Orientation = Android.Content.Res.Orientation;
 using AndroidX.Fragment.App;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Shared;
@@ -22,7 +19,7 @@ namespace DORRIVIK.Droid
 {
 	[Activity (Label = "EDKMDroid.App", MainLauncher = false,
 		Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[ViewRegistration("SOZBETREU", DeviceFormEnum.Phone2 | DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Screen4 | DeviceFormEnum.Screen3 | DeviceFormEnum.Screen2, DevicePlatformEnum.Android)]
+	[ViewRegistration("SOZBETREU", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
 	public class SozBetreuFragment : EDKMFragmentBase
 	{
 
@@ -91,7 +88,7 @@ namespace DORRIVIK.Droid
 			// Each colour strip holds its own binding, so it is cleared separately from the row
 			// before the care type colour is bound again.
 			RemoveBindings(view.FindViewById<RelativeLayout>(Resource.Id.rlVisualReiter2));
-			SetupSetterBinding(view.FindViewById<RelativeLayout>(Resource.Id.rlVisualReiter2), item, nameof(BOEnhancer<SozBetreuDefBO, int>.ReiterTyp),
+			SetupSetterBinding(view.FindViewById<RelativeLayout>(Resource.Id.rlVisualReiter2), item, nameof(SozBetreuBO.ReiterTyp),
 				delegate (ReiterTypBO reiter, RelativeLayout ll)
 				{
 
@@ -111,7 +108,7 @@ namespace DORRIVIK.Droid
 				});
 
 			RemoveBindings(view.FindViewById<RelativeLayout>(Resource.Id.rlVisualReiter));
-			SetupSetterBinding(view.FindViewById<RelativeLayout>(Resource.Id.rlVisualReiter), item, nameof(BOEnhancer<SozBetreuDefBO, int>.ReiterTyp),
+			SetupSetterBinding(view.FindViewById<RelativeLayout>(Resource.Id.rlVisualReiter), item, nameof(SozBetreuBO.ReiterTyp),
 				delegate (ReiterTypBO reiter, RelativeLayout ll)
 				{
 

@@ -7,7 +7,6 @@ using Android.OS;
 using System.Collections.Generic;
 using Android.Content;
 using DORRIVIK.Localizations;
-using Android.Text.Style;
 using Syncfusion.SfDataGrid;
 using AndroidX.Fragment.App;
 using Zendanix.Belmerel.Shared;
@@ -15,7 +14,6 @@ using Color = Android.Graphics.Color;
 using ZXing;
 using ZXing.Mobile;
 using AndroidX.AppCompat.App;
-using AndroidX.AppCompat.Widget;
 using Android.Content.Res;
 using System.Threading;
 
@@ -23,17 +21,14 @@ using DORRIVIK.Droid;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using Zendanix.Belmerel.Android;
-using Zendanix.Belmerel.Android.Mobile;
 using Zendanix.Belmerel.Mobile;
 using Syncfusion.SfPdfViewer.Android;
-using Syncfusion.Pdf;
 
-using Syncfusion.SfBusyIndicator.Android;
 
 namespace DORRIVIK.Droid
 {
     [Android.App.Activity (Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("SOZBETREU", DeviceFormEnum.Phone, DevicePlatformEnum.Droid)]
+    [ViewRegistration("SOZBETREU", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class SozBetreuFragment_Phone : EDKMFragmentBase
     {
         // Converters that can be used throughout the user interface:

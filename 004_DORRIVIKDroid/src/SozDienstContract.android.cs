@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Zendanix.Belmerel.Droid;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 

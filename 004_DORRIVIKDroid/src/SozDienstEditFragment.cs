@@ -8,12 +8,10 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 
 using Android.App;
-using ZendanixBelmerel.Design.Droid;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.VM;
 using Syncfusion.SfPdfViewer.Android;
 using Fragment = AndroidX.Fragment.App.Fragment;
 

@@ -7,15 +7,10 @@ using Android.App;
 using Android.Provider;
 
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Mobile.Controls;
 
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.DAT;
-using DORRIVIK.Shared.UC;
 using Syncfusion.SfPdfViewer.Android;
-using DORRIVIK.Shared.Oberflaechen.UC;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.Oberflaechen;
 
 
 namespace DORRIVIK.Droid
@@ -25,7 +20,7 @@ namespace DORRIVIK.Droid
         , Icon = "@drawable/applogo_icon"
         , WindowSoftInputMode = (SoftInput.AdjustPan | SoftInput.StateUnchanged))]
     [ViewRegistration("SOZDIENST_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
-    public class SozDienstEditFragment_Phone : DORRIVIK.Shared.Oberflaechen.EDKMFragmentBase
+    public class SozDienstEditFragment_Phone : EDKMFragmentBase
     {
         #region logic/constructor
 

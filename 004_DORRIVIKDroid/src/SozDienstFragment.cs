@@ -16,7 +16,7 @@ using DORRIVIK.Shared.VL;
 namespace DORRIVIK.Droid
 {
   [Activity(Label = "EDKMDroid.App", Icon = "@drawable/applogo_icon", MainLauncher = false, WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-  [ViewRegistration("SOZDIENST", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.AndroidPhone | DevicePlatformEnum.AndroidTablet)]
+  [ViewRegistration("SOZDIENST", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
   public class SozDienstFragment : EDKMFragmentBase
   {
     /// <summary>

@@ -16,10 +16,12 @@ using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Shared;
 
+using DORRIVIK.Shared.VL;
+
 namespace DORRIVIK.Droid
 {
   [Activity(Label = "@string/ApplicationName", Icon = "@drawable/applogo_icon", MainLauncher = true, NoHistory = true, Theme = "@style/Theme.Splash", AlwaysRetainTaskState = true)]
-  [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataHost = "createaccount", DataSchemes = new[] { "easydok" })]
+  [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataHost = "createaccount", DataSchemes = new[] { "lannolin" })]
 
   public class SplashActivity : Activity
   {
@@ -64,7 +66,8 @@ namespace DORRIVIK.Droid
       Xamarin.Essentials.Platform.Init(Application);
 
       // Application setup runs only once per process; a later launch of the splash screen skips
-      // it.
+      // it. Nothing ran before in this process, so the application starts cold (settings and data
+      // are loaded).
       if (!XDroidApplicationBase.ApplicationExists)
       {
         if (EDKMApplication.Current == null)
@@ -73,7 +76,7 @@ namespace DORRIVIK.Droid
         XDroidApplicationBase.ApplicationExists = true;
 
         XDroidApplicationBase.Current.Initialize();
-        XDroidApplicationBase.Current.Activated(ApplicationExecutionState.Background);
+        XDroidApplicationBase.Current.Activated(ApplicationExecutionState.NotRunning);
       }
 
       base.OnCreate(bundle);
@@ -214,41 +217,23 @@ namespace DORRIVIK.Droid
       EDKMApplication.Current.ClearErrorLog();
     }
 
-    private async void ContinueToInitialScreen()
+    /// <summary>
+    /// The rest of the start is SplashVL's: it makes the remembered (or default) account current and
+    /// then asks for the login (MandantSelectView), or for the account list (AccountSelectView) when no
+    /// account could be made current. The request starts the activity registered under that view ID.
+    /// </summary>
+    private void ContinueToInitialScreen()
     {
-      bool enforceSettingsRead = false;
-      // The server connection is restored only when settings were not yet read, a remembered
-      // connection exists and the device is on a network.
-      if (!EDKMApplication.Current.WereSettingsRead && EDKMApplication.Current.Settings.RememberServerConnection && EDKMApplication.Current.Settings.ConnectionData != null)
+      var logic = new SplashVL();
+      logic.ViewActionRequested = async (e) =>
       {
-        if (await EDKMApplication.Current.IsOnNetwork())
-          enforceSettingsRead = true;
-      }
-
-      if (enforceSettingsRead)
-        await EDKMApplication.Current.ConnectToServerAsync(EDKMApplication.Current.Settings.ConnectionData.KM12Server);
-
-      bool jumpToLoginScreen = false;
-
-      if (EDKMApplication.Current.Settings.RememberKM12Login && EDKMApplication.Current.Settings.CurrentLOGIN != null)
-      {
-        if (await EDKMApplication.Current.CheckExistingLogin())
+        if (e is NavigateToRequestArgs target)
         {
-          EDKMApplication.Current.Settings.LastOpenedScreen = AppConstants.LoginScreen;
-          EDKMApplication.Current.ForceSaveSettings();
-          jumpToLoginScreen = true;
+          StartActivity(new Intent(this, await EDKMApplication.Current.FindViewTypeByID(target.ViewID, GetType().Assembly)));
+          e.Handled = true;
         }
-      }
-
-      if (!jumpToLoginScreen)
-      {
-        // When there is no valid remembered login, the saved login screen is replaced by the last
-        // screen for the current display size, so the shell does not reopen the login screen.
-        if (EDKMApplication.Current.Settings.LastOpenedScreen == AppConstants.LoginScreen)
-          EDKMApplication.Current.Settings.LastOpenedScreen = AppConstants.LastScreen(width: XDroidLayout.CurrentScreenSize.DisplayWidth, height: XDroidLayout.CurrentScreenSize.DisplayHeight);
-      }
-
-      NextActivity(typeof(ShellActivity));
+      };
+      logic.NavigatedTo(false);
     }
   }
 }

@@ -3,15 +3,13 @@ using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
-using DORRIVIK.Shared.BO;
-using DORRIVIK.Shared.Dao.RDBMS;
 using DORRIVIK.Shared.VL;
 using System;
 
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
-    [ViewRegistration("STURZPROTOKOLL_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.UWP | DeviceFormEnum.Desktop, DevicePlatformEnum.Android | DevicePlatformEnum.iOS | DevicePlatformEnum.WinUI)]
+    [ViewRegistration("STURZPROTOKOLL_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, DevicePlatformEnum.Android | DevicePlatformEnum.iOS | DevicePlatformEnum.UWP)]
     public class SturzProtokollEditFragment : EDKMFragmentBase
     {
         /// <summary>

@@ -16,11 +16,8 @@ using Zendanix.Belmerel.Shared;
 
 using AndroidX.Fragment.App;
 
-using DORRIVIK.Shared.BO;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.L;
 
-using LiveData = Zendanix.Belmerel.Shared.LiveData;
 
 using Environment = Android.OS.Environment;
 using Exception = System.Exception;
@@ -30,7 +27,7 @@ using Uri = Android.Net.Uri;
 
 namespace DORRIVIK.Droid
 {
-    [ViewRegistration(ViewKey.STURZPROTOKOLL_EDIT, DeviceFormEnum.Phone, DevicePlatformEnum.Xamarin_Android)]
+    [ViewRegistration("STURZPROTOKOLL_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
     public class SturzProtokollEditFragment_Phone : EDKMFragmentBase
     {

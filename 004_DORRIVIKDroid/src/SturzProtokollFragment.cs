@@ -7,14 +7,13 @@ using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.Request;
 using DORRIVIK.Shared.VL;
 
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon",
         WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("STURZPROTOKOLL", DeviceFormEnum.Normal | DeviceFormEnum.LargeNormal | DeviceFormEnum.XLargeNormal | DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
+    [ViewRegistration("STURZPROTOKOLL", DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class SturzProtokollFragment : EDKMFragmentBase
     {
         #region Private members

@@ -3,6 +3,7 @@ namespace DORRIVIK.Droid
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using DateTimeConverter = Zendanix.Belmerel.Shared.DateTimeConverter;
     using System.Linq;
     using System.Threading.Tasks;
     using Android.App;
@@ -340,9 +341,9 @@ namespace DORRIVIK.Droid
                 // show before the backend request starts.
                 await Task.Delay(100);
 
-                var connresult = await DORRIVIKApplication.Current.CoreBackend.GetFachPersons(backend: DORRIVIKApplication.Current.CurrentAccount,
-                                                                                     mandantId: DORRIVIKApplication.Current.CurrentMandant,
-                                                                                     loadGultig: true);
+                var connresult = await DORRIVIKApplication.Current.CoreBackend.GetFachPersons(account: DORRIVIKApplication.Current.CurrentAccount,
+                                                                                     mandant: DORRIVIKApplication.Current.CurrentMandant,
+                                                                                     onlyactive: true);
 
                 // On a backend error no dialog opens and the resources stay unchanged. The finally
                 // block still hides the progress bar.

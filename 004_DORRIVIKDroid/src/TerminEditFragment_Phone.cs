@@ -10,7 +10,6 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Droid.PlatformHelpers;
 
-using Android.Hardware.Usb;
 using Android.Views;
 using Android.Widget;
 
@@ -24,7 +23,7 @@ using System.ComponentModel;
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("TERMIN_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.AndroidApplication)]
+    [ViewRegistration("TERMIN_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     public class TerminEditFragment_Phone : EDKMFragmentBase
     {
         protected override ViewLogicBase CreateViewLogic()
@@ -334,7 +333,7 @@ namespace DORRIVIK.Droid
 
                 // Specialists are fetched from the backend on every click rather than taken from a
                 // local cache, and only active ones are requested.
-                var resp = await EDKMApplication.Current.CoreBackend.GetFachPersons(EDKMApplication.Current.CurrentAccount, EDKMApplication.Current.CurrentMandant, onlyActive: true);
+                var resp = await EDKMApplication.Current.CoreBackend.GetFachPersons(EDKMApplication.Current.CurrentAccount, EDKMApplication.Current.CurrentMandant, onlyactive: true);
 
                 // On a backend error the handler returns without showing the dialog; the finally
                 // block still hides the progress bar.

@@ -18,11 +18,8 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using Android.Content.Res;
 using System.Collections;
-using static DORRIVIK.Droid.GlobalApp;
 using System.IO.Compression;
-using Syncfusion.DocIO.DLS;
 using Java.Util;
-using static DORRIVIK.Shared.Global;
 
 namespace DORRIVIK.Droid
 {
@@ -31,7 +28,7 @@ namespace DORRIVIK.Droid
     /// than resizing it, so the week layout keeps its size while the search box is edited.
     /// </summary>
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("TERMIN", DeviceFormEnum.Smartphone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, DevicePlatformEnum.All)]
+    [ViewRegistration("TERMIN", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, DevicePlatformEnum.All)]
     public class TerminFragment : EDKMFragmentBase
     {
         /// <summary>
@@ -196,7 +193,7 @@ namespace DORRIVIK.Droid
             // row itself: a recycled row must not keep reacting to the ReiterTyp of the item it
             // showed before.
             RemoveBindings(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll));
-            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll), item, nameof(TerminDefBO.ReiterTyp),
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll), item, nameof(TerminBO.ReiterTyp),
                 (reiter, ll) =>
                 {
                     // A null ReiterTyp falls back to the neutral menu colour, so an appointment
@@ -213,7 +210,7 @@ namespace DORRIVIK.Droid
             // bound, or one part keeps the colour of the previously displayed item after
             // recycling.
             RemoveBindings(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_rl));
-            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_rl), item, nameof(TerminDefBO.ReiterTyp),
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_rl), item, nameof(TerminBO.ReiterTyp),
                 (reiter, ll) =>
                 {
                     if (reiter == null)
@@ -230,7 +227,7 @@ namespace DORRIVIK.Droid
 
             TextView tv = view.FindViewById<TextView>(Resource.Id.td_explaination_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.ItemCaption));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.ItemCaption));
 
             tv = view.FindViewById<TextView>(Resource.Id.td_createdby_lbl);
             RemoveBindings(tv);
@@ -247,13 +244,13 @@ namespace DORRIVIK.Droid
 
             // Enabled bindings are added after the previous bindings on these buttons were removed
             // above, so each button carries exactly one enabled binding per render.
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_edit_btn), item, nameof(TerminDefBO.EditEnabled));
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_reiter_btn), item, nameof(TerminDefBO.ReiterEnabled));
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), item, nameof(TerminDefBO.DeleteEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_edit_btn), item, nameof(TerminBO.EditEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_reiter_btn), item, nameof(TerminBO.ReiterEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), item, nameof(TerminBO.DeleteEnabled));
 
             tv = view.FindViewById<TextView>(Resource.Id.td_fromto_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.FromTo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.FromTo));
             // With mIdentification set, the value label is tied to the dialog element it mirrors,
             // so the list shows the same field customisation as the appointment dialog.
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "dtVon", mComponentName: "TerminDialog", mIdentification: true);
@@ -261,25 +258,25 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.td_terminkat_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.TerminKatName));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.TerminKatName));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "cbTerminkat", mComponentName: "TerminDialog", mIdentification: true);
             UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.td_terminkat_cp_lbl), "TerminView_TerminKategorie", "Terminkategorie:", "TerminDialog", "lblTerminkat");
 
             tv = view.FindViewById<TextView>(Resource.Id.td_ma_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.MitarbeiterInfo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.MitarbeiterInfo));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "gridMitarbeiter", mComponentName: "TerminDialog", mIdentField: "mitarbeiterid", mIdentification: true);
             UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.td_ma_cp_lbl), "TerminView_Mitarbeiter", "Mitarbeiter:", "TerminDialog", "gridMitarbeiter", "mitarbeiterid");
 
             tv = view.FindViewById<TextView>(Resource.Id.td_fp_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.FachPersonInfo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.FachPersonInfo));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "gridFachpersonen", mComponentName: "TerminDialog", mIdentField: "fachpersonid", mIdentification: true);
             UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.td_fp_cp_lbl), "TerminView_FachPerson", "Fachperson:", "TerminDialog", "gridFachpersonen", "fachpersonid");
 
             tv = view.FindViewById<TextView>(Resource.Id.td_rg_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.RaumGeratInfo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.RaumGeratInfo));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "gridRaumgeraet", mComponentName: "TerminDialog", mIdentField: "raumgeraetid", mIdentification: true);
             UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.td_rg_cp_lbl), "TerminView_Resources", "Resources:", "TerminDialog", "gridRaumgeraet", "raumgeraetid");
 
@@ -308,7 +305,7 @@ namespace DORRIVIK.Droid
             SetupClickBinding(view, Logic.OpenCommand, item.GlobalID);
 
             RemoveBindings(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll));
-            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll), item, nameof(TerminDefBO.ReiterTyp),
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll), item, nameof(TerminBO.ReiterTyp),
                 (reiter, ll) =>
                 {
                     if (reiter == null)
@@ -325,9 +322,9 @@ namespace DORRIVIK.Droid
             RemoveBindings(view.FindViewById<Button>(Resource.Id.td_delete_btn));
             SetupButtonBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), Logic.DeleteCommand, item.GlobalID);
 
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_edit_btn), item, nameof(TerminDefBO.EditEnabled));
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_reiter_btn), item, nameof(TerminDefBO.ReiterEnabled));
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), item, nameof(TerminDefBO.DeleteEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_edit_btn), item, nameof(TerminBO.EditEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_reiter_btn), item, nameof(TerminBO.ReiterEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), item, nameof(TerminBO.DeleteEnabled));
 
             TextView tv;
 
@@ -335,7 +332,7 @@ namespace DORRIVIK.Droid
             RemoveBindings(tv);
             // The overview shows FromToTime, the time-only range, since the day is already given
             // by the column caption.
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.FromToTime));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.FromToTime));
 
             tv = view.FindViewById<TextView>(Resource.Id.td_remark_lbl);
             RemoveBindings(tv);
@@ -358,7 +355,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.td_ma_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.MitarbeiterInfo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.MitarbeiterInfo));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "gridMitarbeiter", mComponentName: "TerminDialog", mIdentField: "mitarbeiterid", mIdentification: true);
 
             // Staff, specialist and resource labels follow the same rule: Gone when their info
@@ -375,7 +372,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.td_fp_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.FachPersonInfo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.FachPersonInfo));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "gridFachpersonen", mComponentName: "TerminDialog", mIdentField: "fachpersonid", mIdentification: true);
 
             SetupSetterBinding<string, TextView>(tv, item, nameof(item.FachPersonInfo), (info, tv) =>
@@ -389,7 +386,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.td_rg_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.RaumGeratInfo));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.RaumGeratInfo));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "gridRaumgeraet", mComponentName: "TerminDialog", mIdentField: "raumgeraetid", mIdentification: true);
 
             SetupSetterBinding<string, TextView>(tv, item, nameof(item.RaumGeratInfo), (info, tv) =>
@@ -403,7 +400,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.td_terminkat_lbl);
             RemoveBindings(tv);
-            SetupTextViewBinding(tv, item, nameof(TerminDefBO.TerminKatName));
+            SetupTextViewBinding(tv, item, nameof(TerminBO.TerminKatName));
             UICustMgr.CustomizeElement(this, tv, mComponentElement: "cbTerminkat", mComponentName: "TerminDialog", mIdentification: false);
 
             return view;
@@ -424,7 +421,7 @@ namespace DORRIVIK.Droid
             SetupClickBinding(view, Logic.OpenCommand, item.GlobalID);
 
             RemoveBindings(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll));
-            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll), item, nameof(TerminDefBO.ReiterTyp),
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(view.FindViewById<RelativeLayout>(Resource.Id.td_reiter_ll), item, nameof(TerminBO.ReiterTyp),
                 (reiter, ll) =>
                 {
                     if (reiter == null)
@@ -441,11 +438,11 @@ namespace DORRIVIK.Droid
             RemoveBindings(view.FindViewById<Button>(Resource.Id.td_delete_btn));
             SetupButtonBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), Logic.DeleteCommand, item.GlobalID);
 
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_reiter_btn), item, nameof(TerminDefBO.ReiterEnabled));
-            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), item, nameof(TerminDefBO.DeleteEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_reiter_btn), item, nameof(TerminBO.ReiterEnabled));
+            SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.td_delete_btn), item, nameof(TerminBO.DeleteEnabled));
             // The edit button's enabled state is written through a setter here, with the same
             // effect as the enabled bindings on the other two buttons.
-            SetupSetterBinding<bool, Button>(view.FindViewById<Button>(Resource.Id.td_edit_btn), item, nameof(TerminDefBO.EditEnabled),
+            SetupSetterBinding<bool, Button>(view.FindViewById<Button>(Resource.Id.td_edit_btn), item, nameof(TerminBO.EditEnabled),
                 (info, b) =>
                 {
                     if (info)

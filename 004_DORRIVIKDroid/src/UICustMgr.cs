@@ -127,10 +127,53 @@ namespace DORRIVIK.Droid
 
         /// <summary>
         /// The overloads limit the parent to a FragmentActivity or a Fragment. That parent is the
-        /// key that ValidateView and ClearViewErrors later look up by.
+        /// key that ValidateView and ClearViewErrors later look up by. Activities also call the first
+        /// on themselves (activity.CustomizeElement(element, ...)).
         /// </summary>
-        public static void CustomizeElement(FragmentActivity parent, Object element, string resourcekey, string defaulttext, string parentname = null, string itemname = null, string gridcolumnname = null, bool donotapplytext = false, bool donotapplyvisibility = false) { CustomizeElementInternal(parent, element, resourcekey, defaulttext, parentname, itemname, gridcolumnname, donotapplytext, donotapplyvisibility); }
+        public static void CustomizeElement(this FragmentActivity parent, Object element, string resourcekey, string defaulttext, string parentname = null, string itemname = null, string gridcolumnname = null, bool donotapplytext = false, bool donotapplyvisibility = false, string surroundingRowName = null) { CustomizeElementInternal(parent, element, resourcekey, defaulttext, parentname ?? surroundingRowName, itemname, gridcolumnname, donotapplytext, donotapplyvisibility); }
         public static void CustomizeElement(Fragment parent, Object element, string resourcekey, string defaulttext, string parentname = null, string itemname = null, string gridcolumnname = null, bool donotapplytext = false, bool donotapplyvisibility = false) { CustomizeElementInternal(parent, element, resourcekey, defaulttext, parentname, itemname, gridcolumnname, donotapplytext, donotapplyvisibility); }
+        /// <summary>
+        /// What a screen fragment reaches as UICustMgr (EDKMFragmentBase.UICustMgr): CustomizeElement
+        /// under the argument names the screens were written with. Each name stands for one of
+        /// CustomizeElement's parameters (resource key, default text, parent, item or grid column
+        /// name); the flags some screens pass have no counterpart and change nothing. The element is
+        /// returned, so a call may also stand where a value is taken.
+        /// </summary>
+        public class FragmentCustomizer
+        {
+            public object CustomizeElement(Fragment parent, Object element, string textresourcekey = null, string textdefaut = null, string parentname = null, string itemname = null, string gridcolumnname = null, bool donotapplytext = false, bool donotapplyvisibility = false,
+                string attrViewId = null, string screen = null, string localizeID = null, string defaultCaption = null, string UIKey = null,
+                string attrDefText = null, string label = null, string defaultPromptEN = null, string defaultValue = null, string UIText = null, string captionVal = null, string defaultText = null,
+                string formname = null, string formName = null, string vmName = null, string dialog = null, string dialogName = null, string viewID = null, string captionModul = null, string viewElementName = null, string f_id = null, string controlModelID = null, string customizingForm = null, string activeFormAlias = null, string targetGroup = null, string DevObjTyp = null, string controlType = null, string tableName = null, string devformName = null, string viewname = null, string tipGroup = null, string entity = null, string mComponentName = null, string textResLabel = null, string ScreenID = null,
+                string controlname = null, string controlName = null, string prop = null, string control = null, string ctrlID = null, string captionElmName = null, string bindingElementName = null, string grd_id = null, string dataMember = null, string customizingUserControl = null, string ctrlAlias = null, string DevObjName = null, string columnName = null, string ctrlKeyPrefix = null, string vl = null, string ctrlName = null, string tipName = null, string app = null, string mComponentElement = null, string textResId = null, string Element2 = null, string Element = null, string bindingExpression = null,
+                string ctrl_id = null, string customizingMember = null, string columnName2 = null, string dot1 = null, string propname = null, string ctrlPropertyName = null, string mIdentField = null, string area = null, string controlSubName = null, string searchdef = null,
+                string ControlID = null, string controlKey = null,
+                bool isSpacingNeeded = false, bool isMultiLineEdit = false, bool isBinded = false, bool readOnly = false, bool mandatory = false, bool isCaptionIndicator = false, bool mIdentification = false, bool isRequired = false, bool regAsPropertyChange = false, bool skipIfAlreadySet = false, bool gone = false, bool required = false, bool tipUpdateRight = false, bool regAsStringFormat = false, bool autoenable = false, bool p_isTag = false, bool multiline = false, bool overrideVisibility = false, bool enableAutoSize = false, bool adornerOnEdit = false, bool isMandatoryField = false, bool requestFocus = false, bool overwrite = false, bool labelOnly = false, bool initiallyVisible = false, bool isConstant = false, bool allowReplacementText = false, bool defaultHidden = false, bool includeQM = false, bool HighInfo = false, bool isReadOnly = false, bool showMandatory = false, bool customizeVisibility = false, bool forceText = false, bool toolTip = false, bool showCheckBox = false, bool markAsReadOnly = false)
+            {
+                // ControlID names the form when the element name (Element2) is beside it, else the
+                // text's resource key; controlKey names the control when its type is beside it.
+                string resourcekey = textresourcekey ?? attrViewId ?? screen ?? localizeID ?? defaultCaption ?? UIKey ?? (controlType == null ? controlKey : null) ?? (Element2 == null ? ControlID : null);
+                string defaulttext = textdefaut ?? attrDefText ?? label ?? defaultPromptEN ?? defaultValue ?? UIText ?? captionVal ?? defaultText;
+                parentname = parentname ?? formname ?? formName ?? vmName ?? dialog ?? dialogName ?? viewID ?? captionModul ?? viewElementName ?? f_id ?? controlModelID ?? customizingForm ?? activeFormAlias ?? targetGroup ?? DevObjTyp ?? controlType ?? tableName ?? devformName ?? viewname ?? tipGroup ?? entity ?? mComponentName ?? textResLabel ?? ScreenID ?? (Element2 != null ? ControlID : null);
+                itemname = itemname ?? controlname ?? controlName ?? prop ?? control ?? ctrlID ?? captionElmName ?? bindingElementName ?? grd_id ?? dataMember ?? customizingUserControl ?? ctrlAlias ?? DevObjName ?? columnName ?? ctrlKeyPrefix ?? vl ?? ctrlName ?? tipName ?? app ?? mComponentElement ?? textResId ?? Element2 ?? Element ?? bindingExpression ?? (controlType != null ? controlKey : null);
+                gridcolumnname = gridcolumnname ?? ctrl_id ?? customizingMember ?? columnName2 ?? dot1 ?? propname ?? ctrlPropertyName ?? mIdentField ?? area ?? controlSubName ?? searchdef;
+                CustomizeElementInternal(parent, element, resourcekey, defaulttext, parentname, itemname, gridcolumnname, donotapplytext, donotapplyvisibility);
+                return element;
+            }
+
+            /// <summary>
+            /// The form some screens use with a flag in place of the grid column name: the flag keeps
+            /// a customization's text off the element.
+            /// </summary>
+            public object CustomizeElement(Fragment parent, Object element, string textresourcekey, string textdefaut, string parentname, string itemname, bool donotapplytext)
+            {
+                CustomizeElementInternal(parent, element, textresourcekey, textdefaut, parentname, itemname, null, donotapplytext, false);
+                return element;
+            }
+        }
+
+        public static readonly FragmentCustomizer ForFragments = new FragmentCustomizer();
+
         /// <summary>
         /// Precedence is administrator customization first, then the translated resource key, then
         /// defaulttext.

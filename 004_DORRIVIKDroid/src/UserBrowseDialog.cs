@@ -14,7 +14,6 @@ using Zendanix.Belmerel.Shared;
 using Zendanix.Belmerel.Android;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using Android.Text.Style;
 using Syncfusion.SfDataGrid;
 
 namespace DORRIVIK.Droid

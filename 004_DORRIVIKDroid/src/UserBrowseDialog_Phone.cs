@@ -5,7 +5,6 @@ using Android.Text;
 using Android.Views;
 using AndroidX.Fragment.App;
 using ZXing.Mobile;
-using ZXing.Net.Mobile.Android;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
@@ -14,13 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORRIVIK.Shared.VL;
-using Android.Animation;
-using Android.Text.Style;
-using Android.Views.Animations;
 using Android.Widget;
 using DORRIVIK.Localizations;
-using Syncfusion.SfProgressBar;
-using Syncfusion.SfRangeSlider;
 
 namespace DORRIVIK.Droid
 {
@@ -44,7 +38,7 @@ namespace DORRIVIK.Droid
 			base.OnCreate(savedInstanceState);
 			// Reset on every creation so a reused data context never reports a stale OK or a stale
 			// ID before the user picks again.
-			DataContext.Result = DialogResultEnum.None;
+			DataContext.Result = DialogResultEnum.Cancel;
 			DataContext.Data.Item2 = null;
 		}
 
@@ -207,7 +201,7 @@ namespace DORRIVIK.Droid
 		{
 			// Result is set before Dismiss so whoever handles the dismissal reads OK together with
 			// the ID already held in Item2.
-			DataContext.Result = DialogResultEnum.OK;
+			DataContext.Result = DialogResultEnum.Ok;
 			Dismiss();
 		}
     }

@@ -16,7 +16,6 @@ using Zendanix.Belmerel.Android;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
-using Syncfusion.Pdf;
 using AndroidX.Fragment.App;
 using DORRIVIK.Droid.PlatformHelpers;
 using DORRIVIK.Localizations;
@@ -28,7 +27,7 @@ namespace DORRIVIK.Droid
     /// opens, without resizing the layout.
     /// </summary>
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("UserProfileView", DeviceFormEnum.AnyForm, DevicePlatformEnum.Android)]
+    [ViewRegistration("UserProfileView", DeviceFormEnum.All, DevicePlatformEnum.Android)]
     public class UserProfileActivity : EDKMActivityBase
     {
 

@@ -6,7 +6,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using ZXing.Mobile;
-using ZXing.Net.Mobile.Android;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;

@@ -5,14 +5,10 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 
-using Zendanix.Belmerel.Droid;
 using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Shared;
 
-using DORRIVIK.Droid.PlatformHelpers.Logic;
-using DORRIVIK.Droid.PlatformHelpers.UI;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.Extensions;
 using DORRIVIK.Shared.VL;
 
 namespace DORRIVIK.Droid
@@ -234,7 +230,7 @@ namespace DORRIVIK.Droid
 
       		// Value selection for CurrentVERFUGUNG.BO.VerfugungID using a Spinner
 
-      		SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.cbPatienten), EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.PATIENTVERFUGUNG), Logic, "CurrentVERFUGUNG.BO.VerfugungID", true);
+      		SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.cbPatienten), EDKMApplication.Current.GetLookUpItemCache(LookUpTypeEnum.PatientenVerfugungTyp), Logic, "CurrentVERFUGUNG.BO.VerfugungID", true);
 
       		SetupEditTextBinding(FindViewById<EditText>(Resource.Id.tbPatienten), Logic, "CurrentVERFUGUNG.BO.VerfugungBemerkung");
 

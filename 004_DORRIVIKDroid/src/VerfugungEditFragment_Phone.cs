@@ -202,7 +202,7 @@ namespace DORRIVIK.Droid
             // look-up cache for PatientenUntersuchung, not from a list on the view logic. It
             // stores the selection in VerfugungID.
             SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.cbPatienten),
-                EDKMApplication.Current.GetLookUpItemCache(DORRIVIK.Shared.LookUpTypeEnum.PatientenUntersuchung),
+                EDKMApplication.Current.GetLookUpItemCache(DORRIVIK.Shared.LookUpTypeEnum.PatientenVerfugungTyp),
                 Logic, "CurrentVERFUGUNG.BO.VerfugungID", true);
             SetupEditTextBinding(FindViewById<EditText>(Resource.Id.etPatUntersBemerkung),
                 Logic,

@@ -11,18 +11,16 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Zendanix.Belmerel.Android.CustomEventArgs;
-using Zendanix.Belmerel.Shared.Misc;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
-using DORRIVIK.Shared.PlaningDescriptor;
+using static DORRIVIK.Shared.PlaningDescriptor;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using SFImageEditor = Syncfusion.SfImageEditor.Android;
 
 namespace DORRIVIK.Droid
 {
-    [ViewRegistration("VERORDNUNG_EDIT", DeviceFormEnum.Mobile | DeviceFormEnum.Tablet | DeviceFormEnum.Watch, DevicePlatformEnum.Android)]
+    [ViewRegistration("VERORDNUNG_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Watch, DevicePlatformEnum.Android)]
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
     public class VerordnungEditFragment : EDKMFragmentBase
     {
@@ -135,7 +133,7 @@ namespace DORRIVIK.Droid
                 {
                     if (Logic?.CurrentVERORD != null)
                     {
-                        Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Interval;
+                        Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Intervall;
                     }
                     FindViewById<Button>(Resource.Id.AddCusomtPlanningBtn).Visibility = ViewStates.Gone;
                     FindViewById<Button>(Resource.Id.TodayBtn).Visibility = ViewStates.Gone;
@@ -186,7 +184,7 @@ namespace DORRIVIK.Droid
                             // later user taps on the sub-tabs would no longer change PlaningType.
                             _planingTabChanging = false;
                             break;
-                        case PlaningTypeEnum.Interval:
+                        case PlaningTypeEnum.Intervall:
                             _planingTabChanging = true;
                             HandleTabHeaderClick("PlaningType", _SubTabIntervalButton);
                             FindViewById<Button>(Resource.Id.AddCusomtPlanningBtn).Visibility = ViewStates.Gone;
@@ -854,7 +852,7 @@ namespace DORRIVIK.Droid
             var r = await d.ShowDialogAsync(tmpgroup);
 
             // Any result other than OK discards the copied entries and leaves the model untouched.
-            if (r.Result == DialogResultEnum.OK)
+            if (r.Result == DialogResultEnum.Ok)
             {
                 // insert into original
                 foreach (var i in Logic.CurrentVERORD.PlanDescriptor.CustomTabelle)

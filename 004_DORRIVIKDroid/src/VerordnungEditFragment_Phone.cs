@@ -15,7 +15,9 @@ using AndroidX.Fragment.App;
 using System.Globalization;
 using Android.Graphics;
 using Java.Lang;
-using DORRIVIK.Shared.PlaningDescriptor;
+using static DORRIVIK.Shared.PlaningDescriptor;
+// Names below are written PlaningDescriptor.PlaningDescriptor.X, as if the class stood in a namespace of its own name.
+using PlaningDescriptor = DORRIVIK.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using System.Collections.ObjectModel;
@@ -149,7 +151,7 @@ namespace DORRIVIK.Droid
                     // visibility below is still updated in that case.
                     if (this.Logic?.CurrentVERORD != null)
                     {
-                        this.Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Dayly;
+                        this.Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Bedarf;
                     }
 
                     this.FindViewById<Button>(Resource.Id.btnTaeglicheAnordnungHeute).Visibility = ViewStates.Gone;
@@ -159,7 +161,7 @@ namespace DORRIVIK.Droid
                 {
                     if (this.Logic?.CurrentVERORD != null)
                     {
-                        this.Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Interval;
+                        this.Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Intervall;
                     }
 
                     this.FindViewById<Button>(Resource.Id.btnTaeglicheAnordnungHeute).Visibility = ViewStates.Gone;
@@ -170,7 +172,7 @@ namespace DORRIVIK.Droid
                 {
                     if (this.Logic?.CurrentVERORD != null)
                     {
-                        this.Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Table;
+                        this.Logic.CurrentVERORD.PlanDescriptor.PlaningType = PlaningTypeEnum.Tabelle;
                     }
 
                     this.FindViewById<Button>(Resource.Id.btnTaeglicheAnordnungHeute).Visibility = ViewStates.Gone;
@@ -213,7 +215,7 @@ namespace DORRIVIK.Droid
                     // unchanged.
                     switch (Logic.CurrentVERORD.PlanDescriptor.PlaningType)
                     {
-                        case PlaningTypeEnum.Dayly:
+                        case PlaningTypeEnum.Bedarf:
                             this._planingTabChanging = true;
                             this.HandleTabHeaderClick("PlaningType", this._SubTabOnDemandButton);
 
@@ -223,7 +225,7 @@ namespace DORRIVIK.Droid
                             this._planingTabChanging = false;
                             break;
 
-                        case PlaningTypeEnum.Interval:
+                        case PlaningTypeEnum.Intervall:
                             this._planingTabChanging = true;
                             this.HandleTabHeaderClick("PlaningType", this._SubTabIntervalButton);
 
@@ -233,7 +235,7 @@ namespace DORRIVIK.Droid
                             this._planingTabChanging = false;
                             break;
 
-                        case PlaningTypeEnum.Table:
+                        case PlaningTypeEnum.Tabelle:
                             this._planingTabChanging = true;
                             this.HandleTabHeaderClick("PlaningType", this._SubTabTableButton);
 
@@ -314,7 +316,7 @@ namespace DORRIVIK.Droid
 			UICustMgr.CustomizeElement(this, FindViewById<Button>(Resource.Id.txtVerordDurationButton), null, null, "VerordnungDialog", "numDauer", null);
 			// The range is 0 to 300 in steps of 1 with no decimals. This browser feeds the int?
 			// binding on Dauer.
-			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtVerordDuration), 0, 300, 1, 0, "VerordnungEditView_Dauer", "Duration:", "VerordnungDialog", "lblDauer", null, (System.Action<ValueBrowserView.ValueBrowserFragment>)null);
+			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtVerordDuration), 0, 300, 1, 0, "VerordnungEditView_Dauer", "Duration:", "VerordnungDialog", "lblDauer");
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblVERORDNUNGAUFDAUERINFORMATION), "VerordnungEditView_AufDauerInfo", "Information:", "VerordnungDialog", "lblInformation", null);
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.txtVERORDNUNGAUFDAUERINFORMATIONValue), null, null, "VerordnungDialog", "tbInformation", null);
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblOrderedBy), "VerordnungEditView_FachPerson", "Ordered by:", "VerordnungDialog", "lblFachperson", null);
@@ -333,15 +335,15 @@ namespace DORRIVIK.Droid
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.txtAmountDemandOnly), null, null, "VerordnungDialog", "numBedarfMenge", null);
 			// Amounts allow 2 decimals. This matches the decimal? bindings on BedarfMenge and the
 			// other amount fields.
-			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtAmountDemandOnly), 0, 100, 1, 2, "VerordnungEditView_BedarfMenge", "Menge:", "VerordnungDialog", "lblBedarfMenge", null, (System.Action<ValueBrowserView.ValueBrowserFragment>)null);
+			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtAmountDemandOnly), 0, 100, 1, 2, "VerordnungEditView_BedarfMenge", "Menge:", "VerordnungDialog", "lblBedarfMenge");
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblMaxAmountDemandOnly), "VerordnungEditView_BedarfTaglMax", "Maximum per day:", "VerordnungDialog", "lblBedarfMax", null);
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.txtMaxAmountDemandOnly), null, null, "VerordnungDialog", "numBedarfMax", null);
-			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtMaxAmountDemandOnly), 0, 30, 1, 2, "VerordnungEditView_BedarfTaglMax", "Maximum per day::", "VerordnungDialog", "lblBedarfMax", null, (System.Action<ValueBrowserView.ValueBrowserFragment>)null);
+			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtMaxAmountDemandOnly), 0, 30, 1, 2, "VerordnungEditView_BedarfTaglMax", "Maximum per day::", "VerordnungDialog", "lblBedarfMax");
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblRemarkDemandOnly), "VerordnungEditView_BedarfBemerkung", "Remark:", "VerordnungDialog", "lblBedarfKomm", null);
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.txtRemarkDemandOnly), null, null, "VerordnungDialog", "tbBedarfKomm", null);
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblWithIntervalFromTo), "VerordnungEditView_IntervallAlle", "Every:", "VerordnungDialog", "lblIntervall", null);
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.txtWithIntervalFromTo), null, null, "VerordnungDialog", "numIntervall", null);
-			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtWithIntervalFromTo), 0, 100, 1, 0, "VerordnungEditView_IntervallAlle", "Every:", "VerordnungDialog", "lblIntervall", null, (System.Action<ValueBrowserView.ValueBrowserFragment>)null);
+			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtWithIntervalFromTo), 0, 100, 1, 0, "VerordnungEditView_IntervallAlle", "Every:", "VerordnungDialog", "lblIntervall");
 			UICustMgr.CustomizeElement(this, FindViewById<global::Android.Widget.Spinner>(Resource.Id.txtWithIntervalFromToEinh), null, null, "VerordnungDialog", "cbIntervallEinh", null);
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblWithIntervalValueAt), "VerordnungEditView_IntervallZeitraum", "Period:", "VerordnungDialog", "lblIntervallZeitraum", null);
 			UICustMgr.CustomizeElement(this, FindViewById<global::Android.Widget.Spinner>(Resource.Id.txtWithIntervalValueAt), null, null, "VerordnungDialog", "cbIntervallZeitraum", null);
@@ -349,7 +351,7 @@ namespace DORRIVIK.Droid
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.customEditTextClickable10), null, null, "VerordnungDialog", "dtIntervallBis", null);
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblWithIntervalAmount), "VerordnungEditView_IntervallMenge", "Amount:", "VerordnungDialog", "lblIntervallMenge", null);
 			UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.txtWithIntervalAmount), null, null, "VerordnungDialog", "numIntervallMenge", null);
-			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtWithIntervalAmount), 0, 100, 1, 2, "VerordnungEditView_IntervallMenge", "Amount:", "VerordnungDialog", "lblIntervallMenge", null, (System.Action<ValueBrowserView.ValueBrowserFragment>)null);
+			SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.txtWithIntervalAmount), 0, 100, 1, 2, "VerordnungEditView_IntervallMenge", "Amount:", "VerordnungDialog", "lblIntervallMenge");
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblWithIntervalValueTime), "VerordnungEditView_IntervallZeitPunkt", "Exactly:", "VerordnungDialog", "chkIntervallZeitpt", null);
 			UICustMgr.CustomizeElement(this, FindViewById<global::Android.Widget.Switch>(Resource.Id.chkIntervallForTime), null, null, "VerordnungDialog", "chkIntervallZeitpt", null);
 			UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.chkWithTableMondayValue), "VerordnungEditView_TableMo", "Mon", "VerordnungDialog", "chkMo", null);
@@ -416,7 +418,7 @@ namespace DORRIVIK.Droid
                 // the time part separately.
                 this.SetupSetterBinding<DateTimeOffset, EditText>(et,
                         this.Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.VerordnungDatum)}",
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.VerordnungDatum)}",
                         (datum, et) =>
                         {
                             et.Text = _dateTimeCnv.Convert(datum, "date", null);
@@ -436,7 +438,7 @@ namespace DORRIVIK.Droid
                 };
                 this.SetupSetterBinding<DateTimeOffset, EditText>(et,
                        this.Logic,
-                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.VerordnungDatum)}",
+                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.VerordnungDatum)}",
                        (datum, et) =>
                        {
                            et.Text = _dateTimeCnv.Convert(datum, "time", null);
@@ -459,7 +461,7 @@ namespace DORRIVIK.Droid
                 };
                 this.SetupSetterBinding<DateTimeOffset, EditText>(et,
                         this.Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.Von)}",
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Von)}",
                         (datum, et) =>
                         {
                             et.Text = _dateTimeCnv.Convert(datum, "date", null);
@@ -479,7 +481,7 @@ namespace DORRIVIK.Droid
                 };
                 this.SetupSetterBinding<DateTimeOffset, EditText>(et,
                        this.Logic,
-                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.Von)}",
+                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Von)}",
                        (datum, et) =>
                        {
                            et.Text = _dateTimeCnv.Convert(datum, "time", null);
@@ -511,7 +513,7 @@ namespace DORRIVIK.Droid
                 // as in Von.
                 this.SetupSetterBinding<DateTimeOffset?, EditText>(et,
                         this.Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.Bis)}",
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Bis)}",
                         (datum, et) =>
                         {
                             et.Text = _dateTimeCnv.Convert(datum, "date", null);
@@ -536,7 +538,7 @@ namespace DORRIVIK.Droid
                 };
                 this.SetupSetterBinding<DateTimeOffset?, EditText>(et,
                        this.Logic,
-                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.Bis)}",
+                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Bis)}",
                        (datum, et) =>
                        {
                            et.Text = _dateTimeCnv.Convert(datum, "time", null);
@@ -559,7 +561,7 @@ namespace DORRIVIK.Droid
                 EditText et = this.FindViewById<EditText>(Resource.Id.txtOrderRemValue);
                 this.SetupEditTextBinding(et,
                       Logic,
-                      $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.VerordnungBemerkung)}");
+                      $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.VerordnungBemerkung)}");
             }
 
             {
@@ -592,7 +594,7 @@ namespace DORRIVIK.Droid
                 global::Android.Widget.Switch swt = FindViewById<global::Android.Widget.Switch>(Resource.Id.chkMedAufDauerValue);
                 this.SetupSwitchBinding(swt,
                         Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.AufDauer)}");
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.AufDauer)}");
             }
 
             #region Dauer
@@ -601,7 +603,7 @@ namespace DORRIVIK.Droid
                 this.SetupEditTextBinding<object>(
                        this.FindViewById<EditText>(Resource.Id.txtVerordDuration),
                        Logic,
-                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.Dauer)}",
+                       $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Dauer)}",
                        _intCnv,
                        "int?");
             }
@@ -610,7 +612,7 @@ namespace DORRIVIK.Droid
                 this.SetupEditTextBinding(
                       this.FindViewById<EditText>(Resource.Id.txtVERORDNUNGAUFDAUERINFORMATIONValue),
                       Logic,
-                      $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.DauerBemerkung)}");
+                      $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.DauerBemerkung)}");
             }
             #endregion
 
@@ -620,7 +622,7 @@ namespace DORRIVIK.Droid
                     this.SetupEditTextBinding(
                         this.FindViewById<EditText>(Resource.Id.customEditTextClickable8),
                         Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.FachPersonID)}",
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.FachPersonID)}",
                         FachPersonNameConverter.DefaultInstance);
                 };
                 {
@@ -637,14 +639,14 @@ namespace DORRIVIK.Droid
                     this.SetupEditTextBinding(
                         this.FindViewById<EditText>(Resource.Id.txtOrderedByComment),
                         Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.FachPersonBemerkung)}");
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.FachPersonBemerkung)}");
                 }
 
                 {
                     this.SetupEditTextBinding(
                         this.FindViewById<EditText>(Resource.Id.txtNarrative),
                         Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.Erlaeuterung)}");
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Erlaeuterung)}");
                 }
             }
             #endregion
@@ -662,25 +664,25 @@ namespace DORRIVIK.Droid
                 this.SetupViewEnabledBinding(
                     this.FindViewById<Button>(Resource.Id.btnTabAuftragTerminplanungBedarf),
                     Logic,
-                    $"{nameof(VERORD.BedarfFS)}.{nameof(EDKMFunctionState.Enabled)}",
+                    $"{nameof(VerordnungEditVL.BedarfFS)}.{nameof(EDKMFunctionState.Enabled)}",
                     false);
 
                 this.SetupViewEnabledBinding(
                     this.FindViewById<Button>(Resource.Id.btnTabAuftragTerminplanungIntervall),
                     Logic,
-                    $"{nameof(VERORD.IntervallFS)}.{nameof(EDKMFunctionState.Enabled)}",
+                    $"{nameof(VerordnungEditVL.IntervallFS)}.{nameof(EDKMFunctionState.Enabled)}",
                     false);
 
                 this.SetupViewEnabledBinding(
                     this.FindViewById<Button>(Resource.Id.btnTabAuftragTerminplanungTabelle),
                     Logic,
-                    $"{nameof(VERORD.TabelleFS)}.{nameof(EDKMFunctionState.Enabled)}",
+                    $"{nameof(VerordnungEditVL.TabelleFS)}.{nameof(EDKMFunctionState.Enabled)}",
                     false);
 
                 this.SetupViewEnabledBinding(
                     this.FindViewById<Button>(Resource.Id.btnTabAuftragTerminplanungTaeglich),
                     Logic,
-                    $"{nameof(VERORD.CustomFS)}.{nameof(EDKMFunctionState.Enabled)}",
+                    $"{nameof(VerordnungEditVL.CustomFS)}.{nameof(EDKMFunctionState.Enabled)}",
                     false);
 
                 // From here on, every input is tied to SaveCommand.Enabled. When saving is not
@@ -1080,18 +1082,18 @@ namespace DORRIVIK.Droid
                     this.FindViewById<Spinner>(Resource.Id.cmbEventDescription),
                     Logic.EreignisList,
                     base.Logic,
-                    $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.Pflegebericht)}.{nameof(DAL.DBPflegebericht.BO)}.{nameof(DAL.DBPflegebericht.BusinessObject.EreignisCode)}");
+                    $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.Pflegebericht)}.{nameof(PflegeberichtBO.BO)}.{nameof(PflegeberichtDefBO.EreignisCode)}");
 
                 this.SetupEditTextBinding(
                     this.FindViewById<EditText>(Resource.Id.txtEventComment),
                     Logic,
-                    $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.Pflegebericht)}.{nameof(DAL.DBPflegebericht.BO)}.{nameof(DAL.DBPflegebericht.BusinessObject.EreignisBemerkung)}");
+                    $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.Pflegebericht)}.{nameof(PflegeberichtBO.BO)}.{nameof(PflegeberichtDefBO.EreignisBemerkung)}");
 
                 this.SetupSpinnerReiterTypBinding(
                     this.FindViewById<Spinner>(Resource.Id.cmbReiterTyp),
                     Logic.ReiterTypList,
                     base.Logic,
-                    $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VERORD.BusinessObject.ReiterTypID)}");
+                    $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.ReiterTypID)}");
 
                 this.SetupViewEnabledBinding(
                     this.FindViewById<global::Android.Widget.Switch>(Resource.Id.swtEintragPflegebericht),

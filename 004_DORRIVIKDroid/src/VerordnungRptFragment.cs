@@ -13,7 +13,7 @@ using AndroidX.Fragment.App;
 namespace DORRIVIK.Droid
 {
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-	[ViewRegistration("VERORDNUNG_RPT", DeviceFormEnum.AllForms, DevicePlatformEnum.Android)]
+	[ViewRegistration("VERORDNUNG_RPT", DeviceFormEnum.All, DevicePlatformEnum.Android)]
 	public class VerordnungRptFragment : DownloadedReportBaseFragment
 	{
 		/// <summary>

@@ -4,27 +4,19 @@ using System.Text;
 using Android.App;
 using Android.Content.PM;
 using AndroidX.Fragment.App;
-using AndroidX.ViewPager.Widget;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using DORRIVIK.Shared.BO;
 using Android.Content.Res;
 using System.Reflection.Emit;
 
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Xam;
 using DORRIVIK.Shared.VL;
-using Zendanix.Belmerel.Xam.Mobile;
 using DORRIVIK.Localizations;
-using Syncfusion.SfDataGrid.Android;
 using Android;
-using DORRIVIK.Shared.PDF;
 using DORRIVIK.Droid.PlatformHelpers;
-using Android.Preferences;
 using Android.Text;
 using Android.Provider;
-using Android.Speech;
 using Android.Graphics;
 using System.Threading.Tasks.Sources;
 
@@ -38,8 +30,8 @@ namespace DORRIVIK.Droid
     /// </summary>
     [Activity(Label = "EDKMDroid.App", Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan,
         MainLauncher = false)]
-    [ViewRegistration("VITALWERTE_EDIT", DeviceFormEnum.AnyScreen, DevicePlatformEnum.AnyOS)]
-    public class VitalwerteEditFragment : Zendanix.Belmerel.Xam.Mobile.EDKMFragmentBase
+    [ViewRegistration("VITALWERTE_EDIT", DeviceFormEnum.All, DevicePlatformEnum.All)]
+    public class VitalwerteEditFragment : EDKMFragmentBase
     {
         #region Bindings
 

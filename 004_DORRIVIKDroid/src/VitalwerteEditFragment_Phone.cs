@@ -7,15 +7,10 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Zendanix.Belmerel.Framework;
-using Zendanix.Belmerel.Framework.Attributes;
 using Zendanix.Belmerel.Mobile;
 using Zendanix.Belmerel.Shared;
 
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.API;
-using DORRIVIK.Shared.Reader;
-using DORRIVIK.Shared.Types;
 using DORRIVIK.Shared.VL;
 
 namespace DORRIVIK.Droid

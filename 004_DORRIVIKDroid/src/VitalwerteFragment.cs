@@ -17,23 +17,17 @@ using Android.Views.InputMethods;
 using Android.Widget;
 
 using Zendanix.Belmerel.Android;
-using Zendanix.Belmerel.Android.Controls;
 using Zendanix.Belmerel.Shared;
-using Zendanix.Belmerel.Shared.VL;
 
 using Com.Syncfusion.Charts;
-using Com.Syncfusion.SfImageEditor;
-using Com.Syncfusion.SfPdfViewer;
 
 using DORRIVIK.Droid.PlatformHelpers;
 using DORRIVIK.Shared;
-using DORRIVIK.Shared.FlexiQuery;
 using DORRIVIK.Shared.Misc;
 using DORRIVIK.Shared.VL;
 
 using Java.IO;
 
-using static Zendanix.Belmerel.Android.BelmerelHelpers.BelmerelDialog;
 
 namespace DORRIVIK.Droid
 {
@@ -1190,7 +1184,7 @@ namespace DORRIVIK.Droid
 
             // The tag colour is converted from the tag's colour value. With no tag, the row falls
             // back to the normal list background.
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1201,7 +1195,7 @@ namespace DORRIVIK.Droid
                 // The colour converter gets the UI language as its culture argument.
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text2), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text2), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1574,7 +1568,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1671,7 +1665,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1723,7 +1717,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1775,7 +1769,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1827,7 +1821,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1879,7 +1873,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1929,7 +1923,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -1976,7 +1970,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -2028,7 +2022,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -2080,7 +2074,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -2132,7 +2126,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {
@@ -2184,7 +2178,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
-            SetupSetterBinding<ReiterTypBO>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
+            SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
                 {

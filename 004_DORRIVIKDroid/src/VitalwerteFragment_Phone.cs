@@ -6,7 +6,6 @@ using Android.Widget;
 using Android.OS;
 using Android.Content;
 using System.Collections.ObjectModel;
-using Syncfusion.SfNumericTextBox.Android;
 using System;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared.VL;
@@ -23,13 +22,10 @@ using System.Globalization;
 using Java.Util;
 using Java.Lang;
 using Boolean = System.Boolean;
-using Android.Icu.Text;
 using Xamarin.Essentials;
 using Android.Net;
 using Android.Graphics.Drawables;
-using AndroidX.Core.Content;
 using PR = Android.Resource;
-using ED = EDKM;
 using DA = Android.App;
 
 

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using System.Collections.Generic;
-using Zendanix.Belmerel.Droid.Controls;
 using AndroidX.Fragment.App;
 using Android.Runtime;
 using Android.App;
@@ -24,8 +23,7 @@ namespace DORRIVIK.Droid
 	/// </summary>
 	[Activity(Label = "DORRIVIKDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon",
 		WindowSoftInputMode = SoftInput.StateUnchanged | SoftInput.AdjustPan)]
-    [ViewRegistration("WUNDDOKU_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, 
-		DevicePlatformEnum.Android_Device | DevicePlatformEnum.Desktop)]
+    [ViewRegistration("WUNDDOKU_EDIT", DeviceFormEnum.Phone | DeviceFormEnum.Tablet | DeviceFormEnum.Desktop, DevicePlatformEnum.Android)]
 	public class WunddokuEditFragment : DORRIVIKFragmentBase
 	{
         Button _TabGeneralButton;
@@ -783,13 +781,13 @@ namespace DORRIVIK.Droid
             // other object and data type.
             var updater = new EventHandler<(Guid, EnumBinaryDataType)>((object sender, (Guid objectid, EnumBinaryDataType bintype) e) =>
             {
-                if (e.bintype == EnumBinaryDataType.Thumbnail && Logic != null)
+                if (e.bintype == EnumBinaryDataType.BewohnerPhoto && Logic != null)
                 {
                     var item = Logic.CurrentPhoto;
                     if (item != null && e.objectid == item.GlobalID)
                     {
                         var imgData = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData(
-                            (item.GlobalID, EnumBinaryDataType.Thumbnail), false);
+                            (item.GlobalID, EnumBinaryDataType.BewohnerPhoto), false);
                         var bitmap = imgData as Bitmap;
                         if (bitmap != null)
                         {
@@ -824,7 +822,7 @@ namespace DORRIVIK.Droid
                 else if (string.IsNullOrEmpty(photo.Content))
                 {
                     var imgData = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData(
-                        (photo.GlobalID, EnumBinaryDataType.Thumbnail), false);
+                        (photo.GlobalID, EnumBinaryDataType.BewohnerPhoto), false);
                     var bitmap = imgData as Bitmap;
                     if (bitmap != null)
                     {
@@ -969,10 +967,10 @@ namespace DORRIVIK.Droid
                 var updater = new EventHandler<(Guid, EnumBinaryDataType)>((object sender, (Guid objectid, EnumBinaryDataType bintype) e) =>
                 {
                     var pau = item;
-                    if (e.objectid == pau.GlobalID && e.bintype == EnumBinaryDataType.Thumbnail)
+                    if (e.objectid == pau.GlobalID && e.bintype == EnumBinaryDataType.BewohnerPhoto)
                     {
                         var imgData = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData(
-                            (pau.GlobalID, EnumBinaryDataType.Thumbnail), true);
+                            (pau.GlobalID, EnumBinaryDataType.BewohnerPhoto), true);
                         var bitmap = imgData as Bitmap;
                         if (bitmap != null)
                         {
@@ -1001,7 +999,7 @@ namespace DORRIVIK.Droid
                     else if (string.IsNullOrEmpty(photo.Content))
                     {
                         var imgData = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData(
-                            (photo.GlobalID, EnumBinaryDataType.Thumbnail), true);
+                            (photo.GlobalID, EnumBinaryDataType.BewohnerPhoto), true);
                         var bitmap = imgData as Bitmap;
                         if (bitmap != null)
                         {

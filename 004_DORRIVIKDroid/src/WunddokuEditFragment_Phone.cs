@@ -10,7 +10,6 @@ using Android.OS;
 
 
 using Zendanix.Belmerel.Shared;
-using ViewRegService = Zendanix.Belmerel.Shared.UIViewRegistrationService;
 using Com.Jsibbold.Zoomage;
 using Android.Content;
 using Android.App;
@@ -19,7 +18,6 @@ using DORRIVIK.Shared.VL;
 using DORRIVIK.Shared;
 using AndroidX.Fragment.App;
 using Android.Views;
-using AndroidX.RecyclerView.Widget;
 using DORRIVIK.Shared.Backend;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -30,7 +28,7 @@ namespace DORRIVIK.Droid
     /// The attribute registers this fragment under the WUNDDOKU_EDIT key for Android phones, so it
     /// is used for that view on that device type.
     /// </summary>
-    [ViewRegistration("WUNDDOKU_EDIT", DeviceFormEnum.phone, DevicePlatformEnum.android)]
+    [ViewRegistration("WUNDDOKU_EDIT", DeviceFormEnum.Phone, DevicePlatformEnum.Android)]
     [Android.App.Activity(Label = "DORRIVIKDroid.App", Icon = "@drawable/applogo_icon", MainLauncher = false, WindowSoftInputMode = Android.Views.SoftInput.AdjustPan | Android.Views.SoftInput.StateUnchanged)]
     public class WunddokuEditFragment_Phone : DORRIVIKFragmentBase
     {
@@ -709,12 +707,12 @@ namespace DORRIVIK.Droid
 
                 // Only thumbnail updates for this row's photo are handled. All other events from
                 // the shared helper return at once.
-                if (e.Item1 != itemlocal.GlobalID || e.Item2 != EnumBinaryDataType.Thumb)
+                if (e.Item1 != itemlocal.GlobalID || e.Item2 != EnumBinaryDataType.WundPhoto)
                 {
                     return;
                 }
 
-                var bitmap = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData((itemlocal.GlobalID, EnumBinaryDataType.Thumb), true) as Bitmap;
+                var bitmap = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData((itemlocal.GlobalID, EnumBinaryDataType.WundPhoto), true) as Bitmap;
 
                 if (bitmap != null)
                 {
@@ -746,7 +744,7 @@ namespace DORRIVIK.Droid
                     // Otherwise the thumbnail is decoded from the base64 ThumbContent.
                     if (string.IsNullOrEmpty(photo.Content))
                     {
-                        bitmap = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData((photo.GlobalID, EnumBinaryDataType.Thumb), true) as Bitmap;
+                        bitmap = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData((photo.GlobalID, EnumBinaryDataType.WundPhoto), true) as Bitmap;
 
                         if (bitmap != null)
                         {

@@ -23,7 +23,7 @@ using Android.Views.InputMethods;
 namespace DORRIVIK.Droid
 {
     [Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = SoftInput.AdjustPan | SoftInput.StateUnchanged)]
-    [ViewRegistration("WUNDDOKU", DeviceFormEnum.SP | DeviceFormEnum.TA | DeviceFormEnum.Landscape | DeviceFormEnum.Portrait, DevicePlatformEnum.Mobile)]
+    [ViewRegistration("WUNDDOKU", DeviceFormEnum.Phone | DeviceFormEnum.Tablet, DevicePlatformEnum.Android)]
     public class WunddokuFragment : EDKMFragmentBase
     {
         static DateTimeConverter _dateTimeCnv = new DateTimeConverter();
@@ -454,8 +454,7 @@ namespace DORRIVIK.Droid
 
             tv = mainView.FindViewById<TextView>(Resource.Id.itemUser);
             RemoveBindings(tv);
-            // This binds to the CreatedBy object of the item, not to the item itself.
-            SetupTextViewBinding(tv, item.CreatedBy, "CreatedBy");
+            SetupTextViewBinding(tv, item, "CreatedBy");
 
             RemoveBindings(mainView.FindViewById<Button>(Resource.Id.editButton));
             SetupButtonBinding(mainView.FindViewById<Button>(Resource.Id.editButton), Logic.EditCommand, item.GlobalID);

@@ -11,7 +11,6 @@ namespace DORRIVIK.Droid
     using Android.Views;
     using Android.Widget;
     using Zendanix.Belmerel.Android;
-    using Zendanix.Belmerel.Model;
     using Zendanix.Belmerel.Shared;
     using AndroidX.Fragment.App;
     using DORRIVIK.Shared;

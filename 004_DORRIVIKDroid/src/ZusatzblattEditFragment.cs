@@ -9,7 +9,7 @@ namespace DORRIVIK.Droid
 
 
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = (SoftInput.AdjustPan | SoftInput.StateUnchanged))]
-	[ViewRegistration("ZUSATZBLATT_EDIT", DeviceFormEnum.Tablet | DeviceFormEnum.Phone | DeviceFormEnum.CastSurfaceDuo | DeviceFormEnum.DualScreenFoldable, DevicePlatformEnum.Windows | DevicePlatformEnum.ChromeOS | DevicePlatformEnum.Android | DevicePlatformEnum.CiscoWebEx)]
+	[ViewRegistration("ZUSATZBLATT_EDIT", DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.UWP | DevicePlatformEnum.Android)]
 	public partial class ZusatzblattEditFragment : EDKMFragmentBase
 	{
 

@@ -17,7 +17,6 @@ namespace DORRIVIK.Droid
 	using Zendanix.Belmerel.Shared;
 	using DORRIVIK.Shared;
 	using DORRIVIK.Shared.VL;
-	using System.ComponentModel;
     using System.Diagnostics.CodeAnalysis;
 
     public partial class ZusatzblattEditFragment

@@ -8,7 +8,7 @@ namespace DORRIVIK.Droid
 	using DORRIVIK.Shared;
 
 	[Activity(Label = "EDKMDroid.App", MainLauncher = false, Icon = "@drawable/applogo_icon", WindowSoftInputMode = (SoftInput.AdjustPan | SoftInput.StateUnchanged))]
-	[ViewRegistration("ZUSATZBLATT", DeviceFormEnum.Tablet | DeviceFormEnum.Phone | DeviceFormEnum.CastSurfaceDuo | DeviceFormEnum.DualScreenFoldable, DevicePlatformEnum.Windows | DevicePlatformEnum.ChromeOS | DevicePlatformEnum.Android | DevicePlatformEnum.CiscoWebEx)]
+	[ViewRegistration("ZUSATZBLATT", DeviceFormEnum.Tablet | DeviceFormEnum.Phone, DevicePlatformEnum.UWP | DevicePlatformEnum.Android)]
 	public partial class ZusatzblattFragment : EDKMFragmentBase
 	{
 	}

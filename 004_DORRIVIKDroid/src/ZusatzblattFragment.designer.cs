@@ -20,7 +20,6 @@ namespace DORRIVIK.Droid
 	using Zendanix.Belmerel.Shared;
 	using DORRIVIK.Shared;
 	using DORRIVIK.Shared.VL;
-	using System.ComponentModel;
     using System.Diagnostics.CodeAnalysis;
 
     public partial class ZusatzblattFragment
@@ -121,7 +120,7 @@ namespace DORRIVIK.Droid
 			SetupTextViewBinding<object>(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_Date), item, "BO.CreatedOn", _dateTimeCnv, null);
 
 			RemoveBindings(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_User));
-			SetupTextViewBinding(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_User), (object)item, "CreatedBy");
+			SetupTextViewBinding(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_User), item, "CreatedBy");
 
 			RemoveBindings(_ConvertView.FindViewById<Button>(Resource.Id.ZusatzblattItemView_btnEdit));
 			SetupButtonBinding(_ConvertView.FindViewById<Button>(Resource.Id.ZusatzblattItemView_btnEdit), Logic.EditCommand, item.GlobalID, false);
@@ -137,7 +136,7 @@ namespace DORRIVIK.Droid
 			SetupViewEnabledBinding(_ConvertView.FindViewById<Button>(Resource.Id.ZusatzblattItemView_btnReiter), item, "ReiterEnabled", false);
 
 			RemoveBindings(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_lblZusatzblatt));
-			SetupTextViewBinding(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_lblZusatzblatt), (object)item, "Bemerkung");
+			SetupTextViewBinding(_ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_lblZusatzblatt), item, "Bemerkung");
 			UICustMgr.CustomizeElement(this, _ConvertView.FindViewById<TextView>(Resource.Id.ZusatzblattItemView_lblZusatzblatt),
 				null, null,
 				"ZusatzblattDialog", "tbZusatzblatt", null
