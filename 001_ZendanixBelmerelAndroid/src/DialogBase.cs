@@ -581,7 +581,7 @@ namespace Zendanix.Belmerel.Android
 		protected void SetupGridViewBinding<TItem>(
 			GridView gv, IEnumerable<TItem> collection,
 			Func<TItem, int, IEnumerable<TItem>, View, ViewGroup, View> renderItemDelegate,
-			INotifyPropertyChanged dataObject, string selectedItemPropertyPath)
+			INotifyPropertyChanged dataObject = null, string selectedItemPropertyPath = null)
 		{
 			if (gv == null)
 			{

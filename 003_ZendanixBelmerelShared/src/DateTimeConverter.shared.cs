@@ -13,7 +13,7 @@ namespace Zendanix.Belmerel.Shared
         /// otherwise general date with short time. "date" is checked first, so a parameter
         /// containing both gives the date.
         /// </summary>
-        public string Convert(object value, object parameter, string language = null)
+        public string Convert(object value, object parameter = null, string language = null)
             {
             string format = "{0:g}";
 

@@ -299,6 +299,8 @@ namespace DORRIVIK.Droid
                 // advance to next non-empty flag group cell
                 do
                 {
+                    // There are 12 slots; once they are used up the remaining groups stay empty.
+                    if (index >= 12) { content = null; fcolor = Color.Transparent; break; }
                     index++;
                     content = item.BO.GetStringPropertyValue2($"GesundInfo{index}");
                     var color = item.BO.GetValuePropertyStructValue<int>($"FlagColor{index}");

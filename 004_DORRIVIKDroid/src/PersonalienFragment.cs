@@ -319,7 +319,7 @@ namespace DORRIVIK.Droid
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.cbStatus), Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.Status)}");
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.tbBESA), Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.BO)}.{nameof(Logic.Bewohner.BO.BesaNr)}");
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.tbBestatter), Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.BO)}.{nameof(Logic.Bewohner.BO.Bestatter)}");
-			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.visumTextBox), Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.BO)}.{nameof(Logic.Bewohner.BO.Visa)}");
+			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.visumTextBox), Logic, $"{nameof(Logic.Bewohner)}.{nameof(Logic.Bewohner.ModifiedBy)}");
 			// Passing null as the format lets the date-time converter use its own default, so the
 			// modification time keeps its time part rather than being cut to a short date like the
 			// other date fields.

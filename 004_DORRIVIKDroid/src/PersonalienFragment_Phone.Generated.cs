@@ -163,7 +163,7 @@ namespace DORRIVIK.Droid
       base.SetupTextViewBinding(base.FindViewById<global::Android.Widget.TextView>(global::DORRIVIK.Droid.Resource.Id.cbStatus), Logic, "Bewohner.Status");
       base.SetupTextViewBinding(base.FindViewById<global::Android.Widget.TextView>(global::DORRIVIK.Droid.Resource.Id.tbBESA), Logic, "Bewohner.BO.BesaNr");
       base.SetupTextViewBinding(base.FindViewById<global::Android.Widget.TextView>(global::DORRIVIK.Droid.Resource.Id.tbBestatter), Logic, "Bewohner.BO.Bestatter");
-      base.SetupTextViewBinding(base.FindViewById<global::Android.Widget.TextView>(global::DORRIVIK.Droid.Resource.Id.visumTextBox), Logic, "Bewohner.BO.Visa");
+      base.SetupTextViewBinding(base.FindViewById<global::Android.Widget.TextView>(global::DORRIVIK.Droid.Resource.Id.visumTextBox), Logic, "Bewohner.ModifiedBy");
       // This field goes through the date-time converter with the offset value itself and no
       // format. It is not cut to a local date like the fields above, so keep it on this path if
       // the time of the change should stay visible.

@@ -441,7 +441,7 @@ namespace DORRIVIK.Droid
             SetupButtonBinding(FindViewById<Button>(Resource.Id.btnBrowseFachPerson), Logic.BrowseFachPersonCommand);
             SetupButtonBinding(FindViewById<Button>(Resource.Id.btnClearFachPerson), Logic.ClearFachPersonCommand);
             SetupEditTextBinding(FindViewById<EditText>(Resource.Id.txtFachpersonKomment), Logic, $"{nameof(Logic.CurrentVERORD)}.{nameof(Logic.CurrentVERORD.BO)}.{nameof(Logic.CurrentVERORD.BO.FachPersonBemerkung)}");
-            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.txtErlaeuterung), Logic, $"{nameof(Logic.CurrentVERORD)}.{nameof(Logic.CurrentVERORD.BO)}.{nameof(Logic.CurrentVERORD.BO.Erlaeuterung)}");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.txtErlaeuterung), Logic, $"{nameof(Logic.CurrentVERORD)}.{nameof(Logic.CurrentVERORD.Verordnung)}.{nameof(Logic.CurrentVERORD.Verordnung.BO)}.{nameof(Logic.CurrentVERORD.Verordnung.BO.Erlaeuterung)}");
             // Each planning sub-tab can be switched off on its own through its FS state. The false
             // argument is passed on to SetupViewEnabledBinding.
             SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.SubTabOnDemandButton), Logic, $"{nameof(Logic.BedarfFS)}.{nameof(Logic.BedarfFS.Enabled)}", false);

@@ -646,7 +646,7 @@ namespace DORRIVIK.Droid
                     this.SetupEditTextBinding(
                         this.FindViewById<EditText>(Resource.Id.txtNarrative),
                         Logic,
-                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.BO)}.{nameof(VerordnungDefBO.Erlaeuterung)}");
+                        $"{nameof(VerordnungEditVL.CurrentVERORD)}.{nameof(VERORD.Verordnung)}.{nameof(LeiKatBO.BO)}.{nameof(LeiKatDefBO.Erlaeuterung)}");
                 }
             }
             #endregion

@@ -23,7 +23,7 @@ namespace DORRIVIK.Shared
       }
     }
 
-    public string Convert(object value, object parameter, string language)
+    public string Convert(object value, object parameter, string language = null)
     {
       FachPersonBO resultValue = null;
 

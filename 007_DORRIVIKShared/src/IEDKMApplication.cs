@@ -204,6 +204,8 @@ namespace DORRIVIK.Shared
     {
         Guid ID { get; }
         string Name { get; }
+        string DisplayName { get; }
+        string IconName { get; }
         int SeqNr { set; get; }
         bool IsLeaf { set; get; }
         bool IsSelected { set; get; }

@@ -24,6 +24,7 @@ namespace DORRIVIK.Shared
 		private string _bezeichnung;
 		private string _kurzBezeichnung;
 		private int? _intData;
+		private int? _color;
 		private string _binData;
 		private string _mandIDs;
 		#endregion
@@ -155,6 +156,28 @@ namespace DORRIVIK.Shared
 
 				this._intData = value;
 				OnPropertyChanged(nameof(IntData));
+			}
+		}
+
+		/// <summary>
+		/// Colour (ARGB) of the value, sent from level 6 on; null means no colour
+		/// </summary>
+		[DataMember]
+		public int? Color
+		{
+			get
+			{
+				return this._color;
+			}
+			set
+			{
+				if (this.Color == value)
+				{
+					return;
+				}
+
+				this._color = value;
+				OnPropertyChanged(nameof(Color));
 			}
 		}
 
@@ -309,9 +332,6 @@ namespace DORRIVIK.Shared
 			this.IsActive = rr.IsActive;
 		}
 
-		/// <summary>
-		/// Color of level 6 has no column and is not kept.
-		/// </summary>
 		public void Merge(V1_Level6.LookupItemRR rr)
 		{
 			this.GlobalID = rr.GlobalID;
@@ -322,6 +342,7 @@ namespace DORRIVIK.Shared
 			this.Bezeichnung = rr.Bezeichnung;
 			this.KurzBezeichnung = rr.KurzBezeichnung;
 			this.IntData = rr.IntData;
+			this.Color = rr.Color;
 			this.BinData = rr.BinData;
 			this.MandIDs = rr.MandIDs;
 			this.IsActive = rr.IsActive;

@@ -83,6 +83,17 @@ namespace Android.Views
 
         public event EventHandler Click;
 
+        internal bool HasClickListener
+        {
+            get { return Click != null; }
+        }
+
+        /// <summary>True when a tap stops at this view: it has a click listener or is a button or text field.</summary>
+        internal bool TakesTap
+        {
+            get { return HasClickListener || this is Android.Widget.Button || this is Android.Widget.EditText; }
+        }
+
         /// <summary>Raises Click as a tap does; false when nobody listens.</summary>
         public virtual bool PerformClick()
         {

@@ -481,6 +481,14 @@ namespace Android.App
                 return false;
             if (view is EditText)
                 view.RequestFocus();
+            // As on a device, a view that takes no tap hands it to its parent, and a list's row
+            // (or a view inside it) that takes none clicks the list's item.
+            while (!view.TakesTap && view.Parent is View parent)
+            {
+                if (parent is AdapterView list && !(list is Spinner))
+                    return TapItem(list, Enumerable.Range(0, list.ChildCount).First(i => list.GetChildAt(i) == view));
+                view = parent;
+            }
             view.PerformClick();
             return true;
         }
@@ -493,7 +501,13 @@ namespace Android.App
             if (view is Spinner spinner)
                 spinner.SetSelection(position);
             else
-                view.PerformItemClick(view.GetChildAt(position), position, position);
+            {
+                // The row's own click listener, when it has one, runs after the item click.
+                var row = view.GetChildAt(position);
+                view.PerformItemClick(row, position, position);
+                if (row != null && row.HasClickListener)
+                    row.PerformClick();
+            }
             return true;
         }
 

@@ -115,6 +115,7 @@ namespace DORRIVIK.Shared.VL
                 return false;
             }
             Application.ForceSaveData();
+            _account.AcceptChanges();
             return true;
         }
 

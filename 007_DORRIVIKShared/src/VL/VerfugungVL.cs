@@ -422,6 +422,12 @@ namespace DORRIVIK.Shared.VL
                 UpdateFilter();
             }
         }
+        /// <summary>
+        /// True once the content of every listed document is stored locally (the background fetch
+        /// has finished); opening a document does nothing before.
+        /// </summary>
+        public bool HasContentInLocalDB => ExtDokumentList.All(x => x.HasContentInLocalDB);
+
         public ExtDokumentBO CurrentEXTDOK
         {
             get
@@ -658,6 +664,7 @@ namespace DORRIVIK.Shared.VL
                 b.EditEnabled = EditExDokCommand.Enabled && !b.BisDatum.HasValue;
                 b.DeleteEnabled = DeleteExDokCommand.Enabled;
             }
+            OnPropertyChanged(nameof(HasContentInLocalDB));
 
             // Refresh stays off while any load or long action is running, so refreshes do not
             // overlap.
