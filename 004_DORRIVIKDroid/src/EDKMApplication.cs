@@ -567,6 +567,7 @@ namespace DORRIVIK.Droid
             AddKnownType(typeof(BewohnerBO[]));
             AddKnownType(typeof(BewohnerDefBO));
             AddKnownType(typeof(BewohnerDefBO[]));
+            AddKnownType(typeof(object[]));
 
             EventBroadcaster.Current.SubscribeEvent<WebQueueChangedEventArgs>(QueueChanged);
             EventBroadcaster.Current.SubscribeEvent<DORRIVIK.Shared.WebQueue.DateTimeChangedEventArgs>(DateTimeChanged);
