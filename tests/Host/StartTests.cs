@@ -21,7 +21,8 @@ namespace DORRIVIK.Tests.Host
         [Theory]
         [InlineData("--phone")]
         [InlineData("--tablet")]
-        public void FromSplashToResidentList(string form)
+        [InlineData("--tablet", true)]
+        public void FromSplashToResidentList(string form, bool document = false)
         {
             int port = FreePort();
             string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
@@ -76,6 +77,27 @@ namespace DORRIVIK.Tests.Host
                 var screen = host.Until("Brunner");
                 Assert.Contains("Meier", screen);
                 Assert.Contains("Keller", screen);
+                if (document)
+                {
+                    // a care report for the first resident (Brunner, ID 3) reaches the backend through the upload queue
+                    host.Do("pick BewohnerGridView 0");
+                    host.Until("fragment PersonalienFragment");
+                    host.Do("tap Button_Show_Expanded");
+                    host.Do("tap Pflegebericht");
+                    host.Until("fragment PflegeberichtFragment");
+                    host.Do("tap btnAdd");
+                    host.Until("PflegeberichtEditView_SaveButton");
+                    host.Do("pick PflegeberichtEditView_Eventtb 4");
+                    host.Do("type PflegeberichtEditView_EventKommtb Testeintrag");
+                    host.Do("tap PflegeberichtEditView_SaveButton");
+                    host.Until("lblPB_EreignisKomment TextView \"Testeintrag\"");
+                    using var client = new HttpClient();
+                    client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("AMU@demo:demo")));
+                    string url = "http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/Bewohners/3/Pflegeberichts";
+                    for (int i = 0; i < 50 && !client.GetStringAsync(url).Result.Contains("Testeintrag"); i++)
+                        Thread.Sleep(200);
+                    Assert.Contains("Testeintrag", client.GetStringAsync(url).Result);
+                }
                 host.Do("quit");
             }
             finally
