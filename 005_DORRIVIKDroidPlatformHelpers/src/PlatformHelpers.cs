@@ -249,16 +249,16 @@ namespace DORRIVIK.Droid.PlatformHelpers
 			switch (EDKMApplicationSource.Application.CurrentDeviceForm)
 			{
 				case DeviceFormEnum.Phone:
-				case DeviceFormEnum.SmallPhone:
+				case DeviceFormEnum.SScreen:
 
 					return 0.03;
-				case DeviceFormEnum.BigPhone:
+				case DeviceFormEnum.LScreen:
 					return 0.1;
 				case DeviceFormEnum.SmallTablet:
 				case DeviceFormEnum.Tablet:
 					return 0.05;
-				case DeviceFormEnum.Computer:
-				case DeviceFormEnum.ApplianceInterface:
+				case DeviceFormEnum.XTVScreen:
+				case DeviceFormEnum.XXTVScreen:
 					return 0.5;
 				default:
 					return 0.05;
@@ -273,16 +273,16 @@ namespace DORRIVIK.Droid.PlatformHelpers
 			switch (EDKMApplicationSource.Application.CurrentDeviceForm)
 			{
 				case DeviceFormEnum.Phone:
-				case DeviceFormEnum.SmallPhone:
+				case DeviceFormEnum.SScreen:
 
 					return 0.3;
-				case DeviceFormEnum.BigPhone:
+				case DeviceFormEnum.LScreen:
 					return 0.5;
 				case DeviceFormEnum.SmallTablet:
 				case DeviceFormEnum.Tablet:
 					return 1;
-				case DeviceFormEnum.Computer:
-				case DeviceFormEnum.ApplianceInterface:
+				case DeviceFormEnum.XTVScreen:
+				case DeviceFormEnum.XXTVScreen:
 					return 5;
 				default:
 					return 0.5;
@@ -299,14 +299,14 @@ namespace DORRIVIK.Droid.PlatformHelpers
 			switch (EDKMApplicationSource.Application.CurrentDeviceForm)
 			{
 				case DeviceFormEnum.Phone:
-				case DeviceFormEnum.SmallPhone:
-				case DeviceFormEnum.BigPhone:
+				case DeviceFormEnum.SScreen:
+				case DeviceFormEnum.LScreen:
 					return 100;
 				case DeviceFormEnum.SmallTablet:
 				case DeviceFormEnum.Tablet:
 					return 200;
-				case DeviceFormEnum.Computer:
-				case DeviceFormEnum.ApplianceInterface:
+				case DeviceFormEnum.XTVScreen:
+				case DeviceFormEnum.XXTVScreen:
 					return 300;
 				default:
 					return 100;
@@ -318,14 +318,14 @@ namespace DORRIVIK.Droid.PlatformHelpers
 			switch (EDKMApplicationSource.Application.CurrentDeviceForm)
 			{
 				case DeviceFormEnum.Phone:
-				case DeviceFormEnum.SmallPhone:
-				case DeviceFormEnum.BigPhone:
+				case DeviceFormEnum.SScreen:
+				case DeviceFormEnum.LScreen:
 					return 100;
 				case DeviceFormEnum.SmallTablet:
 				case DeviceFormEnum.Tablet:
 					return 200;
-				case DeviceFormEnum.Computer:
-				case DeviceFormEnum.ApplianceInterface:
+				case DeviceFormEnum.XTVScreen:
+				case DeviceFormEnum.XXTVScreen:
 					return 300;
 				default:
 					return 100;
@@ -337,14 +337,14 @@ namespace DORRIVIK.Droid.PlatformHelpers
 			switch (EDKMApplicationSource.Application.CurrentDeviceForm)
 			{
 				case DeviceFormEnum.Phone:
-				case DeviceFormEnum.SmallPhone:
-				case DeviceFormEnum.BigPhone:
+				case DeviceFormEnum.SScreen:
+				case DeviceFormEnum.LScreen:
 					return 10;
 				case DeviceFormEnum.SmallTablet:
 				case DeviceFormEnum.Tablet:
 					return 20;
-				case DeviceFormEnum.Computer:
-				case DeviceFormEnum.ApplianceInterface:
+				case DeviceFormEnum.XTVScreen:
+				case DeviceFormEnum.XXTVScreen:
 					return 40;
 				default:
 					return 10;

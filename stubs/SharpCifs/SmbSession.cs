@@ -78,12 +78,12 @@ namespace SharpCifs.Smb
         }
 
         /// <summary>
-        /// The entries of an open folder, without "." and "..".
+        /// The entries of an open folder, without "." and ".."; a server answers an empty folder with STATUS_NO_SUCH_FILE.
         /// </summary>
         public List<(string FileName, bool IsDirectory)> List(object folderhandle)
         {
             var status = Store.QueryDirectory(out List<QueryDirectoryFileInformation> entries, folderhandle, "*", FileInformationClass.FileDirectoryInformation);
-            if (status != NTStatus.STATUS_NO_MORE_FILES)
+            if (status != NTStatus.STATUS_NO_MORE_FILES && status != NTStatus.STATUS_NO_SUCH_FILE)
                 Check(status);
             return (entries ?? new List<QueryDirectoryFileInformation>())
                 .OfType<FileDirectoryInformation>()

@@ -128,9 +128,9 @@ namespace Zendanix.Belmerel.Shared.Storage
                 case BrowseModeEnum.FileSaveAs:
                     try
                     {
-                        // ReturnIfExists is acceptable here because overwriting was already
-                        // confirmed in OnVerifyDataAsync.
-                        CommunicationBag = await CurrentFolder.CreateFileAsync(Filename, CollisionOptions.ReturnIfExists);
+                        // Overwriting was confirmed in OnVerifyDataAsync, so an existing file is
+                        // emptied and the caller writes it anew.
+                        CommunicationBag = await CurrentFolder.CreateFileAsync(Filename, CollisionOptions.OverwriteIfExists);
                     }
                     catch {
                         return false;

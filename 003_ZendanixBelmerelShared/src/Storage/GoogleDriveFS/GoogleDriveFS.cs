@@ -133,15 +133,15 @@ namespace Zendanix.Belmerel.Shared.Storage.GoogleDriveFS
             else
             {
                 //Get the folder Info, and verify that it exists
-                HttpResponseMessage responseMessage = await this.HttpClient.GetAsync("files?id=" + this.RootFolderID);
+                HttpResponseMessage responseMessage = await this.HttpClient.GetAsync("files/" + this.RootFolderID);
                 if (responseMessage.IsSuccessStatusCode)
                 {
-                    FileListRR rr = await responseMessage.Content.ReadAsJsonObject<FileListRR>();
-                    // A failed call or an empty file list both end in a null return, not an
-                    // exception, so callers must check for null.
-                    if (rr.files.Count > 0)
+                    FileRR rr = await responseMessage.Content.ReadAsJsonObject<FileRR>();
+                    // A failed call (e.g. an unknown id) or an empty answer both end in a null
+                    // return, not an exception, so callers must check for null.
+                    if (rr != null)
                     {
-                        return new GoogleDriveFolder(this, null, this.RootFolderID, rr.files[0].name);
+                        return new GoogleDriveFolder(this, null, this.RootFolderID, rr.name);
                     }
                 }
             }

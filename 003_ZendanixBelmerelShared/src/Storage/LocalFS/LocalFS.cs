@@ -27,9 +27,8 @@ namespace Zendanix.Belmerel.Shared.Storage.LocalFS
 
         public Task<IStorageFolder> GetRootFolder()
         {
-            // Always returns null, not a task; awaiting the result throws a
-            // NullReferenceException.
-            return null;
+            // The root of the file system the app's temporary folder is on ("/" or "C:\").
+            return Task.FromResult<IStorageFolder>(new LocalFolder(System.IO.Path.GetPathRoot(System.IO.Path.GetTempPath())));
         }
 
         public LocalFolder GetFolderFromPath(string path)

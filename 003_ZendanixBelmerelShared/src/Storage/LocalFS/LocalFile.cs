@@ -131,6 +131,9 @@ namespace Zendanix.Belmerel.Shared.Storage.LocalFS
                     }
                 }
                 System.IO.File.Move(this.FullPath, targetpath);
+                // The file now lives in the target folder, under the name it was moved to.
+                _parentFolder = new LocalFolder(System.IO.Path.GetDirectoryName(targetpath));
+                Filename = System.IO.Path.GetFileName(targetpath);
             }
             catch (Exception ex)
             {

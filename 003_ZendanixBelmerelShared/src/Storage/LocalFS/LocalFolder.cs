@@ -137,8 +137,8 @@ namespace Zendanix.Belmerel.Shared.Storage.LocalFS
         {
             try
             {
-                // A missing file raises NotFoundException inside the try. It reaches the caller
-                // wrapped in a StorageException.
+                // A missing file raises NotFoundException inside the try. It is rethrown as it is,
+                // so callers can tell "absent" from other failures.
                 if (!System.IO.File.Exists(System.IO.Path.Combine(FullPath, filename)))
                     throw new NotFoundException();
 
@@ -147,6 +147,7 @@ namespace Zendanix.Belmerel.Shared.Storage.LocalFS
             }
             catch (Exception ex)
             {
+                if (ex is StorageException) throw;
                 throw new StorageException(ex.Message, ex);
             }
         }

@@ -124,7 +124,7 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
         public static async Task CreateFile(string networkpath, string username, string password, int maxRetryCount, int retryDelay)
         {
             await BelmerelTask
-                .RetryIfException
+                .RetryIfExceptionAsync
                 (async () =>
                     {
                         Config.SetProperty("jcifs.smb.client.lport", "8137");
@@ -144,7 +144,7 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
         public static async Task CreateFolder(string networkpath, string username, string password, int maxRetryCount, int retryDelay)
         {
             await BelmerelTask
-                .RetryIfException
+                .RetryIfExceptionAsync
                 (async () =>
                     {
                         Config.SetProperty("jcifs.smb.client.lport", "8137");
@@ -200,7 +200,7 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
         public static async Task Delete(string networkpath, string username, string password, int maxRetryCount, int retryDelay)
         {
             await BelmerelTask
-                .RetryIfException
+                .RetryIfExceptionAsync
                 (async () =>
                     {
                         Config.SetProperty("jcifs.smb.client.lport", "8137");
@@ -220,7 +220,7 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
         public static async Task RenameFolder(string networkpath, string newnetworkpath, string username, string password, int maxRetryCount, int retryDelay)
         {
             await BelmerelTask
-                .RetryIfException
+                .RetryIfExceptionAsync
                 (async () =>
                 {
                     Config.SetProperty("jcifs.smb.client.lport", "8137");

@@ -61,6 +61,8 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
         }
         public async Task<SambaFile> CreateFileAsync(string filename, CollisionOptions options)
         {
+            if (options == CollisionOptions.GenerateUniqueName)
+                filename = await StorageNames.GenerateUniqueNameAsync(filename, FileExistsAsync);
             var filepath = FS.RootFolderPath.TrimEnd('\\') + '\\' + FullPath.Trim('\\');
             filepath = filepath.TrimEnd('\\') + '\\' + filename;
 
@@ -81,8 +83,8 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
                 await SambaFXProxy.CreateFile(filepath, FS.Username, FS.Password, FS.MaxRetryCount, FS.RetryDelay);
             }
             catch (Exception ex) {
-                // An "already exists" failure throws only for FailIfExists. Other options fall
-                // through and return a handle to the existing file.
+                // An "already exists" failure throws only for FailIfExists. ReturnIfExists falls
+                // through and returns a handle to the existing file.
                 if (ex.Message.Contains("exists") && ex.Message.Contains("already")) { 
                     if(options == CollisionOptions.FailIfExists )
                         throw new AlreadyExistsException();
@@ -97,6 +99,9 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
         }
         public async Task<SambaFolder> CreateFolderAsync(string newfoldername, CollisionOptions options)
         {
+            if (options == CollisionOptions.GenerateUniqueName)
+                while (await FolderExistsAsync(newfoldername))
+                    newfoldername += "_";
             // The variable holds the new folder's path, built the same way as in CreateFileAsync.
             var filepath = FS.RootFolderPath.TrimEnd('\\') + '\\' + FullPath.Trim('\\');
             filepath = filepath.TrimEnd('\\') + '\\' + newfoldername;
@@ -104,7 +109,7 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
             {
                 await SambaFXProxy.CreateFolder(filepath, FS.Username, FS.Password, FS.MaxRetryCount, FS.RetryDelay);
             }
-            catch (StorageException ex)
+            catch (Exception ex)
             {
                 if (ex.Message.Contains("exists") && ex.Message.Contains("already"))
                 {
