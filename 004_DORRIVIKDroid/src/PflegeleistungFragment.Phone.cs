@@ -664,7 +664,7 @@ namespace DORRIVIK.Droid
             RemoveBindings(tv);
             // This binding watches the PlanDescriptor object that exists at bind time, not the
             // Item.PlanDescriptor path. A null interval shows an empty cell instead of text.
-            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "Intervall",
+            SetupSetterBinding<int?>(tv, item.Item.PlanDescriptor, "Intervall",
                 (nr, tv1) =>
                 {
                     if (nr.HasValue)
@@ -682,7 +682,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtintervall_von);
             RemoveBindings(tv);
-            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "IntervallVon",
+            SetupSetterBinding<TimeSpan?>(tv, item.Item.PlanDescriptor, "IntervallVon",
                 (iv, tv1) =>
                 {
                     if (iv.HasValue )
@@ -694,7 +694,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtintervall_bis);
             RemoveBindings(tv);
-            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "IntervallBis",
+            SetupSetterBinding<TimeSpan?>(tv, item.Item.PlanDescriptor, "IntervallBis",
                 (iv, tv1) =>
                 {
                     if (iv.HasValue)
@@ -706,7 +706,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtintervall_menge);
             RemoveBindings(tv);
-            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "IntervallMenge",
+            SetupSetterBinding<decimal?>(tv, item.Item.PlanDescriptor, "IntervallMenge",
                (nr, tv1) =>
                {
                    if (nr.HasValue)
@@ -777,7 +777,7 @@ namespace DORRIVIK.Droid
 
             var tv = view.FindViewById<TextView>(Resource.Id.txtbedarf_menge);
             RemoveBindings(tv);
-            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "BedarfMenge",
+            SetupSetterBinding<decimal?>(tv, item.Item.PlanDescriptor, "BedarfMenge",
                                (nr, tv1) =>
                                {
                                    if (nr.HasValue)
@@ -796,7 +796,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtbedarf_max);
             RemoveBindings(tv);
-            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "BedarfMaxMenge",
+            SetupSetterBinding<decimal?>(tv, item.Item.PlanDescriptor, "BedarfMaxMenge",
                                (nr, tv1) =>
                                {
                                    if (nr.HasValue)
