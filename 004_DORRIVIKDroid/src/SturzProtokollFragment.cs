@@ -59,7 +59,7 @@ namespace DORRIVIK.Droid
         {
             base.OnCustomizeControls();
 
-            UICustMgr.CustomizeElement(this,  FindViewById<View>(Resource.Id.lvSavedSturzProtokoll), "Global_NoData", "(no data available)", null, null, null, false, false);
+            UICustMgr.CustomizeElement(this,  FindViewById<View>(Resource.Id.txtNoData), "Global_NoData", "(no data available)", null, null, null, false, false);
             
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.txtSearchSTP), "Global_Search", "Search", null, null, null, false, false);
         }
@@ -82,7 +82,7 @@ namespace DORRIVIK.Droid
 
             // The placeholder shows only while the filtered list is empty (Count 0) and hides as
             // soon as it holds one entry, re-evaluated whenever Count changes.
-            SetupSetterBinding(FindViewById<View>(Resource.Id.lvSavedSturzProtokoll), Logic.FilteredSturzProtokollList, "Count", (i,v) => v.Visibility = (i == 0 ? ViewStates.Visible : ViewStates.Gone));
+            SetupSetterBinding(FindViewById<View>(Resource.Id.txtNoData), Logic.FilteredSturzProtokollList, "Count", (i,v) => v.Visibility = (i == 0 ? ViewStates.Visible : ViewStates.Gone));
         }
 
         /// <summary>
