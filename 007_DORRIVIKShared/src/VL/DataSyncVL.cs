@@ -199,6 +199,8 @@ namespace DORRIVIK.Shared.VL
                     await Application.CoreBackend.GetHauses(account, true);
                     await Application.CoreBackend.GetStations(account, true);
                     await Application.CoreBackend.GetBewohnerMenuItems(account, mandant, true);
+                    // The residents arrive within this area's wait, so the next area finds them.
+                    await Application.CoreBackend.GetBewohners(account, mandant, null, null, true);
                     return Pending(area);
                 case SyncAreaType.BewohnerData:
                     var bewohners = await Application.CoreBackend.GetBewohners(account, mandant, null, null, true);
