@@ -11,7 +11,7 @@ using DORRIVIK.Shared.WebQueue;
 namespace DORRIVIK.Droid
 {
     /// <summary>
-    /// Lists the user's writes still waiting in the upload queue (operation, state, time of entry).
+    /// Lists the writes still to be sent, as the header's up counter counts them (operation, state, time of entry).
     /// Tapping one closes with Ok and that item's ID as the result data, so the caller can offer to
     /// undo it; the close button closes with Cancel and no ID.
     /// </summary>
@@ -47,7 +47,7 @@ namespace DORRIVIK.Droid
         {
             base.OnCreateBindings();
 
-            _items = new ObservableCollection<WebQueueItem>(WebQueueProcessor.Current.GetPendingWrites());
+            _items = new ObservableCollection<WebQueueItem>(WebQueueProcessor.Current.GetPendingWriteItems());
             FindViewById<TextView>(Resource.Id.noDataTextView).Visibility = _items.Count == 0 ? ViewStates.Visible : ViewStates.Gone;
             var list = FindViewById<ListView>(Resource.Id.items);
             SetupListViewBinding(list, _items, RenderItem, this, nameof(SelectedItem));

@@ -759,12 +759,21 @@ namespace DORRIVIK.Shared.WebQueue
             }
         }
 
-        public int GetPendingWritesCount()
+        /// <summary>
+        /// The writes still to be sent (Waiting, Postponed or Processing), in enqueue order: what the
+        /// up counter counts and the queue dialog lists.
+        /// </summary>
+        public IEnumerable<WebQueueItem> GetPendingWriteItems()
         {
             lock (DORRIVIKApplicationSource.Application.WebQueueLock)
             {
-                return DORRIVIKApplicationSource.Application.WebQueue.Where(x => (x.Method != HttpMethod.Get) && ((x.State == QueueItemStateEnum.Waiting) || (x.State == QueueItemStateEnum.Postponed) || (x.State == QueueItemStateEnum.Processing))).Count();
+                return DORRIVIKApplicationSource.Application.WebQueue.Where(x => (x.Method != HttpMethod.Get) && ((x.State == QueueItemStateEnum.Waiting) || (x.State == QueueItemStateEnum.Postponed) || (x.State == QueueItemStateEnum.Processing))).OrderBy(x => x.ID).ToList();
             }
+        }
+
+        public int GetPendingWritesCount()
+        {
+            return GetPendingWriteItems().Count();
         }
 
         public int GetPendingReadsCount()
