@@ -35,42 +35,7 @@ namespace DORRIVIK.Tests.Host
                 using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
                 WaitForBackend(port);
 
-                host.Until("activity MandantSelectActivity");
-                host.Do("tap DifferentAccountButton");
-                host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
-                if (phone)
-                {
-                    host.Do("tap AccountSelectView_AddAccount");
-                    host.Until("dialog BrowseActionDialog_Phone");
-                    host.Do("tap Add manually");
-                }
-                else
-                    host.Do("tap AccountSelectView_Add");
-
-                host.Until("activity AccountEditActivity");
-                host.Do("type AccountEditView_AccountName_Edit Server");
-                host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
-                host.Do("tap AccountEditView_Search");
-                host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
-                host.Do("pick AccountEditView_FoundDatabases_GridView 0");
-                host.Until("AccountEditView_Db_Edit EditText \"demo\"");
-                host.Do("tap AccountEditView_Create_button");
-
-                // the accounts are listed by name: Demo, Server
-                host.Until("activity AccountSelectActivity");
-                host.Until("\"Server\"");
-                host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
-                host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
-
-                host.Until("activity MandantSelectActivity");
-                host.Until("\"M1 - ");
-                host.Do("tap UserSearchButton");
-                host.Until("dialog UserBrowseDialog");
-                host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
-                host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
-                host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
-                host.Until("\"AMU - ");
-                host.Do("type Password demo");
+                Login(host, port, phone);
                 host.Do("tap LoginButton");
 
                 host.Until("activity MainActivity");
@@ -108,7 +73,48 @@ namespace DORRIVIK.Tests.Host
             }
         }
 
-        static int FreePort()
+        /// <summary>From the start (past the splash) to the login on the backend's account: AMU chosen, the password typed in.</summary>
+        internal static void Login(DroidHostDriver host, int port, bool phone)
+        {
+            host.Until("activity MandantSelectActivity");
+            host.Do("tap DifferentAccountButton");
+            host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
+            if (phone)
+            {
+                host.Do("tap AccountSelectView_AddAccount");
+                host.Until("dialog BrowseActionDialog_Phone");
+                host.Do("tap Add manually");
+            }
+            else
+                host.Do("tap AccountSelectView_Add");
+
+            host.Until("activity AccountEditActivity");
+            host.Do("type AccountEditView_AccountName_Edit Server");
+            host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
+            host.Do("tap AccountEditView_Search");
+            host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
+            host.Do("pick AccountEditView_FoundDatabases_GridView 0");
+            host.Until("AccountEditView_Db_Edit EditText \"demo\"");
+            host.Do("tap AccountEditView_Create_button");
+
+            // the accounts are listed by name: Demo, Server
+            host.Until("activity AccountSelectActivity");
+            host.Until("\"Server\"");
+            host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
+            host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
+
+            host.Until("activity MandantSelectActivity");
+            host.Until("\"M1 - ");
+            host.Do("tap UserSearchButton");
+            host.Until("dialog UserBrowseDialog");
+            host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
+            host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
+            host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
+            host.Until("\"AMU - ");
+            host.Do("type Password demo");
+        }
+
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -118,7 +124,7 @@ namespace DORRIVIK.Tests.Host
         }
 
         /// <summary>A program built beside the tests (the test project references it), run with dotnet.</summary>
-        static Process Run(string dll, params string[] args)
+        internal static Process Run(string dll, params string[] args)
         {
             var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory };
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, dll));
@@ -127,7 +133,7 @@ namespace DORRIVIK.Tests.Host
             return Process.Start(info);
         }
 
-        static void WaitForBackend(int port)
+        internal static void WaitForBackend(int port)
         {
             using (var client = new HttpClient())
             {
@@ -147,7 +153,7 @@ namespace DORRIVIK.Tests.Host
             throw new TimeoutException("The backend did not start.");
         }
 
-        sealed class DroidHostDriver : IDisposable
+        internal sealed class DroidHostDriver : IDisposable
         {
             readonly Process _process;
 

@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using Xunit;
+using static DORRIVIK.Tests.Host.StartTests;
+
+namespace DORRIVIK.Tests.Host
+{
+    /// <summary>
+    /// Screens that failed on their own layout or logic, used through stubs/DroidHost against stubs/Backend, which holds
+    /// the documents they read for the resident Brunner (ID 3), posted by the test.
+    /// </summary>
+    public class ScreenFaultsHostTests
+    {
+        /// <summary>The splash shows its log only on a tap of the logo; care planning lists a row of each planning kind.</summary>
+        [Fact]
+        public void PhoneSplashLogAndCarePlanning()
+        {
+            OnDevice("--phone", (host, port, post) =>
+            {
+                string now = Date(DateTimeOffset.Now);
+                string row = "{\"ID\": 0, \"BewohnerID\": 3, \"Zeitpunkt\": " + now + ", \"Von\": " + now + ", \"AufDauer\": true, \"Gultig\": true, \"PlanungTyp\": \"STANDARD\", \"PlanungTypID\": 1, \"IsActive\": true, ";
+                post("Pflegeleistungs", row + "\"Beschreibung\": \"Salbe\", \"PlaningDescription\": {\"PlaningType\": 1, \"BedarfBemerkung\": \"bei Juckreiz\"}}");
+                post("Pflegeleistungs", row + "\"Beschreibung\": \"Lagern\", \"PlaningDescription\": {\"PlaningType\": 2, \"Intervall\": 3, \"IntervallMenge\": 7}}");
+                post("Pflegeleistungs", row + "\"Beschreibung\": \"Duschen\", \"PlaningDescription\": {\"PlaningType\": 3, \"TabelleMo\": true}}");
+
+                host.Until("llLogView LinearLayout hidden");
+                string screen;
+                do
+                    host.Do("tap ivAppIcon");
+                while ((screen = host.Do("show")).Contains("llLogView LinearLayout hidden"));
+                Assert.Contains("btnClear Button \"Clear log\"", screen);
+                host.Do("tap Continue");
+
+                Login(host, port, true);
+                host.Do("tap LoginButton");
+                host.Until("Brunner");
+                host.Do("pick BewohnerListFragmentP_BewohnerList 0");
+                host.Until("fragment PersonalienFragment_Phone");
+                host.Do("tap TitleBarMenuButton");
+                host.Do("tap Leistungsplanung");
+                host.Until("txtpflegeTab_mo TextView \"x\"");
+                host.Do("tap OnDemandButton");
+                host.Do("tap OnIntervalButton");
+                host.Until("txtbedarf_bemerk TextView \"bei Juckreiz\"");
+                host.Until("txtintervall_menge TextView \"7\"");
+            });
+        }
+
+        /// <summary>
+        /// The first sync of an offline login brings the residents' documents: the falls list shows the fall (and hides
+        /// its "no data"); the vital signs' list/chart toggle hides the charts with their wrapper.
+        /// </summary>
+        [Fact]
+        public void TabletFirstSyncFallsAndVitalSigns()
+        {
+            OnDevice("--tablet", (host, port, post) =>
+            {
+                post("SturzProtokolls", "{\"ID\": 0, \"BewohnerID\": 3, \"SturzProtokollDatum\": " + Date(DateTimeOffset.Now) + ", \"SturzBeschreibung\": \"Im Zimmer\", \"IsActive\": true}");
+
+                Login(host, port, false);
+                host.Do("tap AccountEditView_ConnectionModeOffline");
+                host.Do("tap LoginButton");
+                host.Until("activity DataSyncActivity");
+                host.Do("tap DataSyncView_BtnDoSync");
+                string screen = host.Until("DataSyncView_BtnContinue Button \"Continue\"\n", 120);
+                Assert.DoesNotContain("Fehler", screen);
+                host.Do("tap DataSyncView_BtnContinue");
+
+                host.Until("Brunner");
+                host.Do("pick BewohnerGridView 0");
+                host.Until("fragment PersonalienFragment");
+                host.Do("tap Button_Show_Expanded");
+                host.Do("tap Sturzprotokoll");
+                screen = host.Until("fragment SturzProtokollFragment");
+                Assert.Contains("lvSavedSturzProtokoll ListView rows=1\n", screen);
+                Assert.Contains("txtNoData TextView \"Keine Daten.\" hidden", screen);
+
+                host.Do("tap Vitalwerte");
+                host.Until("fragment VitalwerteFragment");
+                host.Do("tap listviewButton");
+                Assert.Contains("pulse_chart RelativeLayout hidden", host.Do("show"));
+                host.Do("tap overviewButton");
+                Assert.Contains("pulse_chart RelativeLayout\n", host.Do("show"));
+            });
+        }
+
+        /// <summary>Runs the steps on a fresh device against a fresh backend; post(collection, JSON) stores a row of the mandant.</summary>
+        static void OnDevice(string form, Action<DroidHostDriver, int, Action<string, string>> steps)
+        {
+            int port = FreePort();
+            string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+            var backend = Run("Backend.dll", port.ToString());
+            backend.OutputDataReceived += (s, e) => { };
+            backend.BeginOutputReadLine();
+            try
+            {
+                using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
+                WaitForBackend(port);
+                using var client = new HttpClient();
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("AMU@demo:demo")));
+                steps(host, port, (collection, json) => Assert.True(client.PostAsync("http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/" + collection, new StringContent(json)).Result.IsSuccessStatusCode));
+                host.Do("quit");
+            }
+            finally
+            {
+                backend.Kill(true);
+                if (Directory.Exists(data))
+                    Directory.Delete(data, true);
+            }
+        }
+
+        static string Date(DateTimeOffset date)
+        {
+            return "{\"DateTime\": \"/Date(" + date.ToUnixTimeMilliseconds() + ")/\", \"OffsetMinutes\": 0}";
+        }
+    }
+}
