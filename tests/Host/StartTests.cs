@@ -36,42 +36,7 @@ namespace DORRIVIK.Tests.Host
                 using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
                 WaitForBackend(port);
 
-                host.Until("activity MandantSelectActivity");
-                host.Do("tap DifferentAccountButton");
-                host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
-                if (phone)
-                {
-                    host.Do("tap AccountSelectView_AddAccount");
-                    host.Until("dialog BrowseActionDialog_Phone");
-                    host.Do("tap Add manually");
-                }
-                else
-                    host.Do("tap AccountSelectView_Add");
-
-                host.Until("activity AccountEditActivity");
-                host.Do("type AccountEditView_AccountName_Edit Server");
-                host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
-                host.Do("tap AccountEditView_Search");
-                host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
-                host.Do("pick AccountEditView_FoundDatabases_GridView 0");
-                host.Until("AccountEditView_Db_Edit EditText \"demo\"");
-                host.Do("tap AccountEditView_Create_button");
-
-                // the accounts are listed by name: Demo, Server
-                host.Until("activity AccountSelectActivity");
-                host.Until("\"Server\"");
-                host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
-                host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
-
-                host.Until("activity MandantSelectActivity");
-                host.Until("\"M1 - ");
-                host.Do("tap UserSearchButton");
-                host.Until("dialog UserBrowseDialog");
-                host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
-                host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
-                host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
-                host.Until("\"AMU - ");
-                host.Do("type Password demo");
+                Login(host, port, phone);
                 host.Do("tap LoginButton");
 
                 host.Until("activity MainActivity");
@@ -107,6 +72,47 @@ namespace DORRIVIK.Tests.Host
                 if (Directory.Exists(data))
                     Directory.Delete(data, true);
             }
+        }
+
+        /// <summary>From the start (past the splash) to the login on the backend's account: AMU chosen, the password typed in.</summary>
+        internal static void Login(DroidHostDriver host, int port, bool phone)
+        {
+            host.Until("activity MandantSelectActivity");
+            host.Do("tap DifferentAccountButton");
+            host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
+            if (phone)
+            {
+                host.Do("tap AccountSelectView_AddAccount");
+                host.Until("dialog BrowseActionDialog_Phone");
+                host.Do("tap Add manually");
+            }
+            else
+                host.Do("tap AccountSelectView_Add");
+
+            host.Until("activity AccountEditActivity");
+            host.Do("type AccountEditView_AccountName_Edit Server");
+            host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
+            host.Do("tap AccountEditView_Search");
+            host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
+            host.Do("pick AccountEditView_FoundDatabases_GridView 0");
+            host.Until("AccountEditView_Db_Edit EditText \"demo\"");
+            host.Do("tap AccountEditView_Create_button");
+
+            // the accounts are listed by name: Demo, Server
+            host.Until("activity AccountSelectActivity");
+            host.Until("\"Server\"");
+            host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
+            host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
+
+            host.Until("activity MandantSelectActivity");
+            host.Until("\"M1 - ");
+            host.Do("tap UserSearchButton");
+            host.Until("dialog UserBrowseDialog");
+            host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
+            host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
+            host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
+            host.Until("\"AMU - ");
+            host.Do("type Password demo");
         }
     }
 }
