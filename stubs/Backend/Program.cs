@@ -1,5 +1,6 @@
 // Stand-in replacement of the app's backend server (the mobile service the client in 007_DORRIVIKShared calls through
-// CoreBackend and its WebQueue): serves the routes under /{serviceRoot}/MobileServiceV1.svc/ on 127.0.0.1 from Store.
+// CoreBackend and its WebQueue): serves the routes under /{serviceRoot}/MobileServiceV1.svc/ on 127.0.0.1 from Store
+// and renders the residents' reports (PDF) from its rows.
 // Start: dotnet run --project stubs/Backend -- 5080 [seed.json]
 using System;
 using System.Collections.Generic;
@@ -28,6 +29,15 @@ namespace Backend
         static readonly Dictionary<string, string> KeyFields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { ["LookUps"] = "LookUpName", ["Mitarbeiters"] = "Kuerzel" };
         // query parameters that are no field filters
         static readonly string[] Options = { "OnlyActive", "DateFrom", "IgnoreConflict" };
+        // the reports the server renders as PDF (BinaryData of a resident by DataType): a line for each active row of the
+        // resident in Rows: its date, the name of the catalogue row it names and its remark
+        static readonly Dictionary<string, (string Title, string Rows, string Date, string Catalogue, string Ref, string Text)> Reports = new Dictionary<string, (string, string, string, string, string, string)>
+        {
+            ["DiagnoseRpt"] = ("Diagnosen", "ArztBefunds", "ArztBefundDatum", "DiagnoseKats", "DiagnoseKategorieID", "BefundBemerkung"),
+            ["FlexMedDiagRpt"] = ("Diagnosen (FlexMed)", "ArztBefunds", "ArztBefundDatum", "DiagnoseKats", "DiagnoseKategorieID", "BefundBemerkung"),
+            ["MedikationRpt"] = ("Medikation", "Medikations", "Von", "LeiKats", "MedikamentID", "MedikamentBemerkung"),
+            ["VerordnungRpt"] = ("Verordnungen", "Verordnungs", "Von", "LeiKats", "VerordnungID", "VerordnungBemerkung"),
+        };
         // the lists of an OfflineData bundle: <kind>List from collection <kind>s, changed since <kind>ModifiedSince
         static readonly string[] OfflineKinds = { "Ausscheidung", "Fragen", "Injektion", "Medikation", "Pflegebericht", "Schmerzprot", "Verordnung", "Vitalwerte", "Wunddoku", "WundPhoto", "Gesprache", "BezugsPerson", "FreiheitMassnahme", "Zusatzblatt", "ArztBefund", "Verfugung", "ExtDokument", "AnfallsLeiden", "SozDienst", "SozBetreu", "BwFachperson", "SturzProtokoll", "Pflegeleistung", "Pflegenachweis", "ComburTest", "MatErf", "Termin" };
 
@@ -155,6 +165,11 @@ namespace Backend
             // the client's If-Modified-Since is the newest ValidAt it holds (whole seconds): rows from then on are sent,
             // inactive ones included unless OnlyActive asks for the first load
             DateTimeOffset? since = req.GetTypedHeaders().IfModifiedSince;
+            if (coll == "BinaryData" && Reports.TryGetValue(q["DataType"].ToString(), out var report))
+            {
+                JObject rendered = Report(store, q["ID"], q["DataType"], report);
+                return rendered != null && !(Store.ReadDate(rendered["ValidAt"]) < since) ? (200, rendered) : notFound;
+            }
             List<JObject> rows = store.Rows(coll, x =>
                 (mand == null || OfMandant(x, mand)) &&
                 (bew == null || Eq(x["BewohnerID"], bew)) &&
@@ -185,6 +200,54 @@ namespace Backend
                 result[kind + "List"] = new JArray(store.Rows(kind + "s", x => Eq(x["BewohnerID"], bew) && !(Store.ReadDate(x["ValidAt"]) < since)));
             }
             return result;
+        }
+
+        /// <summary>
+        /// The report of the resident with that GlobalID rendered from the current rows, null where it has no active row. Its
+        /// ValidAt is the newest of the resident's rows and the catalogue's, so it stays the same while they do.
+        /// </summary>
+        static JObject Report(Store store, string gid, string type, (string Title, string Rows, string Date, string Catalogue, string Ref, string Text) report)
+        {
+            JObject bew = store.Rows("Bewohners", x => Store.ReadGuid(x["GlobalID"]) == Store.ReadGuid(gid)).FirstOrDefault();
+            List<JObject> rows = bew == null ? new List<JObject>() : store.Rows(report.Rows, x => Eq(x["BewohnerID"], bew["ID"].ToString()));
+            List<JObject> catalogue = store.Rows(report.Catalogue);
+            if (!rows.Any(x => x.Value<bool?>("IsActive") == true))
+                return null;
+            List<string> lines = new List<string> { report.Title + ": " + bew["Nachname"] + " " + bew["Vorname"], string.Empty };
+            foreach (JObject row in rows.Where(x => x.Value<bool?>("IsActive") == true).OrderBy(x => Store.ReadDate(x[report.Date])))
+                lines.Add(string.Join("   ", Store.ReadDate(row[report.Date])?.ToString("dd.MM.yyyy"), catalogue.FirstOrDefault(x => Eq(x["ID"], row[report.Ref]?.ToString()))?["Bezeichnung"], row[report.Text]));
+
+            JObject validAt = Store.Wrap(rows.Concat(catalogue).Select(x => Store.ReadDate(x["ValidAt"]) ?? DateTimeOffset.MinValue).Max());
+            return new JObject { ["GlobalID"] = bew["GlobalID"], ["DataType"] = type, ["Data"] = Convert.ToBase64String(Pdf(lines)), ["AlternativeData"] = null, ["ValidAt"] = validAt, ["ModifiedOn"] = validAt.DeepClone(), ["CreatedOn"] = validAt.DeepClone() };
+        }
+
+        /// <summary>
+        /// The plainest PDF: A4 pages of 48 lines of Helvetica text in WinAnsi (Latin-1) encoding, so German letters show. In
+        /// Latin-1 each character is one byte, so the string's positions are the byte offsets the xref table gives.
+        /// </summary>
+        static byte[] Pdf(List<string> lines)
+        {
+            List<string> objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>", null, "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>" };
+            List<int> pages = new List<int>();
+            for (int i = 0; i < lines.Count; i += 48)
+            {
+                string content = "BT /F1 11 Tf 16 TL 40 800 Td " + string.Concat(lines.Skip(i).Take(48).Select(l => "(" + l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj T* ")) + "ET";
+                objects.Add($"<< /Length {content.Length} >>\nstream\n{content}\nendstream");
+                objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {objects.Count} 0 R >>");
+                pages.Add(objects.Count);
+            }
+            objects[1] = $"<< /Type /Pages /Kids [{string.Join(" ", pages.Select(x => x + " 0 R"))}] /Count {pages.Count} >>";
+            StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
+            List<int> offsets = new List<int>();
+            for (int i = 0; i < objects.Count; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+            }
+            int xref = pdf.Length;
+            pdf.Append($"xref\n0 {objects.Count + 1}\n0000000000 65535 f \n").Append(string.Concat(offsets.Select(x => $"{x:D10} 00000 n \n")));
+            pdf.Append($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            return Encoding.Latin1.GetBytes(pdf.ToString());
         }
 
         /// <summary>The active user whose Kuerzel, DAC and password the Basic credentials give, else null.</summary>

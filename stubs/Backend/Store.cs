@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -18,6 +20,8 @@ namespace Backend
     public class Store
     {
         static readonly string[] StampFields = { "ModifiedOn", "CreatedOn", "ValidAt" };
+        // numbers counted per resident (a wound's number groups its documents): collection -> field
+        static readonly Dictionary<string, string> Numbered = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { ["Wunddokus"] = "WundNr" };
 
         readonly object _lock = new object();
         readonly Dictionary<string, List<JObject>> _collections = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
@@ -27,6 +31,19 @@ namespace Backend
             Store store = new Store();
             JObject seed = (JObject)Parse(File.ReadAllText(path));
             JObject now = Now();
+            // seed dates are given relative to the start, so they stay within the client's DateFrom: "@today-3" is midnight (UTC) three days ago
+            foreach (JValue v in seed.Descendants().OfType<JValue>().Where(x => x.Type == JTokenType.String).ToList())
+            {
+                Match m = Regex.Match((string)v, @"^@today([+-]\d+)$");
+                if (m.Success)
+                    v.Replace(Wrap(new DateTimeOffset(DateTime.UtcNow.Date, TimeSpan.Zero).AddDays(int.Parse(m.Groups[1].Value))));
+            }
+            // a row (an object in a list) the seed gives no GlobalID gets one made from its place in the seed, the same at every start
+            foreach (JObject row in seed.Descendants().OfType<JObject>().Where(x => x.Parent is JArray && x["GlobalID"] == null).ToList())
+            {
+                using (MD5 md5 = MD5.Create())
+                    row["GlobalID"] = new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(row.Path))).ToString();
+            }
             foreach (JProperty p in seed.Properties())
             {
                 List<JObject> rows = p.Value.Children<JObject>().ToList();
@@ -58,6 +75,7 @@ namespace Backend
         /// Stores the row under its GlobalID (replacing an older version) and returns the stored copy: a row with ID 0 or
         /// below gets the next positive ID of its collection, ValidAt/ModifiedOn are the server's write time. A nested
         /// object with a GlobalID whose collection is its property name plus "s" (e.g. Pflegebericht) is stored there too.
+        /// A wound is numbered here (see Numbered).
         /// </summary>
         public JObject Upsert(string collection, JObject row, int? userid)
         {
@@ -71,6 +89,9 @@ namespace Backend
                     row["GlobalID"] = gid.ToString();
                 }
                 JObject old = rows.FirstOrDefault(x => ReadGuid(x["GlobalID"]) == gid);
+                // a row without its number (null or 0 and below) keeps the one it had, else gets the resident's highest + 1
+                if (Numbered.TryGetValue(collection, out string nr) && !(row.Value<int?>(nr) > 0))
+                    row[nr] = old?.Value<int?>(nr) > 0 ? old[nr] : rows.Where(x => x["BewohnerID"]?.ToString() == row["BewohnerID"]?.ToString()).Select(x => x.Value<int?>(nr) ?? 0).DefaultIfEmpty(0).Max() + 1;
 
                 foreach (JProperty p in row.Properties().ToList())
                 {
@@ -144,7 +165,13 @@ namespace Backend
 
         public static JObject Now()
         {
-            return new JObject { ["DateTime"] = "/Date(" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ")/", ["OffsetMinutes"] = 0 };
+            return Wrap(DateTimeOffset.UtcNow);
+        }
+
+        /// <summary>A DateTimeOffset as the client writes it.</summary>
+        public static JObject Wrap(DateTimeOffset d)
+        {
+            return new JObject { ["DateTime"] = "/Date(" + d.ToUnixTimeMilliseconds() + ")/", ["OffsetMinutes"] = 0 };
         }
 
         /// <summary>Reads a DateTimeOffset wrapper, a Microsoft date string or (inside a wrapper) an ISO date.</summary>
