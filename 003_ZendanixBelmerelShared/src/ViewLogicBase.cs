@@ -76,9 +76,14 @@ namespace Zendanix.Belmerel.Shared
             }
         }
 
+        /// <summary>
+        /// A logic is Loading from its creation until its load starts: the setters that ignore
+        /// changes while Loading keep the view from writing into it before its data exist. Its
+        /// own load sets its defaults through those setters, so it runs as Refreshing.
+        /// </summary>
         public async Task LoadDataAsync()
         {
-            Status = EnumViewLogicState.Loading;
+            Status = EnumViewLogicState.Refreshing;
             AsyncLoadingInProgress = true;
             EnableDisable();
             try

@@ -86,8 +86,9 @@ namespace DORRIVIK.Tests.Framework
             Assert.True(vl.IsEditMode);
             Assert.Equal("3", vl.Parameters["BewohnerID"]);
 
+            Assert.Equal(EnumViewLogicState.Loading, vl.Status);
             await vl.LoadDataAsync();
-            Assert.Equal(EnumViewLogicState.Loading, vl.StatusWhileLoading);
+            Assert.Equal(EnumViewLogicState.Refreshing, vl.StatusWhileLoading);
             Assert.True(vl.LoadingFlagWhileLoading);
             Assert.Equal(EnumViewLogicState.Idle, vl.Status);
             Assert.False(vl.AsyncLoadingInProgress);
