@@ -47,7 +47,7 @@ namespace DORRIVIK.Shared.VL
                 var res = await Application.CoreBackend.GetAccount(id);
                 _account = res == null || res.HasError ? null : res.Payload;
             }
-            OnPropertyChanged(string.Empty);
+            OnAccountChanged();
         }
 
         protected override void OnNavigatedTo(bool navigatedBack)
@@ -228,12 +228,21 @@ namespace DORRIVIK.Shared.VL
                 FixedConnectionMode = fixedconmode;
                 DefaultAccount = defaultaccount;
                 _account.BO.PreferredWLAN = preferredwlan;
-                OnPropertyChanged(string.Empty);
+                OnAccountChanged();
             }
             else
                 await ShowMessageBoxAsync(Application.GetStringTranslation("AccountSelectVL_CouldNotDecodeQR", "QR Code was not possible to read."), Application.GetStringTranslation("Global_QRCode", "QR Code"), MessageButton.OK);
         }
         #endregion
+
+        /// <summary>
+        /// The view's bindings follow their own property's name only.
+        /// </summary>
+        private void OnAccountChanged()
+        {
+            foreach (var name in new[] { nameof(AccountName), nameof(AccountURL), nameof(AccountDAC), nameof(DefaultAccount), nameof(FixedConnectionMode), nameof(IgnoreSSLError), nameof(ConnectionModeOffline), nameof(ConnectionModeOccasionally) })
+                OnPropertyChanged(name);
+        }
 
         #region Properties
         public bool CreateMode => Parameters["Create"] == "1";

@@ -212,7 +212,7 @@ namespace DORRIVIK.Shared.VL
             base.OnInitializeCommands();
 
             Commands.Add(new PageCommand("ExtDokumenteCommand", OnExtDokumenteCommand));
-            Commands.Add(new PageCommand("AboutCommand", () => ShowMessageBoxAsync(string.Format("{0} {1}", Application.ApplicationName, Application.ApplicationVersionInfo), Application.GetStringTranslation("Global_About", "About"), MessageButton.OK)));
+            Commands.Add(new PageCommand("AboutCommand", () => NavigateToAsync("AboutView")));
             Commands.Add(new PageCommand("LogoutCommand", () => { if (Application.LogoutCommand.Enabled) Application.LogoutCommand.Execute(null); }));
             Commands.Add(new PageCommand("LockCommand", () => { if (Application.LogoutCommand.Enabled) Application.LogoutCommand.Execute(null); }));
             Commands.Add(new PageCommand("UserProfileCommand", () => NavigateToAsync("UserProfileView")));
