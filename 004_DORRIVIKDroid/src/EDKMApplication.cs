@@ -568,6 +568,18 @@ namespace DORRIVIK.Droid
             AddKnownType(typeof(BewohnerDefBO));
             AddKnownType(typeof(BewohnerDefBO[]));
             AddKnownType(typeof(object[]));
+            // The screens' state holds the members their view logics mark [ViewLogicState]. The
+            // serializer takes no two types of one contract name (a list of accounts and the array
+            // above): the first one known stays.
+            var contracts = new System.Runtime.Serialization.XsdDataContractExporter();
+            foreach (var member in typeof(DORRIVIK.Shared.VL.EDKMViewLogicBase).Assembly.GetTypes().Where(t => typeof(ViewLogicBase).IsAssignableFrom(t))
+                .SelectMany(t => t.GetMembers(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                .Where(m => m.IsDefined(typeof(ViewLogicStateAttribute), false)))
+            {
+                Type type = member is System.Reflection.FieldInfo field ? field.FieldType : ((System.Reflection.PropertyInfo)member).PropertyType;
+                if (!KnownTypes.Any(x => contracts.GetSchemaTypeName(x) == contracts.GetSchemaTypeName(type)))
+                    AddKnownType(type);
+            }
 
             EventBroadcaster.Current.SubscribeEvent<WebQueueChangedEventArgs>(QueueChanged);
             EventBroadcaster.Current.SubscribeEvent<DORRIVIK.Shared.WebQueue.DateTimeChangedEventArgs>(DateTimeChanged);
