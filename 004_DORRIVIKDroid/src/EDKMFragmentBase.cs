@@ -36,9 +36,11 @@ namespace DORRIVIK.Droid
         #region *** Spinner bindings
 
         // The spinner helpers take the null row under the names the screens use (insertNullItem,
-        // addnull, nullable, isIdNullable); the other flags some screens pass change nothing.
+        // addnull, nullable, isIdNullable); the other flags some screens pass change nothing. The
+        // screens ask a lookup spinner for the null row or say nothing, never no: it has the row, so
+        // a lookup not chosen shows empty, as it is bound.
 
-        protected void SetupSpinnerLookUpBinding(Spinner spinner, IEnumerable<LookUpItemBO> items, INotifyPropertyChanged dataObject, string selectedItemPropertyPath, bool insertNullItem = false,
+        protected void SetupSpinnerLookUpBinding(Spinner spinner, IEnumerable<LookUpItemBO> items, INotifyPropertyChanged dataObject, string selectedItemPropertyPath, bool insertNullItem = true,
             bool addnull = false, bool nullable = false, bool isIdNullable = false, bool lookUpOnChangeEvent = false, bool useThreeDotsLookupOnMismatch = false)
         {
             SetupSpinnerBinding<LookUpItemBO, int?>(spinner, items, Host.RenderLookUpItem, dataObject, selectedItemPropertyPath, x => x == null ? default(int?) : x.ID, insertNullItem || addnull || nullable || isIdNullable);
@@ -206,11 +208,43 @@ namespace DORRIVIK.Droid
 
         /// <summary>
         /// A setter whose value type the screen leaves to the bound property (the setter takes it as
-        /// it comes).
+        /// it comes). A boxed nullable loses its HasValue and Value, which the screens read: the
+        /// value of a nullable property comes as a NullableValue.
         /// </summary>
         protected void SetupSetterBinding<TView>(TView view, INotifyPropertyChanged withPropertyLogic, string propertyLogicName, Action<dynamic, TView> setter) where TView : View
         {
-            base.SetupSetterBinding<object, TView>(view, withPropertyLogic, propertyLogicName, (value, v) => setter(value, v));
+            Type type = withPropertyLogic?.GetType();
+            foreach (var name in (propertyLogicName ?? string.Empty).Split('.'))
+                type = type?.GetProperties().FirstOrDefault(x => x.Name == name)?.PropertyType;
+            bool nullable = type != null && Nullable.GetUnderlyingType(type) != null;
+            base.SetupSetterBinding<object, TView>(view, withPropertyLogic, propertyLogicName, (value, v) => setter(nullable ? new NullableValue(value) : value, v));
+        }
+
+        /// <summary>
+        /// A nullable property's value as the setters read it: HasValue and Value as on the nullable,
+        /// compared (== and !=) and shown as the value itself.
+        /// </summary>
+        internal sealed class NullableValue : System.Dynamic.DynamicObject
+        {
+            private readonly object _value;
+
+            public NullableValue(object value)
+            {
+                _value = value;
+            }
+
+            public bool HasValue => _value != null;
+
+            public dynamic Value => _value ?? throw new InvalidOperationException("Nullable object must have a value.");
+
+            public override bool TryBinaryOperation(System.Dynamic.BinaryOperationBinder binder, object arg, out object result)
+            {
+                result = binder.Operation == System.Linq.Expressions.ExpressionType.Equal ? Equals(_value, arg)
+                    : binder.Operation == System.Linq.Expressions.ExpressionType.NotEqual ? !Equals(_value, arg) : (object)null;
+                return result != null;
+            }
+
+            public override string ToString() => _value?.ToString() ?? string.Empty;
         }
 
         /// <summary>
