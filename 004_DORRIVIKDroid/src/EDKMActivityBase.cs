@@ -1088,6 +1088,18 @@ namespace DORRIVIK.Droid
                 return;
             }
 
+            if (e is BrowseSearchItemArgs)
+            {
+                BrowseSearchItemArgs bs = e as BrowseSearchItemArgs;
+                BrowseSearchItemDialog dlg = new BrowseSearchItemDialog(this);
+                if ((await dlg.ShowDialogAsync(bs)).Result == DialogResultEnum.Ok)
+                {
+                    bs.Chosen = true;
+                }
+                e.Handled = true;
+                return;
+            }
+
             if (e is BrowseDateArgs)
             {
                 BrowseDateArgs ba = e as BrowseDateArgs;
