@@ -24,57 +24,9 @@ namespace DORRIVIK.Tests.Host
         [InlineData("--tablet", true)]
         public void FromSplashToResidentList(string form, bool document = false)
         {
-            int port = FreePort();
-            string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-            bool phone = form == "--phone";
-            var backend = Run("Backend.dll", port.ToString());
-            backend.OutputDataReceived += (s, e) => { };
-            backend.BeginOutputReadLine();
-            try
+            WithHost(form, (host, port, data) =>
             {
-                using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
-                WaitForBackend(port);
-
-                host.Until("activity MandantSelectActivity");
-                host.Do("tap DifferentAccountButton");
-                host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
-                if (phone)
-                {
-                    host.Do("tap AccountSelectView_AddAccount");
-                    host.Until("dialog BrowseActionDialog_Phone");
-                    host.Do("tap Add manually");
-                }
-                else
-                    host.Do("tap AccountSelectView_Add");
-
-                host.Until("activity AccountEditActivity");
-                host.Do("type AccountEditView_AccountName_Edit Server");
-                host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
-                host.Do("tap AccountEditView_Search");
-                host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
-                host.Do("pick AccountEditView_FoundDatabases_GridView 0");
-                host.Until("AccountEditView_Db_Edit EditText \"demo\"");
-                host.Do("tap AccountEditView_Create_button");
-
-                // the accounts are listed by name: Demo, Server
-                host.Until("activity AccountSelectActivity");
-                host.Until("\"Server\"");
-                host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
-                host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
-
-                host.Until("activity MandantSelectActivity");
-                host.Until("\"M1 - ");
-                host.Do("tap UserSearchButton");
-                host.Until("dialog UserBrowseDialog");
-                host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
-                host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
-                host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
-                host.Until("\"AMU - ");
-                host.Do("type Password demo");
-                host.Do("tap LoginButton");
-
-                host.Until("activity MainActivity");
-                var screen = host.Until("Brunner");
+                var screen = LogIn(host, form == "--phone", port);
                 Assert.Contains("Meier", screen);
                 Assert.Contains("Keller", screen);
                 if (document)
@@ -91,13 +43,26 @@ namespace DORRIVIK.Tests.Host
                     host.Do("type PflegeberichtEditView_EventKommtb Testeintrag");
                     host.Do("tap PflegeberichtEditView_SaveButton");
                     host.Until("lblPB_EreignisKomment TextView \"Testeintrag\"");
-                    using var client = new HttpClient();
-                    client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("AMU@demo:demo")));
-                    string url = "http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/Bewohners/3/Pflegeberichts";
-                    for (int i = 0; i < 50 && !client.GetStringAsync(url).Result.Contains("Testeintrag"); i++)
-                        Thread.Sleep(200);
-                    Assert.Contains("Testeintrag", client.GetStringAsync(url).Result);
+                    Assert.Contains("Testeintrag", BackendRows(port, "Bewohners/3/Pflegeberichts", "Testeintrag"));
                 }
+            });
+        }
+
+        /// <summary>
+        /// Runs the job on a fresh device (its data folder) in stubs/DroidHost against stubs/Backend on a free port.
+        /// </summary>
+        internal static void WithHost(string form, Action<DroidHostDriver, int, string> job)
+        {
+            int port = FreePort();
+            string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+            var backend = Run("Backend.dll", port.ToString());
+            backend.OutputDataReceived += (s, e) => { };
+            backend.BeginOutputReadLine();
+            try
+            {
+                using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
+                WaitForBackend(port);
+                job(host, port, data);
                 host.Do("quit");
             }
             finally
@@ -108,7 +73,69 @@ namespace DORRIVIK.Tests.Host
             }
         }
 
-        static int FreePort()
+        /// <summary>
+        /// What the backend answers AMU for a path under mandant M1, once it holds the text (the upload queue
+        /// works in the background) or after 10 seconds.
+        /// </summary>
+        internal static string BackendRows(int port, string path, string text)
+        {
+            using var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("AMU@demo:demo")));
+            string url = "http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/" + path;
+            for (int i = 0; i < 50 && !client.GetStringAsync(url).Result.Contains(text); i++)
+                Thread.Sleep(200);
+            return client.GetStringAsync(url).Result;
+        }
+
+        /// <summary>
+        /// From the start on a fresh device to the resident list: an account for the server, the
+        /// login as AMU. Returns the screen that shows the first resident.
+        /// </summary>
+        internal static string LogIn(DroidHostDriver host, bool phone, int port)
+        {
+            host.Until("activity MandantSelectActivity");
+            host.Do("tap DifferentAccountButton");
+            host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
+            if (phone)
+            {
+                host.Do("tap AccountSelectView_AddAccount");
+                host.Until("dialog BrowseActionDialog_Phone");
+                host.Do("tap Add manually");
+            }
+            else
+                host.Do("tap AccountSelectView_Add");
+
+            host.Until("activity AccountEditActivity");
+            host.Do("type AccountEditView_AccountName_Edit Server");
+            host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
+            host.Do("tap AccountEditView_Search");
+            host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
+            host.Do("pick AccountEditView_FoundDatabases_GridView 0");
+            host.Until("AccountEditView_Db_Edit EditText \"demo\"");
+            host.Do("tap AccountEditView_Create_button");
+
+            // the accounts are listed by name: Demo, Server
+            host.Until("activity AccountSelectActivity");
+            host.Until("\"Server\"");
+            host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
+            host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
+
+            host.Until("activity MandantSelectActivity");
+            host.Until("\"M1 - ");
+            host.Do("tap UserSearchButton");
+            host.Until("dialog UserBrowseDialog");
+            host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
+            host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
+            host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
+            host.Until("\"AMU - ");
+            host.Do("type Password demo");
+            host.Do("tap LoginButton");
+
+            host.Until("activity MainActivity");
+            return host.Until("Brunner");
+        }
+
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -118,7 +145,7 @@ namespace DORRIVIK.Tests.Host
         }
 
         /// <summary>A program built beside the tests (the test project references it), run with dotnet.</summary>
-        static Process Run(string dll, params string[] args)
+        internal static Process Run(string dll, params string[] args)
         {
             var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory };
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, dll));
@@ -127,7 +154,7 @@ namespace DORRIVIK.Tests.Host
             return Process.Start(info);
         }
 
-        static void WaitForBackend(int port)
+        internal static void WaitForBackend(int port)
         {
             using (var client = new HttpClient())
             {
@@ -147,7 +174,7 @@ namespace DORRIVIK.Tests.Host
             throw new TimeoutException("The backend did not start.");
         }
 
-        sealed class DroidHostDriver : IDisposable
+        internal sealed class DroidHostDriver : IDisposable
         {
             readonly Process _process;
 
