@@ -664,7 +664,7 @@ namespace DORRIVIK.Droid
             RemoveBindings(tv);
             // This binding watches the PlanDescriptor object that exists at bind time, not the
             // Item.PlanDescriptor path. A null interval shows an empty cell instead of text.
-            SetupSetterBinding<int?>(tv, item.Item.PlanDescriptor, "Intervall",
+            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "Intervall",
                 (nr, tv1) =>
                 {
                     if (nr.HasValue)
@@ -682,7 +682,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtintervall_von);
             RemoveBindings(tv);
-            SetupSetterBinding<TimeSpan?>(tv, item.Item.PlanDescriptor, "IntervallVon",
+            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "IntervallVon",
                 (iv, tv1) =>
                 {
                     if (iv.HasValue )
@@ -694,7 +694,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtintervall_bis);
             RemoveBindings(tv);
-            SetupSetterBinding<TimeSpan?>(tv, item.Item.PlanDescriptor, "IntervallBis",
+            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "IntervallBis",
                 (iv, tv1) =>
                 {
                     if (iv.HasValue)
@@ -706,7 +706,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtintervall_menge);
             RemoveBindings(tv);
-            SetupSetterBinding<decimal?>(tv, item.Item.PlanDescriptor, "IntervallMenge",
+            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "IntervallMenge",
                (nr, tv1) =>
                {
                    if (nr.HasValue)
@@ -777,7 +777,7 @@ namespace DORRIVIK.Droid
 
             var tv = view.FindViewById<TextView>(Resource.Id.txtbedarf_menge);
             RemoveBindings(tv);
-            SetupSetterBinding<decimal?>(tv, item.Item.PlanDescriptor, "BedarfMenge",
+            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "BedarfMenge",
                                (nr, tv1) =>
                                {
                                    if (nr.HasValue)
@@ -796,7 +796,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.txtbedarf_max);
             RemoveBindings(tv);
-            SetupSetterBinding<decimal?>(tv, item.Item.PlanDescriptor, "BedarfMaxMenge",
+            SetupSetterBinding(tv, withPropertyLogic: item.Item.PlanDescriptor, propertyLogicName: "BedarfMaxMenge",
                                (nr, tv1) =>
                                {
                                    if (nr.HasValue)

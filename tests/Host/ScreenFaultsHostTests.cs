@@ -5,7 +5,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using Xunit;
 using static DORRIVIK.Tests.Host.HostPrograms;
-using static DORRIVIK.Tests.Host.StartTests;
 
 namespace DORRIVIK.Tests.Host
 {
@@ -35,9 +34,7 @@ namespace DORRIVIK.Tests.Host
                 Assert.Contains("btnClear Button \"Clear log\"", screen);
                 host.Do("tap Continue");
 
-                Login(host, port, true);
-                host.Do("tap LoginButton");
-                host.Until("Brunner");
+                LogIn(host, true, port);
                 host.Do("pick BewohnerListFragmentP_BewohnerList 0");
                 host.Until("fragment PersonalienFragment_Phone");
                 host.Do("tap TitleBarMenuButton");
@@ -61,7 +58,7 @@ namespace DORRIVIK.Tests.Host
             {
                 post("SturzProtokolls", "{\"ID\": 0, \"BewohnerID\": 3, \"SturzProtokollDatum\": " + Date(DateTimeOffset.Now) + ", \"SturzBeschreibung\": \"Im Zimmer\", \"IsActive\": true}");
 
-                Login(host, port, false);
+                ToLogin(host, false, port);
                 host.Do("tap AccountEditView_ConnectionModeOffline");
                 host.Do("tap LoginButton");
                 host.Until("activity DataSyncActivity");
@@ -91,26 +88,12 @@ namespace DORRIVIK.Tests.Host
         /// <summary>Runs the steps on a fresh device against a fresh backend; post(collection, JSON) stores a row of the mandant.</summary>
         static void OnDevice(string form, Action<DroidHostDriver, int, Action<string, string>> steps)
         {
-            int port = FreePort();
-            string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-            var backend = Run("Backend.dll", port.ToString());
-            backend.OutputDataReceived += (s, e) => { };
-            backend.BeginOutputReadLine();
-            try
+            WithHost(form, (host, port, data) =>
             {
-                using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
-                WaitForBackend(port);
                 using var client = new HttpClient();
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("AMU@demo:demo")));
                 steps(host, port, (collection, json) => Assert.True(client.PostAsync("http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/" + collection, new StringContent(json)).Result.IsSuccessStatusCode));
-                host.Do("quit");
-            }
-            finally
-            {
-                backend.Kill(true);
-                if (Directory.Exists(data))
-                    Directory.Delete(data, true);
-            }
+            });
         }
 
         static string Date(DateTimeOffset date)
