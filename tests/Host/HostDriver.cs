@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -77,12 +79,12 @@ namespace DORRIVIK.Tests.Host
             return string.Join("\n", lines);
         }
 
-        /// <summary>Shows the screen until it holds the text (the app works in the background meanwhile).</summary>
-        public string Until(string text, int seconds = 60)
+        /// <summary>Shows the screen until it holds the text, as often as asked (the app works in the background meanwhile).</summary>
+        public string Until(string text, int times = 1, int seconds = 60)
         {
             var watch = Stopwatch.StartNew();
             string screen;
-            while (!(screen = Do("show")).Contains(text))
+            while ((screen = Do("show")).Split(text).Length <= times)
             {
                 Assert.True(watch.Elapsed.TotalSeconds < seconds, "not shown: " + text + "\n" + screen);
                 Thread.Sleep(200);
@@ -90,12 +92,203 @@ namespace DORRIVIK.Tests.Host
             return screen;
         }
 
+        /// <summary>The text of the entry picked in the spinner of that id on the screen (null if none is).</summary>
+        public static string Picked(string screen, string id)
+        {
+            var lines = screen.Split('\n');
+            int at = Array.FindIndex(lines, x => x.TrimStart().StartsWith(id + " Spinner selected="));
+            int row = Array.FindIndex(lines, at + 1, x => x.TrimStart().StartsWith("[" + lines[at].Split("selected=")[1] + "] "));
+            return row < 0 ? null : lines[row + 1].Split('"')[1];
+        }
+
+        /// <summary>Quits the host (killed if it does not end).</summary>
         public void Dispose()
         {
+            try
+            {
+                _process.StandardInput.WriteLine("quit");
+            }
+            catch (IOException)
+            {
+            }
             if (!_process.WaitForExit(5000))
                 _process.Kill(true);
             _process.WaitForExit();
             _process.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// stubs/Backend on a free port and the app in stubs/DroidHost on a fresh data folder, with the steps the job tests
+    /// share (the account for the server, the login as AMU, the care reports of the first resident); ends both programs
+    /// and deletes the folder.
+    /// </summary>
+    internal sealed class AppSession : IDisposable
+    {
+        public readonly int Port = HostPrograms.FreePort();
+        public readonly string Data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+        public readonly bool Phone;
+        readonly string _form;
+        Process _backend;
+
+        public AppSession(string form = "--tablet")
+        {
+            _form = form;
+            Phone = form == "--phone";
+            try
+            {
+                StartBackend();
+                StartHost();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        public DroidHostDriver Host { get; private set; }
+
+        public void StartBackend()
+        {
+            _backend = HostPrograms.Run("Backend.dll", Port.ToString());
+            _backend.OutputDataReceived += (s, e) => { };
+            _backend.BeginOutputReadLine();
+            HostPrograms.WaitForBackend(Port);
+        }
+
+        public void StopBackend()
+        {
+            if (!_backend.HasExited)
+                _backend.Kill(true);
+            _backend.WaitForExit();
+        }
+
+        /// <summary>Starts the app (again) on the session's data folder: what it stored stays.</summary>
+        public void StartHost()
+        {
+            Host?.Dispose();
+            Host = new DroidHostDriver(HostPrograms.Run("DroidHost.dll", _form, "--data", Data));
+            Host.Until("activity MandantSelectActivity");
+        }
+
+        /// <summary>From the login screen, an account "Server" for the backend with the database its search finds; ends on the account list.</summary>
+        public void AddAccount()
+        {
+            Host.Do("tap DifferentAccountButton");
+            Host.Until("activity AccountSelectActivity" + (Phone ? "_Phone" : " "));
+            if (Phone)
+            {
+                Host.Do("tap AccountSelectView_AddAccount");
+                Host.Until("dialog BrowseActionDialog_Phone");
+                Host.Do("tap Add manually");
+            }
+            else
+                Host.Do("tap AccountSelectView_Add");
+
+            Host.Until("activity AccountEditActivity");
+            Host.Do("type AccountEditView_AccountName_Edit Server");
+            Host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + Port);
+            Host.Do("tap AccountEditView_Search");
+            Host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
+            Host.Do("pick AccountEditView_FoundDatabases_GridView 0");
+            Host.Until("AccountEditView_Db_Edit EditText \"demo\"");
+            Host.Do("tap AccountEditView_Create_button");
+            Host.Until("activity AccountSelectActivity");
+            Host.Until("\"Server\"");
+        }
+
+        /// <summary>The account of that row (by name: Demo, Server), to its login screen with the server's mandant.</summary>
+        public void ChooseAccount(int row)
+        {
+            Host.Do((Phone ? "pick AccountSelectView_AccountListView " : "pick AccountSelectView_GridView ") + row);
+            Host.Do(Phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
+            Host.Until("activity MandantSelectActivity");
+            Host.Until("\"M1 - ");
+        }
+
+        /// <summary>Types the text into the login screen's user search (opened if need be); the screen.</summary>
+        public string SearchUser(string text)
+        {
+            if (!Host.Do("show").Contains("dialog UserBrowseDialog"))
+            {
+                Host.Do("tap UserSearchButton");
+                Host.Until("dialog UserBrowseDialog");
+            }
+            Host.Do((Phone ? "type et_search " : "type UserBrowseDialog_SearchText ") + text);
+            return Host.Do("show");
+        }
+
+        /// <summary>Finds AMU by the user search and chooses the user.</summary>
+        public void ChooseUser()
+        {
+            SearchUser("AMU");
+            Host.Do(Phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
+            Host.Do(Phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
+            Host.Until("\"AMU - ");
+        }
+
+        public void Login(string password)
+        {
+            Host.Do("type Password " + password);
+            Host.Do("tap LoginButton");
+        }
+
+        /// <summary>From a fresh device: the account for the server and the login as AMU.</summary>
+        public void LogIn()
+        {
+            AddAccount();
+            ChooseAccount(1);
+            ChooseUser();
+            Login("demo");
+        }
+
+        /// <summary>From the resident list (tablet): the care reports of the first resident (Brunner, ID 3).</summary>
+        public void OpenCareReports()
+        {
+            Host.Do("pick BewohnerGridView 0");
+            Host.Until("fragment PersonalienFragment");
+            Host.Do("tap Button_Show_Expanded");
+            Host.Do("tap Pflegebericht");
+            Host.Until("fragment PflegeberichtFragment");
+        }
+
+        public void AddCareReport(string text)
+        {
+            Host.Do("tap btnAdd");
+            Host.Until("PflegeberichtEditView_SaveButton");
+            Host.Do("pick PflegeberichtEditView_Eventtb 4");
+            Host.Do("type PflegeberichtEditView_EventKommtb " + text);
+            Host.Do("tap PflegeberichtEditView_SaveButton");
+            Host.Until("lblPB_EreignisKomment TextView \"" + text + "\"");
+        }
+
+        /// <summary>GETs (or POSTs the JSON to) the path under the backend's /DACs/demo/ as AMU; the answer.</summary>
+        public string Api(string path, string json = null)
+        {
+            using var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("AMU@demo:demo")));
+            string url = "http://127.0.0.1:" + Port + "/ws/MobileServiceV1.svc/DACs/demo/" + path;
+            var answer = json == null ? client.GetAsync(url).Result : client.PostAsync(url, new StringContent(json, Encoding.UTF8, "text/json")).Result;
+            Assert.True(answer.IsSuccessStatusCode, url + " -> " + answer.StatusCode);
+            return answer.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>Waits until the backend's rows at the path hold the text (the app's upload queue works meanwhile).</summary>
+        public void UntilOnServer(string path, string text)
+        {
+            for (int i = 0; i < 100 && !Api(path).Contains(text); i++)
+                Thread.Sleep(200);
+            Assert.Contains(text, Api(path));
+        }
+
+        public void Dispose()
+        {
+            Host?.Dispose();
+            if (_backend != null)
+                StopBackend();
+            if (Directory.Exists(Data))
+                Directory.Delete(Data, true);
         }
     }
 }
