@@ -1,0 +1,49 @@
+using System.Linq;
+using Xunit;
+using DORRIVIK.Shared;
+using DORRIVIK.Shared.VL;
+
+namespace DORRIVIK.Tests.Shared007VL
+{
+    /// <summary>
+    /// Jobs of the app whose work is all in their view logic (the host only binds it).
+    /// </summary>
+    [Collection("BelmerelApplication")]
+    public class AppJobsVLTests
+    {
+        [Fact]
+        public void ResidentListSearchesOrdersByRoomAndFiltersByStatus()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.App.SetupGet(a => a.HausCache).Returns(new HausCache());
+                host.App.SetupGet(a => a.StationCache).Returns(new StationCache());
+                foreach (var (id, name) in new[] { (1, "Anwesend"), (2, "Abwesend") })
+                    host.DB.Insert(new LookUpItemDefBO { ID = id, GlobalID = System.Guid.NewGuid(), LookUpName = "BEWSTAT", Bezeichnung = name, KurzBezeichnung = name, MandIDs = "M1", IsActive = true });
+                foreach (var (id, name, room, status) in new[] { (1, "Zeller", "101", 1), (2, "Adler", "203", 2), (3, "Muster", "102", 1) })
+                {
+                    var bewohner = host.AddBewohner(id, name).BO;
+                    (bewohner.Zimmer, bewohner.Status) = (room, status);
+                    host.DB.Update(bewohner);
+                }
+                var vl = host.Show(new BewohnerListVL());
+                string Shown() => string.Join(",", vl.FilteredBewohnerList.Select(x => x.BO.Nachname));
+                Assert.Equal("Adler,Muster,Zeller", Shown());
+
+                vl.OrderByZimmerNr = true;
+                Assert.Equal("Zeller,Muster,Adler", Shown());
+
+                // The search matches names and rooms, in any case.
+                vl.FullTextSearch = "MUST";
+                Assert.Equal("Muster", Shown());
+                vl.FullTextSearch = "10";
+                Assert.Equal("Zeller,Muster", Shown());
+
+                vl.FullTextSearch = string.Empty;
+                vl.CurrentBewohnerStatus = vl.BewohnerStatusList.Single(x => x.BO.Bezeichnung == "Abwesend");
+                Assert.Equal("Adler", Shown());
+            }
+        }
+    }
+}
