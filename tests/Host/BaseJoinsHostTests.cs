@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Xunit;
-using static DORRIVIK.Tests.Host.HostPrograms;
 
 namespace DORRIVIK.Tests.Host
 {
@@ -18,8 +17,9 @@ namespace DORRIVIK.Tests.Host
         public void MaterialPickedInTheSearchPickerReachesTheBackend(string form)
         {
             bool phone = form == "--phone";
-            OnResidentScreen(form, (host, port, data) =>
+            OnResidentScreen(form, app =>
             {
+                var host = app.Host;
                 host.Do("tap Materialerfassung");
                 host.Until(phone ? "fragment MatErfFragment_Phone" : "fragment MatErfFragment ");
                 host.Do(phone ? "tap btnAddMatErf" : "tap btnAdd");
@@ -34,22 +34,24 @@ namespace DORRIVIK.Tests.Host
                 host.Do(phone ? "tap SaveButton" : "tap saveButton");
                 host.Until(phone ? "lblMatErfMenge TextView \"3\"" : "tbMenge TextView \"3");
 
-                Assert.Matches("\"MaterialID\": [0-9]+,\\s*\"Menge\": 3", BackendRows(port, "Bewohners/3/MatErfs", "\"Menge\": 3"));
+                app.UntilOnServer("Mandants/M1/Bewohners/3/MatErfs", "\"Menge\": 3");
+                Assert.Matches("\"MaterialID\": [0-9]+,\\s*\"Menge\": 3", app.Api("Mandants/M1/Bewohners/3/MatErfs"));
             });
         }
 
         [Fact]
         public void TabletKeepsTheStateOfAScreenLeftAndShowsALookupNotChosenAsEmpty()
         {
-            OnResidentScreen("--tablet", (host, port, data) =>
+            OnResidentScreen("--tablet", app =>
             {
+                var host = app.Host;
                 host.Do("tap Wunddokumentation");
                 host.Until("fragment WunddokuFragment");
                 host.Do("tap Pflegebericht");
                 host.Until("fragment PflegeberichtFragment");
                 host.Do("back");
                 host.Until("fragment WunddokuFragment");
-                Assert.DoesNotContain("Error retrieving fragment state", File.ReadAllText(Path.Combine(data, "files", "unhandledexceptions.log")));
+                Assert.DoesNotContain("Error retrieving fragment state", File.ReadAllText(Path.Combine(app.Data, "files", "unhandledexceptions.log")));
 
                 host.Do("tap Vitalwerte");
                 host.Until("fragment VitalwerteFragment");
@@ -66,17 +68,16 @@ namespace DORRIVIK.Tests.Host
         /// A fresh device logged in against a backend of its own, on the first resident's screen
         /// (Brunner, ID 3) with its menu shown.
         /// </summary>
-        static void OnResidentScreen(string form, Action<DroidHostDriver, int, string> job)
+        static void OnResidentScreen(string form, Action<AppSession> job)
         {
-            bool phone = form == "--phone";
-            WithHost(form, (host, port, data) =>
-            {
-                LogIn(host, phone, port);
-                host.Do(phone ? "pick BewohnerListFragmentP_BewohnerList 0" : "pick BewohnerGridView 0");
-                host.Until(phone ? "fragment PersonalienFragment_Phone" : "fragment PersonalienFragment ");
-                host.Do(phone ? "tap TitleBarMenuButton" : "tap Button_Show_Expanded");
-                job(host, port, data);
-            });
+            using var app = new AppSession(form);
+            var host = app.Host;
+            app.LogIn();
+            host.Until("Brunner");
+            host.Do(app.Phone ? "pick BewohnerListFragmentP_BewohnerList 0" : "pick BewohnerGridView 0");
+            host.Until(app.Phone ? "fragment PersonalienFragment_Phone" : "fragment PersonalienFragment ");
+            host.Do(app.Phone ? "tap TitleBarMenuButton" : "tap Button_Show_Expanded");
+            job(app);
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using Xunit;
-using static DORRIVIK.Tests.Host.HostPrograms;
 
 namespace DORRIVIK.Tests.Host
 {
@@ -18,7 +17,9 @@ namespace DORRIVIK.Tests.Host
         [Fact]
         public void PhoneSplashLogAndCarePlanning()
         {
-            OnDevice("--phone", (host, port, post) =>
+            using var app = new AppSession("--phone", "llLogView LinearLayout hidden");
+            var host = app.Host;
+            Action<string, string> post = (collection, json) => app.Api("Mandants/M1/" + collection, json);
             {
                 string now = Date(DateTimeOffset.Now);
                 string row = "{\"ID\": 0, \"BewohnerID\": 3, \"Zeitpunkt\": " + now + ", \"Von\": " + now + ", \"AufDauer\": true, \"Gultig\": true, \"PlanungTyp\": \"STANDARD\", \"PlanungTypID\": 1, \"IsActive\": true, ";
@@ -34,7 +35,9 @@ namespace DORRIVIK.Tests.Host
                 Assert.Contains("btnClear Button \"Clear log\"", screen);
                 host.Do("tap Continue");
 
-                LogIn(host, true, port);
+                host.Until("activity MandantSelectActivity");
+                app.LogIn();
+                host.Until("Brunner");
                 host.Do("pick BewohnerListFragmentP_BewohnerList 0");
                 host.Until("fragment PersonalienFragment_Phone");
                 host.Do("tap TitleBarMenuButton");
@@ -44,7 +47,7 @@ namespace DORRIVIK.Tests.Host
                 host.Do("tap OnIntervalButton");
                 host.Until("txtbedarf_bemerk TextView \"bei Juckreiz\"");
                 host.Until("txtintervall_menge TextView \"7\"");
-            });
+            }
         }
 
         /// <summary>
@@ -54,16 +57,20 @@ namespace DORRIVIK.Tests.Host
         [Fact]
         public void TabletFirstSyncFallsAndVitalSigns()
         {
-            OnDevice("--tablet", (host, port, post) =>
+            using var app = new AppSession();
+            var host = app.Host;
+            Action<string, string> post = (collection, json) => app.Api("Mandants/M1/" + collection, json);
             {
                 post("SturzProtokolls", "{\"ID\": 0, \"BewohnerID\": 3, \"SturzProtokollDatum\": " + Date(DateTimeOffset.Now) + ", \"SturzBeschreibung\": \"Im Zimmer\", \"IsActive\": true}");
 
-                ToLogin(host, false, port);
+                app.AddAccount();
+                app.ChooseAccount(1);
+                app.ChooseUser();
                 host.Do("tap AccountEditView_ConnectionModeOffline");
-                host.Do("tap LoginButton");
+                app.Login("demo");
                 host.Until("activity DataSyncActivity");
                 host.Do("tap DataSyncView_BtnDoSync");
-                string screen = host.Until("DataSyncView_BtnContinue Button \"Continue\"\n", 120);
+                string screen = host.Until("DataSyncView_BtnContinue Button \"Continue\"\n", seconds: 120);
                 Assert.DoesNotContain("Fehler", screen);
                 host.Do("tap DataSyncView_BtnContinue");
 
@@ -82,18 +89,7 @@ namespace DORRIVIK.Tests.Host
                 Assert.Contains("pulse_chart RelativeLayout hidden", host.Do("show"));
                 host.Do("tap overviewButton");
                 Assert.Contains("pulse_chart RelativeLayout\n", host.Do("show"));
-            });
-        }
-
-        /// <summary>Runs the steps on a fresh device against a fresh backend; post(collection, JSON) stores a row of the mandant.</summary>
-        static void OnDevice(string form, Action<DroidHostDriver, int, Action<string, string>> steps)
-        {
-            WithHost(form, (host, port, data) =>
-            {
-                using var client = new HttpClient();
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("AMU@demo:demo")));
-                steps(host, port, (collection, json) => Assert.True(client.PostAsync("http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/" + collection, new StringContent(json)).Result.IsSuccessStatusCode));
-            });
+            }
         }
 
         static string Date(DateTimeOffset date)

@@ -1,14 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
 using Xunit;
-using static DORRIVIK.Tests.Host.HostPrograms;
 
 namespace DORRIVIK.Tests.Host
 {
@@ -25,28 +15,21 @@ namespace DORRIVIK.Tests.Host
         [InlineData("--tablet", true)]
         public void FromSplashToResidentList(string form, bool document = false)
         {
-            WithHost(form, (host, port, data) =>
+            using var app = new AppSession(form);
+            app.LogIn();
+
+            app.Host.Until("activity MainActivity");
+            var screen = app.Host.Until("Brunner");
+            Assert.Contains("Meier", screen);
+            Assert.Contains("Keller", screen);
+            if (document)
             {
-                var screen = LogIn(host, form == "--phone", port);
-                Assert.Contains("Meier", screen);
-                Assert.Contains("Keller", screen);
-                if (document)
-                {
-                    // a care report for the first resident (Brunner, ID 3) reaches the backend through the upload queue
-                    host.Do("pick BewohnerGridView 0");
-                    host.Until("fragment PersonalienFragment");
-                    host.Do("tap Button_Show_Expanded");
-                    host.Do("tap Pflegebericht");
-                    host.Until("fragment PflegeberichtFragment");
-                    host.Do("tap btnAdd");
-                    host.Until("PflegeberichtEditView_SaveButton");
-                    host.Do("pick PflegeberichtEditView_Eventtb 4");
-                    host.Do("type PflegeberichtEditView_EventKommtb Testeintrag");
-                    host.Do("tap PflegeberichtEditView_SaveButton");
-                    host.Until("lblPB_EreignisKomment TextView \"Testeintrag\"");
-                    Assert.Contains("Testeintrag", BackendRows(port, "Bewohners/3/Pflegeberichts", "Testeintrag"));
-                }
-            });
+                // a care report for the first resident (Brunner, ID 3) reaches the backend through the upload queue
+                app.OpenCareReports();
+                app.AddCareReport("Testeintrag");
+                app.UntilOnServer("Mandants/M1/Bewohners/3/Pflegeberichts", "Testeintrag");
+            }
+            app.Host.Do("quit");
         }
     }
 }
