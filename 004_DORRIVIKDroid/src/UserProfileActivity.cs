@@ -135,7 +135,7 @@ namespace DORRIVIK.Droid
 
             SetupSpinnerBinding(FindViewById<Spinner>(Resource.Id.UserProfileActivity_PlanungsTypSpinner),
                 Logic.PlanungTypList, RenderPPItem,
-                Logic, "CurrentPP");
+                Logic, "CurrentPT");
 
             // The PIN field writes straight to CurrentUser.BO.PIN, while the verify field goes to
             // a separate Logic property, PinVerify, so the two entries can be compared.

@@ -111,7 +111,7 @@ namespace DORRIVIK.Droid
 				Logic.PlanungTypList,
 				RenderPPItem,
 				Logic,
-				"CurrentPP");
+				"CurrentPT");
 				
 			// The PIN is written straight into the user object; PinVerify is held separately on
 			// the logic so the two entries can be compared.
