@@ -3,17 +3,24 @@
 // --tablet), launches the activity marked MainLauncher = true (which creates the application object), runs the main
 // looper and reads the user's input as typed commands, one a line, from standard input:
 //   show              the current activity and its fragments, each view (id name, type, text, checked, enabled,
-//                     visible; list rows as [n]), open dialogs and the toasts shown since the last show
-//   tap ID            taps the view (id name, or the text the view shows)
+//                     visible; list rows as [n]; a chart's series with their points, a PDF viewer's document), open
+//                     dialogs, the app's open requests to other apps (file picker, camera, viewer), and the toasts
+//                     and the files the app launched since the last show
+//   tap ID            taps the view (id name, or the text the view shows); a view that takes touches and no
+//                     clicks is touched at its centre
+//   touch ID X Y      touches the view at the point (X, Y) in dp from its top left corner
 //   type ID TEXT      types TEXT into the text field (replacing its text)
 //   pick ID N         picks row N of a list/grid, or entry N of a spinner (0 = first)
-//   back              the back key
+//   file PATH         answers the oldest open file-picker or camera request with the file (the camera's photo)
+//   back              the back key: cancels the scanner or the newest open request, else goes to the app
 //   scan TEXT         the camera scanner, asked by the app, reads TEXT
-//   quit
+//   quit              leaves the app (its current activity is paused and stopped) and ends the host
+// An ID may end in #N: the N-th shown view with that id (0 = first), for views that share one id.
 // Each command's answer ends with a line "ok" or "error: ...".
 // Usage: DroidHost [--phone|--tablet] [--data FOLDER]   (default folder: DroidHost under the temp folder)
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,10 +28,13 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
+using Com.Syncfusion.Charts;
 using Syncfusion.SfDataGrid;
+using Syncfusion.SfPdfViewer.Android;
 
 namespace DroidHost
 {
@@ -116,7 +126,12 @@ namespace DroidHost
                         Show();
                         break;
                     case "tap" when words.Length >= 2:
-                        error = AndroidHost.Tap(Find(string.Join(" ", words.Skip(1)))) ? null : "no such view shown and enabled";
+                        error = AndroidHost.Tap(Find(string.Join(" ", words.Skip(1)))) ? null : "no such view shown and enabled, or nothing took the tap";
+                        break;
+                    case "touch" when words.Length == 3 && words[2].Split(' ') is var xy && xy.Length == 2
+                        && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                        && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y):
+                        error = AndroidHost.Touch(Find(words[1]), x, y) ? null : "no such view shown and enabled, or nothing took the touch";
                         break;
                     case "type" when words.Length >= 2:
                         error = AndroidHost.Type(Find(words[1]) as TextView, words.Length > 2 ? words[2] : string.Empty) ? null : "no such text field shown and enabled";
@@ -124,9 +139,14 @@ namespace DroidHost
                     case "pick" when words.Length == 3 && int.TryParse(words[2], out int n):
                         error = Pick(Find(words[1]), n) ? null : "no such row or entry";
                         break;
+                    case "file" when words.Length >= 2:
+                        error = AnswerFile(Path.GetFullPath(string.Join(" ", words.Skip(1))));
+                        break;
                     case "back":
                         if (_scan != null && !_scan.Task.IsCompleted)
                             _scan.SetResult(null);
+                        else if (AndroidHost.ExternalRequests.Count > 0)
+                            AndroidHost.Answer(AndroidHost.ExternalRequests.Last(), Result.Canceled, null);
                         else
                             AndroidHost.Back();
                         break;
@@ -137,10 +157,11 @@ namespace DroidHost
                             _scan.SetResult(string.Join(" ", words.Skip(1)));
                         break;
                     case "quit":
+                        AndroidHost.Leave();
                         _quit = true;
                         break;
                     default:
-                        error = "unknown command (show, tap ID, type ID TEXT, pick ID N, back, scan TEXT, quit)";
+                        error = "unknown command (show, tap ID, touch ID X Y, type ID TEXT, pick ID N, file PATH, back, scan TEXT, quit)";
                         break;
                 }
             }
@@ -152,14 +173,36 @@ namespace DroidHost
         }
 
         /// <summary>The shown view of that id name on the current screen (top dialog, else activity), else the first
-        /// one; a name that is no id finds a view showing that text.</summary>
+        /// one; a name that is no id finds a view showing that text. NAME#N is the N-th shown view of that id.</summary>
         static View Find(string name)
         {
             var all = Views(AndroidHost.CurrentScreen).ToList();
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int index))
+                return all.Where(v => v.IsShown && _idNames.TryGetValue(v.Id, out var n) && n == name.Substring(0, hash)).ElementAtOrDefault(index);
             var found = all.Where(v => v.Id != View.NoId && _idNames.TryGetValue(v.Id, out var n) && n == name).ToList();
             if (found.Count == 0)
                 found = all.Where(v => (v as TextView)?.Text == name).ToList();
             return found.FirstOrDefault(v => v.IsShown) ?? found.FirstOrDefault();
+        }
+
+        /// <summary>Answers the oldest open file-picker request with the file's URI, or camera request with the file
+        /// copied to the output the app named; an error text when there is none.</summary>
+        static string AnswerFile(string path)
+        {
+            if (!File.Exists(path))
+                return "no such file";
+            var request = AndroidHost.ExternalRequests.FirstOrDefault(r => r.Intent.Action == Intent.ActionGetContent || r.Intent.Action == Android.Provider.MediaStore.ActionImageCapture);
+            if (request == null)
+                return "the app asks for no file";
+            if (request.Intent.Action == Intent.ActionGetContent)
+                AndroidHost.Answer(request, Result.Ok, new Intent { Data = Android.Net.Uri.FromFile(new Java.IO.File(path)) });
+            else
+            {
+                File.Copy(path, ((Android.Net.Uri)request.Intent.Extras[Android.Provider.MediaStore.ExtraOutput]).Path, true);
+                AndroidHost.Answer(request, Result.Ok, null);
+            }
+            return null;
         }
 
         static IEnumerable<View> Views(View view)
@@ -209,17 +252,41 @@ namespace DroidHost
             }
             if (_scan != null && !_scan.Task.IsCompleted)
                 Console.WriteLine("scanner open");
+            foreach (var r in AndroidHost.ExternalRequests)
+                Console.WriteLine(("request " + r.Intent.Action + " " + r.Intent.Type + " " + r.Intent.Data).TrimEnd());
             lock (AndroidHost.Toasts)
             {
                 foreach (var t in AndroidHost.Toasts)
                     Console.WriteLine("toast \"" + t + "\"");
                 AndroidHost.Toasts.Clear();
             }
+            lock (AndroidHost.LaunchedFiles)
+            {
+                foreach (var f in AndroidHost.LaunchedFiles)
+                    Console.WriteLine("launched file \"" + Path.GetFileName(f.Path) + "\" type " + f.Type + ", " + f.Size + " bytes");
+                AndroidHost.LaunchedFiles.Clear();
+            }
         }
 
         static string IdName(int id)
         {
             return id == View.NoId ? "-" : _idNames.TryGetValue(id, out var n) ? n : id.ToString();
+        }
+
+        /// <summary>A chart value: dates as yyyy-MM-dd HH:mm, numbers invariant, a range's values joined by "/".</summary>
+        static string Value(object value)
+        {
+            switch (value)
+            {
+                case Java.Util.Date date:
+                    return date.LocalDateTime.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
+                case System.Runtime.CompilerServices.ITuple tuple:
+                    return string.Join("/", Enumerable.Range(0, tuple.Length).Select(i => Value(tuple[i])));
+                case IFormattable formattable:
+                    return formattable.ToString(null, CultureInfo.InvariantCulture);
+                default:
+                    return value?.ToString() ?? "-";
+            }
         }
 
         /// <summary>One line a view: [row] id-name type "text" and its state; views with neither id nor text only
@@ -229,7 +296,7 @@ namespace DroidHost
             if (view == null)
                 return;
             var text = (view as TextView)?.Text;
-            bool line = view.Id != View.NoId || text != null || row != null || view is AdapterView || view is SfDataGrid;
+            bool line = view.Id != View.NoId || text != null || row != null || view is AdapterView || view is SfDataGrid || view is SfChart;
             if (line)
             {
                 var sb = new StringBuilder(new string(' ', 2 * depth));
@@ -244,6 +311,10 @@ namespace DroidHost
                     sb.Append(" selected=").Append(spinner.SelectedItemPosition);
                 else if (view is AdapterView av)
                     sb.Append(" rows=").Append(av.Count);
+                if (view is SfChart chart)
+                    sb.Append(" \"").Append(chart.Title.Text).Append("\" x \"").Append(chart.PrimaryAxis?.Title.Text).Append("\" y \"").Append(chart.SecondaryAxis?.Title.Text).Append('"');
+                if (view is SfPdfViewer pdf)
+                    sb.Append(pdf.Document == null ? " no document" : " document " + pdf.Document.Length + " bytes");
                 if (!view.Enabled)
                     sb.Append(" disabled");
                 if (!view.IsShown)
@@ -258,6 +329,8 @@ namespace DroidHost
                     return;
                 }
                 Console.WriteLine(sb);
+                foreach (var series in (view as SfChart)?.Series ?? Enumerable.Empty<ChartSeries>())
+                    Console.WriteLine(new string(' ', 2 * depth + 2) + series.GetType().Name + ": " + string.Join("; ", series.Points.Select(p => Value(p.X) + " = " + Value(p.Y))));
                 depth++;
             }
             if (view is ViewGroup group)

@@ -130,6 +130,11 @@ namespace Android.Views
 
         public event EventHandler<TouchEventArgs> Touch;
 
+        internal bool HasTouchListener
+        {
+            get { return Touch != null; }
+        }
+
         /// <summary>Hands a touch at (x, y) in view pixels to the Touch handlers; true when one handled it.</summary>
         public bool DispatchTouch(float x, float y)
         {

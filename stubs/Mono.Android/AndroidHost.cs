@@ -250,7 +250,8 @@ namespace Android.App
             }
         }
 
-        /// <summary>Forgets every activity, dialog, toast, request, receiver and queued message (a fresh process).</summary>
+        /// <summary>Forgets every activity, dialog, toast, request, launched file, receiver and queued message (a fresh
+        /// process).</summary>
         public static void Reset()
         {
             Looper.MainLooper.Clear();
@@ -264,6 +265,8 @@ namespace Android.App
                 _receivers.Clear();
             lock (Toasts)
                 Toasts.Clear();
+            lock (LaunchedFiles)
+                LaunchedFiles.Clear();
             ExitCode = null;
         }
 
@@ -296,6 +299,9 @@ namespace Android.App
                 {
                     lock (_lock)
                         _requests.Add(new ExternalRequest(caller, intent, requestCode));
+                    if (intent.Action == Intent.ActionView && intent.Data != null && File.Exists(intent.Data.Path))
+                        lock (LaunchedFiles)
+                            LaunchedFiles.Add((intent.Data.Path, intent.Type, new FileInfo(intent.Data.Path).Length));
                     return;
                 }
                 var activity = (Activity)Activator.CreateInstance(intent.Component);
@@ -410,6 +416,10 @@ namespace Android.App
             get { lock (_lock) return _requests.ToList(); }
         }
 
+        /// <summary>Files the app handed to other apps to open (ACTION_VIEW), oldest first, as they were then: path,
+        /// type, size in bytes.</summary>
+        public static List<(string Path, string Type, long Size)> LaunchedFiles { get; } = new List<(string, string, long)>();
+
         /// <summary>Answers a request as the other app would: the caller gets OnActivityResult when the looper runs.</summary>
         public static void Answer(ExternalRequest request, Result result, Intent data)
         {
@@ -474,7 +484,8 @@ namespace Android.App
             }
         }
 
-        /// <summary>A tap on the view: when it is shown and enabled, a text field takes the focus, then Click is raised.</summary>
+        /// <summary>A tap on the view: when it is shown and enabled, a text field takes the focus, then Click is raised;
+        /// a view that takes touches and no clicks is touched at its centre. False when nothing took the tap.</summary>
         public static bool Tap(View view)
         {
             if (view == null || !view.IsShown || !view.Enabled)
@@ -483,14 +494,23 @@ namespace Android.App
                 view.RequestFocus();
             // As on a device, a view that takes no tap hands it to its parent, and a list's row
             // (or a view inside it) that takes none clicks the list's item.
-            while (!view.TakesTap && view.Parent is View parent)
+            while (!view.TakesTap && !view.HasTouchListener && view.Parent is View parent)
             {
                 if (parent is AdapterView list && !(list is Spinner))
                     return TapItem(list, Enumerable.Range(0, list.ChildCount).First(i => list.GetChildAt(i) == view));
                 view = parent;
             }
-            view.PerformClick();
-            return true;
+            if (!view.TakesTap && view.HasTouchListener)
+                return view.DispatchTouch(Math.Max(view.LayoutParameters.Width, view.Width) / 2f, Math.Max(view.LayoutParameters.Height, view.Height) / 2f);
+            return view.PerformClick();
+        }
+
+        /// <summary>A touch at (x, y) dp in a shown, enabled view; false when nothing took it.</summary>
+        public static bool Touch(View view, float x, float y)
+        {
+            if (view == null || !view.IsShown || !view.Enabled)
+                return false;
+            return view.DispatchTouch(x * Screen.Density, y * Screen.Density);
         }
 
         /// <summary>Picks a row of a list/grid (ItemClick) or an entry of a spinner (ItemSelected).</summary>
@@ -518,6 +538,16 @@ namespace Android.App
                 return false;
             view.Text = text;
             return true;
+        }
+
+        /// <summary>The user leaves the app (home key): the current activity is paused and stopped.</summary>
+        public static void Leave()
+        {
+            var activity = CurrentActivity;
+            if (activity != null && activity.State == ActivityState.Resumed)
+                activity.PerformPause();
+            if (activity != null && activity.State == ActivityState.Started)
+                activity.PerformStop();
         }
 
         /// <summary>The back key: cancels the top dialog when it may be cancelled, else goes to the current activity.</summary>
