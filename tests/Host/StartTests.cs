@@ -1,12 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
 using Xunit;
 
 namespace DORRIVIK.Tests.Host
@@ -24,173 +15,31 @@ namespace DORRIVIK.Tests.Host
         [InlineData("--tablet", true)]
         public void FromSplashToResidentList(string form, bool document = false)
         {
-            int port = FreePort();
-            string data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-            bool phone = form == "--phone";
-            var backend = Run("Backend.dll", port.ToString());
-            backend.OutputDataReceived += (s, e) => { };
-            backend.BeginOutputReadLine();
-            try
+            using var session = new HostSession(form);
+            var host = session.Host;
+            session.LogIn();
+
+            host.Until("activity MainActivity");
+            var screen = host.Until("Brunner");
+            Assert.Contains("Meier", screen);
+            Assert.Contains("Keller", screen);
+            if (document)
             {
-                using var host = new DroidHostDriver(Run("DroidHost.dll", form, "--data", data));
-                WaitForBackend(port);
-
-                host.Until("activity MandantSelectActivity");
-                host.Do("tap DifferentAccountButton");
-                host.Until("activity AccountSelectActivity" + (phone ? "_Phone" : " "));
-                if (phone)
-                {
-                    host.Do("tap AccountSelectView_AddAccount");
-                    host.Until("dialog BrowseActionDialog_Phone");
-                    host.Do("tap Add manually");
-                }
-                else
-                    host.Do("tap AccountSelectView_Add");
-
-                host.Until("activity AccountEditActivity");
-                host.Do("type AccountEditView_AccountName_Edit Server");
-                host.Do("type AccountEditView_URL_Edit http://127.0.0.1:" + port);
-                host.Do("tap AccountEditView_Search");
-                host.Until("AccountEditView_FoundDatabases_Db TextView \"demo\"");
-                host.Do("pick AccountEditView_FoundDatabases_GridView 0");
-                host.Until("AccountEditView_Db_Edit EditText \"demo\"");
-                host.Do("tap AccountEditView_Create_button");
-
-                // the accounts are listed by name: Demo, Server
-                host.Until("activity AccountSelectActivity");
-                host.Until("\"Server\"");
-                host.Do(phone ? "pick AccountSelectView_AccountListView 1" : "pick AccountSelectView_GridView 1");
-                host.Do(phone ? "tap AccountSelectView_ContinueButton" : "tap AccountSelectView_Choose");
-
-                host.Until("activity MandantSelectActivity");
-                host.Until("\"M1 - ");
-                host.Do("tap UserSearchButton");
-                host.Until("dialog UserBrowseDialog");
-                host.Do(phone ? "type et_search AMU" : "type UserBrowseDialog_SearchText AMU");
-                host.Do(phone ? "pick wg_userlist 0" : "pick UserBrowseDialog_UserListLayout 0");
-                host.Do(phone ? "tap bt_choose" : "tap UserBrowseDialog_ChooseButton");
-                host.Until("\"AMU - ");
-                host.Do("type Password demo");
-                host.Do("tap LoginButton");
-
-                host.Until("activity MainActivity");
-                var screen = host.Until("Brunner");
-                Assert.Contains("Meier", screen);
-                Assert.Contains("Keller", screen);
-                if (document)
-                {
-                    // a care report for the first resident (Brunner, ID 3) reaches the backend through the upload queue
-                    host.Do("pick BewohnerGridView 0");
-                    host.Until("fragment PersonalienFragment");
-                    host.Do("tap Button_Show_Expanded");
-                    host.Do("tap Pflegebericht");
-                    host.Until("fragment PflegeberichtFragment");
-                    host.Do("tap btnAdd");
-                    host.Until("PflegeberichtEditView_SaveButton");
-                    host.Do("pick PflegeberichtEditView_Eventtb 4");
-                    host.Do("type PflegeberichtEditView_EventKommtb Testeintrag");
-                    host.Do("tap PflegeberichtEditView_SaveButton");
-                    host.Until("lblPB_EreignisKomment TextView \"Testeintrag\"");
-                    using var client = new HttpClient();
-                    client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("AMU@demo:demo")));
-                    string url = "http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/DACs/demo/Mandants/M1/Bewohners/3/Pflegeberichts";
-                    for (int i = 0; i < 50 && !client.GetStringAsync(url).Result.Contains("Testeintrag"); i++)
-                        Thread.Sleep(200);
-                    Assert.Contains("Testeintrag", client.GetStringAsync(url).Result);
-                }
-                host.Do("quit");
+                // a care report for the first resident (Brunner, ID 3) reaches the backend through the upload queue
+                host.Do("pick BewohnerGridView 0");
+                host.Until("fragment PersonalienFragment");
+                host.Do("tap Button_Show_Expanded");
+                host.Do("tap Pflegebericht");
+                host.Until("fragment PflegeberichtFragment");
+                host.Do("tap btnAdd");
+                host.Until("PflegeberichtEditView_SaveButton");
+                host.Do("pick PflegeberichtEditView_Eventtb 4");
+                host.Do("type PflegeberichtEditView_EventKommtb Testeintrag");
+                host.Do("tap PflegeberichtEditView_SaveButton");
+                host.Until("lblPB_EreignisKomment TextView \"Testeintrag\"");
+                Assert.Contains("Testeintrag", session.Rows("Bewohners/3/Pflegeberichts", "Testeintrag"));
             }
-            finally
-            {
-                backend.Kill(true);
-                if (Directory.Exists(data))
-                    Directory.Delete(data, true);
-            }
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>A program built beside the tests (the test project references it), run with dotnet.</summary>
-        static Process Run(string dll, params string[] args)
-        {
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory };
-            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, dll));
-            foreach (var a in args)
-                info.ArgumentList.Add(a);
-            return Process.Start(info);
-        }
-
-        static void WaitForBackend(int port)
-        {
-            using (var client = new HttpClient())
-            {
-                for (int i = 0; i < 300; i++)
-                {
-                    try
-                    {
-                        if (client.GetAsync("http://127.0.0.1:" + port + "/ws/MobileServiceV1.svc/ServiceInfo").Result.IsSuccessStatusCode)
-                            return;
-                    }
-                    catch (AggregateException)
-                    {
-                    }
-                    Thread.Sleep(100);
-                }
-            }
-            throw new TimeoutException("The backend did not start.");
-        }
-
-        sealed class DroidHostDriver : IDisposable
-        {
-            readonly Process _process;
-
-            public DroidHostDriver(Process process)
-            {
-                _process = process;
-            }
-
-            /// <summary>The command's answer; fails on an "error: ..." answer.</summary>
-            public string Do(string command)
-            {
-                _process.StandardInput.WriteLine(command);
-                var lines = new List<string>();
-                string line;
-                while ((line = _process.StandardOutput.ReadLine()) != null && line != "ok")
-                {
-                    Assert.False(line.StartsWith("error: "), command + " -> " + line + "\n" + string.Join("\n", lines));
-                    lines.Add(line);
-                }
-                Assert.True(line != null, command + ": the host ended\n" + string.Join("\n", lines));
-                return string.Join("\n", lines);
-            }
-
-            /// <summary>Shows the screen until it holds the text (the app works in the background meanwhile).</summary>
-            public string Until(string text, int seconds = 60)
-            {
-                var watch = Stopwatch.StartNew();
-                string screen;
-                while (!(screen = Do("show")).Contains(text))
-                {
-                    Assert.True(watch.Elapsed.TotalSeconds < seconds, "not shown: " + text + "\n" + screen);
-                    Thread.Sleep(200);
-                }
-                return screen;
-            }
-
-            public void Dispose()
-            {
-                if (!_process.WaitForExit(5000))
-                    _process.Kill(true);
-                _process.WaitForExit();
-                _process.Dispose();
-            }
+            host.Do("quit");
         }
     }
 }
