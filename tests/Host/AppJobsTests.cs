@@ -6,6 +6,7 @@ namespace DORRIVIK.Tests.Host
     /// <summary>
     /// Jobs of the app used as a user does, through stubs/DroidHost's commands (tablet screens) against stubs/Backend.
     /// </summary>
+    [Collection("Host")]
     public class AppJobsTests
     {
         [Fact]

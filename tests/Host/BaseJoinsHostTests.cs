@@ -9,6 +9,7 @@ namespace DORRIVIK.Tests.Host
     /// search picker, the phone's material list, a lookup spinner not chosen yet, the state of a screen
     /// left for another. Needs a material (LeiKat of Typ "Material" for M1) in the backend's seed.
     /// </summary>
+    [Collection("Host")]
     public class BaseJoinsHostTests
     {
         [Theory]

@@ -12,7 +12,10 @@ using Xunit;
 
 namespace DORRIVIK.Tests.Host
 {
-    /// <summary>Starts stubs/Backend and stubs/DroidHost (built beside the tests) and drives the host's commands.</summary>
+    /// <summary>
+    /// Starts stubs/Backend and stubs/DroidHost (built beside the tests) and drives the host's commands. The tests that
+    /// do are one collection ("Host"), run one after another: each starts two programs.
+    /// </summary>
     static class HostPrograms
     {
         internal static int FreePort()
@@ -64,19 +67,17 @@ namespace DORRIVIK.Tests.Host
             _process = process;
         }
 
-        /// <summary>The command's answer; fails on an "error: ..." answer.</summary>
-        public string Do(string command)
+        /// <summary>The command's answer; fails on an "error: ..." answer unless that is taken as the answer.</summary>
+        public string Do(string command, bool errorIsAnswer = false)
         {
             _process.StandardInput.WriteLine(command);
             var lines = new List<string>();
             string line;
-            while ((line = _process.StandardOutput.ReadLine()) != null && line != "ok")
-            {
-                Assert.False(line.StartsWith("error: "), command + " -> " + line + "\n" + string.Join("\n", lines));
+            while ((line = _process.StandardOutput.ReadLine()) != null && line != "ok" && !line.StartsWith("error: "))
                 lines.Add(line);
-            }
             Assert.True(line != null, command + ": the host ended\n" + string.Join("\n", lines));
-            return string.Join("\n", lines);
+            Assert.True(errorIsAnswer || line == "ok", command + " -> " + line + "\n" + string.Join("\n", lines));
+            return line == "ok" ? string.Join("\n", lines) : line;
         }
 
         /// <summary>Shows the screen until it holds the text, as often as asked (the app works in the background meanwhile).</summary>
@@ -274,12 +275,14 @@ namespace DORRIVIK.Tests.Host
             return answer.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>Waits until the backend's rows at the path hold the text (the app's upload queue works meanwhile).</summary>
-        public void UntilOnServer(string path, string text)
+        /// <summary>Waits until the backend's rows at the path hold the text (the app's upload queue works meanwhile); the rows.</summary>
+        public string UntilOnServer(string path, string text)
         {
-            for (int i = 0; i < 100 && !Api(path).Contains(text); i++)
+            string rows;
+            for (int i = 0; !(rows = Api(path)).Contains(text) && i < 100; i++)
                 Thread.Sleep(200);
-            Assert.Contains(text, Api(path));
+            Assert.Contains(text, rows);
+            return rows;
         }
 
         public void Dispose()

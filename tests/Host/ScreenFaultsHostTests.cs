@@ -11,6 +11,7 @@ namespace DORRIVIK.Tests.Host
     /// Screens that failed on their own layout or logic, used through stubs/DroidHost against stubs/Backend, which holds
     /// the documents they read for the resident Brunner (ID 3), posted by the test.
     /// </summary>
+    [Collection("Host")]
     public class ScreenFaultsHostTests
     {
         /// <summary>The splash shows its log only on a tap of the logo; care planning lists a row of each planning kind.</summary>
@@ -28,9 +29,10 @@ namespace DORRIVIK.Tests.Host
                 post("Pflegeleistungs", row + "\"Beschreibung\": \"Duschen\", \"PlaningDescription\": {\"PlaningType\": 3, \"TabelleMo\": true}}");
 
                 host.Until("llLogView LinearLayout hidden");
+                // the logo takes taps once the splash has its permissions
                 string screen;
                 do
-                    host.Do("tap ivAppIcon");
+                    host.Do("tap ivAppIcon", errorIsAnswer: true);
                 while ((screen = host.Do("show")).Contains("llLogView LinearLayout hidden"));
                 Assert.Contains("btnClear Button \"Clear log\"", screen);
                 host.Do("tap Continue");

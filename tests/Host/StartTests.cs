@@ -7,6 +7,7 @@ namespace DORRIVIK.Tests.Host
     /// device lands on the login of the app's demo account, makes an account for the server (finding its database),
     /// logs in as AMU and reaches the main menu and the resident list with the seeded residents.
     /// </summary>
+    [Collection("Host")]
     public class StartTests
     {
         [Theory]
