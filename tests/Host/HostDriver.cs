@@ -244,13 +244,23 @@ namespace DORRIVIK.Tests.Host
             Login("demo");
         }
 
-        /// <summary>From the resident list (tablet): the care reports of the first resident (Brunner, ID 3).</summary>
+        /// <summary>From the resident list: the first resident (Brunner, ID 3) and the entry of the resident menu
+        /// with that caption (e.g. "Pflegebericht"); none opens just the resident screen.</summary>
+        public void OpenResident(string entry = null)
+        {
+            Host.Until("Brunner");
+            Host.Do(Phone ? "pick BewohnerListFragmentP_BewohnerList 0" : "pick BewohnerGridView 0");
+            Host.Until(Phone ? "fragment PersonalienFragment_Phone" : "fragment PersonalienFragment ");
+            if (entry == null)
+                return;
+            Host.Do(Phone ? "tap TitleBarMenuButton" : "tap Button_Show_Expanded");
+            Host.Do("tap " + entry);
+        }
+
+        /// <summary>From the resident list (tablet): the care reports of the first resident.</summary>
         public void OpenCareReports()
         {
-            Host.Do("pick BewohnerGridView 0");
-            Host.Until("fragment PersonalienFragment");
-            Host.Do("tap Button_Show_Expanded");
-            Host.Do("tap Pflegebericht");
+            OpenResident("Pflegebericht");
             Host.Until("fragment PflegeberichtFragment");
         }
 

@@ -19,11 +19,7 @@ namespace DORRIVIK.Tests.Host
             using var app = new AppSession("--phone");
             var host = app.Host;
             app.LogIn();
-            host.Until("Brunner");
-            host.Do("pick BewohnerListFragmentP_BewohnerList 0");
-            host.Until("fragment PersonalienFragment_Phone");
-            host.Do("tap TitleBarMenuButton");
-            host.Do("tap Schmerzprotokoll");
+            app.OpenResident("Schmerzprotokoll");
             host.Until("fragment SchmerzprotFragment_Phone");
             host.Do("tap schmerzprot_AddButton");
             host.Until("fragment SchmerzprotEditFragment_Phone");
@@ -48,11 +44,7 @@ namespace DORRIVIK.Tests.Host
                 using var app = new AppSession();
                 var host = app.Host;
                 app.LogIn();
-                host.Until("Brunner");
-                host.Do("pick BewohnerGridView 0");
-                host.Until("fragment PersonalienFragment");
-                host.Do("tap Button_Show_Expanded");
-                host.Do("tap Wunddokumentation");
+                app.OpenResident("Wunddokumentation");
                 host.Until("fragment WunddokuFragment");
                 host.Do("tap newButton");
                 host.Until("fragment WunddokuEditFragment");

@@ -21,35 +21,29 @@ namespace DORRIVIK.Tests.Host
             using var app = new AppSession("--phone", "llLogView LinearLayout hidden");
             var host = app.Host;
             Action<string, string> post = (collection, json) => app.Api("Mandants/M1/" + collection, json);
-            {
-                string now = Date(DateTimeOffset.Now);
-                string row = "{\"ID\": 0, \"BewohnerID\": 3, \"Zeitpunkt\": " + now + ", \"Von\": " + now + ", \"AufDauer\": true, \"Gultig\": true, \"PlanungTyp\": \"STANDARD\", \"PlanungTypID\": 1, \"IsActive\": true, ";
-                post("Pflegeleistungs", row + "\"Beschreibung\": \"Salbe\", \"PlaningDescription\": {\"PlaningType\": 1, \"BedarfBemerkung\": \"bei Juckreiz\"}}");
-                post("Pflegeleistungs", row + "\"Beschreibung\": \"Lagern\", \"PlaningDescription\": {\"PlaningType\": 2, \"Intervall\": 3, \"IntervallMenge\": 7}}");
-                post("Pflegeleistungs", row + "\"Beschreibung\": \"Duschen\", \"PlaningDescription\": {\"PlaningType\": 3, \"TabelleMo\": true}}");
+            string now = Date(DateTimeOffset.Now);
+            string row = "{\"ID\": 0, \"BewohnerID\": 3, \"Zeitpunkt\": " + now + ", \"Von\": " + now + ", \"AufDauer\": true, \"Gultig\": true, \"PlanungTyp\": \"STANDARD\", \"PlanungTypID\": 1, \"IsActive\": true, ";
+            post("Pflegeleistungs", row + "\"Beschreibung\": \"Salbe\", \"PlaningDescription\": {\"PlaningType\": 1, \"BedarfBemerkung\": \"bei Juckreiz\"}}");
+            post("Pflegeleistungs", row + "\"Beschreibung\": \"Lagern\", \"PlaningDescription\": {\"PlaningType\": 2, \"Intervall\": 3, \"IntervallMenge\": 7}}");
+            post("Pflegeleistungs", row + "\"Beschreibung\": \"Duschen\", \"PlaningDescription\": {\"PlaningType\": 3, \"TabelleMo\": true}}");
 
-                host.Until("llLogView LinearLayout hidden");
-                // the logo takes taps once the splash has its permissions
-                string screen;
-                do
-                    host.Do("tap ivAppIcon", errorIsAnswer: true);
-                while ((screen = host.Do("show")).Contains("llLogView LinearLayout hidden"));
-                Assert.Contains("btnClear Button \"Clear log\"", screen);
-                host.Do("tap Continue");
+            host.Until("llLogView LinearLayout hidden");
+            // the logo takes taps once the splash has its permissions
+            string screen;
+            do
+                host.Do("tap ivAppIcon", errorIsAnswer: true);
+            while ((screen = host.Do("show")).Contains("llLogView LinearLayout hidden"));
+            Assert.Contains("btnClear Button \"Clear log\"", screen);
+            host.Do("tap Continue");
 
-                host.Until("activity MandantSelectActivity");
-                app.LogIn();
-                host.Until("Brunner");
-                host.Do("pick BewohnerListFragmentP_BewohnerList 0");
-                host.Until("fragment PersonalienFragment_Phone");
-                host.Do("tap TitleBarMenuButton");
-                host.Do("tap Leistungsplanung");
-                host.Until("txtpflegeTab_mo TextView \"x\"");
-                host.Do("tap OnDemandButton");
-                host.Do("tap OnIntervalButton");
-                host.Until("txtbedarf_bemerk TextView \"bei Juckreiz\"");
-                host.Until("txtintervall_menge TextView \"7\"");
-            }
+            host.Until("activity MandantSelectActivity");
+            app.LogIn();
+            app.OpenResident("Leistungsplanung");
+            host.Until("txtpflegeTab_mo TextView \"x\"");
+            host.Do("tap OnDemandButton");
+            host.Do("tap OnIntervalButton");
+            host.Until("txtbedarf_bemerk TextView \"bei Juckreiz\"");
+            host.Until("txtintervall_menge TextView \"7\"");
         }
 
         /// <summary>
@@ -62,36 +56,30 @@ namespace DORRIVIK.Tests.Host
             using var app = new AppSession();
             var host = app.Host;
             Action<string, string> post = (collection, json) => app.Api("Mandants/M1/" + collection, json);
-            {
-                post("SturzProtokolls", "{\"ID\": 0, \"BewohnerID\": 3, \"SturzProtokollDatum\": " + Date(DateTimeOffset.Now) + ", \"SturzBeschreibung\": \"Im Zimmer\", \"IsActive\": true}");
+            post("SturzProtokolls", "{\"ID\": 0, \"BewohnerID\": 3, \"SturzProtokollDatum\": " + Date(DateTimeOffset.Now) + ", \"SturzBeschreibung\": \"Im Zimmer\", \"IsActive\": true}");
 
-                app.AddAccount();
-                app.ChooseAccount(1);
-                app.ChooseUser();
-                host.Do("tap AccountEditView_ConnectionModeOffline");
-                app.Login("demo");
-                host.Until("activity DataSyncActivity");
-                host.Do("tap DataSyncView_BtnDoSync");
-                string screen = host.Until("DataSyncView_BtnContinue Button \"Continue\"\n", seconds: 120);
-                Assert.DoesNotContain("Fehler", screen);
-                host.Do("tap DataSyncView_BtnContinue");
+            app.AddAccount();
+            app.ChooseAccount(1);
+            app.ChooseUser();
+            host.Do("tap AccountEditView_ConnectionModeOffline");
+            app.Login("demo");
+            host.Until("activity DataSyncActivity");
+            host.Do("tap DataSyncView_BtnDoSync");
+            string screen = host.Until("DataSyncView_BtnContinue Button \"Continue\"\n", seconds: 120);
+            Assert.DoesNotContain("Fehler", screen);
+            host.Do("tap DataSyncView_BtnContinue");
 
-                host.Until("Brunner");
-                host.Do("pick BewohnerGridView 0");
-                host.Until("fragment PersonalienFragment");
-                host.Do("tap Button_Show_Expanded");
-                host.Do("tap Sturzprotokoll");
-                screen = host.Until("fragment SturzProtokollFragment");
-                Assert.Contains("lvSavedSturzProtokoll ListView rows=1\n", screen);
-                Assert.Contains("txtNoData TextView \"Keine Daten.\" hidden", screen);
+            app.OpenResident("Sturzprotokoll");
+            screen = host.Until("fragment SturzProtokollFragment");
+            Assert.Contains("lvSavedSturzProtokoll ListView rows=1\n", screen);
+            Assert.Contains("txtNoData TextView \"Keine Daten.\" hidden", screen);
 
-                host.Do("tap Vitalwerte");
-                host.Until("fragment VitalwerteFragment");
-                host.Do("tap listviewButton");
-                Assert.Contains("pulse_chart RelativeLayout hidden", host.Do("show"));
-                host.Do("tap overviewButton");
-                Assert.Contains("pulse_chart RelativeLayout\n", host.Do("show"));
-            }
+            host.Do("tap Vitalwerte");
+            host.Until("fragment VitalwerteFragment");
+            host.Do("tap listviewButton");
+            Assert.Contains("pulse_chart RelativeLayout hidden", host.Do("show"));
+            host.Do("tap overviewButton");
+            Assert.Contains("pulse_chart RelativeLayout\n", host.Do("show"));
         }
 
         static string Date(DateTimeOffset date)
