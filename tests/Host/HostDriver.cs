@@ -80,6 +80,18 @@ namespace DORRIVIK.Tests.Host
             return line == "ok" ? string.Join("\n", lines) : line;
         }
 
+        /// <summary>Taps the view once it takes the tap (the app may still be enabling it).</summary>
+        public void Tap(string id, int seconds = 60)
+        {
+            var watch = Stopwatch.StartNew();
+            string answer;
+            while ((answer = Do("tap " + id, errorIsAnswer: true)).StartsWith("error: "))
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "tap " + id + " -> " + answer);
+                Thread.Sleep(200);
+            }
+        }
+
         /// <summary>Shows the screen until it holds the text, as often as asked (the app works in the background meanwhile).</summary>
         public string Until(string text, int times = 1, int seconds = 60)
         {
@@ -232,7 +244,7 @@ namespace DORRIVIK.Tests.Host
         public void Login(string password)
         {
             Host.Do("type Password " + password);
-            Host.Do("tap LoginButton");
+            Host.Tap("LoginButton");
         }
 
         /// <summary>From a fresh device: the account for the server and the login as AMU.</summary>
