@@ -608,6 +608,8 @@ namespace DORRIVIK.Shared
 			this.GlobalID = rr.GlobalID;
 			this.ID = rr.ID;
 			this.BewohnerID = rr.BewohnerID;
+			// The record names no mandant: it is the one it was fetched for (GetVitalwerteOptions looks it up by both).
+			this.MandID = DORRIVIKApplicationSource.Application.CurrentMandant?.BO.MandID;
 			this.PulsMin = rr.PulsMin;
 			this.PulsMax = rr.PulsMax;
 			this.TemperaturMin = rr.TemperaturMin;
