@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DORRIVIK.Tests.Host
+{
+    /// <summary>
+    /// The documentation kinds of the first resident (Brunner, ID 3) used as a user does, on the tablet or the phone:
+    /// an item added and one edited show in the list and reach stubs/Backend, and the screen refuses what it must.
+    /// </summary>
+    [Collection("Host")]
+    public class DocumentationKindsTests
+    {
+        /// <summary>
+        /// Each script is host commands split by ';', with "until TEXT" (waits for the text on the screen) and "refused
+        /// MESSAGE" (the screen's error message, confirmed); the text typed last is then looked for on the server.
+        /// </summary>
+        [Theory]
+        // pulse: the edit screen's range, and the list's warning past the resident's limit (100)
+        [InlineData("--tablet", "Vitalwerte",
+            "tap AddButton;until fragment VitalwerteEditFragment;tap btnSave;refused Mindestens ein Vitalwert muss angegeben werden;tap btnCreateVW;tap Puls;type edtPuls 1200;tap btnSave;refused 'Puls' muss im Bereich von 0 bis 1000 liegen.;type edtPuls 130;tap btnSave;until fragment VitalwerteFragment;tap listviewButton;until pulsWarning TextView \"Out of range !!!!\"",
+            "tap editButton;until edtPuls EditText \"130\";type edtPuls 88;tap btnSave;until TextView \"88/min\"", "Vitalwertes")]
+        [InlineData("--tablet", "Combur-Test",
+            "tap btnAdd;until fragment ComburTestEditFragment;tap SaveButton;refused Choose at least one value please.;pick PHList 1;type Bemerkung Morgenurin;tap SaveButton;until comburTest_lbl_bemerkungValue TextView \"Morgenurin\"",
+            "tap comburTest_btn_edit;until Bemerkung EditText \"Morgenurin\";type Bemerkung Abendurin;tap SaveButton;until comburTest_lbl_bemerkungValue TextView \"Abendurin\"", "ComburTests")]
+        [InlineData("--phone", "Ausscheidung",
+            "tap AddCommand;until fragment AusscheidungEditFragment_Phone;tap btnSave;refused Please select a type of withdrawal.;pick sBemerkung 1;type tbArtKomm klar;tap btnSave;until AusscheidungsartBemerkung TextView \"klar\"",
+            "tap EditCommand;until tbArtKomm EditText \"klar\";type tbArtKomm trueb;tap btnSave;until AusscheidungsartBemerkung TextView \"trueb\"", "Ausscheidungs")]
+        [InlineData("--tablet", "Anfallsleiden",
+            "tap AddAnfall;until fragment AnfallsLeidenEditFragment;tap AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnSave;refused Please select an element from the drop-down menu.;pick AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAnfallsArt 1;type AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt Flur;tap AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnSave;until OrtField TextView \"Flur\"",
+            "tap EditAnfallRow;until AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt EditText \"Flur\";type AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt Zimmer;tap AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnSave;until OrtField TextView \"Zimmer\"", "AnfallsLeidens")]
+        // the fall protocol has no field of its own that must be filled
+        [InlineData("--phone", "Sturzprotokoll",
+            "tap buttonNew;until fragment SturzProtokollEditFragment_Phone;type dtSturzartbemText Glatteis;tap BtnSaveButton;until SturzProtokollView_Phone_SturzArtKommentar TextView \"Glatteis\"",
+            "tap SturzProtokollView_Phone_btnUpdate;until dtSturzartbemText EditText \"Glatteis\";type dtSturzorbemText Treppe;tap BtnSaveButton;until SturzProtokollView_Phone_SturzOrtKommentar TextView \"Treppe\"", "SturzProtokolls")]
+        // a measure's dates have defaults and can't be emptied: its review must lie ahead; it is edited by a review
+        [InlineData("--tablet", "Freiheitsbeschränkende Massnahmen",
+            "tap addBtn;until fragment FreiheitMassnahmeEditFragment;tap idEinschrMassnCtr_dtUberprufung;type Input @today;tap OK;tap FreiheitMassnahmeEditView_btnSave;refused Nähste Überprüfung nicht vor dem nächsten Tag;tap idEinschrMassnCtr_dtUberprufung;type Input @week;tap OK;type idEinschrMassnCtr_tbArtKomm Bettgitter;tap FreiheitMassnahmeEditView_btnSave;until tbArtKomment TextView \"Bettgitter\"",
+            "tap moreBtn;tap Überprüfung;until dialog FreiheitMassnahmeDetailDialog;type wasGepruftEdit Gurt;tap okButton;until wasGepruftLbl TextView \"Gurt\"", "FreiheitMassnahmes")]
+        [InlineData("--phone", "Gespräche",
+            "tap btnAdd;until fragment GespracheEditFragment_Phone;tap ButtonPlusDlg;refused | Gesprächsthema;pick spinner_thema 1;type TB_15 Besuch;tap ButtonPlusDlg;until comp_ThemaBemerkung TextView \"Besuch\"",
+            "tap comp_Edit;until TB_15 EditText \"Besuch\";type TB_8 Tochter;tap ButtonPlusDlg;until comp_Teilnehmende TextView \"Tochter\"", "Gespraches")]
+        public void KindIsAddedEditedAndRefusedWhereItMust(string form, string entry, string add, string edit, string collection)
+        {
+            using var app = new AppSession(form);
+            app.LogIn();
+            app.OpenResident(entry);
+            foreach (var script in new[] { add, edit })
+            {
+                foreach (var step in script.Replace("@today", DateTime.Today.ToString("yyyy-MM-dd")).Replace("@week", DateTime.Today.AddDays(7).ToString("yyyy-MM-dd")).Split(';'))
+                {
+                    if (step.StartsWith("until "))
+                        app.Host.Until(step.Substring(6));
+                    else if (step.StartsWith("refused "))
+                    {
+                        app.Host.Until("Message TextView \"" + step.Substring(8) + "\"");
+                        app.Host.Do("tap Button1");
+                    }
+                    else
+                        app.Host.Do(step);
+                }
+                string typed = script.Split(';').Last(x => x.StartsWith("type ")).Split(' ').Last();
+                UntilActiveOnServer(app, collection, typed);
+            }
+        }
+
+        /// <summary>Waits until an active row of the resident's collection on the server holds the value.</summary>
+        static void UntilActiveOnServer(AppSession app, string collection, string value)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                if (JArray.Parse(app.Api("Mandants/M1/Bewohners/3/" + collection)).OfType<JObject>().Any(r => (bool)r["IsActive"] && r.Descendants().OfType<JValue>().Any(v => v.ToString() == value)))
+                    return;
+                Thread.Sleep(200);
+            }
+            Assert.Fail(value + " not stored in " + collection);
+        }
+    }
+}
