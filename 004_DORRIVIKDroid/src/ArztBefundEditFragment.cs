@@ -260,14 +260,14 @@ namespace DORRIVIK.Droid
 		/// </summary>
 		void OnDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
 		{
-			Logic.CurrentARZTBEFUND.AbgesetztDate = e.Date;
+			Logic.CurrentARZTBEFUND.ArztBefundDate = e.Date;
 		}
 
 		void OnTimeSet(object sender, TimePickerDialog.TimeSetEventArgs e)
 		{
 			// Seconds are always set to zero because the time picker only supplies hours and
 			// minutes.
-			Logic.CurrentARZTBEFUND.AbgesetztTime = new TimeSpan(e.HourOfDay, e.Minute, 0);
+			Logic.CurrentARZTBEFUND.ArztBefundTime = new TimeSpan(e.HourOfDay, e.Minute, 0);
 		}
 
 	}

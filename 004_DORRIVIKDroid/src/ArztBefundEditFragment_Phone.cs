@@ -313,13 +313,13 @@ namespace DORRIVIK.Droid
         {
             // The picker's date is handed to the view logic, and the bound fields refresh through
             // the date binding.
-            this.Logic.CurrentARZTBEFUND.AbgesetztDate = e.Date;
+            this.Logic.CurrentARZTBEFUND.ArztBefundDate = e.Date;
         }
 
         void OnTimeSet(Object sender, TimePickerDialog.TimeSetEventArgs e)
         {
             // Seconds are always set to zero. For example, picking 14:05 gives 14:05:00.
-            this.Logic.CurrentARZTBEFUND.AbgesetztTime = new TimeSpan(e.HourOfDay, e.Minute, 0);
+            this.Logic.CurrentARZTBEFUND.ArztBefundTime = new TimeSpan(e.HourOfDay, e.Minute, 0);
         }
     }
 
