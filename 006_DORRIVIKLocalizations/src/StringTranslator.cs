@@ -6,10 +6,10 @@ namespace DORRIVIK.Localizations {
     public static class StringTranslator {
         
         /// <summary>
-        ///   Returns false when the resources hold no text under that name.
+        ///   Returns false when the resources hold no text under that name (or the name is null).
         /// </summary>
         public static bool GetStringTranslation(string stringName, out string translatedText) {
-            translatedText = Strings.ResourceManager.GetString(stringName, Strings.Culture);
+            translatedText = stringName == null ? null : Strings.ResourceManager.GetString(stringName, Strings.Culture);
             return translatedText != null;
         }
     }
