@@ -425,6 +425,10 @@ namespace DORRIVIK.Shared.Backend
 			{
 				reporttypes.Add(EnumBinaryDataType.FlexMedDiagRpt);
 			}
+			if (menu.Any(x => x.BO.ViewID == "MEDIKATION_RPT"))
+			{
+				reporttypes.Add(EnumBinaryDataType.MedikationRpt);
+			}
 			if (menu.Any(x => x.BO.ViewID == "VERORDNUNG_RPT"))
 			{
 				reporttypes.Add(EnumBinaryDataType.VerordnungRpt);

@@ -91,11 +91,13 @@ namespace DORRIVIK.Shared.VL
                     var r = task.Result;
                     // Only a changed validity timestamp replaces the shown report, so a reload
                     // that returns the same version raises no property change. A faulted or empty
-                    // load leaves the current report in place.
+                    // load leaves the current report in place. A report that arrives after the
+                    // screen opened enables Open.
                     if (CurrentDataValidAt != r.DataValidAt)
                         {
                         CurrentReportData = r.Data;
                         CurrentDataValidAt = r.DataValidAt;
+                        EnableDisable();
                         }
                     }
             }, EDKMApplicationSource.Application.UITaskScheduler);
