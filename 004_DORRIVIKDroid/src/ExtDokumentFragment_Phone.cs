@@ -118,9 +118,8 @@ namespace DORRIVIK.Droid
       RemoveBindings(ret.FindViewById<Button>(Resource.Id.btnDelete));
       SetupButtonBinding(ret.FindViewById<Button>(Resource.Id.btnDelete), Logic.DeleteCommand, item.GlobalID);
       
-      // Open depends on a flag of the logic and applies to every row alike; the other buttons
-      // follow flags on the item itself.
-      SetupViewEnabledBinding(ret.FindViewById<Button>(Resource.Id.btnOpen), Logic, "HasContentInLocalDB");
+      // Each button follows a flag of the row's document: Open, whether its file is on the device.
+      SetupViewEnabledBinding(ret.FindViewById<Button>(Resource.Id.btnOpen), item, "HasContentInLocalDB");
       SetupViewEnabledBinding(ret.FindViewById<Button>(Resource.Id.btnAbsetzen), item, "AbsetzenEnabled");
       SetupViewEnabledBinding(ret.FindViewById<Button>(Resource.Id.btnEdit), item, "EditEnabled");
       SetupViewEnabledBinding(ret.FindViewById<Button>(Resource.Id.btnDelete), item, "DeleteEnabled");

@@ -177,7 +177,9 @@ namespace DORRIVIK.Shared.VL
 
 		public async Task<List<ExtDokumentBO>> LoadExtDokumentList(int bewohnerid)
 		{
-			ServiceResponse<List<ExtDokumentBO>> response = await EDKMApplicationSource.Application.CoreBackend.GetExtDokumentList(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, bewohnerid, true, _dokkat);
+			// The local documents, each telling whether its file is on the device; their newer
+			// versions are asked from the server.
+			ServiceResponse<List<ExtDokumentBO>> response = await EDKMApplicationSource.Application.CoreBackend.GetExtDokumentsBO(_dokkat, bewohnerid, true, EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant);
 			if (response == null || response.HasError)
 			{
 				return null;
