@@ -141,7 +141,7 @@ namespace DORRIVIK.Droid
             // The question date, time, relative, staff member, specialist and question text all
             // follow QuestionEditableFS. The answer fields follow AnswerEditableFS instead, so
             // answering can stay open after the question is locked.
-            SetupViewEnabledBinding(etFragenDatum, Logic, "QuestionEditableFS.ReadOnly");
+            SetupViewEnabledBinding(etFragenDatum, Logic, "QuestionEditableFS.ReadOnly", true);
             etFragenDatum.Click += (sender, e) =>
             {
                 // Android's date picker numbers months from 0 to 11, while .NET DateTime numbers
@@ -161,7 +161,7 @@ namespace DORRIVIK.Droid
                 (datum, et) => et.Text = _dateTimeCnv.Convert(datum, "date"));
 
             var etFragenTime = FindViewById<EditText>(Resource.Id.lpFragen_Uhrzeit);
-            SetupViewEnabledBinding(etFragenTime, Logic, "QuestionEditableFS.ReadOnly");
+            SetupViewEnabledBinding(etFragenTime, Logic, "QuestionEditableFS.ReadOnly", true);
             etFragenTime.Click += (sender, e) =>
             {
                 // The final true puts the picker in 24-hour mode. Hour and minute are read with
@@ -193,7 +193,7 @@ namespace DORRIVIK.Droid
             // when nothing has been answered yet.
             SetupSetterBinding<DateTimeOffset?, EditText>(etErledigtDatum, Logic, "CurrentFRG.BO.ErledigtDatum",
                 (datum, et) => et.Text = _dateTimeCnv.Convert(datum, "date"));
-            SetupViewEnabledBinding(etErledigtDatum, Logic, "AnswerEditableFS.ReadOnly");
+            SetupViewEnabledBinding(etErledigtDatum, Logic, "AnswerEditableFS.ReadOnly", true);
 
             var etErledigtTime = FindViewById<EditText>(Resource.Id.lpFragen_ErledigtUhrzeit);
             etErledigtTime.Click += (sender, e) =>
@@ -209,17 +209,17 @@ namespace DORRIVIK.Droid
             };
             SetupSetterBinding<DateTimeOffset?, EditText>(etErledigtTime, Logic, "CurrentFRG.BO.ErledigtDatum",
                 (datum, et) => et.Text = _dateTimeCnv.Convert(datum, "time"));
-            SetupViewEnabledBinding(etErledigtTime, Logic, "AnswerEditableFS.ReadOnly");
+            SetupViewEnabledBinding(etErledigtTime, Logic, "AnswerEditableFS.ReadOnly", true);
 
             var spBezugsperson = FindViewById<Spinner>(Resource.Id.lpFragen_Bezugsperson);
             SetupSpinnerBezugPersonBinding(spBezugsperson, Logic.BezugspersonList, Logic,
                                  "CurrentFRG.BO.BezugpersonID", true);
-            SetupViewEnabledBinding(spBezugsperson, Logic, "QuestionEditableFS.ReadOnly");
+            SetupViewEnabledBinding(spBezugsperson, Logic, "QuestionEditableFS.ReadOnly", true);
 
             var spMitarbeiter = FindViewById<Spinner>(Resource.Id.lpFragen_Mitarbeiter);
             SetupSpinnerUserBinding(spMitarbeiter, Logic.MitarbeiterList, Logic,
                                  "CurrentFRG.BO.MitarbeiterID", true);
-            SetupViewEnabledBinding(spMitarbeiter, Logic, "QuestionEditableFS.ReadOnly");
+            SetupViewEnabledBinding(spMitarbeiter, Logic, "QuestionEditableFS.ReadOnly", true);
 
             var etFachperson = FindViewById<EditText>(Resource.Id.lpFragen_Fachperson);
             // The specialist is stored as an ID and shown through the name converter. Browse and
@@ -233,20 +233,20 @@ namespace DORRIVIK.Droid
 
             var etFragenTb = FindViewById<EditText>(Resource.Id.lpFragen_FragenTb);
             SetupEditTextBinding(etFragenTb, Logic, "CurrentFRG.BO.Fragen");
-            SetupViewEnabledBinding(etFragenTb, Logic, "QuestionEditableFS.ReadOnly");
+            SetupViewEnabledBinding(etFragenTb, Logic, "QuestionEditableFS.ReadOnly", true);
 
             var etAntwortTb = FindViewById<EditText>(Resource.Id.lpFragen_AntwortTb);
             SetupEditTextBinding(etAntwortTb, Logic, "CurrentFRG.BO.Antwort");
-            SetupViewEnabledBinding(etAntwortTb, Logic, "AnswerEditableFS.ReadOnly");
+            SetupViewEnabledBinding(etAntwortTb, Logic, "AnswerEditableFS.ReadOnly", true);
 
             SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.lpFragen_FachpersonBrowse),
-                Logic, "QuestionEditableFS.ReadOnly");
+                Logic, "QuestionEditableFS.ReadOnly", true);
             SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.lpFragen_FachpersonClear),
-                Logic, "QuestionEditableFS.ReadOnly");
+                Logic, "QuestionEditableFS.ReadOnly", true);
             SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.lpFragen_Datum),
-                Logic, "QuestionEditableFS.ReadOnly");
+                Logic, "QuestionEditableFS.ReadOnly", true);
             SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.lpFragen_Uhrzeit),
-                Logic, "QuestionEditableFS.ReadOnly");
+                Logic, "QuestionEditableFS.ReadOnly", true);
 
             SetupSwitchBinding(FindViewById<Switch>(Resource.Id.lpFragen_PBEintSwitch),
                                Logic, "PBOn");
