@@ -257,6 +257,53 @@ namespace DORRIVIK.Droid
 
         #endregion
 
+        #region *** Resident list screens
+
+        private static SolidColorConverter _listColorCnv = new SolidColorConverter();
+        private static RemoveLinebreaksConverter _listTextCnv = new RemoveLinebreaksConverter();
+
+        /// <summary>
+        /// The head of a resident's list screen, by the ids its layout gives them: the progress bar
+        /// (in_pgBar), refresh (Refresh_btn), the external documents (ExtDoc_btn), add (add_button),
+        /// the search text (ButtonSearchText, the logic's FullTextSearch) and the text shown while
+        /// the list is empty (noData_Tv).
+        /// </summary>
+        protected void SetupListHeadBindings(DORRIVIK.Shared.VL.EDKMViewLogicBase logic, PageCommand addCommand, INotifyPropertyChanged list)
+        {
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.noData_Tv), "Global_NoData", "(no data available)");
+            SetupViewVisibilityBinding(FindViewById<ProgressBar>(Resource.Id.in_pgBar), logic, "LongActionInProgress");
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.Refresh_btn), logic.RefreshCommand);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.ExtDoc_btn), logic.ExtDokumenteCommand);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.add_button), addCommand);
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.ButtonSearchText), logic, "FullTextSearch");
+            SetupSetterBinding(FindViewById<View>(Resource.Id.noData_Tv), list, "Count", (int value, View v) => v.Visibility = value == 0 ? ViewStates.Visible : ViewStates.Gone);
+        }
+
+        /// <summary>
+        /// A (recycled) row of such a list: a tap opens its item, the view reiterView shows the colour
+        /// of the item's tab type (transparent without one) and each text view the value at its path
+        /// on one line (empty for no path).
+        /// </summary>
+        protected void SetupListRowBindings<T>(View row, PageCommand<T> openCommand, T item, INotifyPropertyChanged values, int reiterView, params (int Id, string Path)[] texts)
+        {
+            RemoveBindings(row);
+            SetupClickBinding(row, openCommand, item);
+            var edge = row.FindViewById<View>(reiterView);
+            RemoveBindings(edge);
+            base.SetupSetterBinding<ReiterTypBO, View>(edge, values, "ReiterTyp", (reiter, v) =>
+                v.SetBackgroundColor(reiter == null ? Resources.GetColor(Resource.Color.transparent, null) : _listColorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName)));
+            foreach (var (id, path) in texts)
+            {
+                var tex = row.FindViewById<TextView>(id);
+                RemoveBindings(tex);
+                tex.Text = string.Empty;
+                if (path != null)
+                    base.SetupTextViewBinding(tex, values, path, _listTextCnv);
+            }
+        }
+
+        #endregion
+
         #region *** Tabs
 
         /// <summary>
