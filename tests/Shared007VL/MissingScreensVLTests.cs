@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Moq;
+using Xunit;
+using Zendanix.Belmerel.Shared;
+using DORRIVIK.Shared;
+using DORRIVIK.Shared.Backend;
+using DORRIVIK.Shared.VL;
+
+namespace DORRIVIK.Tests.Shared007VL
+{
+    /// <summary>
+    /// The reports the server renders for a resident, through their view logic.
+    /// </summary>
+    [Collection("BelmerelApplication")]
+    public class MissingScreensVLTests
+    {
+        /// <summary>
+        /// The resident list fetches the medication report with the other reports of the menu; one that arrives after its
+        /// screen opened can be opened.
+        /// </summary>
+        [Fact]
+        public void MedicationReportIsFetchedAheadAndOpensOnceItArrives()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var bewohner = host.AddBewohner(7, "Muster");
+                host.App.Object.CurrentBewohner = bewohner;
+                var rights = new[] { new AccessRightDefBO { ItemName = "MEDIKATION_RPT", Show = true, IsActive = true } };
+                host.App.SetupGet(a => a.CurrentUser).Returns(new UserBO(new UserDefBO { ID = 1, Login = "amu", Kuerzel = "AMU", IsActive = true }, rights));
+                var files = new Mock<IPlatformDependentHelpers>();
+                files.Setup(x => x.GetBinData(bewohner.GlobalID, EnumBinaryDataType.MedikationRpt, false)).Returns(() => new MemoryStream(new byte[] { 37, 80, 68, 70 }));
+                host.App.SetupGet(a => a.PlatformDependentHelpers).Returns(files.Object);
+                host.DB.Insert(new MenuItemDefBO { ViewID = "MEDIKATION_RPT", MenuType = "MAIN", Caption = "Medikation (Bericht)", IsActive = true });
+
+                app.CoreBackend.ScheduleDownloadedReportsRefresh(app.CurrentAccount, app.CurrentMandant, "amu", "demo", new List<Guid> { bewohner.GlobalID }).Wait();
+                Assert.Contains(app.WebQueue, x => x.Path.EndsWith("/BinaryData") && x.Query.EndsWith("DataType=MedikationRpt"));
+
+                var vl = host.Show(new MedikationRptVL());
+                Assert.False(vl.OpenCommand.Enabled);
+                // the download arrives: the queue stores it and tells the screens
+                host.DB.Insert(new BinaryDataDefBO { GlobalID = bewohner.GlobalID, DataType = EnumBinaryDataType.MedikationRpt, LastResponseAt = DateTimeOffset.Now, ValidAt = DateTimeOffset.Now, IsActive = true });
+                EventBroadcaster.Current.FireEventAsync(new LocalBOListChangedEventArgs { BOType = typeof(BinaryDataBO) }, TaskScheduler.Default);
+                for (int i = 0; i < 50 && vl.CurrentReportData == null; i++)
+                    Thread.Sleep(100);
+                Assert.Equal("JVBERg==", vl.CurrentReportData);
+                Assert.True(vl.OpenCommand.Enabled);
+            }
+        }
+    }
+}
