@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.Views;
 using Android.Widget;
 using Zendanix.Belmerel.Android;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend;
+using DORRIVIK.Shared.VL;
 
 namespace DORRIVIK.Droid
 {
@@ -32,6 +34,21 @@ namespace DORRIVIK.Droid
         /// argument names.
         /// </summary>
         protected DORRIVIK.Droid.UICustMgr.FragmentCustomizer UICustMgr => DORRIVIK.Droid.UICustMgr.ForFragments;
+
+        /// <summary>
+        /// A fragment's fields are customized (and made mandatory) under the fragment, so the fragment answers its
+        /// view logic's validation, as an activity does for its own; other requests go on as before.
+        /// </summary>
+        protected override async Task OnViewActionRequested(ViewRequestArgs e)
+        {
+            if (e is EDKMViewLogicBase.ViewValidationRequest validation)
+            {
+                validation.Validated = DORRIVIK.Droid.UICustMgr.ValidateView(this);
+                e.Handled = true;
+                return;
+            }
+            await base.OnViewActionRequested(e);
+        }
 
         #region *** Spinner bindings
 

@@ -31,9 +31,9 @@ namespace DORRIVIK.Tests.Host
         [InlineData("--tablet", "Anfallsleiden",
             "tap AddAnfall;until fragment AnfallsLeidenEditFragment;tap AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnSave;refused Please select an element from the drop-down menu.;pick AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_cbAnfallsArt 1;type AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt Flur;tap AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnSave;until OrtField TextView \"Flur\"",
             "tap EditAnfallRow;until AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt EditText \"Flur\";type AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_tbAnfallsOrt Zimmer;tap AnfallsLeidenEditView_ANFALLSLEIDEN_EDIT_btnSave;until OrtField TextView \"Zimmer\"", "AnfallsLeidens")]
-        // the fall protocol has no field of its own that must be filled
+        // the fall protocol has no field of its own that must be filled: the server makes its place comment mandatory
         [InlineData("--phone", "Sturzprotokoll",
-            "tap buttonNew;until fragment SturzProtokollEditFragment_Phone;type dtSturzartbemText Glatteis;tap BtnSaveButton;until SturzProtokollView_Phone_SturzArtKommentar TextView \"Glatteis\"",
+            "tap buttonNew;until fragment SturzProtokollEditFragment_Phone;type dtSturzartbemText Glatteis;tap BtnSaveButton;type dtSturzorbemText Flur;tap BtnSaveButton;until SturzProtokollView_Phone_SturzArtKommentar TextView \"Glatteis\"",
             "tap SturzProtokollView_Phone_btnUpdate;until dtSturzartbemText EditText \"Glatteis\";type dtSturzorbemText Treppe;tap BtnSaveButton;until SturzProtokollView_Phone_SturzOrtKommentar TextView \"Treppe\"", "SturzProtokolls")]
         // a measure's dates have defaults and can't be emptied: its review must lie ahead; it is edited by a review
         [InlineData("--tablet", "Freiheitsbeschränkende Massnahmen",
@@ -45,6 +45,7 @@ namespace DORRIVIK.Tests.Host
         public void KindIsAddedEditedAndRefusedWhereItMust(string form, string entry, string add, string edit, string collection)
         {
             using var app = new AppSession(form);
+            app.Api("Mandants/M1/Customizations", "{\"MandID\": \"M1\", \"UIItemCustomizations\": [{\"MandID\": \"M1\", \"EditorParentName\": \"SturzDialogNew\", \"EditorItemName\": \"tbSturzOrtKomm\", \"Visible\": true, \"Mandatory\": true, \"IsActive\": true}], \"EntityCustomizations\": []}");
             app.LogIn();
             app.OpenResident(entry);
             foreach (var script in new[] { add, edit })
