@@ -15,6 +15,7 @@ using Zendanix.Belmerel.Shared.Storage;
 using Zendanix.Belmerel.Shared.Storage.LocalFS;
 using Zendanix.Belmerel.Shared.Storage.Samba;
 using DORRIVIK.Tests.Framework;
+using StorageHosts;
 
 namespace DORRIVIK.Tests.Storage
 {

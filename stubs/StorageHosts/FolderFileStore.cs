@@ -1,3 +1,5 @@
+// Stand-in for the file system behind a Samba share: the folder that SMBLibrary's own server (served package) shares
+// in the storage tests and examples/StorageExample, as 003's SambaFS reaches it through stubs/SharpCifs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -5,13 +7,13 @@ using System.Linq;
 using SMBLibrary;
 using FileAttributes = SMBLibrary.FileAttributes;
 
-namespace DORRIVIK.Tests.Storage
+namespace StorageHosts
 {
     /// <summary>
-    /// What the SMBLibrary server shares in the Samba test: a local folder, as the file store the package leaves to its
+    /// What the SMBLibrary server shares: a local folder, as the file store the package leaves to its
     /// user (it ships the server, not a file system for it). Handles are paths; files are opened for each read or write.
     /// </summary>
-    class FolderFileStore : INTFileStore
+    public class FolderFileStore : INTFileStore
     {
         class Handle
         {
