@@ -485,13 +485,13 @@ namespace Android.App
         }
 
         /// <summary>A tap on the view: when it is shown and enabled, a text field takes the focus, then Click is raised;
-        /// a view that takes touches and no clicks is touched at its centre. False when nothing took the tap.</summary>
+        /// a view that takes touches and no clicks is touched at its centre. False when nothing took the tap (a text
+        /// field that took the focus took it).</summary>
         public static bool Tap(View view)
         {
             if (view == null || !view.IsShown || !view.Enabled)
                 return false;
-            if (view is EditText)
-                view.RequestFocus();
+            bool focused = view is EditText && view.RequestFocus();
             // As on a device, a view that takes no tap hands it to its parent, and a list's row
             // (or a view inside it) that takes none clicks the list's item.
             while (!view.TakesTap && !view.HasTouchListener && view.Parent is View parent)
@@ -502,7 +502,7 @@ namespace Android.App
             }
             if (!view.TakesTap && view.HasTouchListener)
                 return view.DispatchTouch(Math.Max(view.LayoutParameters.Width, view.Width) / 2f, Math.Max(view.LayoutParameters.Height, view.Height) / 2f);
-            return view.PerformClick();
+            return view.PerformClick() || focused;
         }
 
         /// <summary>A touch at (x, y) dp in a shown, enabled view; false when nothing took it.</summary>
