@@ -45,6 +45,25 @@ namespace DORRIVIK.Tests.Shared007VL
         }
 
         [Fact]
+        public void AStoredAccountLeftUntouchedAsksNothingAChangedOneAsksToSave()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var account = host.App.Object.CoreBackend.CreateAccount().Result.Payload;
+                account.BO.Name = "Server";
+                host.App.Object.CoreBackend.WriteAccount(account).Wait();
+
+                var vl = host.Show(new AccountEditVL(), "AccountID=" + account.ID);
+                Assert.True(vl.NavigatingFromAsync(true).Result);
+                Assert.Empty(host.Requests.OfType<MessageBoxRequestArgs>());
+                vl.AccountDAC = "demo";
+                vl.NavigatingFromAsync(true).Wait();
+                Assert.Equal("Save changes?", host.Requests.OfType<MessageBoxRequestArgs>().First().Text);
+            }
+        }
+
+        [Fact]
         public void MainMenuOpensResidentListAndTheResidentPickedThere()
         {
             lock (VLTestHost.Gate)

@@ -332,7 +332,11 @@ namespace DORRIVIK.Shared.Backend
                     return new ServiceResponse<AccountBO>(ServiceErrorCodeEnum.GeneralError);
                 }
 
-                return new ServiceResponse<AccountBO>(new AccountBO(rec.Clone()));
+                // The stored record keeps the change flag of its last write; the copy handed out starts
+                // unchanged, so its IsChanged tells the caller's own edits.
+                var account = new AccountBO(rec.Clone());
+                account.AcceptChanges();
+                return new ServiceResponse<AccountBO>(account);
             }
         }
         public async Task<ServiceResponse<AccountBO>> CreateAccount()
