@@ -217,7 +217,9 @@ namespace DORRIVIK.Shared.VL
             if (string.IsNullOrEmpty(rcv))
                 return;
 
-            if (Application.ExtractAccountParametersFromURL(rcv, out var accountname, out var serveraddress, out var dac, out var ignoressl, out var conmode, out var fixedconmode, out var defaultaccount, out var preferredwlan))
+            // As on the account list, only its createaccount link is read.
+            if ((rcv.ToLower().StartsWith("easydok://createaccount?") || rcv.ToLower().StartsWith("easydok://createaccount/?"))
+                && Application.ExtractAccountParametersFromURL(rcv, out var accountname, out var serveraddress, out var dac, out var ignoressl, out var conmode, out var fixedconmode, out var defaultaccount, out var preferredwlan))
             {
                 if (!string.IsNullOrEmpty(accountname))
                     AccountName = accountname;
