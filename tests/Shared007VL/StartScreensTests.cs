@@ -1,6 +1,8 @@
 using System.Linq;
+using Moq;
 using Xunit;
 using Zendanix.Belmerel.Shared;
+using DORRIVIK.Localizations;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
@@ -124,6 +126,19 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
     
+        [Fact]
+        public void SyncAreasAreNamedByTheirOwnTexts()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                // the app's own texts, where a format text stands under another key
+                host.App.Setup(a => a.GetStringTranslation(It.IsAny<string>(), It.IsAny<string>())).Returns((string k, string d) => StringTranslator.GetStringTranslation(k, out var t) ? t : d);
+                var vl = host.Show(new DataSyncVL());
+                Assert.Equal(new[] { "Pending writes", "Lookups", "Users, houses, stations", "Residents" }, vl.SyncAreaList.Select(x => x.AreaName));
+            }
+        }
+
         [Fact]
         public void EmergencyModeNeedsTheAccountsEmergencyPassword()
         {

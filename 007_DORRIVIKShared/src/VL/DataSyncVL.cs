@@ -94,7 +94,7 @@ namespace DORRIVIK.Shared.VL
             await base.OnLoadDataAsync();
 
             SyncAreaList.Clear();
-            SyncAreaList.Add(new SyncArea(Application.GetStringTranslation("Global_PendingWrites", "Pending writes"), SyncAreaType.PendingWrites));
+            SyncAreaList.Add(new SyncArea(GetStringTranslation("AreaWrites", "Pending writes"), SyncAreaType.PendingWrites));
             SyncAreaList.Add(new SyncArea(GetStringTranslation("Lookups", "Lookups"), SyncAreaType.Lookups));
             SyncAreaList.Add(new SyncArea(GetStringTranslation("GlobalData", "Users, houses, stations"), SyncAreaType.GlobalData));
             SyncAreaList.Add(new SyncArea(GetStringTranslation("BewohnerData", "Residents"), SyncAreaType.BewohnerData));
