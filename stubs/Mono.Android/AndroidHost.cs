@@ -284,10 +284,17 @@ namespace Android.App
             get { lock (_lock) return _activities.LastOrDefault(); }
         }
 
-        /// <summary>Starts the app's activity as the launcher does (when the looper runs).</summary>
-        public static void Launch(Type activityType)
+        /// <summary>Starts the app's activity as the launcher does (when the looper runs); with a link, as a link opens
+        /// it: ActionView with the link as the intent's data.</summary>
+        public static void Launch(Type activityType, Android.Net.Uri link = null)
         {
-            StartActivity(Application.Context, new Intent(Application.Context, activityType), -1);
+            var intent = new Intent(Application.Context, activityType);
+            if (link != null)
+            {
+                intent.Action = Intent.ActionView;
+                intent.Data = link;
+            }
+            StartActivity(Application.Context, intent, -1);
         }
 
         internal static void StartActivity(Context from, Intent intent, int requestCode)
