@@ -1,7 +1,8 @@
 // Stands in for the Android device that runs the app (DORRIVIK.Droid): it does Android's part and no more. It points
 // the Android stand-in (stubs/Mono.Android) at a data folder and the app's resources, chooses the screen (--phone or
-// --tablet), launches the activity marked MainLauncher = true (which creates the application object), runs the main
-// looper and reads the user's input as typed commands, one a line, from standard input:
+// --tablet), launches the activity marked MainLauncher = true (which creates the application object), or with
+// --link URL the activity whose IntentFilter takes the link's scheme and host (ActionView, the link as the intent's
+// data), runs the main looper and reads the user's input as typed commands, one a line, from standard input:
 //   show              the current activity and its fragments, each view (id name, type, text, checked, enabled,
 //                     visible; list rows as [n]; a chart's series with their points, a PDF viewer's document), open
 //                     dialogs, the app's open requests to other apps (file picker, camera, viewer), and the toasts
@@ -17,7 +18,7 @@
 //   quit              leaves the app (its current activity is paused and stopped) and ends the host
 // An ID may end in #N: the N-th shown view with that id (0 = first), for views that share one id.
 // Each command's answer ends with a line "ok" or "error: ...".
-// Usage: DroidHost [--phone|--tablet] [--data FOLDER]   (default folder: DroidHost under the temp folder)
+// Usage: DroidHost [--phone|--tablet] [--data FOLDER] [--link URL]   (default folder: DroidHost under the temp folder)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,15 +49,18 @@ namespace DroidHost
         {
             string form = "phone";
             string data = Path.Combine(Path.GetTempPath(), "DroidHost");
+            Uri link = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--phone" || args[i] == "--tablet")
                     form = args[i].Substring(2);
                 else if (args[i] == "--data" && i + 1 < args.Length)
                     data = args[++i];
+                else if (args[i] == "--link" && i + 1 < args.Length && Uri.TryCreate(args[i + 1], UriKind.Absolute, out link))
+                    i++;
                 else
                 {
-                    Console.Error.WriteLine("Usage: DroidHost [--phone|--tablet] [--data FOLDER]");
+                    Console.Error.WriteLine("Usage: DroidHost [--phone|--tablet] [--data FOLDER] [--link URL]");
                     return 2;
                 }
             }
@@ -76,8 +80,19 @@ namespace DroidHost
             };
 
             AndroidHost.Attach();
-            var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            AndroidHost.Launch(launcher);
+            if (link == null)
+                AndroidHost.Launch(app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
+            else
+            {
+                var target = app.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(Intent.ActionView)
+                    && f.DataSchemes != null && f.DataSchemes.Contains(link.Scheme) && f.DataHost == link.Host));
+                if (target == null)
+                {
+                    Console.Error.WriteLine("No activity of the app takes the link " + link.OriginalString);
+                    return 2;
+                }
+                AndroidHost.Launch(target, Android.Net.Uri.Parse(link.OriginalString));
+            }
 
             // A command is taken only when the looper has run all that is queued, so it sees what the one before did.
             var commands = new System.Collections.Concurrent.ConcurrentQueue<string>();

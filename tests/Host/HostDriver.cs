@@ -177,11 +177,11 @@ namespace DORRIVIK.Tests.Host
             _backend.WaitForExit();
         }
 
-        /// <summary>Starts the app (again) on the session's data folder: what it stored stays.</summary>
-        public void StartHost(string firstScreen = "activity MandantSelectActivity")
+        /// <summary>Starts the app (again) on the session's data folder, with a link opened as a device does: what it stored stays.</summary>
+        public void StartHost(string firstScreen = "activity MandantSelectActivity", string link = null)
         {
             Host?.Dispose();
-            Host = new DroidHostDriver(HostPrograms.Run("DroidHost.dll", _form, "--data", Data));
+            Host = new DroidHostDriver(link == null ? HostPrograms.Run("DroidHost.dll", _form, "--data", Data) : HostPrograms.Run("DroidHost.dll", _form, "--data", Data, "--link", link));
             Host.Until(firstScreen);
         }
 
