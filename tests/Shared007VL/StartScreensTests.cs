@@ -1,6 +1,8 @@
 using System.Linq;
+using Moq;
 using Xunit;
 using Zendanix.Belmerel.Shared;
+using DORRIVIK.Localizations;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
@@ -41,6 +43,25 @@ namespace DORRIVIK.Tests.Shared007VL
                 second.AccountDAC = "DAC2";
                 Assert.False(second.SaveDataAsync().Result);
                 Assert.Single(host.App.Object.DataContext.Accounts);
+            }
+        }
+
+        [Fact]
+        public void AStoredAccountLeftUntouchedAsksNothingAChangedOneAsksToSave()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var account = host.App.Object.CoreBackend.CreateAccount().Result.Payload;
+                account.BO.Name = "Server";
+                host.App.Object.CoreBackend.WriteAccount(account).Wait();
+
+                var vl = host.Show(new AccountEditVL(), "AccountID=" + account.ID);
+                Assert.True(vl.NavigatingFromAsync(true).Result);
+                Assert.Empty(host.Requests.OfType<MessageBoxRequestArgs>());
+                vl.AccountDAC = "demo";
+                vl.NavigatingFromAsync(true).Wait();
+                Assert.Equal("Save changes?", host.Requests.OfType<MessageBoxRequestArgs>().First().Text);
             }
         }
 
@@ -105,6 +126,19 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
     
+        [Fact]
+        public void SyncAreasAreNamedByTheirOwnTexts()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                // the app's own texts, where a format text stands under another key
+                host.App.Setup(a => a.GetStringTranslation(It.IsAny<string>(), It.IsAny<string>())).Returns((string k, string d) => StringTranslator.GetStringTranslation(k, out var t) ? t : d);
+                var vl = host.Show(new DataSyncVL());
+                Assert.Equal(new[] { "Pending writes", "Lookups", "Users, houses, stations", "Residents" }, vl.SyncAreaList.Select(x => x.AreaName));
+            }
+        }
+
         [Fact]
         public void EmergencyModeNeedsTheAccountsEmergencyPassword()
         {
