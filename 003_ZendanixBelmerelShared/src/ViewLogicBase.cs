@@ -264,10 +264,14 @@ namespace Zendanix.Belmerel.Shared
         }
 
         /// <summary>
-        /// Restores the members marked [ViewLogicState] found in the storage.
+        /// Restores the members marked [ViewLogicState] found in the storage. The values are
+        /// written past the setters, so the bindings of the restored members are then told by
+        /// their properties' names (field _myField: property MyField) and EnableDisable runs:
+        /// the view shows the restored state.
         /// </summary>
         public virtual void OnLoadState(IDictionary<string, object> storage)
         {
+            var restored = new List<string>();
             foreach (var m in StateMembers())
             {
                 if (!storage.TryGetValue(m.Name, out object value))
@@ -276,7 +280,12 @@ namespace Zendanix.Belmerel.Shared
                     f.SetValue(this, value);
                 else
                     ((PropertyInfo)m).SetValue(this, value);
+                restored.Add(m.Name.TrimStart('_'));
             }
+            foreach (var p in GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+                if (restored.Contains(p.Name, StringComparer.OrdinalIgnoreCase))
+                    OnPropertyChanged(p.Name);
+            EnableDisable();
         }
 
         private IEnumerable<MemberInfo> StateMembers()

@@ -15,6 +15,7 @@ namespace DORRIVIK.Tests.Framework
             private int _counter;
 
             public bool Valid = true, Saved, Changed;
+            public int EnableDisableRuns;
             public EnumViewLogicState StatusWhileLoading;
             public bool LoadingFlagWhileLoading;
 
@@ -42,6 +43,12 @@ namespace DORRIVIK.Tests.Framework
             }
 
             protected override bool OnHasChanges() => Changed;
+
+            protected override void OnEnableDisable()
+            {
+                base.OnEnableDisable();
+                EnableDisableRuns++;
+            }
         }
 
         [Fact]
@@ -117,14 +124,19 @@ namespace DORRIVIK.Tests.Framework
         }
 
         [Fact]
-        public void SavedStateRestoresTheMarkedFields()
+        public void SavedStateRestoresTheMarkedFieldsAndTellsTheView()
         {
             var storage = new Dictionary<string, object>();
             new TestVL { Counter = 5 }.OnSaveState(storage);
 
             var restored = new TestVL();
+            var heard = new List<string>();
+            restored.PropertyChanged += (s, e) => heard.Add(e.PropertyName);
             restored.OnLoadState(storage);
             Assert.Equal(5, restored.Counter);
+            // the field _counter is told by its property's name, and the commands follow
+            Assert.Equal(new[] { "Counter" }, heard);
+            Assert.Equal(1, restored.EnableDisableRuns);
         }
 
         [Fact]
