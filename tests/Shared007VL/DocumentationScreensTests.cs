@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
@@ -72,6 +75,40 @@ namespace DORRIVIK.Tests.Shared007VL
                 Assert.Equal(stop, app.CoreBackend.GetInjektion(app.CurrentAccount, app.CurrentMandant, injektion.GlobalID).Result.Payload.BO.Bis);
                 Assert.False(item.AbsetzenEnabled);
             }
+        }
+
+        /// <summary>Going back to a list makes a new logic, loads it and restores the state the old one saved.</summary>
+        [Fact]
+        public void ListsComeBackShowingTheirRestoredState()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var termine = host.Show(new TerminVL(), "BewohnerID=7");
+                termine.MondayDate = termine.MondayDate.AddDays(7);
+                termine.TodayDate = termine.TodayDate.AddDays(2);
+                var (back, heard) = Restore(termine, host.Show(new TerminVL(), "BewohnerID=7"));
+                Assert.Equal((termine.WeekCaption, termine.MondayCaption, termine.DayCaption), (back.WeekCaption, back.MondayCaption, back.DayCaption));
+                Assert.Subset(heard, new HashSet<string> { "WeekCaption", "MondayCaption", "SundayCaption", "DayCaption" });
+                SpinWait.SpinUntil(() => !termine.LongActionInProgress && !back.LongActionInProgress, 5000);
+
+                // proof of care: the sections that had rows are told shown again
+                var nachweis = new PflegenachweisVL { PflegeleistungOn = true, MedikationOn = false, VerordnungOn = true, InjektionOn = true };
+                var (shown, told) = Restore(nachweis, new PflegenachweisVL());
+                Assert.Subset(told, new HashSet<string> { "PflegeleistungOn", "PflegeleistungAdditionalOn", "MedikationOn", "VerordnungOn", "InjektionOn" });
+                Assert.Equal((true, false, true, true), (shown.PflegeleistungOn, shown.MedikationOn, shown.VerordnungOn, shown.InjektionOn));
+            }
+        }
+
+        static (T, HashSet<string>) Restore<T>(T left, T back) where T : ViewLogicBase
+        {
+            var state = new Dictionary<string, object>();
+            left.OnSaveState(state);
+            var heard = new HashSet<string>();
+            back.PropertyChanged += (s, e) => heard.Add(e.PropertyName);
+            back.OnLoadState(state);
+            return (back, heard);
         }
     }
 }

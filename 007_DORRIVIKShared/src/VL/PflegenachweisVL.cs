@@ -1543,44 +1543,44 @@ namespace DORRIVIK.Shared.VL
 		}
 
 		[ViewLogicState]
-		bool _medOn = true;
+		bool _medikationOn = true;
 
 		public bool MedikationOn
 		{
-			get { return this._medOn; }
+			get { return this._medikationOn; }
 			set
 			{
 				if (MedikationOn == value) return;
-				this._medOn = value;
+				this._medikationOn = value;
 				OnPropertyChanged("MedikationOn");
 				EnableDisable();
 			}
 		}
 
 		[ViewLogicState]
-		bool _verordOn;
+		bool _verordnungOn;
 
 		public bool VerordnungOn
 		{
-			get { return this._verordOn; }
+			get { return this._verordnungOn; }
 			set
 			{
 				if (VerordnungOn == value) return;
-				this._verordOn = value;
+				this._verordnungOn = value;
 				OnPropertyChanged("VerordnungOn");
 				EnableDisable();
 			}
 		}
 
 		[ViewLogicState]
-		bool _injOn;
+		bool _injektionOn;
 		public bool InjektionOn
 		{
-			get { return this._injOn; }
+			get { return this._injektionOn; }
 			set
 			{
 				if (InjektionOn == value) return;
-				this._injOn = value;
+				this._injektionOn = value;
 				OnPropertyChanged("InjektionOn");
 				EnableDisable();
 			}

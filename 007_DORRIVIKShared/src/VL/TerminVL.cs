@@ -541,16 +541,6 @@ namespace DORRIVIK.Shared.VL
                         UpdateFilter();
                     },CancellationToken.None,TaskCreationOptions.None,EDKMApplicationSource.Application.UITaskScheduler).ContinueWith(t2 => { FinishLongAction(); },EDKMApplicationSource.Application.UITaskScheduler); ;
                 });
-                // The captions are computed from MondayDate, so they are raised right away, before
-                // the delayed filter refresh finishes.
-                OnPropertyChanged("MondayCaption");
-                OnPropertyChanged("TuesdayCaption");
-                OnPropertyChanged("WednesdayCaption");
-                OnPropertyChanged("ThursdayCaption");
-                OnPropertyChanged("FridayCaption");
-                OnPropertyChanged("SaturdayCaption");
-                OnPropertyChanged("SundayCaption");
-                OnPropertyChanged("WeekCaption");
             }
         }
         public DateTime TodayDate
@@ -570,8 +560,28 @@ namespace DORRIVIK.Shared.VL
                 {
                     UpdateFilter();
                 },CancellationToken.None,TaskCreationOptions.None,EDKMApplicationSource.Application.UITaskScheduler);
-                OnPropertyChanged("DayCaption");
             }
+        }
+        /// <summary>
+        /// The captions are computed from MondayDate and TodayDate, so they are raised with them
+        /// (also when a restored state tells of the dates), before the delayed filter refresh finishes.
+        /// </summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == "MondayDate")
+            {
+                OnPropertyChanged("MondayCaption");
+                OnPropertyChanged("TuesdayCaption");
+                OnPropertyChanged("WednesdayCaption");
+                OnPropertyChanged("ThursdayCaption");
+                OnPropertyChanged("FridayCaption");
+                OnPropertyChanged("SaturdayCaption");
+                OnPropertyChanged("SundayCaption");
+                OnPropertyChanged("WeekCaption");
+            }
+            else if (propertyName == "TodayDate")
+                OnPropertyChanged("DayCaption");
         }
         public string MondayCaption
         {
