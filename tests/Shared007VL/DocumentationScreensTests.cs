@@ -110,5 +110,34 @@ namespace DORRIVIK.Tests.Shared007VL
             back.OnLoadState(state);
             return (back, heard);
         }
+
+        [Fact]
+        public void ProofOfCareUndoneComesBackOpenAndActive()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var vl = new PflegenachweisVL();
+                vl.EnableDisable();
+                // the undo is confirmed and given a remark
+                vl.ViewActionRequested = args =>
+                {
+                    if (args is MessageBoxRequestArgs box) box.Result = MessageResult.Yes;
+                    if (args is BrowseLoschBemerkungArgs b) { b.Bemerkung = "Falsch erfasst"; b.Chosen = true; }
+                    args.Handled = true;
+                    return System.Threading.Tasks.Task.CompletedTask;
+                };
+                var item = new PflegenachweisBO(new PflegenachweisDefBO { BewohnerID = 7, GlobalID = Guid.NewGuid(), PflegeleistungID = 3, PlanungTyp = "STANDARD", Erledigt = true, ErledigtDatum = DateTimeOffset.Now, VerlaufBemerkung = "Erste", IsActive = true }, null) { ErledigtEnabled = true };
+                vl.ErledigtCommand.Execute(item);
+                Assert.True(SpinWait.SpinUntil(() => item.BO.ErledigtDatum == null, 10000));
+
+                var undone = Assert.Single(host.DB.Table<PflegenachweisDefBO>().ToList());
+                Assert.False(undone.IsActive);
+                Assert.EndsWith("Falsch erfasst", undone.LoschBemerkung);
+                // the open entry signed again is uploaded as it stands: active, without the undo's remark, of its plan type
+                Assert.Equal((0, true, null, "STANDARD"), (item.BO.ID, item.BO.IsActive, item.BO.LoschBemerkung, item.BO.PlanungTyp));
+                Assert.NotEqual(undone.GlobalID, item.GlobalID);
+            }
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace DORRIVIK.Tests.Shared007VL
             var backend = new CoreBackend();
             var mandant = new MandantBO(new MandantDefBO { MandID = "M1", IsActive = true });
             // The user may document everything the tests touch.
-            var rights = new[] { "ZUSATZBLATT", "INJEKTION", "PERSONALIEN" }.Select(x => new AccessRightDefBO { ItemName = x, Show = true, Insert = true, Update = true, IsActive = true });
+            var rights = new[] { "ZUSATZBLATT", "INJEKTION", "PERSONALIEN", "LEISTUNGSNACHWEIS2" }.Select(x => new AccessRightDefBO { ItemName = x, Show = true, Insert = true, Update = true, IsActive = true });
             var user = new UserBO(new UserDefBO { ID = 1, Login = "amu", Kuerzel = "AMU", IsActive = true }, rights);
             var data = new DORRIVIKData();
             App.SetupGet(a => a.DB).Returns(new SQLiteConnection(Path.Combine(folder, "db.sqlite")));

@@ -1914,6 +1914,8 @@ namespace DORRIVIK.Shared.VL
 							//then show Item nochmal ohne Löschattribute
 							item.BO.ID = 0;
 							item.BO.GlobalID = Guid.NewGuid();
+							item.BO.IsActive = true;
+							item.BO.LoschBemerkung = null;
 							item.BO.Erledigt = false;
 							item.BO.ErledigtDatum = null;
 							item.BO.ErledigtBemerkung = null;
@@ -1923,7 +1925,6 @@ namespace DORRIVIK.Shared.VL
 							item.BO.ZeitBis = null;
 							item.BO.Menge = null;
 							item.BO.PflegeDauer = null;
-							item.BO.PlanungTyp = null;
 							item.BO.ReiterTypID = null;
 							// Version is set back to VersionSynced, so the reset entry is not
 							// treated as a pending local change.
