@@ -7,7 +7,7 @@ namespace DORRIVIK.Tests.Host
     /// <summary>
     /// Documentation kinds of the resident Brunner (ID 3) used through stubs/DroidHost against stubs/Backend: an item
     /// added and one edited reach the backend and show in the list, a required field left empty is refused with the
-    /// screen's message; the proof of care is done with a note, care planning shows its plans by the plan-type filters.
+    /// screen's message; the proof of care lists the day's plans and is done with a note, care planning shows its plans by the plan-type filters.
     /// </summary>
     [Collection("Host")]
     public class PlanningAndContactsTests
@@ -144,11 +144,13 @@ namespace DORRIVIK.Tests.Host
             Assert.Matches("\"Menge\": 3.0,[^}]*\"IsActive\": false", app.UntilOnServer(Rows + "MatErfs", "\"Menge\": 7.0"));
         }
 
+        /// <summary>Brunner's day: the time table's 07:00 and 19:00 and the daily interval plan's 08:00.</summary>
         [Fact]
         public void TabletProofOfCareIsDoneOnlyWithANote()
         {
-            using var app = Open("--tablet", "Leistungsnachweis", "PN_PL_ListView ListView rows=2");
+            using var app = Open("--tablet", "Leistungsnachweis", "PN_PL_ListView ListView rows=3");
             var host = app.Host;
+            Assert.Contains("Beschreibung_TextView TextView \"Gehtraining im Gang\"", host.Until("TimeSollIst_TextView TextView \"08:00 - 09:00"));
             host.Do("tap ErledigtText_TextView");
             host.Until("dialog BrowseTextDialog");
             host.Do("tap okButton");
