@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
@@ -71,6 +74,69 @@ namespace DORRIVIK.Tests.Shared007VL
                 vl.AbsetzenCommand.Execute(item);
                 Assert.Equal(stop, app.CoreBackend.GetInjektion(app.CurrentAccount, app.CurrentMandant, injektion.GlobalID).Result.Payload.BO.Bis);
                 Assert.False(item.AbsetzenEnabled);
+            }
+        }
+
+        /// <summary>Going back to a list makes a new logic, loads it and restores the state the old one saved.</summary>
+        [Fact]
+        public void ListsComeBackShowingTheirRestoredState()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var termine = host.Show(new TerminVL(), "BewohnerID=7");
+                termine.MondayDate = termine.MondayDate.AddDays(7);
+                termine.TodayDate = termine.TodayDate.AddDays(2);
+                var (back, heard) = Restore(termine, host.Show(new TerminVL(), "BewohnerID=7"));
+                Assert.Equal((termine.WeekCaption, termine.MondayCaption, termine.DayCaption), (back.WeekCaption, back.MondayCaption, back.DayCaption));
+                Assert.Subset(heard, new HashSet<string> { "WeekCaption", "MondayCaption", "SundayCaption", "DayCaption" });
+                SpinWait.SpinUntil(() => !termine.LongActionInProgress && !back.LongActionInProgress, 5000);
+
+                // proof of care: the sections that had rows are told shown again
+                var nachweis = new PflegenachweisVL { PflegeleistungOn = true, MedikationOn = false, VerordnungOn = true, InjektionOn = true };
+                var (shown, told) = Restore(nachweis, new PflegenachweisVL());
+                Assert.Subset(told, new HashSet<string> { "PflegeleistungOn", "PflegeleistungAdditionalOn", "MedikationOn", "VerordnungOn", "InjektionOn" });
+                Assert.Equal((true, false, true, true), (shown.PflegeleistungOn, shown.MedikationOn, shown.VerordnungOn, shown.InjektionOn));
+            }
+        }
+
+        static (T, HashSet<string>) Restore<T>(T left, T back) where T : ViewLogicBase
+        {
+            var state = new Dictionary<string, object>();
+            left.OnSaveState(state);
+            var heard = new HashSet<string>();
+            back.PropertyChanged += (s, e) => heard.Add(e.PropertyName);
+            back.OnLoadState(state);
+            return (back, heard);
+        }
+
+        [Fact]
+        public void ProofOfCareUndoneComesBackOpenAndActive()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var vl = new PflegenachweisVL();
+                vl.EnableDisable();
+                // the undo is confirmed and given a remark
+                vl.ViewActionRequested = args =>
+                {
+                    if (args is MessageBoxRequestArgs box) box.Result = MessageResult.Yes;
+                    if (args is BrowseLoschBemerkungArgs b) { b.Bemerkung = "Falsch erfasst"; b.Chosen = true; }
+                    args.Handled = true;
+                    return System.Threading.Tasks.Task.CompletedTask;
+                };
+                var item = new PflegenachweisBO(new PflegenachweisDefBO { BewohnerID = 7, GlobalID = Guid.NewGuid(), PflegeleistungID = 3, PlanungTyp = "STANDARD", Erledigt = true, ErledigtDatum = DateTimeOffset.Now, VerlaufBemerkung = "Erste", IsActive = true }, null) { ErledigtEnabled = true };
+                vl.ErledigtCommand.Execute(item);
+                Assert.True(SpinWait.SpinUntil(() => item.BO.ErledigtDatum == null, 10000));
+
+                var undone = Assert.Single(host.DB.Table<PflegenachweisDefBO>().ToList());
+                Assert.False(undone.IsActive);
+                Assert.EndsWith("Falsch erfasst", undone.LoschBemerkung);
+                // the open entry signed again is uploaded as it stands: active, without the undo's remark, of its plan type
+                Assert.Equal((0, true, null, "STANDARD"), (item.BO.ID, item.BO.IsActive, item.BO.LoschBemerkung, item.BO.PlanungTyp));
+                Assert.NotEqual(undone.GlobalID, item.GlobalID);
             }
         }
     }

@@ -1543,44 +1543,44 @@ namespace DORRIVIK.Shared.VL
 		}
 
 		[ViewLogicState]
-		bool _medOn = true;
+		bool _medikationOn = true;
 
 		public bool MedikationOn
 		{
-			get { return this._medOn; }
+			get { return this._medikationOn; }
 			set
 			{
 				if (MedikationOn == value) return;
-				this._medOn = value;
+				this._medikationOn = value;
 				OnPropertyChanged("MedikationOn");
 				EnableDisable();
 			}
 		}
 
 		[ViewLogicState]
-		bool _verordOn;
+		bool _verordnungOn;
 
 		public bool VerordnungOn
 		{
-			get { return this._verordOn; }
+			get { return this._verordnungOn; }
 			set
 			{
 				if (VerordnungOn == value) return;
-				this._verordOn = value;
+				this._verordnungOn = value;
 				OnPropertyChanged("VerordnungOn");
 				EnableDisable();
 			}
 		}
 
 		[ViewLogicState]
-		bool _injOn;
+		bool _injektionOn;
 		public bool InjektionOn
 		{
-			get { return this._injOn; }
+			get { return this._injektionOn; }
 			set
 			{
 				if (InjektionOn == value) return;
-				this._injOn = value;
+				this._injektionOn = value;
 				OnPropertyChanged("InjektionOn");
 				EnableDisable();
 			}
@@ -1914,6 +1914,8 @@ namespace DORRIVIK.Shared.VL
 							//then show Item nochmal ohne Löschattribute
 							item.BO.ID = 0;
 							item.BO.GlobalID = Guid.NewGuid();
+							item.BO.IsActive = true;
+							item.BO.LoschBemerkung = null;
 							item.BO.Erledigt = false;
 							item.BO.ErledigtDatum = null;
 							item.BO.ErledigtBemerkung = null;
@@ -1923,7 +1925,6 @@ namespace DORRIVIK.Shared.VL
 							item.BO.ZeitBis = null;
 							item.BO.Menge = null;
 							item.BO.PflegeDauer = null;
-							item.BO.PlanungTyp = null;
 							item.BO.ReiterTypID = null;
 							// Version is set back to VersionSynced, so the reset entry is not
 							// treated as a pending local change.
