@@ -75,7 +75,7 @@ namespace Backend
         /// Stores the row under its GlobalID (replacing an older version) and returns the stored copy: a row with ID 0 or
         /// below gets the next positive ID of its collection, ValidAt/ModifiedOn are the server's write time. A nested
         /// object with a GlobalID whose collection is its property name plus "s" (e.g. Pflegebericht) is stored there too.
-        /// A wound is numbered here (see Numbered).
+        /// A wound is numbered here (see Numbered), and so are the photos that name it without a number.
         /// </summary>
         public JObject Upsert(string collection, JObject row, int? userid)
         {
@@ -92,6 +92,12 @@ namespace Backend
                 // a row without its number (null or 0 and below) keeps the one it had, else gets the resident's highest + 1
                 if (Numbered.TryGetValue(collection, out string nr) && !(row.Value<int?>(nr) > 0))
                     row[nr] = old?.Value<int?>(nr) > 0 ? old[nr] : rows.Where(x => x["BewohnerID"]?.ToString() == row["BewohnerID"]?.ToString()).Select(x => x.Value<int?>(nr) ?? 0).DefaultIfEmpty(0).Max() + 1;
+                // a wound photo without its number (0 and below) takes the number of the wound its WundGUID names: at its own
+                // upload where the wound is stored, else at the wound's
+                if (collection == "WundPhotos" && !(row.Value<int?>("WundNr") > 0) && Has("Wunddokus"))
+                    row["WundNr"] = _collections["Wunddokus"].FirstOrDefault(x => ReadGuid(x["GlobalID"]) == ReadGuid(row["WundGUID"]))?["WundNr"] ?? row["WundNr"];
+                if (collection == "Wunddokus" && Has("WundPhotos"))
+                    Patch("WundPhotos", x => ReadGuid(x["WundGUID"]) == gid && !(x.Value<int?>("WundNr") > 0), x => x["WundNr"] = row["WundNr"]);
 
                 foreach (JProperty p in row.Properties().ToList())
                 {

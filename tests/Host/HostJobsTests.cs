@@ -63,6 +63,18 @@ namespace DORRIVIK.Tests.Host
                 Assert.Equal((185, 250), ((int)wound["WundX"], (int)wound["WundY"]));
                 var photos = JArray.Parse(app.UntilOnServer("Mandants/M1/Bewohners/3/WundPhotos", (string)wound["GlobalID"]));
                 Assert.Contains(photos, p => (string)p["WundGUID"] == (string)wound["GlobalID"]);
+
+                // the photo was taken before the wound's first save (no number yet): another device shows it with the wound
+                host.Do("quit");
+                Directory.Delete(app.Data, true);
+                app.StartHost();
+                host = app.Host;
+                app.LogIn();
+                app.OpenResident("Wunddokumentation");
+                host.Until("rightList ListView rows=1");
+                host.Do("pick rightList 0");
+                host.Tap("openButton");
+                host.Until("lvWundphotos ListView rows=1");
                 host.Do("quit");
             }
             finally
