@@ -191,7 +191,7 @@ namespace DORRIVIK.Droid
 
 			textView = v.FindViewById<TextView>(Resource.Id.tvVPBem);
 			RemoveBindings(textView);
-			SetupTextViewBinding(textView, item, "BO.IntensitatBemerkung");
+			SetupTextViewBinding(textView, item, "BO.VerfugungBemerkung");
 			UICustMgr.CustomizeElement(this, textView, activeFormAlias: "Verfuegung2Dialog", ctrlAlias: "tbPatienten", readOnly: true);
 			UICustMgr.CustomizeElement(this, v.FindViewById<TextView>(Resource.Id.lblVPText), "VerfugungView_VerfugungBemerkung", "Patientverfügung Bemerkung:", "Verfuegung2Dialog", "tbPatienten");
 

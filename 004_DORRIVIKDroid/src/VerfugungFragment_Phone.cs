@@ -253,9 +253,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.verfugungitem_patientenverfuegung_tb);
             this.RemoveBindings(tv);
-            // This field binds to BO.IntensitatBemerkung, the same property as the intensity
-            // remark above.
-            this.SetupTextViewBinding(tv, item, nameof(item.BO) + "." + nameof(VerfugungDefBO.IntensitatBemerkung));
+            this.SetupTextViewBinding(tv, item, nameof(item.BO) + "." + nameof(VerfugungDefBO.VerfugungBemerkung));
             this.UICustMgr.CustomizeElement(this, tv, null, null, "Verfuegung2Dialog", "tbPatienten", null, true, false);
 
             this.UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.verfugungitem_Patientenverfugung_lbl), "VerfugungView_VerfugungBemerkung", "Patientverfügung Bemerkung:", "Verfuegung2Dialog", "tbPatienten", null, false, false);

@@ -39,6 +39,13 @@ namespace DORRIVIK.Tests.Host
         [InlineData("--tablet", "Freiheitsbeschränkende Massnahmen",
             "tap addBtn;until fragment FreiheitMassnahmeEditFragment;tap idEinschrMassnCtr_dtUberprufung;type Input @today;tap OK;tap FreiheitMassnahmeEditView_btnSave;refused Nähste Überprüfung nicht vor dem nächsten Tag;tap idEinschrMassnCtr_dtUberprufung;type Input @week;tap OK;type idEinschrMassnCtr_tbArtKomm Bettgitter;tap FreiheitMassnahmeEditView_btnSave;until tbArtKomment TextView \"Bettgitter\"",
             "tap moreBtn;tap Überprüfung;until dialog FreiheitMassnahmeDetailDialog;type wasGepruftEdit Gurt;tap okButton;until wasGepruftLbl TextView \"Gurt\"", "FreiheitMassnahmes")]
+        // a directive's list row shows its remark in the directive remark's slot (the intensity remark has its own)
+        [InlineData("--tablet", "Verfügungen",
+            "tap Editbutton;until fragment VerfugungEditFragment;pick cbReanimation 1;pick cbIntensitaet 1;pick cbPatienten 1;type tbIntensitaet Intensiv;type tbPatienten Sonde;tap btnSave;until tvVPBem TextView \"Sonde\"",
+            "tap Editbutton;until tbPatienten EditText \"Sonde\";type tbPatienten Magensonde;tap btnSave;until tvVPBem TextView \"Magensonde\"", "Verfugungs")]
+        [InlineData("--phone", "Verfügungen",
+            "tap VerfuFrag_Edit_btn;until fragment VerfugungEditFragment_Phone;pick cbReanimation 1;pick cbIntensitaet 1;pick cbPatienten 1;type etIntensitaetBemerkung Intensiv;type etPatUntersBemerkung Sonde;tap btnSave;until verfugungitem_patientenverfuegung_tb TextView \"Sonde\"",
+            "tap VerfuFrag_Edit_btn;until etPatUntersBemerkung EditText \"Sonde\";type etPatUntersBemerkung Magensonde;tap btnSave;until verfugungitem_patientenverfuegung_tb TextView \"Magensonde\"", "Verfugungs")]
         [InlineData("--phone", "Gespräche",
             "tap btnAdd;until fragment GespracheEditFragment_Phone;tap ButtonPlusDlg;refused | Gesprächsthema;pick spinner_thema 1;type TB_15 Besuch;tap ButtonPlusDlg;until comp_ThemaBemerkung TextView \"Besuch\"",
             "tap comp_Edit;until TB_15 EditText \"Besuch\";type TB_8 Tochter;tap ButtonPlusDlg;until comp_Teilnehmende TextView \"Tochter\"", "Gespraches")]
