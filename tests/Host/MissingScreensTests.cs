@@ -62,7 +62,7 @@ namespace DORRIVIK.Tests.Host
             app.UntilOnServer("Mandants/M1/Bewohners/3/Verordnungs", "\"BedarfMaxMenge\": 4.0");
         }
 
-        /// <summary>The questions list shows the server's rows; a question asked on the tablet reaches the server.</summary>
+        /// <summary>The questions list shows the server's rows; a question asked on the tablet and a deletion's remark reach the server.</summary>
         [Fact]
         public void TabletQuestionsListAndAdd()
         {
@@ -79,6 +79,13 @@ namespace DORRIVIK.Tests.Host
             host.Do("tap lpFragen_Save");
             host.Until("txtFragen TextView \"Braucht Brunner neue Brillengläser?\"");
             app.UntilOnServer("Mandants/M1/Bewohners/3/Fragens", "Braucht Brunner neue Brillengläser?");
+
+            // a question deleted with a remark: the remark reaches the server
+            host.Do("tap btnLoschen");
+            host.Until("dialog LoschBemerkungDialog");
+            host.Do("type bemerkungEdit Doppelt erfasst");
+            host.Do("tap okButton");
+            app.UntilOnServer("Mandants/M1/Bewohners/3/Fragens", "Doppelt erfasst");
         }
 
         /// <summary>

@@ -484,6 +484,7 @@ namespace DORRIVIK.Shared.Backend.RR.V1_Level1
             rr.ErledigtDatum = frg.BO.ErledigtDatum;
             rr.ErledigtMitarbeiterID = frg.BO.ErledigtMitarbeiterID;
             rr.Antwort = frg.BO.Antwort;
+            rr.LoschBemerkung = frg.BO.LoschBemerkung;
             rr.IsActive = frg.BO.IsActive;
 
             if (frg.Pflegebericht != null)
