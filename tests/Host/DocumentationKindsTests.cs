@@ -74,6 +74,37 @@ namespace DORRIVIK.Tests.Host
             }
         }
 
+        /// <summary>The phone's restraint row reviews and ends a measure early through its More menu, and shows no other buttons for it.</summary>
+        [Fact]
+        public void PhoneRestraintReviewedAndEndedThroughTheRowMenu()
+        {
+            using var app = new AppSession("--phone");
+            var host = app.Host;
+            app.LogIn();
+            app.OpenResident("Freiheitsbeschränkende Massnahmen");
+            host.Until("fragment FreiheitMassnahmeFragment_Phone");
+            host.Do("tap btFreiheitmassnahmeViewAdd");
+            host.Until("fragment FreiheitMassnahmeEditFragment_Phone");
+            host.Do("type tbEinschrArtKommentar Bettgitter");
+            host.Do("tap btnSave");
+            var screen = host.Until("tbFreiheitmassnahmeDetailArtKomm TextView \"Bettgitter\"");
+            Assert.DoesNotContain("btFreiheitmassnahmeMasterUberprufung", screen);
+            Assert.DoesNotContain("btFreiheitmassnahmeMasterVorzeitigAbsetzen", screen);
+
+            host.Do("tap btMore");
+            host.Do("tap Überprüfung");
+            host.Until("dialog FreiheitMassnahmeDetailDialog_Phone");
+            host.Do("type wasGepruftEdit Gurt");
+            host.Do("tap okButton");
+            host.Until("lblFreiheitmassnahmeDetailWasGepruft TextView \"Gurt\"");
+            host.Do("tap btMore");
+            host.Do("tap Vorzeitiges Absetzen der Massnahme");
+            host.Until("dialog VorzeitigAbsetzenDialog");
+            host.Do("type bemerkungEdit Entlassen");
+            host.Do("tap okButton");
+            UntilActiveOnServer(app, "FreiheitMassnahmes", "Entlassen");
+        }
+
         /// <summary>Waits until an active row of the resident's collection on the server holds the value.</summary>
         static void UntilActiveOnServer(AppSession app, string collection, string value)
         {
