@@ -37,6 +37,7 @@ def used():
         name = os.path.splitext(os.path.basename(path))[0]
         text = open(path, encoding='utf-8').read()
         names['Id'].update(re.findall(r'android:id="@\+id/(\w+)"', text))
+        names['Id'].update(re.findall(r'<item type="id" name="(\w+)"', text))
         if folder == 'layout':
             names['Layout'].add(name)
         elif folder == 'menu':
