@@ -106,6 +106,14 @@ namespace Backend
                     else
                         row["ID"] = rows.Select(x => x["ID"] != null && x["ID"].Type == JTokenType.Integer ? (long)x["ID"] : 0).DefaultIfEmpty(0).Max() + 1;
                 }
+                // a row of a nested list (e.g. a plan's ZeitTabelle) with ID 0 or below gets one as the row does: the ID it had in
+                // the older version, else the next positive ID of the rows at that place in the collection
+                foreach (JObject item in row.Descendants().OfType<JObject>().Where(x => x.Parent is JArray && x["ID"]?.Type == JTokenType.Integer && (long)x["ID"] <= 0).ToList())
+                {
+                    string path = item.Parent.Path.Substring(row.Path.Length).TrimStart('.');
+                    JObject had = (old?.SelectToken(path) as JArray)?.OfType<JObject>().FirstOrDefault(x => x.Value<long?>("ID") > 0 && ReadGuid(x["GlobalID"]) != Guid.Empty && ReadGuid(x["GlobalID"]) == ReadGuid(item["GlobalID"]));
+                    item["ID"] = had?["ID"] ?? rows.Append(row).SelectMany(x => (x.SelectToken(path) as JArray)?.OfType<JObject>() ?? Enumerable.Empty<JObject>()).Select(x => x.Value<long?>("ID") ?? 0).Append(0).Max() + 1;
+                }
 
                 JObject now = Now();
                 row["ValidAt"] = now.DeepClone();
