@@ -14,8 +14,8 @@ namespace DORRIVIK.Droid
     /// <summary>
     /// The search picker of a BrowseSearchItemArgs request: lists the rows its ListLoader finds for
     /// the typed text in its Columns (header, mapping, width), after the EmptyItemCreator's row that
-    /// chooses none. Choose writes the selected row's KeySelector key to SelectedItemID and closes
-    /// with Ok; any other close is Cancel and leaves SelectedItemID as it was.
+    /// chooses none. Choose writes the selected row's KeySelector key (null for the empty row) to
+    /// SelectedItemID and closes with Ok; any other close is Cancel and leaves SelectedItemID as it was.
     /// </summary>
     public class BrowseSearchItemDialog : EDKMDialogBase<BrowseSearchItemArgs>
     {
@@ -27,6 +27,7 @@ namespace DORRIVIK.Droid
         private SfDataGrid _itemList;
         private Button _chooseButton;
         private EditText _searchEditText;
+        private object _emptyItem;
 
         public BrowseSearchItemDialog(FragmentActivity parentActivity) : base(parentActivity)
         {
@@ -78,11 +79,15 @@ namespace DORRIVIK.Droid
         {
             string text = _searchEditText.Text;
             var rows = new List<object>();
+            object empty = DataContext.Data.EmptyItemCreator?.Invoke();
             if (DataContext.Data.EmptyItemCreator != null)
-                rows.Add(DataContext.Data.EmptyItemCreator());
+                rows.Add(empty);
             rows.AddRange(await DataContext.Data.ListLoader(text, MaxSearchResults) ?? new List<object>());
             if (text == _searchEditText.Text)
+            {
+                _emptyItem = empty;
                 _itemList.ItemsSource = rows;
+            }
         }
 
         private void ItemList_SelectionChanged(object sender, GridSelectionChangedEventArgs e)
@@ -92,7 +97,7 @@ namespace DORRIVIK.Droid
 
         private void ChooseButton_Click(object sender, EventArgs e)
         {
-            DataContext.Data.SelectedItemID = DataContext.Data.KeySelector(_itemList.SelectedItem);
+            DataContext.Data.SelectedItemID = _itemList.SelectedItem == _emptyItem ? null : DataContext.Data.KeySelector(_itemList.SelectedItem);
             DataContext.Result = DialogResultEnum.Ok;
             Dismiss();
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Zendanix.Belmerel.Shared;
+using Zendanix.Belmerel.Shared.Extensions;
 
 namespace DORRIVIK.Shared.VL
 {
@@ -327,9 +328,8 @@ namespace DORRIVIK.Shared.VL
 
             if (args.Chosen)
             {
-                // SelectedItemID is cast to int without a null check, so picking an item whose key
-                // is null would throw here.
-                CurrentBWFP.BO.FachPersonID = (int)args.SelectedItemID;
+                // The empty row's null key is no professional (0).
+                CurrentBWFP.BO.FachPersonID = args.SelectedItemID.ConvertToInt() ?? 0;
             }
 
             // Command states are updated again after the awaited dialog.

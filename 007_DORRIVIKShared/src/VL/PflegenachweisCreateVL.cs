@@ -512,11 +512,11 @@ namespace DORRIVIK.Shared.VL
             };
 
             await RequestViewAction(args);
-            if (args.Chosen)
+            if (args.Chosen && args.SelectedItemID != null)
             {
                 // The full catalogue entry is fetched again by its ID, because the search result
-                // is not used as the source of the capture type. A failed fetch leaves the earlier
-                // choice unchanged.
+                // is not used as the source of the capture type. A failed fetch, like the empty
+                // row, leaves the earlier choice unchanged.
                 var result = await DORRIVIKApplicationSource.Application.CoreBackend.GetLeiKatByID(args.SelectedItemID.ConvertToInt().Value);
                 if(result.HasError)
                 {
