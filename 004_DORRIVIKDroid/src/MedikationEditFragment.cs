@@ -425,8 +425,8 @@ namespace DORRIVIK.Droid
 			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MedikationEditView_applikation), Logic.ApplikationList, Logic, "CurrentMED.BO.ApplikationID", true);
 
 			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MedikationEditView_richtinfo), Logic.RichtInfoList, Logic, "CurrentMED.BO.RichtInfoID", true);
-			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MedikationEditView_medikationTyp), Logic.MedikamentTypList, Logic, "CurrentMED.BO.MediTypID", true);
-			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MedikationEditView_medikationArt), Logic.MedikamentArtList, Logic, "CurrentMED.BO.MedikationsArtID", true);
+			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MedikationEditView_medikationTyp), Logic.MedikamentTypList, Logic, "CurrentMED.Medikament.BO.MediTypID", true);
+			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MedikationEditView_medikationArt), Logic.MedikamentArtList, Logic, "CurrentMED.BO.MedikationArtID", true);
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.MedikationEditView_zusatzErlauterung), Logic, "CurrentMED.BO.Erlaeuterung");
 
 			SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.MedikationEditView_medikationDate), Logic, "SaveCommand.Enabled", false);

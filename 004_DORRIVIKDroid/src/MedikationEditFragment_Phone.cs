@@ -561,8 +561,8 @@ namespace DORRIVIK.Droid
 			// The final true is passed to every lookup spinner binding here.
 			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.cbMedApplikation), Logic.ApplikationList, Logic, "CurrentMED.BO.ApplikationID", true);
 			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.Richtlinien), Logic.RichtInfoList, Logic, "CurrentMED.BO.RichtInfoID", true);
-			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.txt_EinnahmeMedigable), Logic.MedikamentTypList, Logic, "CurrentMED.BO.MediTypID", true);
-			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.txt_ArtMedigable), Logic.MedikamentArtList, Logic, "CurrentMED.BO.MedikationsArtID", true);
+			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.txt_EinnahmeMedigable), Logic.MedikamentTypList, Logic, "CurrentMED.Medikament.BO.MediTypID", true);
+			SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.txt_ArtMedigable), Logic.MedikamentArtList, Logic, "CurrentMED.BO.MedikationArtID", true);
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.tbMedUmschreibung), Logic, "CurrentMED.BO.Erlaeuterung");
 
 			// Passing false as the last argument is the same for every enabled binding in this
