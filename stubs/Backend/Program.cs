@@ -203,7 +203,7 @@ namespace Backend
         }
 
         /// <summary>
-        /// The report of the resident with that GlobalID rendered from the current rows, null where it has no active row. Its
+        /// The report of the resident with that GlobalID rendered from the current rows, null where it has no row in force. Its
         /// ValidAt is the newest of the resident's rows and the catalogue's, so it stays the same while they do.
         /// </summary>
         static JObject Report(Store store, string gid, string type, (string Title, string Rows, string Date, string Catalogue, string Ref, string Text) report)
@@ -211,10 +211,12 @@ namespace Backend
             JObject bew = store.Rows("Bewohners", x => Store.ReadGuid(x["GlobalID"]) == Store.ReadGuid(gid)).FirstOrDefault();
             List<JObject> rows = bew == null ? new List<JObject>() : store.Rows(report.Rows, x => Eq(x["BewohnerID"], bew["ID"].ToString()));
             List<JObject> catalogue = store.Rows(report.Catalogue);
-            if (!rows.Any(x => x.Value<bool?>("IsActive") == true))
+            // the rows in force: active and not ended (an edited row's closed version has its Bis)
+            List<JObject> inForce = rows.Where(x => x.Value<bool?>("IsActive") == true && !(Store.ReadDate(x["Bis"]) <= DateTimeOffset.UtcNow)).ToList();
+            if (inForce.Count == 0)
                 return null;
             List<string> lines = new List<string> { report.Title + ": " + bew["Nachname"] + " " + bew["Vorname"], string.Empty };
-            foreach (JObject row in rows.Where(x => x.Value<bool?>("IsActive") == true).OrderBy(x => Store.ReadDate(x[report.Date])))
+            foreach (JObject row in inForce.OrderBy(x => Store.ReadDate(x[report.Date])))
                 lines.Add(string.Join("   ", Store.ReadDate(row[report.Date])?.ToString("dd.MM.yyyy"), catalogue.FirstOrDefault(x => Eq(x["ID"], row[report.Ref]?.ToString()))?["Bezeichnung"], row[report.Text]));
 
             JObject validAt = Store.Wrap(rows.Concat(catalogue).Select(x => Store.ReadDate(x["ValidAt"]) ?? DateTimeOffset.MinValue).Max());
