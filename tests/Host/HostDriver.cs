@@ -110,7 +110,7 @@ namespace DORRIVIK.Tests.Host
         {
             var lines = screen.Split('\n');
             int at = Array.FindIndex(lines, x => x.TrimStart().StartsWith(id + " Spinner selected="));
-            int row = Array.FindIndex(lines, at + 1, x => x.TrimStart().StartsWith("[" + lines[at].Split("selected=")[1] + "] "));
+            int row = Array.FindIndex(lines, at + 1, x => x.TrimStart().StartsWith("[" + lines[at].Split("selected=")[1].Split(' ')[0] + "] "));
             return row < 0 ? null : lines[row + 1].Split('"')[1];
         }
 
@@ -177,10 +177,12 @@ namespace DORRIVIK.Tests.Host
             _backend.WaitForExit();
         }
 
-        /// <summary>Starts the app (again) on the session's data folder: what it stored stays.</summary>
-        public void StartHost(string firstScreen = "activity MandantSelectActivity")
+        /// <summary>Starts the app (again) on the session's data folder: what it stored stays, unless fresh (a new install).</summary>
+        public void StartHost(string firstScreen = "activity MandantSelectActivity", bool fresh = false)
         {
             Host?.Dispose();
+            if (fresh && Directory.Exists(Data))
+                Directory.Delete(Data, true);
             Host = new DroidHostDriver(HostPrograms.Run("DroidHost.dll", _form, "--data", Data));
             Host.Until(firstScreen);
         }

@@ -37,7 +37,10 @@ namespace DORRIVIK.Tests.Host
             app.UntilOnServer("Mandants/M1/Bewohners/3/Medikations", "vor dem Schlafen");
         }
 
-        /// <summary>The prescriptions list shows the server's rows; one added as needed reaches the server.</summary>
+        /// <summary>
+        /// The prescriptions list shows the server's rows; the pickers' empty row ("...") is no prescription and no
+        /// doctor; one added as needed reaches the server.
+        /// </summary>
         [Fact]
         public void TabletPrescriptionListAndAdd()
         {
@@ -50,10 +53,15 @@ namespace DORRIVIK.Tests.Host
 
             host.Do("tap add_button");
             host.Until("fragment VerordnungEditFragment");
-            host.Do("tap txtAnordnungButton");
-            host.Until("dialog BrowseSearchItemDialog");
-            host.Do("pick wg_userlist 1");
-            host.Do("tap bt_choose");
+            Pick(host, "txtAnordnungButton", 0);
+            host.Do("tap btnMedikationEditOk");
+            host.Until("Message TextView \"Wirkstoff darf nicht leer sein\"");
+            host.Do("tap Button1");
+            Pick(host, "txtAnordnungButton", 1);
+            Pick(host, "btnBrowseFachPerson", 0);
+            host.Do("tap btnMedikationEditOk");
+            host.Until("Message TextView \"Fachperson darf nicht leer sein\"");
+            host.Do("tap Button1");
             ChooseProfessional(host, "btnBrowseFachPerson");
             EnterNumber(host, "txtBedarfMenge", "1");
             EnterNumber(host, "txtBedarfMax", "4");
@@ -132,12 +140,98 @@ namespace DORRIVIK.Tests.Host
             host.Until("tvAmount EditText \"0.00\"", times: 3);
         }
 
+        /// <summary>
+        /// An injection added on the phone with amounts in its time table is listed with them; a second device (a fresh
+        /// install) lists it and an on-demand injection of the server.
+        /// </summary>
+        [Fact]
+        public void PhoneInjectionsListedHereAndOnASecondDevice()
+        {
+            using var app = new AppSession("--phone");
+            var host = app.Host;
+            app.LogIn();
+            app.OpenResident("Injektionen");
+            host.Until("fragment InjektionFragment_Phone");
+            host.Do("tap injektion_add_button");
+            host.Until("fragment InjektionEditFragment_Phone");
+            host.Do("tap btnBrowseMedikament");
+            host.Do("tap searchButton");
+            host.Until("textview TextView \"Ibuprofen 400 mg Tabletten\"");
+            host.Do("pick items 1");
+            EnterNumber(host, "tblItemAmount#0", "1");
+            EnterNumber(host, "tblItemAmount#2", "2");
+            ChooseProfessional(host, "btnFachPersonBrowse");
+            host.Do("tap InjektionEditView_Save");
+            host.Until("tag3menge TextView \"2\"");
+            app.UntilOnServer("Mandants/M1/Bewohners/3/Injektions", "\"Menge\": 2.0");
+
+            string now = "{\"DateTime\": \"/Date(" + DateTimeOffset.Now.AddDays(-1).ToUnixTimeMilliseconds() + ")/\", \"OffsetMinutes\": 0}";
+            app.Api("Mandants/M1/Injektions", "{\"ID\": 0, \"BewohnerID\": 3, \"InjektionDatum\": " + now + ", \"Von\": " + now + ", \"MedikamentID\": 1, \"FachPersonID\": 1, \"IsActive\": true, \"PlaningDescription\": {\"PlaningType\": 1, \"BedarfMenge\": 2, \"BedarfBemerkung\": \"bei Fieber\"}}");
+            app.StartHost(fresh: true);
+            host = app.Host;
+            app.LogIn();
+            app.OpenResident("Injektionen");
+            host.Until("tag3menge TextView \"2\"");
+            Assert.Contains("bedarfemerkung TextView \"bei Fieber\"", host.Do("show"));
+        }
+
+        /// <summary>A medication's edit shows its drug form and its drug's type.</summary>
+        [Theory]
+        [InlineData("--phone")]
+        [InlineData("--tablet")]
+        public void MedicationEditShowsTheDrugFormAndType(string form)
+        {
+            using var app = new AppSession(form);
+            var host = app.Host;
+            app.LogIn();
+            app.OpenResident("Medikation");
+            host.Until("medikamentTextView TextView \"Ibuprofen 400 mg Tabletten (Reservemedikation)\"");
+            host.Do("tap more_button#0");
+            host.Do("tap Ändern");
+            string screen = host.Until("EditText \"Ibuprofen 400 mg Tabletten\"");
+            Assert.Equal("Reservemedikation", DroidHostDriver.Picked(screen, app.Phone ? "txt_ArtMedigable" : "MedikationEditView_medikationArt"));
+            Assert.Equal("Original", DroidHostDriver.Picked(screen, app.Phone ? "txt_EinnahmeMedigable" : "MedikationEditView_medikationTyp"));
+        }
+
+        /// <summary>After a medication's edit the medication report (on a device installed since) lists the new version and not the closed one.</summary>
+        [Fact]
+        public void TabletMedicationReportListsTheVersionInForce()
+        {
+            using var app = new AppSession();
+            var host = app.Host;
+            app.LogIn();
+            app.OpenResident("Medikation");
+            host.Until("medikamentTextView TextView \"Ibuprofen 400 mg Tabletten (Reservemedikation)\"");
+            host.Do("tap more_button#0");
+            host.Do("tap Ändern");
+            host.Until("MedikationEditView_Medikament EditText \"Ibuprofen 400 mg Tabletten\"");
+            host.Do("type MedikationEditView_zusatzBemerkung bei starken Schmerzen");
+            host.Do("tap MedikationEditView_buttonSave");
+            app.UntilOnServer("Mandants/M1/Bewohners/3/Medikations", "bei starken Schmerzen");
+
+            app.StartHost(fresh: true);
+            host = app.Host;
+            app.LogIn();
+            app.OpenResident("Medikation (Bericht)");
+            host.Tap("OpenButton");
+            string name = host.Until("launched file \"").Split("launched file \"")[1].Split('"')[0];
+            string pdf = File.ReadAllText(Path.Combine(app.Data, "cache", name), System.Text.Encoding.Latin1);
+            Assert.Contains("bei starken Schmerzen", pdf);
+            Assert.DoesNotContain("bei Schmerzen)", pdf);
+        }
+
         /// <summary>Picks the second professional (Frei Anna) in the search picker the button opens.</summary>
         static void ChooseProfessional(DroidHostDriver host, string button)
         {
+            Pick(host, button, 1);
+        }
+
+        /// <summary>Chooses that row (0: the empty row) in the search picker the button opens.</summary>
+        static void Pick(DroidHostDriver host, string button, int row)
+        {
             host.Do("tap " + button);
             host.Until("dialog BrowseSearchItemDialog");
-            host.Do("pick wg_userlist 1");
+            host.Do("pick wg_userlist " + row);
             host.Do("tap bt_choose");
         }
 
