@@ -110,7 +110,7 @@ namespace DORRIVIK.Tests.Host
         {
             var lines = screen.Split('\n');
             int at = Array.FindIndex(lines, x => x.TrimStart().StartsWith(id + " Spinner selected="));
-            int row = Array.FindIndex(lines, at + 1, x => x.TrimStart().StartsWith("[" + lines[at].Split("selected=")[1] + "] "));
+            int row = Array.FindIndex(lines, at + 1, x => x.TrimStart().StartsWith("[" + lines[at].Split("selected=")[1].Split(' ')[0] + "] "));
             return row < 0 ? null : lines[row + 1].Split('"')[1];
         }
 
@@ -177,10 +177,13 @@ namespace DORRIVIK.Tests.Host
             _backend.WaitForExit();
         }
 
-        /// <summary>Starts the app (again) on the session's data folder, with a link opened as a device does: what it stored stays.</summary>
-        public void StartHost(string firstScreen = "activity MandantSelectActivity", string link = null)
+        /// <summary>Starts the app (again) on the session's data folder, with a link opened as a device does: what it stored
+        /// stays, unless fresh (a new install).</summary>
+        public void StartHost(string firstScreen = "activity MandantSelectActivity", string link = null, bool fresh = false)
         {
             Host?.Dispose();
+            if (fresh && Directory.Exists(Data))
+                Directory.Delete(Data, true);
             Host = new DroidHostDriver(link == null ? HostPrograms.Run("DroidHost.dll", _form, "--data", Data) : HostPrograms.Run("DroidHost.dll", _form, "--data", Data, "--link", link));
             Host.Until(firstScreen);
         }
