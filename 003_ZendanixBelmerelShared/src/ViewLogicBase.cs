@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
@@ -267,7 +268,10 @@ namespace Zendanix.Belmerel.Shared
         /// Restores the members marked [ViewLogicState] found in the storage. The values are
         /// written past the setters, so the bindings of the restored members are then told by
         /// their properties' names (field _myField: property MyField) and EnableDisable runs:
-        /// the view shows the restored state.
+        /// the view shows the restored state. A member holding an observable collection keeps it:
+        /// the state comes back after the load, which filled that collection afresh, and the
+        /// view's lists and collection views are bound to it, so the older saved copy is not put
+        /// in its place.
         /// </summary>
         public virtual void OnLoadState(IDictionary<string, object> storage)
         {
@@ -275,6 +279,8 @@ namespace Zendanix.Belmerel.Shared
             foreach (var m in StateMembers())
             {
                 if (!storage.TryGetValue(m.Name, out object value))
+                    continue;
+                if ((m is FieldInfo c ? c.GetValue(this) : ((PropertyInfo)m).GetValue(this)) is INotifyCollectionChanged)
                     continue;
                 if (m is FieldInfo f)
                     f.SetValue(this, value);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Threading.Tasks;
 using Xunit;
@@ -13,6 +14,8 @@ namespace DORRIVIK.Tests.Framework
         {
             [ViewLogicState]
             private int _counter;
+            [ViewLogicState]
+            private ObservableCollection<string> _rows = new ObservableCollection<string>();
 
             public bool Valid = true, Saved, Changed;
             public int EnableDisableRuns;
@@ -20,6 +23,8 @@ namespace DORRIVIK.Tests.Framework
             public bool LoadingFlagWhileLoading;
 
             public int Counter { get { return _counter; } set { _counter = value; } }
+
+            public ObservableCollection<string> Rows { get { return _rows; } }
 
             protected override void OnInitializeParameters()
             {
@@ -127,13 +132,23 @@ namespace DORRIVIK.Tests.Framework
         public void SavedStateRestoresTheMarkedFieldsAndTellsTheView()
         {
             var storage = new Dictionary<string, object>();
-            new TestVL { Counter = 5 }.OnSaveState(storage);
+            var left = new TestVL { Counter = 5 };
+            left.Rows.Add("old");
+            left.OnSaveState(storage);
 
+            // the list a screen shows (a view over it, as its bindings make) was loaded afresh before the state comes back
             var restored = new TestVL();
+            var shown = new CollectionView<string>(restored.Rows);
+            restored.Rows.Add("old");
+            restored.Rows.Add("new");
             var heard = new List<string>();
             restored.PropertyChanged += (s, e) => heard.Add(e.PropertyName);
             restored.OnLoadState(storage);
             Assert.Equal(5, restored.Counter);
+            // it stays: the saved copy is older, and the view and the logic share it
+            Assert.Equal(new[] { "old", "new" }, shown);
+            restored.Rows.Add("later");
+            Assert.Equal(restored.Rows, shown);
             // the field _counter is told by its property's name, and the commands follow
             Assert.Equal(new[] { "Counter" }, heard);
             Assert.Equal(1, restored.EnableDisableRuns);
