@@ -101,28 +101,6 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
 
-        [Fact]
-        public void WoundSavedBeforeItsUploadAnsweredIsListedWhenTheAnswerComes()
-        {
-            lock (VLTestHost.Gate)
-            {
-                var host = new VLTestHost();
-                host.AddBewohner(7, "Muster");
-                var app = host.App.Object;
-                // the edit screen's save: stored with a negative id until its upload answers, which the list's load leaves out
-                var wound = new WunddokuBO(new WunddokuDefBO { BewohnerID = 7, GlobalID = Guid.NewGuid(), ID = -1, IsActive = true, WunddokuDatum = DateTimeOffset.Now, GultigVonDatum = DateTimeOffset.Now.AddMinutes(-1) }, null);
-                Assert.False(app.CoreBackend.WriteWunddoku(app.CurrentAccount, app.CurrentMandant, wound, Guid.NewGuid()).Result.HasError);
-                var list = host.Show(new WunddokuVL(), "BewohnerID=7");
-                Assert.Empty(list.FilteredWunddokuList);
-
-                var answer = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetWunddokuRR(wound);
-                answer.ID = 5;
-                new DORRIVIK.Shared.WebQueue.WunddokuHandler().ProcessList(new[] { answer }, "amu", "");
-                Assert.True(SpinWait.SpinUntil(() => list.FilteredWunddokuList.Count == 1, 5000));
-                Assert.Equal(wound.GlobalID, list.FilteredWunddokuList.Single().GlobalID);
-            }
-        }
-
         static (T, HashSet<string>) Restore<T>(T left, T back) where T : ViewLogicBase
         {
             var state = new Dictionary<string, object>();

@@ -89,17 +89,13 @@ namespace DORRIVIK.Shared.VL
             if (BO == null)
                 return;
 
-            // Only WunddokuBO changes are merged into the matching list entry. An unknown open
-            // wound of this resident is one saved here whose upload had not answered when the list
-            // loaded (the load leaves out negative ids): its answer reloads the list. Other
-            // unknown ids are ignored instead of being added.
+            // Only WunddokuBO changes are merged into the matching list entry. Unknown ids are
+            // ignored instead of being added.
             if (BO.GetType() == typeof(WunddokuBO) && BO != null)
             {
                 var changed = BO as WunddokuBO;
                 var obj = this.WunddokuList.FirstOrDefault(x => x.GlobalID == changed.GlobalID);
                 obj?.BO.Merge(changed.BO);
-                if (obj == null && changed.BO.BewohnerID == _bewohnerid && changed.BO.IsActive && changed.BO.GultigBisDatum == null)
-                    LongActionAsync(RefreshWunddokus);
             }
         }
 
