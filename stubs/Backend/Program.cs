@@ -211,8 +211,8 @@ namespace Backend
             JObject bew = store.Rows("Bewohners", x => Store.ReadGuid(x["GlobalID"]) == Store.ReadGuid(gid)).FirstOrDefault();
             List<JObject> rows = bew == null ? new List<JObject>() : store.Rows(report.Rows, x => Eq(x["BewohnerID"], bew["ID"].ToString()));
             List<JObject> catalogue = store.Rows(report.Catalogue);
-            // the rows in force: active and not ended (an edited row's closed version has its Bis)
-            List<JObject> inForce = rows.Where(x => x.Value<bool?>("IsActive") == true && !(Store.ReadDate(x["Bis"]) <= DateTimeOffset.UtcNow)).ToList();
+            // the rows in force: active and not ended (an edited row's closed version has its Bis, a doctor finding's its AbgesetztDatum)
+            List<JObject> inForce = rows.Where(x => x.Value<bool?>("IsActive") == true && !(Store.ReadDate(x["Bis"]) <= DateTimeOffset.UtcNow) && !(Store.ReadDate(x["AbgesetztDatum"]) <= DateTimeOffset.UtcNow)).ToList();
             if (inForce.Count == 0)
                 return null;
             List<string> lines = new List<string> { report.Title + ": " + bew["Nachname"] + " " + bew["Vorname"], string.Empty };
