@@ -704,7 +704,7 @@ namespace DORRIVIK.Shared.VL
         var isactive = item.Item.BO.Bis == null || item.Item.BO.Bis > DateTimeOffset.Now;
         
         item.VorzeitigAbsetzenEnabled = item.Item.BO.IsActive && isactive && item.Item.BO.VorzeitigID == null && item.Item.BO.VorzeitigDatum == null;
-        item.ReiterEnabled = item.Item.BO.IsActive;        
+        item.ReiterEnabled = ReiterCommand.Enabled && item.Item.BO.IsActive;        
         item.DeleteEnabled = DeleteCommand.Enabled && item.Item.BO.IsActive;
         item.UberprufungEnabled = UberprufungCommand.Enabled && ((item.Item.Bis == null || item.Item.Bis == DateTimeOffset.MaxValue || item.Item.Bis > DateTimeOffset.Now) && item.Item.BO.IsActive);
       }
