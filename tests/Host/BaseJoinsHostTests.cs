@@ -29,8 +29,7 @@ namespace DORRIVIK.Tests.Host
             host.Until("dialog BrowseSearchItemDialog");
             // row 0 chooses no material, row 1 is the first one found
             host.Until("[0] ...");
-            host.Do("pick wg_userlist 1");
-            host.Do("tap bt_choose");
+            host.ChooseSearchRow(1);
             host.Do(phone ? "type txtMErfMenge 3" : "type tbMenge 3");
             host.Do(phone ? "tap SaveButton" : "tap saveButton");
             host.Until(phone ? "lblMatErfMenge TextView \"3\"" : "tbMenge TextView \"3");

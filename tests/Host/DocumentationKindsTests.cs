@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -15,12 +16,13 @@ namespace DORRIVIK.Tests.Host
     {
         /// <summary>
         /// Each script is host commands split by ';', with "until TEXT" (waits for the text on the screen) and "refused
-        /// MESSAGE" (the screen's error message, confirmed); the text typed last is then looked for on the server.
+        /// MESSAGE" (the screen's error message, confirmed); the text typed last is then looked for on the server. @today
+        /// and @week are typed into a date picker, @shownToday and @shownWeek are those dates as a field shows them.
         /// </summary>
         [Theory]
         // pulse: the edit screen's range, and the list's warning past the resident's limit (100)
         [InlineData("--tablet", "Vitalwerte",
-            "tap AddButton;until fragment VitalwerteEditFragment;tap btnSave;refused Mindestens ein Vitalwert muss angegeben werden;tap btnCreateVW;tap Puls;type edtPuls 1200;tap btnSave;refused 'Puls' muss im Bereich von 0 bis 1000 liegen.;type edtPuls 130;tap btnSave;until fragment VitalwerteFragment;tap listviewButton;until pulsWarning TextView \"Out of range !!!!\"",
+            "tap AddButton;until fragment VitalwerteEditFragment;tap btnSave;refused Mindestens ein Vitalwert muss angegeben werden;tap btnCreateVW;tap Puls;until edtPuls EditText \"70\"\n;type edtPuls 1200;tap btnSave;refused 'Puls' muss im Bereich von 0 bis 1000 liegen.;type edtPuls 130;tap btnSave;until fragment VitalwerteFragment;tap listviewButton;until pulsWarning TextView \"Out of range !!!!\"",
             "tap editButton;until edtPuls EditText \"130\";type edtPuls 88;tap btnSave;until TextView \"88/min\"", "Vitalwertes")]
         [InlineData("--tablet", "Combur-Test",
             "tap btnAdd;until fragment ComburTestEditFragment;tap SaveButton;refused Choose at least one value please.;pick PHList 1;type Bemerkung Morgenurin;tap SaveButton;until comburTest_lbl_bemerkungValue TextView \"Morgenurin\"",
@@ -37,7 +39,7 @@ namespace DORRIVIK.Tests.Host
             "tap SturzProtokollView_Phone_btnUpdate;until dtSturzartbemText EditText \"Glatteis\";type dtSturzorbemText Treppe;tap BtnSaveButton;until SturzProtokollView_Phone_SturzOrtKommentar TextView \"Treppe\"", "SturzProtokolls")]
         // a measure's dates have defaults and can't be emptied: its review must lie ahead; it is edited by a review
         [InlineData("--tablet", "Freiheitsbeschränkende Massnahmen",
-            "tap addBtn;until fragment FreiheitMassnahmeEditFragment;tap idEinschrMassnCtr_dtUberprufung;type Input @today;tap OK;tap FreiheitMassnahmeEditView_btnSave;refused Nähste Überprüfung nicht vor dem nächsten Tag;tap idEinschrMassnCtr_dtUberprufung;type Input @week;tap OK;type idEinschrMassnCtr_tbArtKomm Bettgitter;tap FreiheitMassnahmeEditView_btnSave;until tbArtKomment TextView \"Bettgitter\"",
+            "tap addBtn;until fragment FreiheitMassnahmeEditFragment;tap idEinschrMassnCtr_dtUberprufung;type Input @today;tap OK;until idEinschrMassnCtr_dtUberprufung EditText \"@shownToday\";tap FreiheitMassnahmeEditView_btnSave;refused Nähste Überprüfung nicht vor dem nächsten Tag;tap idEinschrMassnCtr_dtUberprufung;type Input @week;tap OK;until idEinschrMassnCtr_dtUberprufung EditText \"@shownWeek\";type idEinschrMassnCtr_tbArtKomm Bettgitter;tap FreiheitMassnahmeEditView_btnSave;until tbArtKomment TextView \"Bettgitter\"",
             "tap moreBtn;tap Überprüfung;until dialog FreiheitMassnahmeDetailDialog;type wasGepruftEdit Gurt;tap okButton;until wasGepruftLbl TextView \"Gurt\"", "FreiheitMassnahmes")]
         // a directive's list row shows its remark in the directive remark's slot (the intensity remark has its own)
         [InlineData("--tablet", "Verfügungen",
@@ -57,7 +59,8 @@ namespace DORRIVIK.Tests.Host
             app.OpenResident(entry);
             foreach (var script in new[] { add, edit })
             {
-                foreach (var step in script.Replace("@today", DateTime.Today.ToString("yyyy-MM-dd")).Replace("@week", DateTime.Today.AddDays(7).ToString("yyyy-MM-dd")).Split(';'))
+                foreach (var step in script.Replace("@today", DateTime.Today.ToString("yyyy-MM-dd")).Replace("@week", DateTime.Today.AddDays(7).ToString("yyyy-MM-dd"))
+                    .Replace("@shownToday", DateTime.Today.ToString("d", CultureInfo.InvariantCulture)).Replace("@shownWeek", DateTime.Today.AddDays(7).ToString("d", CultureInfo.InvariantCulture)).Split(';'))
                 {
                     if (step.StartsWith("until "))
                         app.Host.Until(step.Substring(6));

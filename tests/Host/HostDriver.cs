@@ -105,6 +105,20 @@ namespace DORRIVIK.Tests.Host
             return screen;
         }
 
+        /// <summary>
+        /// Chooses row N (0: the empty row) of the open search picker and waits until the screen shows the row's cells:
+        /// the choice reaches the view logic after the dialog closes, and a person's next tap comes after it shows. The
+        /// empty row shows nothing to wait for; its callers choose it for a field that is still empty.
+        /// </summary>
+        public void ChooseSearchRow(int row)
+        {
+            Do("pick wg_userlist " + row);
+            string cells = Do("show").Split("dialog BrowseSearchItemDialog")[1].Split("[" + row + "] ")[1].Split('\n')[0];
+            Do("tap bt_choose");
+            if (row > 0)
+                Until("\"" + cells.Replace(" | ", " ") + "\"");
+        }
+
         /// <summary>The text of the entry picked in the spinner of that id on the screen (null if none is).</summary>
         public static string Picked(string screen, string id)
         {

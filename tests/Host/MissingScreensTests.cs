@@ -29,6 +29,7 @@ namespace DORRIVIK.Tests.Host
             host.Do("tap searchButton");
             host.Until("textview TextView \"Paracetamol 500 mg Tabletten\"");
             host.Do("pick items 0");
+            host.Until("txtMedikament EditText \"Paracetamol 500 mg Tabletten\"");
             ChooseProfessional(host, "btnMedAnordPersonBrowse");
             host.Do("type tbMedikamentKomm vor dem Schlafen");
             host.Do("tap btnSave");
@@ -165,6 +166,7 @@ namespace DORRIVIK.Tests.Host
             host.Do("tap searchButton");
             host.Until("textview TextView \"Ibuprofen 400 mg Tabletten\"");
             host.Do("pick items 1");
+            host.Until("txtMedikamentName EditText \"Ibuprofen 400 mg Tabletten\"");
             EnterNumber(host, "tblItemAmount#0", "1");
             EnterNumber(host, "tblItemAmount#2", "2");
             ChooseProfessional(host, "btnFachPersonBrowse");
@@ -233,16 +235,18 @@ namespace DORRIVIK.Tests.Host
             Pick(host, button, 1);
         }
 
-        /// <summary>Chooses that row (0: the empty row) in the search picker the button opens.</summary>
+        /// <summary>Chooses that row (0: the empty row) in the search picker the button opens; waits until it shows.</summary>
         static void Pick(DroidHostDriver host, string button, int row)
         {
             host.Do("tap " + button);
             host.Until("dialog BrowseSearchItemDialog");
-            host.Do("pick wg_userlist " + row);
-            host.Do("tap bt_choose");
+            host.ChooseSearchRow(row);
         }
 
-        /// <summary>Types the number into the number picker the field opens; its OK takes the number after a pause.</summary>
+        /// <summary>
+        /// Types the number into the number picker the field opens; its OK takes the number after a pause, and the field
+        /// (one of that id for FIELD#N) shows it as typed once it reaches the view logic.
+        /// </summary>
         static void EnterNumber(DroidHostDriver host, string field, string value)
         {
             host.Do("tap " + field);
@@ -250,6 +254,7 @@ namespace DORRIVIK.Tests.Host
             host.Do("type editValue " + value);
             host.Until("okButton Button \"Ok\"\n");
             host.Do("tap okButton");
+            host.Until(field.Split('#')[0] + " EditText \"" + value + "\"");
         }
 
         /// <summary>Confirms the message boxes until the screen shows the text.</summary>

@@ -76,8 +76,7 @@ namespace DORRIVIK.Tests.Host
             host.Until("buttonClose_Droid");
             host.Do("tap btnsearchFachperson");
             host.Until("[2] Weber | Peter");
-            host.Do("pick wg_userlist 2");
-            host.Do("tap bt_choose");
+            host.ChooseSearchRow(2);
             host.Do("tap buttonClose_Droid");
             host.Until("Message TextView \"Choose 'Verhältnis / Funktion' please.\"");
             host.Do("tap Ok");
@@ -201,13 +200,14 @@ namespace DORRIVIK.Tests.Host
             }
         }
 
-        /// <summary>Sets a date (yyyy-MM-dd) or time (HH:mm) field through its picker.</summary>
+        /// <summary>Sets a date (yyyy-MM-dd) or time (HH:mm) field through its picker; waits until the field shows it.</summary>
         static void Pick(DroidHostDriver host, string field, string value)
         {
             host.Do("tap " + field);
             host.Until("Input EditText");
             host.Do("type Input " + value);
             host.Do("tap OK");
+            host.Until(field + " EditText \"" + (value.Contains(':') ? value : DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture).ToString("d", CultureInfo.InvariantCulture)) + "\"");
         }
     }
 }
