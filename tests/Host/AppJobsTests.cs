@@ -51,7 +51,7 @@ namespace DORRIVIK.Tests.Host
             app.AddAccount();
             host.Do("tap AccountSelectView_ScanQRCode");
             host.Until("scanner open");
-            host.Do("scan easydok://createaccount?accountname=QR&address=http://127.0.0.1:" + app.Port + "&dac=demo&defaultaccount=true");
+            host.Do("scan " + AppLinks.ScanScheme + "://createaccount?accountname=QR&address=http://127.0.0.1:" + app.Port + "&dac=demo&defaultaccount=true");
             host.Until("QR Code was read");
             host.Do("tap Button1");
 

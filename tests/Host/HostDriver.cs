@@ -2,12 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using Android.App;
+using DORRIVIK.Droid;
+using DORRIVIK.Shared.VL;
 using Xunit;
 
 namespace DORRIVIK.Tests.Host
@@ -55,6 +60,31 @@ namespace DORRIVIK.Tests.Host
                 }
             }
             throw new TimeoutException("The backend did not start.");
+        }
+    }
+
+    /// <summary>The schemes of the app's links, read from its code.</summary>
+    static class AppLinks
+    {
+        /// <summary>The scheme of the start link, which SplashActivity's IntentFilter takes.</summary>
+        internal static string StartScheme => typeof(SplashActivity).GetCustomAttribute<IntentFilterAttribute>().DataSchemes[0];
+
+        /// <summary>
+        /// The scheme of an account's QR code, which AccountSelectVL's scan checks: the string its compiled body (the state
+        /// machine of OnScanQRCodeCommand) loads (ldstr, 0x72, then a string token, 0x70 in its top byte) that ends in
+        /// "://createaccount?".
+        /// </summary>
+        internal static string ScanScheme
+        {
+            get
+            {
+                var scan = typeof(AccountSelectVL).GetNestedTypes(BindingFlags.NonPublic).First(t => t.Name.StartsWith("<OnScanQRCodeCommand>"))
+                    .GetMethod("MoveNext", BindingFlags.NonPublic | BindingFlags.Instance);
+                var il = scan.GetMethodBody().GetILAsByteArray();
+                return Enumerable.Range(0, il.Length - 4).Where(i => il[i] == 0x72 && il[i + 4] == 0x70)
+                    .Select(i => scan.Module.ResolveString(BitConverter.ToInt32(il, i + 1)))
+                    .First(x => x.EndsWith("://createaccount?")).Split(':')[0];
+            }
         }
     }
 

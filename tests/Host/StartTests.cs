@@ -40,7 +40,7 @@ namespace DORRIVIK.Tests.Host
         public void ALinkMakesItsAccountAndUpdatesItByName(string form)
         {
             using var app = new AppSession(form);
-            string link = "lannolin://createaccount?accountname=Heim&address=http://127.0.0.1:" + app.Port + "&dac=demo";
+            string link = AppLinks.StartScheme + "://createaccount?accountname=Heim&address=http://127.0.0.1:" + app.Port + "&dac=demo";
             // the link's account is the default one: the start opens its login with the server's mandant
             app.StartHost("\"M1 - ", link);
             app.Host.Do("tap Password");
