@@ -217,8 +217,8 @@ namespace DORRIVIK.Shared.VL
             if (string.IsNullOrEmpty(rcv))
                 return;
 
-            // As on the account list, only its createaccount link is read.
-            if ((rcv.ToLower().StartsWith("easydok://createaccount?") || rcv.ToLower().StartsWith("easydok://createaccount/?"))
+            // Only a text holding the createaccount link (://createaccount? or ://createaccount/?) is read; its scheme is not checked.
+            if ((rcv.ToLower().Contains("://createaccount?") || rcv.ToLower().Contains("://createaccount/?"))
                 && Application.ExtractAccountParametersFromURL(rcv, out var accountname, out var serveraddress, out var dac, out var ignoressl, out var conmode, out var fixedconmode, out var defaultaccount, out var preferredwlan))
             {
                 if (!string.IsNullOrEmpty(accountname))
