@@ -179,29 +179,34 @@ namespace Zendanix.Belmerel.Android
         }
 
         /// <summary>
-        /// Runs on a worker thread; write errors are swallowed, so the caller cannot tell a failed
-        /// save from a good one.
+        /// Runs on a worker thread; write errors are swallowed and leave the previous settings file
+        /// in place.
         /// </summary>
         public Task SaveLocalSettings(Dictionary<string, object> settings)
         {
             return Task.Factory.StartNew(() =>
                 {
                     var filePath = Path.Combine(XDroidApplicationBase.Current.LocalFolderPath, _settingsFilename);
+                    var tempPath = filePath + ".tmp";
                     try
                     {
-                        // The old file is deleted before writing, so a failure while writing
-                        // leaves no settings file at all.
-                        if (File.Exists(filePath))
-                        {
-                            File.Delete(filePath);
-                        }
-
-                        using (var fStream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
+                        // The settings are written to a temporary file first, so a failure while
+                        // writing leaves the old settings file untouched.
+                        using (var fStream = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
                         {
                             var storage_ser = new DataContractSerializer(typeof(Dictionary<string, object>), XDroidApplicationBase.Current.KnownTypes);
                             storage_ser.WriteObject(fStream, settings);
                             fStream.Flush();
                             fStream.Close();
+                        }
+
+                        if (File.Exists(filePath))
+                        {
+                            File.Replace(tempPath, filePath, null);
+                        }
+                        else
+                        {
+                            File.Move(tempPath, filePath);
                         }
                     }
                     catch
