@@ -177,18 +177,18 @@ namespace Zendanix.Belmerel.Android
                 else
                     setValue = DataObject;
 
-                // The flag is set only for a matching type, yet the cast below runs in every case,
-                // so a value of another type throws InvalidCastException there.
-                if (setValue is TValue)
+                // Only a matching type, or null when TValue admits null, reaches the handler;
+                // any other value is skipped.
+                if (setValue is TValue || (setValue == null && default(TValue) == null))
                 {
                     _settingViewValue = true;
+
+                    // The constructor does not check this handler, so a null one throws
+                    // NullReferenceException on the first call from the constructor.
+                    _propertyChangedHandler(View, (TValue)setValue);
+
+                    _settingViewValue = false;
                 }
-
-                // The constructor does not check this handler, so a null one throws
-                // NullReferenceException on the first call from the constructor.
-                _propertyChangedHandler(View, (TValue)setValue);
-
-                _settingViewValue = false;
             }
         }
 
