@@ -44,10 +44,11 @@ namespace Zendanix.Belmerel.Android
 			}
 			set
 			{
-				// Turning suppression off resyncs Enabled from the command now. The handler still
-				// sees the old flag, so _suspended is what blocks it, not suppression.
+				// Turning suppression off resyncs Enabled from the command now. The flag is cleared
+				// first, so only _suspended can block the handler, not suppression.
 				if (_suppressEnabledControl && !value)
 				{
+					_suppressEnabledControl = value;
 					Command_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Enabled"));
 				}
 
@@ -217,6 +218,7 @@ namespace Zendanix.Belmerel.Android
 			{
 				if (_suppressEnabledControl && !value)
 				{
+					_suppressEnabledControl = value;
 					Command_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Enabled"));
 				}
 
