@@ -51,6 +51,7 @@ namespace Zendanix.Belmerel.Android
 		
 		private List<IBinding> _bindings = new List<IBinding> ();
 		private List<IBindingUpdater> _bindingUpdaters = new List<IBindingUpdater> ();
+		private bool _noTitleRequested;
 
 
 		/// <summary>
@@ -101,7 +102,11 @@ namespace Zendanix.Belmerel.Android
 			
 			// Android only accepts window features before content is added, so this has to come
 			// before SetContentView.
-			this.RequestWindowFeature ((int)WindowFeatures.NoTitle);
+			if (!_noTitleRequested)
+			{
+				this.RequestWindowFeature ((int)WindowFeatures.NoTitle);
+				_noTitleRequested = true;
+			}
 
 			this.SetContentView (this.ContentViewID);
 			
