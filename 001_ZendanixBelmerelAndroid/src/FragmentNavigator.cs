@@ -17,7 +17,7 @@ namespace Zendanix.Belmerel.Android
     {
         /// <summary>
         /// Null until the first navigation with a target type, and set back to null by
-        /// NavigateAway.
+        /// NavigateAway or by a navigation with a null target type.
         /// </summary>
         protected FragmentDescriptor _currentFragmentDescriptor;
         /// <summary>
@@ -161,6 +161,7 @@ namespace Zendanix.Belmerel.Android
                     catch (Exception)
                     {
                     }
+                    _currentFragmentDescriptor = null;
                 }
 
                 // The previous screen is pushed only after the new one is in place, so CanGoBack
@@ -384,7 +385,7 @@ namespace Zendanix.Belmerel.Android
                 {
                     using (System.IO.MemoryStream memory = new System.IO.MemoryStream())
                     {
-                        DataContractSerializer serializer = new DataContractSerializer(typeof(List<FragmentDescriptor>));
+                        DataContractSerializer serializer = new DataContractSerializer(typeof(List<FragmentDescriptor>), BelmerelApplicationBase.Current.KnownTypes);
                         serializer.WriteObject(memory, navStack);
                         memory.Seek(0, System.IO.SeekOrigin.Begin);
                         var bytes = new byte[memory.Length];
@@ -416,7 +417,7 @@ namespace Zendanix.Belmerel.Android
                         var bytes = Convert.FromBase64String(value);
                         System.IO.MemoryStream memory = new System.IO.MemoryStream(bytes);
                         // KnownTypes allows derived types inside the descriptors to be
-                        // deserialized; the getter's serializer does not pass them.
+                        // deserialized; the getter's serializer passes the same list.
                         DataContractSerializer deserializer = new DataContractSerializer(typeof(List<FragmentDescriptor>), BelmerelApplicationBase.Current.KnownTypes);
                         List<FragmentDescriptor> list = deserializer.ReadObject(memory) as List<FragmentDescriptor>;
                         if (list != null)
