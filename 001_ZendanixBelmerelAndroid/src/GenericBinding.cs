@@ -253,17 +253,22 @@ namespace Zendanix.Belmerel.Android
                 if (prop1.CanWrite)
                 {
                     _settingValue1 = true;
-
-                    if (_converter != null)
+                    try
                     {
-                        prop1.SetValue (Object1,
-                            _converter.ConvertBack (object2value, _cnvparam, _cnvlang));
+                        if (_converter != null)
+                        {
+                            prop1.SetValue (Object1,
+                                _converter.ConvertBack (object2value, _cnvparam, _cnvlang));
+                        }
+                        else
+                        {
+                            prop1.SetValue (Object1, object2value);
+                        }
                     }
-                    else
+                    finally
                     {
-                        prop1.SetValue (Object1, object2value);
+                        _settingValue1 = false;
                     }
-                    _settingValue1 = false;
                 }
             }
         }
@@ -519,9 +524,15 @@ namespace Zendanix.Belmerel.Android
                     _settingValue1 = true;
                     // ConvertBack receives default(TTarget) when the second value had the wrong
                     // type, so the converter must handle that value.
-                    prop1.SetValue (Object1,
-                        _converter.ConvertBack (object2value, _cnvparam, _cnvlang));
-                    _settingValue1 = false;
+                    try
+                    {
+                        prop1.SetValue (Object1,
+                            _converter.ConvertBack (object2value, _cnvparam, _cnvlang));
+                    }
+                    finally
+                    {
+                        _settingValue1 = false;
+                    }
                 }
             }
         }
