@@ -68,10 +68,10 @@ namespace Zendanix.Belmerel.Android
                             listItem.Measure(0, 0);
                             totalHeight += listItem.MeasuredHeight;
 
-                            // When the adapter has no HeightCache, this call is made on null. The
-                            // catch below turns that into -1.
-                            heightCache.Set(i,
-                                listItem.MeasuredHeight);
+                            // When the adapter has no HeightCache, the height is not cached.
+                            if (heightCache != null)
+                                heightCache.Set(i,
+                                    listItem.MeasuredHeight);
                         }
                     }
                 }
