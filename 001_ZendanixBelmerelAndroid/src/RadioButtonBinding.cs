@@ -60,11 +60,11 @@ namespace Zendanix.Belmerel.Android
 			get { return _dataObject; }
 			protected set
 			{
-				// A data object that doesn't implement INotifyPropertyChanged is stored as null
-				// here, so later reads and writes see no data object at all.
+				// A data object that doesn't implement INotifyPropertyChanged is stored but not
+				// subscribed to, so its changes are not observed.
 				var newValue = value as INotifyPropertyChanged;
 				if (newValue != null) { newValue.PropertyChanged -= Object_PropertyChanged; }
-				_dataObject = newValue;
+				_dataObject = value;
 				if (newValue != null) { newValue.PropertyChanged += Object_PropertyChanged; }
 			}
 		}
