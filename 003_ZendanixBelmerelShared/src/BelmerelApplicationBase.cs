@@ -381,12 +381,12 @@ namespace Zendanix.Belmerel.Shared
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Raised directly when already on the UI scheduler. Otherwise it is queued there, so
-        /// handlers run on the UI thread and this call returns before they run.
+        /// Raised directly when already on the UI scheduler, or when there is none. Otherwise it is
+        /// queued there, so handlers run on the UI thread and this call returns before they run.
         /// </summary>
         protected virtual void OnPropertyChanged(string propertyName)
         {
-            if (_uiTaskScheduler == TaskScheduler.Current)
+            if (_uiTaskScheduler == null || _uiTaskScheduler == TaskScheduler.Current)
             {
                 PropertyChangedEventArgs args = new PropertyChangedEventArgs(propertyName);
                 PropertyChanged?.Invoke(this, args);
