@@ -64,8 +64,8 @@ namespace Zendanix.Belmerel.Shared
         {
             var asyncres = default(TResult);
             // Captured on the calling thread so finishedAction runs back on that context; a caller
-            // with no SynchronizationContext gets null here and Post then throws on the worker.
-            var ctx = SynchronizationContext.Current;
+            // with no SynchronizationContext gets a default one that posts to the thread pool.
+            var ctx = SynchronizationContext.Current ?? new SynchronizationContext();
             return Task.Factory.StartNew(() =>
                 {
                     try
