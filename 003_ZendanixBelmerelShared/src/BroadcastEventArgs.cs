@@ -88,9 +88,9 @@ namespace Zendanix.Belmerel.Shared
             }
 
 
-            // Runs outside the lock even though it changes _handlers, so it can race with another
+            // Runs under the lock because it changes _handlers, so it cannot race with another
             // thread holding the lock.
-            CleanupHandlers();
+            lock (_handlers_lock) { CleanupHandlers(); }
         }
 
 
@@ -119,7 +119,7 @@ namespace Zendanix.Belmerel.Shared
             }
 
 
-            CleanupHandlers();
+            lock (_handlers_lock) { CleanupHandlers(); }
         }
 
 
