@@ -38,9 +38,8 @@ namespace Zendanix.Belmerel.Shared
             // add
             foreach (var otheritem in othercol)
             {
-                // An item equal to default(T) counts as absent, so such items are re-added each
-                // time and never found.
-                if (object.Equals(this.FirstOrDefault(x => x.Equals(otheritem)), default(T)))
+                // An item is added only when no equal item is already present.
+                if (!this.Any(x => x.Equals(otheritem)))
                     Add(otheritem);
             }
 
@@ -48,7 +47,7 @@ namespace Zendanix.Belmerel.Shared
             var removeitems = new List<T>();
             foreach (var myitem in this)
             {
-                if (object.Equals(othercol.FirstOrDefault(x => x.Equals(myitem)), default(T)))
+                if (!othercol.Any(x => x.Equals(myitem)))
                     removeitems.Add(myitem);
             }
             foreach (var item in removeitems)
