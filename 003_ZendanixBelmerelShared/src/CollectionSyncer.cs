@@ -137,9 +137,15 @@ namespace Zendanix.Belmerel.Shared
                     }
                     break;
 
+                case NotifyCollectionChangedAction.Move:
+                    {
+                        _col2.Move(e.OldStartingIndex, e.NewStartingIndex);
+                    }
+                    break;
+
                 default:
-                    // Move is not handled; a move on either collection throws, and the lock flag
-                    // stays set, blocking later mirroring the other way.
+                    // Any other action is not handled; it throws, and the lock flag stays set,
+                    // blocking later mirroring the other way.
                     throw new NotImplementedException();
             }
             _col2_lock = false;
@@ -195,6 +201,12 @@ namespace Zendanix.Belmerel.Shared
                             _col1[i] = _cnv.ConvertBack(item, null, CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
                             i++;
                         }
+                    }
+                    break;
+
+                case NotifyCollectionChangedAction.Move:
+                    {
+                        _col1.Move(e.OldStartingIndex, e.NewStartingIndex);
                     }
                     break;
 
