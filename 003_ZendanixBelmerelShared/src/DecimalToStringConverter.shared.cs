@@ -131,22 +131,27 @@ namespace Zendanix.Belmerel.Shared
 
 
             bool separatorDone = false;
-            // Scans from the right: the first non-digit becomes the decimal separator, and all
-            // other non-digits are dropped. For example "1.234,5" becomes "1234.5", read with "."
-            // as the separator.
+            bool negative = false;
+            // Scans from the right: the first "." or "," becomes the decimal separator, a minus
+            // sign makes the result negative, and all other non-digits are dropped. For example
+            // "1.234,5" becomes "1234.5", read with "." as the separator.
             foreach (char c in text.Reverse().ToArray())
                 {
                 if (c >= '0' && c <= '9') //It is a numeric
                     sb.Append(c);
+                else if (c == '-')
+                    negative = true;
                 else
                     {  //It is not numeric
-                        if (!separatorDone)
+                        if (!separatorDone && (c == '.' || c == ','))
                         {
                     sb.Append(decimalseparator);
                             separatorDone = true;
                         }
                     }
                 }
+            if (negative)
+                sb.Append('-');
 
             //Convert string to decimal
             decimal result;

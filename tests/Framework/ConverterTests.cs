@@ -46,5 +46,13 @@ namespace DORRIVIK.Tests.Framework
             Assert.Equal(1, converter.ConvertBack(true, "x", null));
             Assert.Equal(0, converter.ConvertBack(false, "5", null));
         }
+
+        [Fact]
+        public void DecimalToString_ReadsBackTheSignAndIgnoresATrailingSpace()
+        {
+            var converter = new DecimalToStringConverter();
+            Assert.Equal(-5m, converter.ConvertBack("-5", "decimal", "de"));
+            Assert.Equal(37.5m, converter.ConvertBack("37,5 ", "decimal", "de"));
+        }
     }
 }
