@@ -33,6 +33,7 @@ namespace Zendanix.Belmerel.Shared.Extensions
             {
                 shortlist.Add(enumerator.Current);
             }
+            (enumerator as IDisposable)?.Dispose();
 
             return shortlist;
         }
@@ -40,12 +41,13 @@ namespace Zendanix.Belmerel.Shared.Extensions
         public static IEnumerable<T> FirstX<T>(this IEnumerable<T> longlist, int count)
         {
             var shortlist = new List<T>();
-            var enumerator = longlist.GetEnumerator();
-
-            // Runs eagerly into a list, so the source is read immediately, not lazily like Take.
-            for (int i = 0; i < count && enumerator.MoveNext(); i++)
+            using (var enumerator = longlist.GetEnumerator())
             {
-                shortlist.Add(enumerator.Current);
+                // Runs eagerly into a list, so the source is read immediately, not lazily like Take.
+                for (int i = 0; i < count && enumerator.MoveNext(); i++)
+                {
+                    shortlist.Add(enumerator.Current);
+                }
             }
 
             return shortlist;
@@ -96,7 +98,7 @@ namespace Zendanix.Belmerel.Shared.Extensions
             // Checked first because Max throws on an empty sequence of value types.
             if (list.Any())
             {
-                return list.Max(selector);
+                return list.Max(selector ?? (x => (TValue)(object)x));
             }
             else
             {
@@ -111,7 +113,7 @@ namespace Zendanix.Belmerel.Shared.Extensions
         {
             if (list.Any())
             {
-                return list.Min(selector);
+                return list.Min(selector ?? (x => (TValue)(object)x));
             }
             else
             {
