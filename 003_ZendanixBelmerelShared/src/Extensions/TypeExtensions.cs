@@ -28,9 +28,9 @@ namespace Zendanix.Belmerel.Shared.Extensions
 
             foreach (var methodInfo in methodInfos)
             {
-                // Inherited methods come back again for each base type; Contains drops the
-                // repeats.
-                if (!list.Contains(methodInfo))
+                // Inherited methods come back again for each base type; comparing the method
+                // handles drops the repeats.
+                if (!list.Any(m => m.MethodHandle == methodInfo.MethodHandle))
                 {
                     list.Add(methodInfo);
                 }
