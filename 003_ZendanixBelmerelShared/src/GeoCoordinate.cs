@@ -115,13 +115,12 @@ namespace Zendanix.Belmerel.Shared
             double latitude = 0;
             double longitude = 0;
 
-            // Turns the offsets in metres into degrees. The longitude step uses the latitude
-            // change, not the point's current latitude, so east-west moves are scaled for the
-            // wrong parallel.
+            // Turns the offsets in metres into degrees. The longitude step is scaled for the
+            // point's current latitude.
             latitude = Math.Asin(northsouth / Zendanix.Shared.Constants.EarthRadius) * (180.0 / Math.PI);
             longitude = Math.Asin(
                 westeast / 
-                (Math.Cos(latitude * (Math.PI / 180.0)) * Zendanix.Shared.Constants.EarthRadius)) * (180.0 / Math.PI);
+                (Math.Cos(this.Latitude.GetValueOrDefault() * (Math.PI / 180.0)) * Zendanix.Shared.Constants.EarthRadius)) * (180.0 / Math.PI);
 
             // Lifted operators keep a null field null, so an invalid coordinate stays invalid.
             this.Latitude += latitude;
@@ -189,7 +188,12 @@ namespace Zendanix.Belmerel.Shared
         public bool Equals(GeoCoordinate other)
         {
             // When both points have an altitude, it must match too. A 3D point compared with a 2D
-            // point is compared on latitude and longitude only. A null argument throws here.
+            // point is compared on latitude and longitude only. A null argument is never equal.
+            if (other == null)
+            {
+                return false;
+            }
+
             if (this.IsValid3D && other.IsValid3D)
             {
                 return this.Latitude.Value == other.Latitude.Value &&
