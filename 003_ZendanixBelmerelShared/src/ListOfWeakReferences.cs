@@ -13,10 +13,10 @@ namespace Zendanix.Belmerel.Shared
     public class ListOfWeakReferences<T> : IList<T> where T : class
     {
         /// <summary>
-        /// Only adding, removing, lookup, enumeration and clearing work; Count, the indexer,
-        /// Insert, RemoveAt and CopyTo throw. Code that needs the count must enumerate.
+        /// Only adding, removing, lookup, enumeration, counting, copying and clearing work; the
+        /// indexer, Insert and RemoveAt throw. Count and CopyTo cover live items only.
         /// </summary>
-        public int Count => throw new NotSupportedException();
+        public int Count => _list.Count(x => x.TryGetTarget(out _));
         public bool IsReadOnly => throw new NotSupportedException();
         public T this[int index] { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
 
@@ -165,7 +165,9 @@ namespace Zendanix.Belmerel.Shared
         }
         public void CopyTo(T[] array, int arrayIndex)
         {
-            throw new NotSupportedException();
+            foreach (var item in _list)
+                if (item.TryGetTarget(out var target))
+                    array[arrayIndex++] = target;
         }
         public IEnumerator<T> GetEnumerator()
         {
