@@ -208,6 +208,8 @@ namespace Zendanix.Belmerel.Shared.OAuth
                                 await StoreAccount(_accountKey, _account);
 
                                 _accessTokenExpirationDate = _account.ExpiresAt;
+                                if (tokenResult.ContainsKey("expires_in") && long.TryParse(tokenResult["expires_in"], out var expiresIn))
+                                    _accessTokenExpirationDate = DateTimeOffset.Now.AddSeconds(expiresIn);
                                 _isAuthenticated = true;
                             }
                             else
@@ -222,6 +224,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                             // A rejected refresh ends the call with false and no browser login is
                             // started.
                             _accessTokenExpirationDate = null;
+                            _account = null;
                             _isAuthenticated = false;
                             return false;
                         }
