@@ -205,7 +205,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
 					return;
 				}
 
-				var code = query.Get("code");
+				var code = Uri.UnescapeDataString(query.Get("code"));
 
 				using (var httpclient = new System.Net.Http.HttpClient())
 				{
