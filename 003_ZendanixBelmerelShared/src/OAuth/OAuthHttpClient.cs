@@ -133,6 +133,24 @@ namespace Zendanix.Belmerel.Shared.OAuth
             }
         }
 
+        /// <summary>
+        /// Builds a new message with the same method, uri, version, headers and content, so a
+        /// request can go out again after it was sent once.
+        /// </summary>
+        private static HttpRequestMessage CloneRequest(HttpRequestMessage request)
+        {
+            var clone = new HttpRequestMessage(request.Method, request.RequestUri)
+            {
+                Content = request.Content,
+                Version = request.Version
+            };
+            foreach (var header in request.Headers)
+            {
+                clone.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            }
+            return clone;
+        }
+
         #endregion Private Methods
 
         #region Public Methods
@@ -190,6 +208,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                         // call. The sign-in at the top of each attempt passes none.
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.GetAsync(requestUri);
                         }
                     }
@@ -1029,12 +1048,12 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(request);
+                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request);
                     if (test.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.SendAsync(request);
+                            return await base.SendAsync(CloneRequest(request));
                         }
                     }
                     return test;
@@ -1085,12 +1104,12 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(request, cancellationToken);
+                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, cancellationToken);
                     if (test.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.SendAsync(request, cancellationToken);
+                            return await base.SendAsync(CloneRequest(request), cancellationToken);
                         }
                     }
                     return test;
@@ -1141,12 +1160,12 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(request, completionOption);
+                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, completionOption);
                     if (test.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.SendAsync(request, completionOption);
+                            return await base.SendAsync(CloneRequest(request), completionOption);
                         }
                     }
                     return test;
@@ -1198,12 +1217,12 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(request, completionOption, cancellationToken);
+                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, completionOption, cancellationToken);
                     if (test.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.SendAsync(request, completionOption, cancellationToken);
+                            return await base.SendAsync(CloneRequest(request), completionOption, cancellationToken);
                         }
                     }
                     return test;
@@ -1262,7 +1281,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.PutAsync(requestUri, content);
+                            return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content });
                         }
                     }
                     return test;
@@ -1319,7 +1338,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.SendAsync(request);
+                            return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content });
                         }
                     }
                     return test;
@@ -1377,7 +1396,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.PutAsync(requestUri, content, cancellationToken);
+                            return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content }, cancellationToken);
                         }
                     }
                     return test;
@@ -1435,7 +1454,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
-                            return await base.PutAsync(requestUri, content, cancellationToken);
+                            return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content }, cancellationToken);
                         }
                     }
                     return test;
