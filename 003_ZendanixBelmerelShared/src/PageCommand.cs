@@ -64,7 +64,7 @@ namespace Zendanix.Belmerel.Shared
 
             var action = Action;
             // With no Action set, Execute does nothing.
-            if (action != null) action((T)parameter);
+            if (action != null) action(parameter == null ? default(T) : (T)parameter);
         }
     }
 }
