@@ -23,7 +23,7 @@ namespace Zendanix.Belmerel.Shared
         /// </summary>
         public int Capacity { get; set; }
         public TimeSpan? MaxAge { get; set; }
-        public IEnumerable<TKey> Keys { get { return _cachedItems.Keys; } }
+        public IEnumerable<TKey> Keys { get { lock (_cacheAccessLock) { return _cachedItems.Keys.ToList(); } } }
         public TData this[TKey key]
         {
             get
