@@ -43,10 +43,10 @@ namespace Zendanix.Belmerel.Shared.REST
             if (string.IsNullOrWhiteSpace(baseurl))
                 throw new ArgumentException("'baseurl' must be not null and not empty.");
 
-            if (string.IsNullOrWhiteSpace(servicepath))
+            if (string.IsNullOrWhiteSpace(servicepath) || servicepath == "/")
                 servicepath = string.Empty;
 
-            if (string.IsNullOrWhiteSpace(path))
+            if (string.IsNullOrWhiteSpace(path) || path == "/")
                 path = string.Empty;
 
             if (string.IsNullOrWhiteSpace(query))
