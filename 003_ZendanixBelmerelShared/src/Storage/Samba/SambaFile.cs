@@ -77,8 +77,8 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
             catch (Exception ex)
             {
                 // Not-found is detected by message text, so any error whose message contains
-                // "cannot" or "find" is reported as NotFoundException.
-                if (ex.Message.Contains("cannot") || ex.Message.Contains("find"))
+                // both "cannot" and "find" is reported as NotFoundException.
+                if (ex.Message.Contains("cannot") && ex.Message.Contains("find"))
                     throw new NotFoundException();
                 throw new StorageException(ex.Message, ex);
             }
