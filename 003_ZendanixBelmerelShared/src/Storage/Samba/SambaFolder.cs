@@ -217,7 +217,7 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
             catch (Exception ex)
             {
                 // This uses the same message-text test for not-found as SambaFile.DeleteAsync.
-                if (ex.Message.Contains("cannot") || ex.Message.Contains("find"))
+                if (ex.Message.Contains("cannot") && ex.Message.Contains("find"))
                     throw new NotFoundException();
                 throw new StorageException(ex.Message, ex);
             }
