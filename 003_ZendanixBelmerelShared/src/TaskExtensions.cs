@@ -7,8 +7,8 @@ namespace Zendanix.Belmerel.Shared
     public static class TaskExtensions
     {
         /// <summary>
-        /// Waits on the task and rethrows faults as AggregateException. succeeded is false only for
-        /// a task cancelled without an exception.
+        /// Waits on the task and rethrows faults as AggregateException. succeeded is false for
+        /// a task cancelled without an exception, or when the token is cancelled before the task ends.
         /// </summary>
         public static TResult Sync<TResult>(this Task<TResult> task, CancellationToken token, out bool succeeded)
         {
@@ -25,9 +25,9 @@ namespace Zendanix.Belmerel.Shared
             {
                 // catch any exception and throw only when task is faulted
             }
-            // If the token is cancelled while the task is still running, the task is neither
-            // faulted nor cancelled, so control reaches Result, which blocks until the task ends.
-            if (task.IsFaulted || task.IsCanceled)
+            // If the token is cancelled while the task is still running, the task is not
+            // completed, so succeeded is false and Result is not read.
+            if (task.IsFaulted || task.IsCanceled || !task.IsCompleted)
             {
                 if (task.Exception != null)
                     throw task.Exception;
@@ -64,7 +64,7 @@ namespace Zendanix.Belmerel.Shared
 
         /// <summary>
         /// Returns false for a cancelled task and throws for a faulted one. If only the token is
-        /// cancelled, it returns true even though the task may still be running.
+        /// cancelled while the task is still running, it returns false.
         /// </summary>
         public static bool Sync(this Task task, CancellationToken token)
         {
@@ -77,7 +77,7 @@ namespace Zendanix.Belmerel.Shared
                 // catch any exception and throw only when task is faulted   
             }
 
-            if (task.IsFaulted || task.IsCanceled)
+            if (task.IsFaulted || task.IsCanceled || !task.IsCompleted)
             {
                 if (task.Exception != null)
                     throw task.Exception;
