@@ -31,10 +31,8 @@ namespace Zendanix.Belmerel.Shared
         public static DateTimeOffset ToDateTimeOffset(this TimeSpan ts)
         {
             var y = DateTime.Now;
-            // The TimeSpan is used as the UTC offset, not as a time of day. The result is today at
-            // midnight with that offset, and offsets that are not whole minutes or lie outside ±14
-            // hours throw.
-            return new DateTimeOffset(new DateTime(y.Year, y.Month, y.Day), ts);
+            // The TimeSpan is added as a time of day to today's local midnight, with the local offset.
+            return new DateTimeOffset(new DateTime(y.Year, y.Month, y.Day) + ts);
         }
 
         public static DateTimeOffset? ToDateTimeOffset(this TimeSpan? ts)
@@ -42,7 +40,7 @@ namespace Zendanix.Belmerel.Shared
             if (ts.HasValue)
             {
                 var y = DateTime.Now;
-                return new DateTimeOffset(new DateTime(y.Year, y.Month, y.Day), ts.Value);
+                return new DateTimeOffset(new DateTime(y.Year, y.Month, y.Day) + ts.Value);
             }
             else
                 return null;
