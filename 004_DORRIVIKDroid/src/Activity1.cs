@@ -72,10 +72,12 @@ namespace DORRIVIK.Droid
         }
 
         private async Task Xamarin() {
-            // Integer division by i stays defined since i starts at 1, never 0.
-            for(int i=1; i<100000000; i++) {
-                int j = 123546 / i;
-            }
+            await Task.Run(() => {
+                // Integer division by i stays defined since i starts at 1, never 0.
+                for(int i=1; i<100000000; i++) {
+                    int j = 123546 / i;
+                }
+            });
         }
     }
 }
