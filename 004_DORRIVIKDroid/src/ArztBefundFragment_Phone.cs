@@ -92,7 +92,7 @@ namespace DORRIVIK.Droid {
           ll.SetBackgroundColor(this.Resources.GetColor(Resource.Color.GrayLight, null));
         } else ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, "mild", Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
       },null);
-      this.RemoveBindings(_layout.FindViewById<View>(Resource.Id.eDoInvListItemReitButton));
+      this.RemoveBindings(_layout.FindViewById<View>(Resource.Id.eDoInvListItemReitTextural));
       // The text strip uses the same colour rule as the tag button, so both show the same tag
       // state.
       this.SetupSetterBinding<ReiterTypBO, RelativeLayout>(_layout.FindViewById<RelativeLayout>(Resource.Id.eDoInvListItemReitTextural), item, nameof(ArztBefundBO.ReiterTyp), (reiter, ll) => {
