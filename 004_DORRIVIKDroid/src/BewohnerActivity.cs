@@ -268,7 +268,7 @@ namespace DORRIVIK.Droid
 
         // A recycled view is reused whatever layout it came from, so a row inflated for a page
         // item may be handed to the group branch as convertView.
-        if (convertView == null)
+        if (convertView == null || convertView.FindViewById<ListView>(Resource.Id.MenuSubItemList) == null)
           convertView = LayoutInflater.Inflate(Resource.Layout.MenuGroupView, null);
 
         var itemTitle = convertView.FindViewById<Button>(Resource.Id.MenueItemText);
@@ -367,7 +367,7 @@ namespace DORRIVIK.Droid
         if (System.Diagnostics.Debugger.IsAttached) { System.Diagnostics.Debugger.Break(); }
         var group = item as DORRIVIK.Shared.GroupMenuItem;
 
-        if (convertView == null)
+        if (convertView == null || convertView.FindViewById<ListView>(Resource.Id.MenuSubItemList) == null)
           convertView = LayoutInflater.Inflate(Resource.Layout.MenuGroupView, null);
 
         var itemTitle = convertView.FindViewById<Button>(Resource.Id.MenueItemText);
