@@ -176,15 +176,9 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, textView, "BewohnerListView_Falligkeiten", "Fälligkeiten:", null, null, null, false, false);
 
             textView = view.FindViewById<TextView>(Resource.Id.FaelligkeitenText);
-            // Whether due items are shown depends on the birth date being present. Without one,
-            // the text is only cleared, and its bindings are not removed.
-            if (item.BO.Geburtsdatum.HasValue)
-            {
-                RemoveBindings(textView);
-                SetupTextViewBinding(textView, item, "BO.Faelligkeiten");
-            }
-            else
-                textView.Text = string.Empty;
+            // Due items are bound for every resident, whether or not a birth date is recorded.
+            RemoveBindings(textView);
+            SetupTextViewBinding(textView, item, "BO.Faelligkeiten");
 
             textView = view.FindViewById<TextView>(Resource.Id.BeobachtungText);
             if (textView != null)

@@ -186,16 +186,9 @@ namespace DORRIVIK.Droid
             _ = UICustMgr.CustomizeElement(this, t, $"BewohnerListView_Falligkeiten", LocalizationResources.BewohnerListView_Falligkeiten);
 
             t = view.FindViewById<TextView>(Resource.Id.BewohnerListItem_BWFaelligkeitenText);
-            // The same birth-date check decides whether due items are bound or cleared here.
-            if (item.BO.Geburtsdatum.HasValue)
-            {
-                RemoveBindings(t);
-                SetupTextViewBinding(t, item, "BO.Faelligkeiten");
-            }
-            else
-            {
-                t.Text = string.Empty;
-            }
+            // Due items are bound for every resident, whether or not a birth date is recorded.
+            RemoveBindings(t);
+            SetupTextViewBinding(t, item, "BO.Faelligkeiten");
 
             t = view.FindViewById<TextView>(Resource.Id.BewohnerListItem_BeobachtungText);
             if (t != null)

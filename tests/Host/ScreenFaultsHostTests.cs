@@ -82,6 +82,19 @@ namespace DORRIVIK.Tests.Host
             Assert.Contains("pulse_chart RelativeLayout\n", host.Do("show"));
         }
 
+        /// <summary>The resident list shows the due items of a resident whose birth date is not recorded.</summary>
+        [Theory]
+        [InlineData("--phone")]
+        [InlineData("--tablet")]
+        public void ResidentListShowsTheDueItemsOfAResidentWithoutBirthDate(string form)
+        {
+            using var app = new AppSession(form);
+            app.Api("Mandants/M1/Bewohners", "{\"ID\": 0, \"Nachname\": \"Huber\", \"Vorname\": \"Anna\", \"Geburtsdatum\": null, \"Zimmer\": \"104\", \"Bett\": \"1\", \"IsActive\": true, \"HausID\": 1, \"StationID\": 1, \"Faelligkeiten\": \"Verbandwechsel\", \"Status\": 100}");
+            app.LogIn();
+            app.Host.Until("Huber Anna");
+            app.Host.Until("FaelligkeitenText TextView \"Verbandwechsel\"");
+        }
+
         static string Date(DateTimeOffset date)
         {
             return "{\"DateTime\": \"/Date(" + date.ToUnixTimeMilliseconds() + ")/\", \"OffsetMinutes\": 0}";
