@@ -25,6 +25,7 @@ namespace DORRIVIK.Droid
 		public BrowseActionDialog(FragmentActivity parentActivity) : base(parentActivity) { }
 
 		private string _caption;
+		private readonly Dictionary<Button, ActionDescriptor> _buttonItems = new Dictionary<Button, ActionDescriptor>();
 		/// <summary>
 		/// The caption is stored before showing because the bindings read it while the dialog is
 		/// being created.
@@ -82,11 +83,20 @@ namespace DORRIVIK.Droid
 			var view = convertView;
 			if (view == null)
 			{
-				// Views are recycled, but the click handler below is added on each render without
-				// removing earlier ones.
+				// Views are recycled, so the click handler is added once here and acts on the item
+				// currently bound to the button.
 				view = this.Activity.LayoutInflater.Inflate(Resource.Layout.BrowseActionDialogGridItem, null);
+				var newBtn = view.FindViewById<Button>(Resource.Id.browseDialogGridItem_Button);
+				// Selecting sets Ok before Dismiss so the result is final before the dialog closes.
+				newBtn.Click += delegate
+				{
+					_buttonItems[newBtn].Selected = true;
+					DataContext.Result = DialogResultEnum.Ok;
+					this.Dismiss();
+				};
 			}
 			var btn = view.FindViewById<Button>(Resource.Id.browseDialogGridItem_Button);
+			_buttonItems[btn] = item;
 			// Set the text of the button
 			if (!String.IsNullOrEmpty(item.DisplayName))
 			{
@@ -108,13 +118,6 @@ namespace DORRIVIK.Droid
 				btn.SetCompoundDrawablesRelativeWithIntrinsicBounds(null, null, null, null);
 			}
 			btn.Enabled = item.Enabled;
-			// Selecting sets Ok before Dismiss so the result is final before the dialog closes.
-			btn.Click += delegate 
-			{
-				item.Selected = true;
-				DataContext.Result = DialogResultEnum.Ok;
-				this.Dismiss();
-			};
 			return view;
 		}
 	}
