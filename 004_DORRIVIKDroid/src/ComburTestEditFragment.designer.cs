@@ -541,6 +541,8 @@ namespace DORRIVIK.Droid
                 image.ScaleY = 1.212f; //  Resize the image by y %
                 
             }
+            else
+                convertView.FindViewById<ImageView>(2131231617/*Id.categoryImage*/).SetImageBitmap(null);
 
             return convertView;
         }

@@ -314,13 +314,17 @@ namespace DORRIVIK.Droid
 			var iv = _item.FindViewById<TextView>(Resource.Id.Item_Text);
 			iv.Text = item.BO.Bezeichnung;
 			var img = BitmapMisc.DecodeBitmap(item.BO.BinData);
-			// When the decode yields no bitmap, only the text is set on the cell.
+			// When the decode yields no bitmap, the cell's picture is cleared.
 			if (img != null)
 			{
 				var viewItemImg = _item.FindViewById<ImageView>(Resource.Id.Item_Image);
 				viewItemImg.SetImageBitmap(img);
 				viewItemImg.ScaleX = 1.122f;
 				viewItemImg.ScaleY = 1.212f;
+			}
+			else
+			{
+				_item.FindViewById<ImageView>(Resource.Id.Item_Image).SetImageBitmap(null);
 			}
 			return _item;
 		}
