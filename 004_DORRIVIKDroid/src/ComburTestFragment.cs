@@ -216,8 +216,8 @@ namespace DORRIVIK.Droid
             tv = viewHolder.FindViewById<TextView>(Resource.Id.comburTest_lbl_lc);
             RelativeLayout rl = viewHolder.FindViewById<RelativeLayout>(Resource.Id.comburTest_rl_lc);
             ImageView iv = viewHolder.FindViewById<ImageView>(Resource.Id.comburTest_img_lc);
-            // These views are bound without RemoveBindings first, unlike the fields above, so a
-            // recycled row may still hold setters from the item it showed before.
+            // Like the fields above, the swatch and short value views are cleared with
+            // RemoveBindings before they are bound, so a recycled row drops the old item's setters.
             TextView tvShort = viewHolder.FindViewById<TextView>(Resource.Id.comburTest_lbl_lcShort);
             UICustMgr.CustomizeElement(this, tv, "ComburTestView_LC", "LC:", "ComburtestDialogNew", "lblLC");
             // The box uses the caption's customisation key, so hiding or restyling the caption in
@@ -230,6 +230,8 @@ namespace DORRIVIK.Droid
             // The swatch is decoded from the item's stored binary string and stretched by fixed
             // factors so it fills the box; every field uses the same factors, so change them
             // together.
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "LCItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             // The short value is bound directly from the test's raw field, not from the swatch
             // item.
@@ -244,6 +246,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblNitrit");
             tv.Visibility = item.HasNitrit ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "NitritItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Nitrit");
 
@@ -256,6 +260,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblPh");
             tv.Visibility = item.HasPH ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "PHItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.PH");
 
@@ -268,6 +274,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblEiweiss");
             tv.Visibility = item.HasEiweiss ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "EiweissItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Eiweiss");
 
@@ -280,6 +288,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblGlucose");
             tv.Visibility = item.HasGlucose ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "GlucoseItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Glucose");
 
@@ -292,6 +302,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblKeton");
             tv.Visibility = item.HasKeton ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "KetonItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Keton");
 
@@ -304,6 +316,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblUrobilinogen");
             tv.Visibility = item.HasUrobilinogen ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "UrobilinogenItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Urobilinogen");
 
@@ -316,6 +330,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblBilirubin");
             tv.Visibility = item.HasBilirubin ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "BilirubinItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Bilirubin");
 
@@ -328,6 +344,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblBlut");
             tv.Visibility = item.HasBlut ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "BlutItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Blut");
 
@@ -340,6 +358,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, rl, null, null, "ComburtestDialogNew", "lblHaemoglobin");
             tv.Visibility = item.HasHaemoglobin ? ViewStates.Visible : ViewStates.Gone;
             rl.Visibility = tv.Visibility;
+            RemoveBindings(iv);
+            RemoveBindings(tvShort);
             SetupSetterBinding<string, ImageView>(iv, item, "HaemoglobinItem.BO.BinData", (stringdata, img) => { img.SetImageBitmap(BitmapMisc.DecodeBitmap(stringdata)); img.ScaleX = 1.122f; img.ScaleY = 1.212f; });
             SetupTextViewBinding(tvShort, item, "BO.Haemoglobin");
 
