@@ -224,6 +224,8 @@ namespace DORRIVIK.Droid
 
       // The swatch image is decoded from the stored binary string each time the bound value
       // changes.
+      RemoveBindings(imglc);
+      RemoveBindings(lcval);
       SetupSetterBinding<string, ImageView>(imglc, item, "LCItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -248,6 +250,8 @@ namespace DORRIVIK.Droid
       // Nitrite follows the same rules as LC: the flag hides the label and swatch together.
       nit.Visibility = item.HasNitrit ? ViewStates.Visible : ViewStates.Gone;
       rlnit.Visibility = nit.Visibility;
+      RemoveBindings(imgnit);
+      RemoveBindings(nitval);
       SetupSetterBinding<string, ImageView>(imgnit, item, "NitritItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -268,6 +272,8 @@ namespace DORRIVIK.Droid
       // pH follows the same rules as LC.
       ph.Visibility = item.HasPH ? ViewStates.Visible : ViewStates.Gone;
       rlph.Visibility = ph.Visibility;
+      RemoveBindings(imgph);
+      RemoveBindings(phval);
       SetupSetterBinding<string, ImageView>(imgph, item, "PHItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -288,6 +294,8 @@ namespace DORRIVIK.Droid
       // Protein follows the same rules as LC.
       ei.Visibility = item.HasEiweiss ? ViewStates.Visible : ViewStates.Gone;
       rlei.Visibility = ei.Visibility;
+      RemoveBindings(imgei);
+      RemoveBindings(eival);
       SetupSetterBinding<string, ImageView>(imgei, item, "EiweissItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -308,6 +316,8 @@ namespace DORRIVIK.Droid
       // Glucose follows the same rules as LC.
       glu.Visibility = item.HasGlucose ? ViewStates.Visible : ViewStates.Gone;
       rlglu.Visibility = glu.Visibility;
+      RemoveBindings(imgglu);
+      RemoveBindings(gluval);
       SetupSetterBinding<string, ImageView>(imgglu, item, "GlucoseItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -328,6 +338,8 @@ namespace DORRIVIK.Droid
       // Ketone follows the same rules as LC.
       ket.Visibility = item.HasKeton ? ViewStates.Visible : ViewStates.Gone;
       rlket.Visibility = ket.Visibility;
+      RemoveBindings(imgket);
+      RemoveBindings(ketval);
       SetupSetterBinding<string, ImageView>(imgket, item, "KetonItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -348,6 +360,8 @@ namespace DORRIVIK.Droid
       // Urobilinogen follows the same rules as LC.
       uro.Visibility = item.HasUrobilinogen ? ViewStates.Visible : ViewStates.Gone;
       rluro.Visibility = uro.Visibility;
+      RemoveBindings(imguro);
+      RemoveBindings(uroval);
       SetupSetterBinding<string, ImageView>(imguro, item, "UrobilinogenItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -368,6 +382,8 @@ namespace DORRIVIK.Droid
       // Bilirubin follows the same rules as LC.
       bil.Visibility = item.HasBilirubin ? ViewStates.Visible : ViewStates.Gone;
       rlbil.Visibility = bil.Visibility;
+      RemoveBindings(imgbil);
+      RemoveBindings(bilval);
       SetupSetterBinding<string, ImageView>(imgbil, item, "BilirubinItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -388,6 +404,8 @@ namespace DORRIVIK.Droid
       // Blood follows the same rules as LC.
       blut.Visibility = item.HasBlut ? ViewStates.Visible : ViewStates.Gone;
       rlblut.Visibility = blut.Visibility;
+      RemoveBindings(imgblut);
+      RemoveBindings(blutval);
       SetupSetterBinding<string, ImageView>(imgblut, item, "BlutItem.BO.BinData",
         (stringdata, img) =>
         {
@@ -408,6 +426,8 @@ namespace DORRIVIK.Droid
       // Haemoglobin follows the same rules as LC.
       hb.Visibility = item.HasHaemoglobin ? ViewStates.Visible : ViewStates.Gone;
       rlhb.Visibility = hb.Visibility;
+      RemoveBindings(imghb);
+      RemoveBindings(hbval);
       SetupSetterBinding<string, ImageView>(imghb, item, "HaemoglobinItem.BO.BinData",
         (stringdata, img) =>
         {
