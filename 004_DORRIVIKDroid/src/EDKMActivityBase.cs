@@ -586,8 +586,13 @@ namespace DORRIVIK.Droid
                     // Inactive items are struck through.
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
                     }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
+                    }
+                    tv.SetTypeface(null, TypefaceStyle.Normal);
                     // Items restricted to other clients are shown in italics. A list that contains
                     // an empty entry, for example "A,,B", counts as valid for every client.
                     if (!string.IsNullOrEmpty(item.BO.MandIDs))
@@ -635,8 +640,13 @@ namespace DORRIVIK.Droid
                     tv.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
                     }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
+                    }
+                    tv.SetTypeface(null, TypefaceStyle.Normal);
                     if (!string.IsNullOrEmpty(item.BO.MandIDs))
                     {
                         List<string> mandids = item.BO.MandIDs.ToListFromDelimitedString(x => x, ",", true).ToList();
@@ -687,8 +697,13 @@ namespace DORRIVIK.Droid
                     tv.Text = _fachPersonNameCnv.Convert(item, null, null);
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
                     }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
+                    }
+                    tv.SetTypeface(null, TypefaceStyle.Normal);
                     if (!string.IsNullOrEmpty(item.BO.MandIDs))
                     {
                         List<string> mandids = item.BO.MandIDs.ToListFromDelimitedString(x => x, ",", true).ToList();
@@ -736,7 +751,11 @@ namespace DORRIVIK.Droid
                     tv.Text = item.FullName;
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -773,7 +792,11 @@ namespace DORRIVIK.Droid
                     tv.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -810,7 +833,11 @@ namespace DORRIVIK.Droid
                     tv.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -847,7 +874,11 @@ namespace DORRIVIK.Droid
                     tv.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -884,7 +915,11 @@ namespace DORRIVIK.Droid
                     tv.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -921,7 +956,11 @@ namespace DORRIVIK.Droid
                     tv.Text = _userNameCnv.Convert(item, null, null);
                     if (!item.BO.IsActive)
                     {
-                        tv.PaintFlags = PaintFlags.StrikeThruText;
+                        tv.PaintFlags |= PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        tv.PaintFlags &= ~PaintFlags.StrikeThruText;
                     }
                 }
             }
