@@ -1534,6 +1534,11 @@ namespace DORRIVIK.Droid
         public bool SetCurrentUser(UserBO newuser)
         {
             CurrentUser = newuser;
+
+            lock (_recentBewohner_lock)
+            {
+                _recentBewohner = null;
+            }
             
             OnPropertyChanged(nameof(ContextInfoString));
             OnPropertyChanged("CurrentUser");

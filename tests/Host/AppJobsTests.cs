@@ -43,6 +43,31 @@ namespace DORRIVIK.Tests.Host
             host.Until("activity MainActivity");
         }
 
+        /// <summary>The residents opened lately are the user's own: after AMU opened Brunner, BHU's list of them is empty.</summary>
+        [Fact]
+        public void RecentResidentsAreThoseOfTheUserLoggedIn()
+        {
+            using var app = new AppSession();
+            var host = app.Host;
+            app.LogIn();
+            app.OpenResident();
+            host.Do("back");
+            host.Do("tap view#1");
+            host.Until("BewohnerGridView GridView rows=1\n");
+
+            host.Do("tap txt_logout");
+            host.Until("activity MandantSelectActivity");
+            app.SearchUser("BHU");
+            host.Do("pick UserBrowseDialog_UserListLayout 0");
+            host.Do("tap UserBrowseDialog_ChooseButton");
+            host.Until("\"BHU - ");
+            app.Login("demo");
+            host.Until("user_name_text TextView \"BHU\"");
+            host.Until("BewohnerGridView GridView rows=3\n");
+            host.Do("tap view#1");
+            host.Until("BewohnerGridView GridView rows=0\n");
+        }
+
         [Fact]
         public void AccountsAreFoundImportedFromAQrCodeDeletedAndTheDefaultOneOpensOnTheNextStart()
         {
