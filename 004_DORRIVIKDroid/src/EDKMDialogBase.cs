@@ -297,8 +297,14 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
                     }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
+                    }
+
+                    textView.SetTypeface(null, TypefaceStyle.Normal);
 
                     // MandIDs is a comma-separated list of client IDs. Null or empty means the
                     // entry is not restricted, so it gets no italics.
@@ -350,8 +356,14 @@ namespace DORRIVIK.Droid
                     textView.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
                     }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
+                    }
+
+                    textView.SetTypeface(null, TypefaceStyle.Normal);
 
                     if (!string.IsNullOrEmpty(item.BO.MandIDs))
                     {
@@ -410,8 +422,14 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
                     }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
+                    }
+
+                    textView.SetTypeface(null, TypefaceStyle.Normal);
 
                     if (!string.IsNullOrEmpty(item.BO.MandIDs))
                     {
@@ -464,7 +482,11 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -505,7 +527,11 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -545,7 +571,11 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -584,7 +614,11 @@ namespace DORRIVIK.Droid
                     textView.Text = item.BO.Bezeichnung;
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -624,7 +658,11 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
                     }
                 }
             }
@@ -665,7 +703,11 @@ namespace DORRIVIK.Droid
 
                     if (!item.BO.IsActive)
                     {
-                        textView.PaintFlags = PaintFlags.StrikeThruText;
+                        textView.PaintFlags = textView.PaintFlags | PaintFlags.StrikeThruText;
+                    }
+                    else
+                    {
+                        textView.PaintFlags = textView.PaintFlags & ~PaintFlags.StrikeThruText;
                     }
                 }
             }
