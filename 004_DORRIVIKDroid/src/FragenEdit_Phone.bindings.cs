@@ -194,10 +194,9 @@ namespace DORRIVIK.Droid
 			this.SetupEditTextBinding(tbAntwort, Logic, $"{nameof(Logic.CurrentFRG)}.{nameof(Logic.CurrentFRG.BO)}.{nameof(Logic.CurrentFRG.BO.Antwort)}");
 			this.SetupViewEnabledBinding(tbAntwort, Logic, nameof(Logic.AnswerEditableFS) + "." + nameof(Logic.AnswerEditableFS.ReadOnly), true); // Logic.AnswerEditableFS.ReadOnly
 
-			// The specialist buttons follow Enabled rather than ReadOnly, unlike the text fields
-			// of the question.
-			this.SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.FragenEditView_btnFachpersonSelect), Logic, nameof(Logic.QuestionEditableFS) + "." + nameof(Logic.QuestionEditableFS.Enabled), true);
-			this.SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.FragenEditView_btnFachpersonClear), Logic, nameof(Logic.QuestionEditableFS) + "." + nameof(Logic.QuestionEditableFS.Enabled), true);
+			// The specialist buttons follow ReadOnly, like the text fields of the question.
+			this.SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.FragenEditView_btnFachpersonSelect), Logic, nameof(Logic.QuestionEditableFS) + "." + nameof(Logic.QuestionEditableFS.ReadOnly), true);
+			this.SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.FragenEditView_btnFachpersonClear), Logic, nameof(Logic.QuestionEditableFS) + "." + nameof(Logic.QuestionEditableFS.ReadOnly), true);
 			this.SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.tbDatum), Logic, nameof(Logic.QuestionEditableFS) + "." + nameof(Logic.QuestionEditableFS.ReadOnly), true);
 			this.SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.tbUhrzeit), Logic, nameof(Logic.QuestionEditableFS) + "." + nameof(Logic.QuestionEditableFS.ReadOnly), true);
 
