@@ -330,13 +330,15 @@ namespace DORRIVIK.Droid
             lbl = view.FindViewById<TextView>(Resource.Id.beteiligtePersLabel);
             this.RemoveBindings(lbl);
             this.SetupTextViewBinding(lbl, item, "BO.BeteiligtePersonen");
+            lbl.Visibility = ViewStates.Visible;
+            view.FindViewById<TextView>(Resource.Id.cdotLabel5).Visibility = ViewStates.Visible;
             this.UICustMgr.CustomizeElement(this, lbl, null, null, "EinschrMassnDetailDialog", "_beteiligte_txt", null, true);
 
             this.UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.cdotLabel5), "FreiheitMassnahmeView_BeteiligtePersonen", "Beteiligte Personen:", "EinschrMassnDetailDialog", "lblKosten");
 
             // The text binding has already set the label at this point, so an empty value hides
-            // both the label and its header. A recycled view keeps Gone from its earlier use,
-            // because nothing here sets it back to Visible.
+            // both the label and its header. Both are made visible again before they are
+            // customised, so a recycled view does not keep Gone from its earlier use.
             if (lbl.Text == "")
             {
                 lbl.Visibility = ViewStates.Gone;
@@ -346,6 +348,8 @@ namespace DORRIVIK.Droid
             lbl = view.FindViewById<TextView>(Resource.Id.wasGepruftLbl);
             this.RemoveBindings(lbl);
             this.SetupTextViewBinding(lbl, item, "BO.WasGepruft");
+            lbl.Visibility = ViewStates.Visible;
+            view.FindViewById<TextView>(Resource.Id.cdotLabel1).Visibility = ViewStates.Visible;
             this.UICustMgr.CustomizeElement(this, lbl, null, null, "EinschrMassnDetailDialog", "_was_txt", null, true);
 
             this.UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.cdotLabel1), "FreiheitMassnahmeView_WasGepruft", "Was wurde geprüft:", "EinschrMassnDetailDialog", "cdotLabel1");
@@ -359,6 +363,8 @@ namespace DORRIVIK.Droid
             lbl = view.FindViewById<TextView>(Resource.Id.entscheidungLabel);
             this.RemoveBindings(lbl);
             this.SetupTextViewBinding(lbl, item, "BO.Entscheidung");
+            lbl.Visibility = ViewStates.Visible;
+            view.FindViewById<TextView>(Resource.Id.cdotLabel2).Visibility = ViewStates.Visible;
             this.UICustMgr.CustomizeElement(this, lbl, null, null, "EinschrMassnDetailDialog", "_entscheidung_txt", null, true);
 
             this.UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.cdotLabel2), "FreiheitMassnahmeView_Entscheidung", "Entscheidung:", "EinschrMassnDetailDialog", "cdotLabel2");
