@@ -371,6 +371,8 @@ namespace DORRIVIK.Droid
 			tv = convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailBeteiligtePersonen);
 			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, "BO.BeteiligtePersonen");
+			tv.Visibility = ViewStates.Visible;
+			convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailBeteiligtePersonenHeader).Visibility = ViewStates.Visible;
 			UICustMgr.CustomizeElement(this, tv, targetGroup: "EinschrMassnDetailDialog", controlName: "_beteiligte_txt");
 			UICustMgr.CustomizeElement(this, convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailBeteiligtePersonenHeader), "FreiheitMassnahmeView_BeteiligtePersonen", "Beteiligte Personen:", "EinschrMassnDetailDialog", "lblKosten");
 
@@ -386,6 +388,8 @@ namespace DORRIVIK.Droid
 			tv = convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailWasGepruft);
 			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, "BO.WasGepruft");
+			tv.Visibility = ViewStates.Visible;
+			convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailWasGepruftHeader).Visibility = ViewStates.Visible;
 			UICustMgr.CustomizeElement(this, tv, targetGroup: "EinschrMassnDetailDialog", controlName: "_was_txt");
 			UICustMgr.CustomizeElement(this, convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailWasGepruftHeader), "FreiheitMassnahmeView_WasGepruft", "Was wurde geprüft:", "EinschrMassnDetailDialog", "cdotLabel1");
 
@@ -398,6 +402,8 @@ namespace DORRIVIK.Droid
 			tv = convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailEntscheidung);
 			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, "BO.Entscheidung");
+			tv.Visibility = ViewStates.Visible;
+			convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailEntscheidungHeader).Visibility = ViewStates.Visible;
 			UICustMgr.CustomizeElement(this, tv, targetGroup: "EinschrMassnDetailDialog", controlName: "_entscheidung_txt");
 			UICustMgr.CustomizeElement(this, convertView.FindViewById<TextView>(Resource.Id.lblFreiheitmassnahmeDetailEntscheidungHeader), "FreiheitMassnahmeView_Entscheidung", "Entscheidung:", "EinschrMassnDetailDialog", "cdotLabel2");
 
