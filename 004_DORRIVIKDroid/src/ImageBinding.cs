@@ -46,9 +46,9 @@ namespace DORRIVIK.Droid
             if (string.IsNullOrEmpty(propertyName)) throw new System.ArgumentNullException("'propertyName' must be non-empty and non-null.");
 
             _imageview = imageview;
-            // Assigned to the field directly, so the Object setter does not run here and no
-            // PropertyChanged handler is attached at construction.
-            _object = obj;
+            // Assigned through the Object setter, so a PropertyChanged handler is attached at
+            // construction.
+            Object = obj;
             _propertyName = propertyName;
             _pictureType = picturetype;
             _defaultPictureID = defaultPictureID;
@@ -205,6 +205,8 @@ namespace DORRIVIK.Droid
         protected override void OnDispose()
         {
             EDKMApplication.Current.BinaryDataHelper.ItemUpdated -= BinaryDataCache_ItemUpdated;
+            if (_object is INotifyPropertyChanged)
+                (_object as INotifyPropertyChanged).PropertyChanged -= _object_PropertyChanged;
         }
     }
 }
