@@ -116,7 +116,7 @@ namespace DORRIVIK.Droid
 
         /// <summary>
         /// This runs only when CurrentINJ is replaced and the new value is not null. It selects the
-        /// sub-tab that matches the stored plan type and binds the time table once.
+        /// sub-tab that matches the stored plan type and binds the time table of that record.
         /// </summary>
         private void Logic_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -146,14 +146,13 @@ namespace DORRIVIK.Droid
                         break;
                 }
 
-                // The list binding is set up only once, on the first non-null CurrentINJ. It uses
-                // that record's ZeitTabelle and that record as context, and later replacements of
-                // CurrentINJ do not set it up again.
-                if (! _init)
-                {
-                    _init = true;
-                    SetupListViewBinding(FindViewById<ListView>(Resource.Id.InjektionEditView_TT), Logic.CurrentINJ.PlanDescriptor.ZeitTabelle, RenderZTItem, Logic.CurrentINJ);
-                }
+                // The list binding is set up for each non-null CurrentINJ. It uses that record's
+                // ZeitTabelle and that record as context, and the previous binding is removed first.
+                var ttList = FindViewById<ListView>(Resource.Id.InjektionEditView_TT);
+                if (_init)
+                    RemoveBindings(ttList);
+                _init = true;
+                SetupListViewBinding(ttList, Logic.CurrentINJ.PlanDescriptor.ZeitTabelle, RenderZTItem, Logic.CurrentINJ);
             }
         }
 
