@@ -132,10 +132,11 @@ namespace DORRIVIK.Droid
 
       UICustMgr.CustomizeElement(this, itemView.FindViewById<TextView>(Resource.Id.lblMaterial), "MatErfView_Material", "Material:", "MaterialDialog", "lblMaterial");
 
-      // Unlike the other row controls, this quantity setter is attached without removing existing
-      // bindings first, so on a recycled view the earlier item's binding is still present
-      // alongside this one.
+      // As with the other row controls, existing bindings are removed before this quantity setter
+      // is attached, so on a recycled view the earlier item's binding is not kept alongside this
+      // one.
       lcontrol = itemView.FindViewById<TextView>(Resource.Id.tbMenge);
+      RemoveBindings(lcontrol);
       // A null quantity shows as empty text instead of a zero, keeping "not entered" distinct from
       // an entered 0.
       SetupSetterBinding(lcontrol, item, $"{nameof(item.BO)}.{nameof(item.BO.Menge)}", (decimal? menge, TextView tv) => {
