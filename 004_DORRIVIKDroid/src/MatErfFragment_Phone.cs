@@ -135,8 +135,8 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, v.FindViewById(Resource.Id.cdotLabel1), "MatErfView_Material", "Material:", "MaterialDialog", "lblMaterial");
 
             tv = v.FindViewById<TextView>(Resource.Id.lblMatErfMenge);
-            // This binding is added without removing old ones first, unlike the other fields of
-            // the row.
+            // Old bindings are removed first, like for the other fields of the row.
+            RemoveBindings(tv);
             SetupSetterBinding(tv, item, "BO.Menge", (menge, _tv) =>
             {
                 // An empty quantity shows as an empty text rather than a zero, so "not entered"
