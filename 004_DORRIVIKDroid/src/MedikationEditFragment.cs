@@ -769,7 +769,7 @@ namespace DORRIVIK.Droid
 					{
 						//set new values in item for DB
 						newitm.Von = newitm.Von.Date + copyitm.VonTime;
-						newitm.Bis = newitm.Bis.Date + copyitm.BisTime;
+						newitm.Bis = newitm.Von.Date + copyitm.BisTime;
 						// Moving the from-time past the to-time on the same date means the slot
 						// crosses midnight, so the to-time is pushed one day later. With from
 						// 22:00 and to 06:00 on the same date, the to-time becomes 06:00 on the

@@ -202,6 +202,36 @@ namespace DORRIVIK.Tests.Host
             Assert.Equal("Original", DroidHostDriver.Picked(screen, app.Phone ? "txt_EinnahmeMedigable" : "MedikationEditView_medikationTyp"));
         }
 
+        /// <summary>A medication's custom slot moved past midnight and back within the day ends on its own day on the server.</summary>
+        [Fact]
+        public void TabletMedicationCustomSlotEditedBackWithinItsDay()
+        {
+            using var app = new AppSession();
+            var host = app.Host;
+            app.LogIn();
+            app.OpenResident("Medikation");
+            host.Until("medikamentTextView TextView \"Ibuprofen 400 mg Tabletten (Reservemedikation)\"");
+            host.Do("tap more_button#0");
+            host.Do("tap Ändern");
+            host.Until("MedikationEditView_Medikament EditText \"Ibuprofen 400 mg Tabletten\"");
+            host.Do("tap Medika__tabButton_Planning");
+            host.Do("tap MedikationEditView_TabButtonTaglich");
+            // today's Morgen (06:00 to 11:00) ends at 05:00, the next day, then at 10:00
+            foreach (string end in new[] { "05:00", "10:00" })
+            {
+                host.Do("tap CustomEdit#0");
+                host.Until("dialog PlaningCustomEntryDialog");
+                host.Do("tap bisEdit#0");
+                host.Do("type Input " + end);
+                host.Do("tap OK");
+                host.Do("type mengeEdit#0 1");
+                host.Do("tap okButton");
+                host.Until("MedikationPlanningZeitTabelleItemd_bis TextView \"" + end + "\"");
+            }
+            host.Do("tap MedikationEditView_buttonSave");
+            app.UntilOnServer("Mandants/M1/Bewohners/3/Medikations", "Date(" + new DateTimeOffset(DateTime.Today.AddHours(10)).ToUnixTimeMilliseconds() + ")");
+        }
+
         /// <summary>After a medication's edit the medication report (on a device installed since) lists the new version and not the closed one.</summary>
         [Fact]
         public void TabletMedicationReportListsTheVersionInForce()
