@@ -177,8 +177,8 @@ namespace DORRIVIK.Droid
 		}
 
 		/// <summary>
-		/// Reacts only to a new CurrentMED. It selects the sub-tab for the stored PlaningType and,
-		/// once, binds the time-table and custom-day lists.
+		/// Reacts only to a new CurrentMED. It selects the sub-tab for the stored PlaningType and
+		/// binds the time-table and custom-day lists of that entry.
 		/// </summary>
 		private void Logic_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
@@ -231,25 +231,26 @@ namespace DORRIVIK.Droid
 							break;
 					}
 
-					// The list bindings are created only for the first non-null CurrentMED. A
-					// later CurrentMED leaves the lists bound to the first entry's ZeitTabelle and
-					// CustomTabelleGrouped collections.
-					if (!_init)
+					// The list bindings are created for each non-null CurrentMED, on that entry's
+					// ZeitTabelle and CustomTabelleGrouped collections; the bindings of the previous
+					// entry are removed first.
+					if (_init)
 					{
-						_init = true;
-						SetupListViewBinding<DORRIVIK.Shared.PlaningDescriptor.PlaningTimeTableItem>(FindViewById<ListView>(Resource.Id.lvTabelle_Items),
-																					 Logic.CurrentMED.PlanDescriptor.ZeitTabelle,
-																					 RenderZTItem,
-																					 Logic.CurrentMED);
-
-						// Each row is one day (Item1) with that day's custom entries (Item2).
-						// RenderCustomHeaderItem draws the nested list for each row.
-						SetupListViewBinding<Tuple<DateTime, List<DORRIVIK.Shared.PlaningDescriptor.PlaningCustomTableItem>>>(FindViewById<ListView>(Resource.Id.lvCustomDaysGroup_Items),
-																					 Logic.CurrentMED.PlanDescriptor.CustomTabelleGrouped,
-																					 RenderCustomHeaderItem,
-																					 Logic.CurrentMED);
-
+						RemoveBindings(FindViewById<ListView>(Resource.Id.lvTabelle_Items));
+						RemoveBindings(FindViewById<ListView>(Resource.Id.lvCustomDaysGroup_Items));
 					}
+					_init = true;
+					SetupListViewBinding<DORRIVIK.Shared.PlaningDescriptor.PlaningTimeTableItem>(FindViewById<ListView>(Resource.Id.lvTabelle_Items),
+																				 Logic.CurrentMED.PlanDescriptor.ZeitTabelle,
+																				 RenderZTItem,
+																				 Logic.CurrentMED);
+
+					// Each row is one day (Item1) with that day's custom entries (Item2).
+					// RenderCustomHeaderItem draws the nested list for each row.
+					SetupListViewBinding<Tuple<DateTime, List<DORRIVIK.Shared.PlaningDescriptor.PlaningCustomTableItem>>>(FindViewById<ListView>(Resource.Id.lvCustomDaysGroup_Items),
+																				 Logic.CurrentMED.PlanDescriptor.CustomTabelleGrouped,
+																				 RenderCustomHeaderItem,
+																				 Logic.CurrentMED);
 				}
 			}
 		}
@@ -1042,10 +1043,10 @@ namespace DORRIVIK.Droid
 
 					if (base1 != null)
 					{
-						// Each date is kept and only the time of day is replaced with the edited
-						// time.
+						// The start date is kept, the end takes the start date, and only the time
+						// of day is replaced with the edited time.
 						item.Von = item.Von.Date + base1.VonTime;
-						item.Bis = item.Bis.Date + base1.BisTime;
+						item.Bis = item.Von.Date + base1.BisTime;
 						// An end time earlier than the start time means the period runs past
 						// midnight. The end moves to the next day: 22:00 to 06:00 becomes 22:00 on
 						// day D to 06:00 on day D+1.

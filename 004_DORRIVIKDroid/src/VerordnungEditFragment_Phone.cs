@@ -1502,11 +1502,11 @@ namespace DORRIVIK.Droid
                     var tmpPti = g.Entries.FirstOrDefault(x => x.SchichtID == pti.SchichtID);
                     if (tmpPti != null)
                     {
-                        // Keeps each entry's own calendar date and replaces only its time of day.
-                        // For example, Von of 03.05 08:00 with a new VonTime of 09:30 becomes
-                        // 03.05 09:30.
+                        // Keeps each entry's own start date, puts the end on that date and
+                        // replaces only the time of day. For example, Von of 03.05 08:00 with a new
+                        // VonTime of 09:30 becomes 03.05 09:30.
                         pti.Von = pti.Von.Date + tmpPti.VonTime;
-                        pti.Bis = pti.Bis.Date + tmpPti.BisTime;
+                        pti.Bis = pti.Von.Date + tmpPti.BisTime;
                         // A Bis earlier than Von means the period crosses midnight, so Bis moves
                         // to the next day. For example, Von 22:00 and Bis 06:00 on the same date
                         // become 22:00 and 06:00 on the following day.
