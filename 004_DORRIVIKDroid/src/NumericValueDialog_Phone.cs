@@ -85,7 +85,7 @@ namespace DORRIVIK.Droid
 			_seekValue.Max = (int)Math.Ceiling((DataContext.Data.MaxValue - DataContext.Data.MinValue) / DataContext.Data.Step);
 			_initializing = false;
 			if (!DataContext.Data.Value.HasValue)
-				DataContext.Data.Value = (DataContext.Data.MaxValue - DataContext.Data.MinValue) / 2;
+				DataContext.Data.Value = DataContext.Data.MinValue + (DataContext.Data.MaxValue - DataContext.Data.MinValue) / 2;
 			// Each flag stops the echo from the control being set programmatically: the slider
 			// handler ignores this progress and the text handler ignores this text.
 			_settingSeeker = true;
