@@ -239,8 +239,9 @@ namespace DORRIVIK.Droid
 
       // Duration
       t = view.FindViewById<TextView>(Resource.Id.lblPB_MassnahmeDauer);
-      // The duration cell has no RemoveBindings call, unlike the other text cells, so on a
-      // recycled view any binding from its earlier item stays attached next to this one.
+      // Like the other text cells, the duration cell drops the bindings of a recycled view's
+      // earlier item before it is bound again.
+      RemoveBindings(t);
       SetupSetterBinding<decimal?>(t, item, "BO.MassnahmenDauer", (val, tv) =>
       {
         // A null value clears the text so a recycled row never keeps the previous item's number.
@@ -313,8 +314,9 @@ namespace DORRIVIK.Droid
 
       // Amount
       t = view.FindViewById<TextView>(Resource.Id.lblPB_MedikamentMenge);
-      // The amount cell is bound to BO.MedikamentDauer and, like the duration cell, keeps earlier
-      // bindings on a recycled view because RemoveBindings is not called for it.
+      // The amount cell is bound to BO.MedikamentDauer and, like the duration cell, drops earlier
+      // bindings on a recycled view before it is bound again.
+      RemoveBindings(t);
       SetupSetterBinding<decimal?>(t, item, "BO.MedikamentDauer", (val, tv) =>
       {
         if (val.HasValue) tv.Text = val.Value.ToString();
