@@ -364,10 +364,10 @@ namespace DORRIVIK.Droid
                                  dialogName: "PflegeberichtReserveMedDialog",
                                  controlName: "label1");
 
-      // Unlike the neighbouring text views, this one is not cleared with RemoveBindings before
-      // binding, so on a recycled row the setter binding of the earlier item stays attached as
-      // well.
+      // Like the neighbouring text views, this one is cleared with RemoveBindings before
+      // binding, so on a recycled row the setter binding of the earlier item is detached.
       tempView = v.FindViewById<TextView>(Resource.Id.tbMassDauer);
+      RemoveBindings(tempView);
       // Measure duration is a nullable decimal; null clears the text so a recycled row never shows
       // the previous item's number, and a value such as 15.5 is shown as "15.5" or "15,5"
       // depending on the current culture.
@@ -490,8 +490,9 @@ namespace DORRIVIK.Droid
                                  controlName: "lblMedikament");
 
       // Bound to BO.MedikamentDauer although the label calls it an amount; as with the measure
-      // duration, the view is not unbound before the new setter binding is added.
+      // duration, the view is unbound before the new setter binding is added.
       tempView = v.FindViewById<TextView>(Resource.Id.tbMedikamentMenge);
+      RemoveBindings(tempView);
       // Null clears the field so a recycled row shows nothing rather than the previous medication
       // value.
       SetupSetterBinding<decimal?, TextView>(
