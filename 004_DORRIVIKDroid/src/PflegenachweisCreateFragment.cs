@@ -234,16 +234,16 @@ namespace DORRIVIK.Droid
             if (Logic.CurrentPN.ZeitVonDate != null)
             {
                 // Example: a stored date of 3 March and a picked date of 5 March give a shift of
-                // two days. That shift is then added to ZeitVonDatum.
+                // two days. That shift is then added to ZeitBisDatum.
                 DateTimeOffset selectedDate = new DateTimeOffset(e.Date);
                 oldTimeSpan = selectedDate - Logic.CurrentPN.ZeitVonDate;
             }
             Logic.CurrentPN.ZeitVonDate = e.Date;
             // The shift is null when no date was stored before. In that case only the date part is
-            // set and ZeitVonDatum is not moved.
-            if (oldTimeSpan != null)
+            // set and ZeitBisDatum is not moved.
+            if (oldTimeSpan != null && Logic.CurrentPN.ZeitBisDatum != null)
             {
-                Logic.CurrentPN.ZeitVonDatum = Logic.CurrentPN.ZeitVonDatum.Value + oldTimeSpan;
+                Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value + oldTimeSpan;
             }
         }
         

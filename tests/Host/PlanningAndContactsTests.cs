@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace DORRIVIK.Tests.Host
@@ -161,6 +163,27 @@ namespace DORRIVIK.Tests.Host
             host.Until("ErledigtText_TextView Button \"Rückgängig\"");
             host.Until("VERLAUFkommentarDetail_TextView TextView \"Gut gelaunt\"");
             Assert.Contains("\"Erledigt\": true", app.UntilOnServer(Rows + "Pflegenachweiss", "\"VerlaufBemerkung\": \"Gut gelaunt\""));
+        }
+
+        /// <summary>A proof of care added for the day before keeps its times there: start and end move by that day.</summary>
+        [Fact]
+        public void TabletProofOfCareIsAddedForTheDayBefore()
+        {
+            using var app = Open("--tablet", "Leistungsnachweis", "PN_PL_ListView ListView rows=3");
+            var host = app.Host;
+            host.Do("tap AddButton");
+            host.Until("fragment PflegenachweisCreateFragment");
+            Pick(host, "VonTime", "08:00");
+            Pick(host, "ZeitBisTime", "08:30");
+            Pick(host, "VonDate", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+            host.Do("tap MassnahmeBrowse");
+            host.Until("dialog BrowseSearchItemDialog");
+            host.ChooseSearchRow(1);
+            host.Do("type Beschreibung Nachtrag");
+            host.Do("tap SaveButton");
+            host.Until("fragment PflegenachweisFragment");
+            var row = JArray.Parse(app.UntilOnServer(Rows + "Pflegenachweiss", "\"Beschreibung\": \"Nachtrag\"")).OfType<JObject>().Single(r => (string)r["Beschreibung"] == "Nachtrag");
+            Assert.Equal(TimeSpan.FromMinutes(30), (DateTime)row["ZeitBis"]["DateTime"] - (DateTime)row["ZeitVon"]["DateTime"]);
         }
 
         /// <summary>Brunner's plans: one on demand, one by interval, one by time table (at 07:00 and 19:00).</summary>
