@@ -268,11 +268,10 @@ namespace DORRIVIK.Droid
 
             Logic.CurrentPN.ZeitVonDate = e.Date;
 
-            // Shifts the full start instant by the same difference, so the time of day is kept. It
-            // relies on ZeitVonDatum having a value whenever ZeitVonDate has one; otherwise .Value
-            // throws.
-            if (st != null)
-                Logic.CurrentPN.ZeitVonDatum = Logic.CurrentPN.ZeitVonDatum.Value + st.Value;
+            // Setting ZeitVonDate keeps the time of day; the end is moved by the same difference,
+            // so the duration stays the same.
+            if (st != null && Logic.CurrentPN.ZeitBisDatum != null)
+                Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value + st.Value;
         }
 
         private void OnTimeSet(object sender, TimePickerDialog.TimeSetEventArgs e)
