@@ -278,11 +278,11 @@ namespace DORRIVIK.Droid
 
             // The shift is measured before ZeitVonDate is overwritten, because it is taken against
             // the old date. For example, moving from the 3rd to the 5th gives two days, which are
-            // then added to ZeitVonDatum so its time of day is kept.
+            // then added to ZeitBisDatum so the end moves with the start.
             Logic.CurrentPN.ZeitVonDate = e.Date;
-            // deltaT is only set when an earlier date existed. On a first pick ZeitVonDatum is
-            // left to whatever setting ZeitVonDate produces.
-            if (deltaT != null) Logic.CurrentPN.ZeitVonDatum = Logic.CurrentPN.ZeitVonDatum.Value.Add(deltaT.Value);
+            // deltaT is only set when an earlier date existed. On a first pick ZeitBisDatum is
+            // left as it is.
+            if (deltaT != null && Logic.CurrentPN.ZeitBisDatum != null) Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value.Add(deltaT.Value);
 
         }
 
@@ -300,7 +300,7 @@ namespace DORRIVIK.Droid
             Logic.CurrentPN.ZeitVonTime = new TimeSpan(e.HourOfDay, e.Minute, 0);
             // The end moves by the same amount as the start so the duration stays the same. With
             // the 08:00 to 08:30 example, an end of 08:45 becomes 09:15.
-            if (deltaT != null) Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value.Add(deltaT.Value);
+            if (deltaT != null && Logic.CurrentPN.ZeitBisDatum != null) Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value.Add(deltaT.Value);
         }
 
         private void OnBisTimeSet(object sender, TimePickerDialog.TimeSetEventArgs e)
