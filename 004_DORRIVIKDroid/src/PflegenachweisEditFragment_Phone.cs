@@ -244,9 +244,9 @@ namespace DORRIVIK.Droid
     }
 
     /// <summary>
-    /// Moves the service to a new start date while keeping its time of day: the shift between the
-    /// old and new date is added to the full start value, so 2.3. 08:15 moved to 5.3. becomes 5.3.
-    /// 08:15. With no previous date there is no shift and only the date part is stored.
+    /// Moves the service to a new start date while keeping its time of day, so 2.3. 08:15 moved to
+    /// 5.3. becomes 5.3. 08:15; the shift between the old and new date is added to the end value.
+    /// With no previous date there is no shift and only the date part is stored.
     /// </summary>
     private void OnDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
     {
@@ -258,11 +258,10 @@ namespace DORRIVIK.Droid
         timediff = newdate - Logic.CurrentPN.ZeitVonDate;
       }
       Logic.CurrentPN.ZeitVonDate = new DateTimeOffset(e.Date);
-      if (timediff != null)
+      // An entry can have a start without an end; the end then stays empty.
+      if (timediff != null && Logic.CurrentPN.ZeitBisDatum != null)
       {
-        // ZeitVonDatum is assumed to have a value whenever ZeitVonDate has one; Value throws
-        // otherwise.
-        Logic.CurrentPN.ZeitVonDatum = Logic.CurrentPN.ZeitVonDatum.Value.Add(timediff.Value);
+        Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value.Add(timediff.Value);
       }
     }
 
@@ -283,10 +282,9 @@ namespace DORRIVIK.Droid
       }
 
       Logic.CurrentPN.ZeitVonTime = new TimeSpan(e.HourOfDay, e.Minute, 0);
-      if (timediff != null)
+      // Without an end there is nothing to move.
+      if (timediff != null && Logic.CurrentPN.ZeitBisDatum != null)
       {
-        // Relies on ZeitBisDatum having a value whenever ZeitVonTime has one; Value throws
-        // otherwise.
         Logic.CurrentPN.ZeitBisDatum = Logic.CurrentPN.ZeitBisDatum.Value.Add(timediff.Value);
       }
     }
