@@ -612,7 +612,7 @@ namespace DORRIVIK.Droid
 
         /// <summary>
         /// Builds the single placeholder item shown by every header list. It is called from
-        /// OnCreateBindings, so calling that again adds another header row to each list.
+        /// OnCreateBindings and replaces any earlier item, so each list keeps one header row.
         /// </summary>
         private void LoadGridHeaders()
         {
@@ -620,6 +620,7 @@ namespace DORRIVIK.Droid
             // item's data.
             var header = new PflegenachweisBO(new PflegenachweisDefBO(), new PflegeberichtDefBO());
 
+            _headerList.Clear();
             _headerList.Add(header);
         }
     }
