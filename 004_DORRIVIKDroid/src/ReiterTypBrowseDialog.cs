@@ -64,9 +64,9 @@ namespace DORRIVIK.Droid
             _list = new SfDataGrid(this.Activity);
             _list.SelectionChanged += _userList_SelectionChanged;
             _list.AutoGenerateColumns = false;
-            // Selection mode None here does not stop SelectionChanged from being wired; the
+            // Single selection lets a tapped row raise SelectionChanged; the
             // handler below is what enables the set button and stores the chosen ID.
-            _list.SelectionMode = SelectionMode.None;
+            _list.SelectionMode = SelectionMode.Single;
             _list.ColumnSizer = ColumnSizer.None;
             _list.HeaderRowHeight = 30;
 
