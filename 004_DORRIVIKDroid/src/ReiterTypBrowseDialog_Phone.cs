@@ -50,9 +50,9 @@ namespace DORRIVIK.Droid
             _list = new SfDataGrid(Activity);
             _list.SelectionChanged += _userList_SelectionChanged;
             _list.AutoGenerateColumns = false;
-            // Selection mode None is set here; the set button can only become enabled through the
+            // Selection mode Single is set here; the set button can only become enabled through the
             // SelectionChanged handler.
-            _list.SelectionMode = SelectionMode.None;
+            _list.SelectionMode = SelectionMode.Single;
             _list.ColumnSizer = ColumnSizer.None;
             _list.HeaderRowHeight = 25;
             _list.ItemsSource = EDKMApplication.Current.ReiterTypCache.Ordered;
