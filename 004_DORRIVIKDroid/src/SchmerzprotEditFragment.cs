@@ -281,7 +281,10 @@ namespace DORRIVIK.Droid
                     // The marker is placed only when both coordinates exist. With only one of them
                     // set, it is hidden rather than placed at a partial position.
                     if (item.BO.WundX.HasValue && item.BO.WundY.HasValue)
+                    {
                         view.LayoutParameters = GetWundMarginParams(wundmap, view, item.BO.WundX.Value, item.BO.WundY.Value);
+                        view.Visibility = ViewStates.Visible;
+                    }
                     else
                         view.Visibility = ViewStates.Gone;
 
