@@ -664,7 +664,10 @@ namespace DORRIVIK.Droid
                       if (item != null)
                       {
                           if (item.BO.WundX.HasValue && item.BO.WundY.HasValue)
+                          {
                               view.LayoutParameters = GetWundMarginParams(llWundmap, view, item.BO.WundX.Value, item.BO.WundY.Value);
+                              view.Visibility = ViewStates.Visible;
+                          }
                           else
                               view.Visibility = ViewStates.Gone;
 
