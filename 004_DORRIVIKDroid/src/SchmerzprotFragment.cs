@@ -280,10 +280,10 @@ namespace DORRIVIK.Droid
 			UICustMgr.CustomizeElement(this, tbHallu,
 				null, null, "SchmerzProtokollDialog", "ckHaluz");
 
-			var tbAngstLbl = FindViewById<View>(Resource.Id.lblHalluzinationen);
+			var tbAngstLbl = FindViewById<View>(Resource.Id.lblAngst);
 			UICustMgr.CustomizeElement(this, tbAngstLbl,
 				"SchmerzprotEditView_Angst", "Angst:", "SchmerzProtokollDialog", "ckAngst");
-			var tbAngst = FindViewById<View>(Resource.Id.ctHalluzinationen);
+			var tbAngst = FindViewById<View>(Resource.Id.ctAngst);
 			UICustMgr.CustomizeElement(this, tbAngst,
 				null, null, "SchmerzProtokollDialog", "ckAngst");
 
@@ -511,6 +511,7 @@ namespace DORRIVIK.Droid
 			SetupTextViewBinding(ctBemerkung, item, "Item.CreatedBy");
 
 			var tbWund = view.FindViewById<TextView>(Resource.Id.ctWundNr);
+			RemoveBindings(tbWund);
 			// A missing number shows as empty text rather than a blank placeholder string from
 			// ToString.
 			SetupSetterBinding(tbWund, item, "Item.BO.WundNr", new Action<int?, TextView>((wund, tv) =>
