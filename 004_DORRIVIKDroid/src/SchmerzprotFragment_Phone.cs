@@ -209,7 +209,8 @@ namespace DORRIVIK.Droid
       SetupTextViewBinding(textView, item, "Item.CreatedBy");
 
       textView = view.FindViewById<TextView>(Resource.Id.schmerzprotItem_WundNrTextView);
-      // Unlike the other text views, this binding is set up without removing earlier ones first.
+      // Like the other text views, earlier bindings are removed before this one is set up.
+      RemoveBindings(textView);
       SetupSetterBinding(textView, item, "Item.BO.WundNr", (Int32? wund, TextView tv) =>
       {
         if(wund != null)
