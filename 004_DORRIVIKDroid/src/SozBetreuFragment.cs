@@ -124,13 +124,13 @@ namespace DORRIVIK.Droid
 				});
 
 			var tv = view.FindViewById<TextView>(Resource.Id.lblCreatedAt);
-			// These RemoveBindings calls target the whole row view, not the text view being bound
-			// next.
-			RemoveBindings(view);
+			// These RemoveBindings calls target the text view being bound next, not the whole row
+			// view.
+			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, "BO.SozBetreuDatum", _dateTimeCnv);
 
 			tv = view.FindViewById<TextView>(Resource.Id.lblCreatedBy);
-			RemoveBindings(view);
+			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, nameof(item.CreatedBy));
 
 			// Buttons are cleared and rebound with this entry's GlobalID so each command acts on
@@ -151,7 +151,7 @@ namespace DORRIVIK.Droid
 			SetupViewEnabledBinding(view.FindViewById<Button>(Resource.Id.deleteButton), item, nameof(SozBetreuBO.DeleteEnabled));
 
 			tv = view.FindViewById<TextView>(Resource.Id.txtReiter);
-			RemoveBindings(view);
+			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, nameof(item.SozBetreuName));
 			// The trailing true on the value fields separates them from the label calls, which
 			// pass a text key and a default caption instead.
@@ -160,14 +160,14 @@ namespace DORRIVIK.Droid
 			UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.lblReiter), "SozBetreuView_Betreuung", "Betreuung:", "SozialbetrDialog", "lblEreignis", null);
 
 			tv = view.FindViewById<TextView>(Resource.Id.txtBemerkung);
-			RemoveBindings(view);
+			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, "BO.SozBetreuBemerkung");
 			UICustMgr.CustomizeElement(this, tv, null, null, "SozialbetrDialog", "tbEreignisKomm", null, true);
 
 			UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.lblBemerkung), "SozBetreuView_SozBetreuBemerkung", "Kommentar zur Bemerkung:", "SozialbetrDialog", "lblEreignisKomm", null);
 
 			tv = view.FindViewById<TextView>(Resource.Id.txtDauerWert);
-			RemoveBindings(view);
+			RemoveBindings(tv);
 			SetupSetterBinding(tv, item, "BO.Dauer", delegate (int? dauer, TextView etv)
 				{
 					// An empty duration shows as an empty string, not 0, so a missing value stays
