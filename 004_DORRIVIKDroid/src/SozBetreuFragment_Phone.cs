@@ -130,15 +130,14 @@ namespace DORRIVIK.Droid
 
             var tv = view.FindViewById<TextView>(Resource.Id.tvDatum);
 
-            // RemoveBindings(view) runs again before each field binding; the click binding set on
-            // the row earlier is on the same view, so moving or dropping these calls can change
-            // which of the row's bindings survive.
-            RemoveBindings(view);
+            // RemoveBindings(tv) runs before each field binding, so a recycled text view drops the
+            // bindings it held for the entry it showed before.
+            RemoveBindings(tv);
             SetupTextViewBinding(tv, item, "BO.SozBetreuDatum", _dateTimeCnv);
 
             tv = view.FindViewById<TextView>(Resource.Id.txtWatch);
 
-            RemoveBindings(view);
+            RemoveBindings(tv);
             SetupTextViewBinding(tv, item, "CreatedBy");
 
             RemoveBindings(view.FindViewById<Button>(Resource.Id.btnEdit));
@@ -159,7 +158,7 @@ namespace DORRIVIK.Droid
 
 			tv = view.FindViewById<TextView>(Resource.Id.tvName);
 
-			RemoveBindings(view);
+			RemoveBindings(tv);
 			SetupTextViewBinding(tv, item, "SozBetreuName");
 
             // Applies the dialog's customization for the matching field to the value text; the
@@ -170,7 +169,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.tvComment);
 
-            RemoveBindings(view);
+            RemoveBindings(tv);
             SetupTextViewBinding(tv, item, "BO.SozBetreuBemerkung");
 
             UICustMgr.CustomizeElement(this, tv, null, null, "SozialbetrDialog", "tbEreignisKomm", null, true);
@@ -178,7 +177,7 @@ namespace DORRIVIK.Droid
 
             tv = view.FindViewById<TextView>(Resource.Id.tvDauer);
 
-            RemoveBindings(view);
+            RemoveBindings(tv);
             // A null duration shows as an empty string rather than "0", so a missing value stays
             // visibly different from a real zero.
             SetupSetterBinding<int?,TextView>(tv, item, "BO.Dauer", (dauer,tv) => {if (dauer != null) {tv.Text = dauer.Value.ToString();} else {tv.Text = "";}});
