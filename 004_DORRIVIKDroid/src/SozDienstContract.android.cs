@@ -111,8 +111,8 @@ namespace DORRIVIK.Droid
 			});
 
 			// The reiter background binding for the avatar layout is set up after this line, so
-			// any earlier binding left on the avatar view by a recycled row is not removed here.
-			RemoveBindings(rootView.FindViewById<RelativeLayout>(Resource.Id.relativeLayoutSozDienst));
+			// any earlier binding left on the avatar view by a recycled row is removed first.
+			RemoveBindings(rootView.FindViewById<RelativeLayout>(Resource.Id.relativeLayoutSozDienstAvatar));
 			SetupSetterBinding(rootView.FindViewById<RelativeLayout>(Resource.Id.relativeLayoutSozDienstAvatar), item, "ReiterTyp", (ReiterTypBO reiter, RelativeLayout ll) =>
 			{
 				if (reiter == null)
