@@ -57,6 +57,7 @@ namespace DORRIVIK.Droid
       // the running task comes back to the front instead of restarting.
       if (!IsTaskRoot && Intent.HasCategory(Intent.CategoryLauncher) && Intent.Action == Intent.ActionMain)
       {
+        base.OnCreate(bundle);
         Finish();
         return;
       }
