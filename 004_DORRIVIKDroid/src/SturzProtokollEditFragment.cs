@@ -957,6 +957,7 @@ namespace DORRIVIK.Droid
             SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.cbIntensitaet), Logic, nameof(Logic.ArztEditFS) + "." + nameof(Logic.ArztEditFS.Enabled), false);
             SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.cbMeldange), Logic, nameof(Logic.ArztEditFS) + "." + nameof(Logic.ArztEditFS.Enabled), false);
             SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.cbMeldpdl), Logic, nameof(Logic.ArztEditFS) + "." + nameof(Logic.ArztEditFS.Enabled), false);
+            SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.edWeitmass), Logic, nameof(Logic.ArztEditFS) + "." + nameof(Logic.ArztEditFS.Enabled), false);
             // The doctor entry date and time are locked together with the other doctor fields, not
             // with the nursing edit status.
             SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.dtArztDate), Logic, nameof(Logic.ArztEditFS) + "." + nameof(Logic.ArztEditFS.Enabled), false);
