@@ -255,9 +255,9 @@ FormKey.SturzDialogNew, ControlKey.lblDauer);
             FormKey.SturzDialogNew, ControlKey.chkSpitalEinw);
             UICustMgr.CustomizeElement(this, FindViewById<Switch>(Resource.Id.dtSpitaleinweisungSwitch), null, null,
             FormKey.SturzDialogNew, ControlKey.chkSpitalEinw);
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.dtAngehoerigenberichtBemerkungLabel), "SturzProtokollEditView_SpitaleinweisungBemerkung", "Kommentar  / Sonstiges:",
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.dtSpitaleinweisungBemerkungLabel), "SturzProtokollEditView_SpitaleinweisungBemerkung", "Kommentar  / Sonstiges:",
             FormKey.SturzDialogNew, ControlKey.lblSpitalEinwKomm);
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.dtAngehoerigenberichtBemerkungText), null, null,
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.dtSpitaleinweisungBemerkungText), null, null,
             FormKey.SturzDialogNew, ControlKey.tbSpitalEinwKomm);
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.dtArztEintragDatumLabel), "SturzProtokollEditView_ArztEintragDatum", "Arzt Eintragdatum:",
             FormKey.SturzDialogNew, ControlKey.lblArztDatum);
@@ -588,6 +588,7 @@ FormKey.SturzDialogNew, ControlKey.lblDauer);
             SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.cbIntensitaet), Logic, "ArztEditFS.Enabled", false);
             SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.cbManagement), Logic, "ArztEditFS.Enabled", false);
             SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.cbPDL), Logic, "ArztEditFS.Enabled", false);
+            SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.dtWeitereMassnahmenText), Logic, "ArztEditFS.Enabled", false);
             SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.gtArztDatum), Logic, "ArztEditFS.Enabled", false);
             SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.gtArztUhrzeit), Logic, "ArztEditFS.Enabled", false);
 
