@@ -193,9 +193,9 @@ namespace DORRIVIK.Droid
             RemoveBindings(tv3);
             SetupTextViewBinding(tv3, item, "SturzArtName");
             UICustMgr.CustomizeElement(this, tv3, controlname: "cbSturzArt", viewname: "SturzDialogNew", isRequired: true);
-            // The Sturzart header is customised on the SturzOrtKommentar header view and under the
+            // The Sturzart header is customised on the SturzArt header view and under the
             // lblAusfuhrArt control name, as the code stands.
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.SturzProtokollView_Phone_SturzOrtKommentar_Header), "SturzProtokollView_SturzArtName", "Sturzart:", viewname: "SturzDialogNew", controlname: "lblAusfuhrArt");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.SturzProtokollView_Phone_SturzArt_Header), "SturzProtokollView_SturzArtName", "Sturzart:", viewname: "SturzDialogNew", controlname: "lblAusfuhrArt");
 
             var tv3Komm = view.FindViewById<TextView>(Resource.Id.SturzProtokollView_Phone_SturzArtKommentar);
             RemoveBindings(tv3Komm);
