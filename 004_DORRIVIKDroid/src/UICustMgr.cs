@@ -199,7 +199,7 @@ namespace DORRIVIK.Droid
                     string customText;
                     if (!String.IsNullOrEmpty(gridcolumnname))
                     {
-                        customText = ExtractGridColumnText(customization.BO.Text, gridcolumnname);
+                        customText = String.IsNullOrEmpty(customization.BO.Text) ? string.Empty : ExtractGridColumnText(customization.BO.Text, gridcolumnname);
                     }
                     else
                     {

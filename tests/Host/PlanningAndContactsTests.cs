@@ -186,6 +186,17 @@ namespace DORRIVIK.Tests.Host
             Assert.Equal(TimeSpan.FromMinutes(30), (DateTime)row["ZeitBis"]["DateTime"] - (DateTime)row["ZeitVon"]["DateTime"]);
         }
 
+        /// <summary>A column customized without a text (only its visibility) leaves the doctor findings' list as it is.</summary>
+        [Fact]
+        public void PhoneDoctorFindingsShowWithAColumnCustomizedWithoutText()
+        {
+            using var app = new AppSession("--phone");
+            app.Api("Mandants/M1/Customizations", "{\"MandID\": \"M1\", \"UIItemCustomizations\": [{\"MandID\": \"M1\", \"EditorParentName\": \"ArztDiagForm\", \"EditorItemName\": \"cdotGrid1\", \"Visible\": true, \"IsActive\": true}], \"EntityCustomizations\": []}");
+            app.LogIn();
+            app.OpenResident("Arztbefunde");
+            app.Host.Until("ArztBefund_Phone_List_UntersuchungVal TextView \"Blutdruck wöchentlich kontrollieren\"");
+        }
+
         /// <summary>Brunner's plans: one on demand, one by interval, one by time table (at 07:00 and 19:00).</summary>
         [Fact]
         public void TabletCarePlanningShowsThePlansOfTheTypesChosen()
