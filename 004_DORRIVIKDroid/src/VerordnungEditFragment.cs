@@ -867,7 +867,7 @@ namespace DORRIVIK.Droid
                         // example, an item dated on some day with old times 08:00 to 09:00 and
                         // edited times 10:00 to 11:00 becomes 10:00 to 11:00 on that same day.
                         i.Von = i.Von.Date.Add(im.VonTime);
-                        i.Bis = i.Bis.Date.Add(im.BisTime);
+                        i.Bis = i.Von.Date.Add(im.BisTime);
                         // A range that crosses midnight ends up with Bis earlier than Von once
                         // both share one date. For example, 22:00 to 06:00 gives Bis before Von,
                         // so Bis moves forward one day and the range becomes 22:00 to 06:00 of the
@@ -904,13 +904,13 @@ namespace DORRIVIK.Droid
             // The custom entries are display-only here, shown in local time. Editing happens
             // through the day dialog instead.
             SetupSetterBinding<DateTimeOffset, TextView>(textview, item, "Von",
-                (value, v) => { textview.Text = _dateTimeCnv.Convert(value.LocalDateTime, "time", null); });
+                (value, v) => { v.Text = _dateTimeCnv.Convert(value.LocalDateTime, "time", null); });
             UICustMgr.CustomizeElement(this, textview, null, null, "MedikationDialog", "cdotGrid1", "zeit_von");
 
             textview = view.FindViewById<TextView>(Resource.Id.bisEdit);
             RemoveBindings(textview);
             SetupSetterBinding<DateTimeOffset, TextView>(textview, item, "Bis", 
-                (value, v) => { textview.Text = _dateTimeCnv.Convert(value.LocalDateTime, "time", null); });
+                (value, v) => { v.Text = _dateTimeCnv.Convert(value.LocalDateTime, "time", null); });
             UICustMgr.CustomizeElement(this, textview, null, null, "MedikationDialog", "cdotGrid1", "zeit_bis");
 
             textview = view.FindViewById<TextView>(Resource.Id.MengeEdit);
