@@ -186,7 +186,7 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblAtemWert), attrViewId: "VitalwerteEditView_AtemfrequenzWert", attrDefText: "Value:");
             UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.edtAtem), vmName: "VitalwerteDialog", prop: "numFrequenz");
             // Breathing rate runs from 5 to 100 in whole steps.
-            base.SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.edtAtem), 5, 100, 1, 1, attrViewId: "VitalwerteEditView_Atemfrequenz", attrDefText: "Atemfrequenz:", vmName: "VitalwerteDialog", prop: "lblFrequenz");
+            base.SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.edtAtem), 5, 100, 1, 0, attrViewId: "VitalwerteEditView_Atemfrequenz", attrDefText: "Atemfrequenz:", vmName: "VitalwerteDialog", prop: "lblFrequenz");
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblAtemEinh), attrViewId: "VitalwerteEditView_AtemEinheit", attrDefText: "/min", vmName: "VitalwerteDialog", prop: "lblFrequenzEinh");
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblAtemTyp), attrViewId: "VitalwerteEditView_AtemfrequenzTyp", attrDefText: "Type:", vmName: "VitalwerteDialog", prop: "lblBemerkung");
             UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.spAtem), vmName: "VitalwerteDialog", prop: "cbFrequenz");

@@ -153,7 +153,7 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.Fragment_VitalwerteEdit_AtemBez_label), "VitalwerteEditView_Atemfrequenz", "Atemfrequenz", "VitalwerteDialog", "lblFrequenz");
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.Fragment_VitalwerteEdit_AtemWert_label), "VitalwerteEditView_AtemfrequenzWert", "Value:");
             UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.Fragment_VitalwerteEdit_AtemWert_value), textResLabel: "VitalwerteDialog", textResId: "numFrequenz");
-            SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.Fragment_VitalwerteEdit_AtemWert_value), 5, 100, 1, 1, "VitalwerteEditView_Atemfrequenz", "Atemfrequenz:", "VitalwerteDialog", "lblFrequenz");
+            SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.Fragment_VitalwerteEdit_AtemWert_value), 5, 100, 1, 0, "VitalwerteEditView_Atemfrequenz", "Atemfrequenz:", "VitalwerteDialog", "lblFrequenz");
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.Fragment_VitalwerteEdit_AtemEinh_label), "VitalwerteEditView_AtemEinheit", "/min","VitalwerteDialog", "lblFrequenzEinh");
 
             UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.Fragment_VitalwerteEdit_AtemTyp_label), "VitalwerteEditView_AtemfrequenzTyp", "Type:", "VitalwerteDialog", "lblBemerkung");
