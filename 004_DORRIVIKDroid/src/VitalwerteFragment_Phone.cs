@@ -247,7 +247,7 @@ namespace DORRIVIK.Droid
                 // Java months are zero-based, hence Month - 1; for example, 15 March becomes month
                 // index 2. The time of day is dropped, so readings from the same day share one x
                 // position.
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Customwert.Value));
             }
             // The old series is removed first so that a refresh does not draw the points twice.
@@ -271,8 +271,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             custom_chart.SecondaryAxis = new NumericalAxis { Interval = 5 };
             custom_chart.SecondaryAxis.Title.Text = "";
@@ -287,7 +287,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.QuickwertVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Quickwert.Value));
             }
             quickwert_chart.Series.Clear();
@@ -307,8 +307,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             quickwert_chart.SecondaryAxis = new NumericalAxis { Interval = 5, RangePadding = NumericalPadding.Round };
             quickwert_chart.SecondaryAxis.Title.Text = "%";
@@ -323,7 +323,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.KniehoheVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Kniehohe.Value));
             }
             kniehohe_chart.Series.Clear();
@@ -343,8 +343,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             kniehohe_chart.SecondaryAxis = new NumericalAxis { Interval = 5, RangePadding = NumericalPadding.Round };
             kniehohe_chart.SecondaryAxis.Title.Text = "cm";
@@ -359,7 +359,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.O2VitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.O2.Value));
             }
             o2_chart.Series.Clear();
@@ -379,8 +379,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             o2_chart.SecondaryAxis = new NumericalAxis { Interval = 5, RangePadding = NumericalPadding.Round };
             o2_chart.SecondaryAxis.Title.Text = "O2";
@@ -395,7 +395,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.AtemfreqVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.AtemFreq.Value));
             }
             atemfreq_chart.Series.Clear();
@@ -415,8 +415,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             atemfreq_chart.SecondaryAxis = new NumericalAxis { Interval = 5, RangePadding = NumericalPadding.Round };
             atemfreq_chart.SecondaryAxis.Title.Text = "1/min";
@@ -431,7 +431,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.GrosseVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Grosse.Value));
             }
             grosse_chart.Series.Clear();
@@ -451,8 +451,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             // Height is charted in metres, so a step of 0.1 gives ticks like 1.6, 1.7, 1.8.
             grosse_chart.SecondaryAxis = new NumericalAxis { Interval = 0.1, RangePadding = NumericalPadding.Round };
@@ -469,7 +469,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.BMIVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.BMI.Value));
             }
             bmi_chart.Series.Clear();
@@ -489,8 +489,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.Auto,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             bmi_chart.SecondaryAxis = new NumericalAxis { Interval = 5, RangePadding = NumericalPadding.Round };
             bmi_chart.SecondaryAxis.Title.Text = "";
@@ -505,7 +505,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.GewichtVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Gewicht.Value));
             }
             gewicht_chart.Series.Clear();
@@ -525,8 +525,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.None,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             gewicht_chart.SecondaryAxis = new NumericalAxis { Interval = 5 };
             gewicht_chart.SecondaryAxis.Title.Text = "Kg";
@@ -541,7 +541,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.BlutZuckerVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Blutzucker.Value));
             }
             blutzucker_chart.Series.Clear();
@@ -561,8 +561,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.None,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             blutzucker_chart.SecondaryAxis = new NumericalAxis { Interval = 2 };
             blutzucker_chart.SecondaryAxis.Title.Text = "mmol/l";
@@ -578,7 +578,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.BlutDruckVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 // High and open take the systolic value, and low and close take the diastolic
                 // value, so each candle spans the pair. For example, 130/80 draws a bar from 80 to
                 // 130.
@@ -600,8 +600,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.None,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             // The y axis is fixed to 50..200 mmHg in steps of 10, which gives 16 labels. Readings
             // outside that range fall off the chart.
@@ -618,7 +618,7 @@ namespace DORRIVIK.Droid
             ObservableCollection<Com.Syncfusion.Charts.ChartDataPoint> pulseBound = new ObservableCollection<ChartDataPoint>();
             foreach (VitalwerteVL.VWAdapter item in Logic.TemperaturVitalwerteList)
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 pulseBound.Add(new ChartDataPoint(d, item.Item.BO.Temperatur.Value));
             }
             temp_chart.Series.Clear();
@@ -638,8 +638,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.None,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             temp_chart.SecondaryAxis = new NumericalAxis { Interval = 10, RangePadding = NumericalPadding.Auto };
             temp_chart.SecondaryAxis.Title.Text = "˚C";
@@ -670,8 +670,8 @@ namespace DORRIVIK.Droid
             {
                 IntervalType = DateTimeIntervalType.Months,
                 RangePadding = DateTimeRangePadding.None,
-                Minimum = new Date(Logic.TimeRangeMin.Year, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
-                Maximum = new Date(Logic.TimeRangeMax.Year, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
+                Minimum = new Date(Logic.TimeRangeMin.Year - 1900, Logic.TimeRangeMin.Month - 1, Logic.TimeRangeMin.Day),
+                Maximum = new Date(Logic.TimeRangeMax.Year - 1900, Logic.TimeRangeMax.Month - 1, Logic.TimeRangeMax.Day),
             };
             pulse_chart.SecondaryAxis = new NumericalAxis { Interval = 10, RangePadding = NumericalPadding.Auto };
             pulse_chart.SecondaryAxis.Title.Text = "1/min";
@@ -748,6 +748,7 @@ namespace DORRIVIK.Droid
 
             //Puls Vitalwerte
             tv = convertView.FindViewById<TextView>(Resource.Id.textViewPuls);
+            RemoveBindings(tv);
 
             // Each measurement shows its value, label, trend icon and warning mark only while the
             // matching Has flag is true.
@@ -1065,7 +1066,7 @@ namespace DORRIVIK.Droid
 
             foreach (VitalwerteVL.VWAdapter item in colview.Where(x => x.Item.BO.Puls != null))
             {
-                Date d = new Date(item.Item.BO.MessungDatum.Value.Year, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
+                Date d = new Date(item.Item.BO.MessungDatum.Value.Year - 1900, item.Item.BO.MessungDatum.Value.Month - 1, item.Item.BO.MessungDatum.Value.Day);
                 result.Add(new ChartDataPoint(d, item.Item.BO.Puls.Value));
             }
 
