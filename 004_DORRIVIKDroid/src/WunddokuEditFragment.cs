@@ -599,6 +599,7 @@ namespace DORRIVIK.Droid
                         // Both coordinates must be present. A wound with only X or only Y is
                         // treated as having no position.
                         view.LayoutParameters = GetWundMarginParams(wundmap, view, item.BO.WundX.Value, item.BO.WundY.Value);
+                        view.Visibility = ViewStates.Visible;
                     }
                     else
                     {
