@@ -377,11 +377,12 @@ namespace DORRIVIK.Droid
                     if (item.BO.WundX.HasValue && item.BO.WundY.HasValue)
                     {
                         view.LayoutParameters = GetWundMarginParams(llwundmap, view, item.BO.WundX.Value, item.BO.WundY.Value);
+                        view.Visibility = ViewStates.Visible;
                     }
                     else
                     {
                         // With no stored position the marker is hidden. It becomes visible again
-                        // only through a touch on the map.
+                        // when an entry with a stored position is shown or the map is touched.
                         view.Visibility = ViewStates.Gone;
                     }
                     view.Text = item.BO.WundNr.ToString();
