@@ -32,7 +32,7 @@ namespace DORRIVIK.Shared {
             get {
                 var url = BO.URL;
 
-                if( !url.ToLower().EndsWith( "easydokws" ) && !url.ToLower().EndsWith( "easydokws/" ) ) {
+                if( url != null && !url.ToLower().EndsWith( "easydokws" ) && !url.ToLower().EndsWith( "easydokws/" ) ) {
                     if( url.EndsWith( "/" ) ) {
                         url += "easydokws";
                     }
