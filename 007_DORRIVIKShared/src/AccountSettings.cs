@@ -295,9 +295,8 @@ namespace DORRIVIK.Shared
                 }
                 else
                 {
-                    // With an existing entry a null value is not handled here, so callers should
-                    // only clear the value when no entry exists.
-                    setting.BO.Value = value.Value.ToUniversalTime().Ticks.ToString();
+                    // With an existing entry a null value clears the stored value.
+                    setting.BO.Value = value?.ToUniversalTime().Ticks.ToString();
                 }
 
                 // Writes through the backend; the local cache catches up through the change events
