@@ -168,7 +168,11 @@ namespace DORRIVIK.Shared
                 if (this.BO == value)
                     return;
 
+                if (this._enhancedBO != null)
+                    this._enhancedBO.PropertyChanged -= _enhancedBO_PropertyChanged;
                 this._enhancedBO = value;
+                if (this._enhancedBO != null)
+                    this._enhancedBO.PropertyChanged += _enhancedBO_PropertyChanged;
                 OnPropertyChanged("BO");
             }
         }
@@ -294,7 +298,7 @@ namespace DORRIVIK.Shared
         #region Equality
         public override int GetHashCode()
         {
-            return this.ID.GetHashCode();
+            return this.BO.GetHashCode();
         }
 
         public override bool Equals(object obj)
