@@ -139,5 +139,30 @@ namespace DORRIVIK.Tests.Shared007VL
                 Assert.NotEqual(undone.GlobalID, item.GlobalID);
             }
         }
+
+        /// <summary>
+        /// New wounds are numbered on the device from 1; the server numbers them per resident, so a wound goes up without
+        /// its number and so does a photo of it until the server has the wound.
+        /// </summary>
+        [Fact]
+        public void NewWoundsAndTheirPhotosAreLeftToTheServerToNumber()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var first = app.CoreBackend.CreateWunddoku(app.CurrentAccount, app.CurrentMandant, 8).Result.Payload;
+                Assert.Equal(1, app.CoreBackend.WriteWunddoku(app.CurrentAccount, app.CurrentMandant, first).Result.Payload.BO.WundNr);
+
+                var wound = app.CoreBackend.CreateWunddoku(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                wound.BO.Merge(app.CoreBackend.WriteWunddoku(app.CurrentAccount, app.CurrentMandant, wound).Result.Payload.BO);
+                Assert.Equal(2, wound.BO.WundNr);
+                var photo = new WundPhotoBO(new WundPhotoDefBO { GlobalID = Guid.NewGuid(), BewohnerID = 7, WundNr = wound.BO.WundNr.Value, WundGUID = wound.GlobalID, IsActive = true });
+                app.CoreBackend.WriteWundPhoto(app.CurrentAccount, app.CurrentMandant, photo).Wait();
+                var uploads = app.WebQueue.Where(x => x.Method == System.Net.Http.HttpMethod.Post).Select(x => Newtonsoft.Json.Linq.JObject.Parse(x.Content)).ToList();
+                Assert.Equal(3, uploads.Count);
+                Assert.All(uploads, x => Assert.False(x.Value<int?>("WundNr") > 0));
+            }
+        }
     }
 }

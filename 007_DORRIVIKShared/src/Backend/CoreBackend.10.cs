@@ -147,6 +147,8 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 					minimumId_def = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
 					if (minimumId_def != null)
 						newid = (int) db.Table<WunddokuDefBO>().Max(x => x.WundNr.GetValueOrDefault()) + 1;
+					else
+						newid = 1;
 					item_def.WundNr = newid;
 				
 					db.Insert(item_def);
@@ -155,6 +157,8 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 				// The linked care report is written inside the same lock, so readers never see the
 				// wound record without its report.
 				UpdateLinkedPB<WunddokuDefBO, int>(db, itemtowrite, ReferenceFromEnum.Wunddoku);
+				string reftyp = ReferenceFromEnum.Wunddoku.GetStringValue();
+				item_def_pb = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
 
 			}//lock (DORRIVIKApplicationSource.Application.DBLock)
 			
@@ -237,8 +241,6 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 				null,
 				true);
 			
-			// item_def_pb is never assigned in this method, so the returned object always carries
-			// no care report.
 			return new ServiceResponse<WunddokuBO>(new WunddokuBO(item_def, item_def_pb));
 		}
 		
@@ -347,6 +349,7 @@ public async Task<ServiceResponse<WundPhotoBO>> WriteWundPhoto(AccountBO account
 
 			WundPhotoDefBO item_def = null;
 			WundPhotoBO oldItemBO = null;
+			int? woundnr = null;
 
 			DateTimeOffset? modifiedsince;
 			lock (DORRIVIKApplicationSource.Application.DBLock)
@@ -387,11 +390,19 @@ public async Task<ServiceResponse<WundPhotoBO>> WriteWundPhoto(AccountBO account
 				
 					db.Insert(item_def);
 				}
+
+				// The wound's number is the server's once the server has stored the wound (positive
+				// ID); before that the photo goes up without one, and the server gives it the number
+				// of the wound its WundGUID names.
+				var wundguid = itemtowrite.BO.WundGUID;
+				var wound = db.Table<WunddokuDefBO>().Where(x => x.GlobalID == wundguid).FirstOrDefault();
+				if (wound != null) woundnr = wound.ID > 0 ? wound.WundNr.GetValueOrDefault() : 0;
 			}//lock (DORRIVIKApplicationSource.Application.DBLock)
 			
 			//Backend call
 			var methodtype = System.Net.Http.HttpMethod.Post;
 			var requestRR = RRFactory.GetWundPhotoRR(itemtowrite);
+			if (woundnr.HasValue) requestRR.WundNr = woundnr.Value;
 
 			String oldContent = "NewContentCreated";
 			if (oldItemBO != null)
