@@ -91,6 +91,8 @@ namespace DORRIVIK.Shared.Backend
                 // Runs inside the same lock as the record write, so the care-report link changes
                 // together with the record.
                 UpdateLinkedPB(db, itemtowrite, ReferenceFromEnum.Ausscheidung);
+                string reftyp = ReferenceFromEnum.Ausscheidung.GetStringValue();
+                pb_data = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             HttpMethod action = HttpMethod.Post;
@@ -429,6 +431,8 @@ namespace DORRIVIK.Shared.Backend
                 }
 
                 UpdateLinkedPB(db, itemtowrite, ReferenceFromEnum.Gesprache);
+                string reftyp = ReferenceFromEnum.Gesprache.GetStringValue();
+                pb_data = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             HttpMethod action = HttpMethod.Post;

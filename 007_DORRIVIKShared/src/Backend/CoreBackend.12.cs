@@ -145,6 +145,8 @@ namespace DORRIVIK.Shared.Backend
 				// Runs while the lock is still held, so the report entry is saved together with
 				// the finding.
 				UpdateLinkedPB(DORRIVIKApplicationSource.Application.DB, itemtowrite, ReferenceFromEnum.ArztBefund);
+				string reftyp = ReferenceFromEnum.ArztBefund.GetStringValue();
+				pb_def = DORRIVIKApplicationSource.Application.DB.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
 			}
 
 
@@ -219,8 +221,6 @@ namespace DORRIVIK.Shared.Backend
 				, null
 				, queueitemid, null, null, true);
 
-			// pb_def is never assigned in this method, so the returned object never carries the
-			// report entry even when one was written.
 			return new ServiceResponse<ArztBefundBO>(new ArztBefundBO(item_def, pb_def));
 		}
 

@@ -254,6 +254,8 @@ namespace DORRIVIK.Shared.Backend
                 // The linked care report is updated inside the same lock as the sheet, so readers
                 // never see the sheet without its report.
                 this.UpdateLinkedPB<ZusatzblattDefBO, int>(db, itemtowrite, ReferenceFromEnum.Zusatzblatt);
+                string reftyp = ReferenceFromEnum.Zusatzblatt.GetStringValue();
+                pflegeberichtbo = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             // web queue execution

@@ -199,6 +199,8 @@ namespace DORRIVIK.Shared.Backend
                 // Runs inside the same lock as the entry write, so the entry and its linked care
                 // report change together with respect to other database users.
                 UpdateLinkedPB<SozDienstDefBO, int>(conn, itemtowrite, ReferenceFromEnum.SozDienst);
+                string reftyp = ReferenceFromEnum.SozDienst.GetStringValue();
+                pb_def = conn.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             var reqmethod = HttpMethod.Post;
@@ -283,7 +285,6 @@ namespace DORRIVIK.Shared.Backend
                                                    null,
                                                    null,
                                                    true);
-            // pb_def is never assigned, so the returned object carries no care report.
             return new ServiceResponse<SozDienstBO>(new SozDienstBO(item_def, pb_def));
         }
 
@@ -443,6 +444,8 @@ namespace DORRIVIK.Shared.Backend
                 }
 
                 UpdateLinkedPB<SozBetreuDefBO, int>(conn, itemtowrite, ReferenceFromEnum.SozBetreu);
+                string reftyp = ReferenceFromEnum.SozBetreu.GetStringValue();
+                pb_def = conn.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             var reqmethod = HttpMethod.Post;
@@ -521,7 +524,6 @@ namespace DORRIVIK.Shared.Backend
                                                    null,
                                                    null,
                                                    true);
-            // pb_def is never assigned, so the returned object carries no care report.
             return new ServiceResponse<SozBetreuBO>(new SozBetreuBO(item_def, pb_def));
         }
     }

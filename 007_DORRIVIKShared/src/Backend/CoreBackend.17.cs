@@ -250,6 +250,8 @@ namespace DORRIVIK.Shared.Backend
                 // Runs for both the update and the insert path, inside the same lock as the record
                 // write.
                 UpdateLinkedPB(db, itemtowrite, ReferenceFromEnum.Pflegenachweis);
+                string reftyp = ReferenceFromEnum.Pflegenachweis.GetStringValue();
+                pbdef = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             if (sendtoserver)
@@ -339,8 +341,8 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
 
             }
 
-            // Returns item_def, which after an update holds the merged values; pbdef stays null,
-            // so the returned object never carries the linked report.
+            // Returns item_def, which after an update holds the merged values, with its linked
+            // report.
             return new ServiceResponse<PflegenachweisBO>(new PflegenachweisBO(item_def, pbdef));
         }
 

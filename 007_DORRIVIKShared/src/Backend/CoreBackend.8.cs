@@ -178,6 +178,8 @@ namespace DORRIVIK.Shared.Backend
                 // Runs inside the lock after the order row exists, so the linked care-report entry
                 // is written in the same locked section.
                 this.UpdateLinkedPB(conn, itemtowrite, ReferenceFromEnum.Verordnung);
+                string reftyp = ReferenceFromEnum.Verordnung.GetStringValue();
+                newpb_def = conn.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == verord_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
                                 
             }
 

@@ -154,6 +154,8 @@ namespace DORRIVIK.Shared.Backend
 
                 // Update LinkedPB
                 UpdateLinkedPB<SchmerzprotDefBO, int>(db, itemtowrite, ReferenceFromEnum.Schmerzprot);
+                string reftyp = ReferenceFromEnum.Schmerzprot.GetStringValue();
+                currentitemPb_bo = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == schmerzprot_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
 			}
 
 			var requestMethod = HttpMethod.Post;
@@ -508,6 +510,8 @@ namespace DORRIVIK.Shared.Backend
 
                 // Update LinkedPB
                 UpdateLinkedPB<VitalwerteDefBO, int>(db, itemtowrite, ReferenceFromEnum.Vitalwerte);
+                string reftyp = ReferenceFromEnum.Vitalwerte.GetStringValue();
+                currentitemPB_bo = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
 			}           
 
             var requestMethod = HttpMethod.Post;
