@@ -121,10 +121,10 @@ namespace DORRIVIK.Shared.Backend
 					}
 					foreach (var fmdet in itemtowrite.DetailEntries) {
 						var newfmdet = fmdet.BO.Clone ();
-						// Details with a positive ID keep their ID, GlobalID and parent link; only
+						// Details with a non-zero ID keep their ID, GlobalID and parent link; only
 						// new ones get a fresh negative ID, a new GlobalID and the parent's
 						// GlobalID.
-						if (newfmdet.ID <= 0) {
+						if (newfmdet.ID == 0) {
 							int newdetailid = 0;
 							if (db.Table<FreiheitMassnahmeDetailDefBO> ().ToList ().FirstOrDefault () != null) {
 								// The minimum is read again for every new detail, and the previous
@@ -145,6 +145,8 @@ namespace DORRIVIK.Shared.Backend
 					// Runs inside the same lock as the measure and detail writes, so the linked
 					// care report is updated in the same critical section.
 					UpdateLinkedPB<FreiheitMassnahmeDefBO, int> (db, itemtowrite, ReferenceFromEnum.FreiheitMassnahme);
+					string reftyp = ReferenceFromEnum.FreiheitMassnahme.GetStringValue();
+					pb_def = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == fm_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
 				}
 
 				// create POST request
@@ -194,8 +196,6 @@ namespace DORRIVIK.Shared.Backend
 				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, orderroutput, slang, OperationTypeEnum.FreiheitMassnahmeList,
 					typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.FreiheitMassnahmeRR), true, null, null, null, qitemid, null, null, true);
 
-				// pb_def is never assigned in this method, so the returned object always carries a
-				// null care report, even when one was written.
 				return new ServiceResponse<FreiheitMassnahmeBO>(new FreiheitMassnahmeBO(fm_def, fmd_defs, pb_def));
 			}
 
@@ -346,6 +346,8 @@ namespace DORRIVIK.Shared.Backend
 						db.Insert (al_def);
 					}
 					UpdateLinkedPB<AnfallsLeidenDefBO, int> (db, itemtowrite, ReferenceFromEnum.AnfallsLeiden);
+					string reftyp = ReferenceFromEnum.AnfallsLeiden.GetStringValue();
+					pb_def = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == al_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
 				}
 
 				// create POST request
@@ -385,8 +387,6 @@ namespace DORRIVIK.Shared.Backend
 				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, orderroutput, slang, OperationTypeEnum.AnfallsLeidenList,
 					typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), true, null, null, null, qitemid, null, null, true);
 
-		        // As in WriteFreiheitMassnahme, pb_def stays null, so the returned object never
-		        // includes the care report.
 		        return new ServiceResponse<AnfallsLeidenBO>(new AnfallsLeidenBO(al_def, pb_def)); 
 			}
 		}
