@@ -158,11 +158,11 @@ namespace DORRIVIK.Shared.Backend
             // true. A missing setting counts as false.
             if (EDKMApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.Medikation).GetValueOrDefault() == true)
             {
-                // The report is created for ReferenceFromEnum.Medikation and linked through
+                // The report is created for ReferenceFromEnum.Pflegeleistung and linked through
                 // def.GlobalID. Payload is used directly, so a response without a payload fails on
                 // the next line.
                 pb = (await CreatePflegeberichtForEntity(account, mandant,
-                    bewohnerid, def.Von, def.GlobalID, ReferenceFromEnum.Medikation)).Payload;
+                    bewohnerid, def.Von, def.GlobalID, ReferenceFromEnum.Pflegeleistung)).Payload;
 
                 // The report copies the service's creation and change stamps, so both records show
                 // the same creator and times.
