@@ -158,6 +158,8 @@ namespace DORRIVIK.Shared.Backend
                 // This runs inside the same lock as the record write, so the linked care report is
                 // stored together with its record.
                 UpdateLinkedPB<ComburTestDefBO, int>(db, itemtowrite, ReferenceFromEnum.ComburTest);
+                string reftyp = ReferenceFromEnum.ComburTest.GetStringValue();
+                pflegeberichtdef = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
             // Accounts whose server supports API level 12 get the Level12 request shapes. All
             // others use Level1. Both branches queue the same two steps: the write, then a list
@@ -459,6 +461,8 @@ namespace DORRIVIK.Shared.Backend
                     db.Insert(item_def);
                 }
                 UpdateLinkedPB<MatErfDefBO, int>(db, itemtowrite, ReferenceFromEnum.MaterialErfassung);
+                string reftyp = ReferenceFromEnum.MaterialErfassung.GetStringValue();
+                pflegeberichtdef = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList().FirstOrDefault();
             }
 
             DORRIVIK.Shared.Backend.RR.V1_Level1.MatErfRR itemtowriterr = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetMatErfRR(itemtowrite);
