@@ -161,6 +161,7 @@ namespace DORRIVIK.Shared.Backend
             var terminsequences = new List<(TerminRR TerminRRCurrent, TerminRR TerminRROriginal)>();
 
             Guid? originalserie_guid = null;
+            var termin_guid = termin.GlobalID;
 
             DateTimeOffset? maxvaliiditytimestamp_client = null;
 
@@ -262,7 +263,7 @@ namespace DORRIVIK.Shared.Backend
 
                 // Single dates are only expanded when a new series was inserted locally. A series
                 // that was only deactivated produces no new appointments.
-                if (serie_result?.ID < 0)
+                if (termin.BO.IsActive && serie_result?.ID < 0)
                 {
                     List<Tuple<DateTimeOffset, DateTimeOffset>> occurences = new List<Tuple<DateTimeOffset, DateTimeOffset>>();
                     switch (serie_result.Wiederholung)
@@ -308,7 +309,7 @@ namespace DORRIVIK.Shared.Backend
 
             // All updates from this call share one serial group, so the queue keeps them together
             // and in order.
-            Guid? currentserialgroupid = serialgroupid ?? WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(termin.GlobalID, termin.GlobalID);
+            Guid? currentserialgroupid = serialgroupid ?? WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(termin_guid, termin_guid);
 
             int? TerminUpdateNewID = null;
             var queryparams = string.Empty;
