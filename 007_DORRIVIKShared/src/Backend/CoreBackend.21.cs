@@ -480,7 +480,7 @@ namespace DORRIVIK.Shared.Backend
                         OperationTypeEnum.ReiterTypList, typeof(RR.V1_Level2.ReiterTypRR),
                         true, null, null, null, null, null, null, !maxTimeStamp.HasValue);
                 }
-                else
+                else if (mandant != null)
                 {
                     WebQueueProcessor.Current.EnqueueItem(
                         HttpMethod.Get,

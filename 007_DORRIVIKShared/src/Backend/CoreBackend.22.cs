@@ -125,11 +125,11 @@ namespace DORRIVIK.Shared.Backend
           // stored yet (no timestamp).
           DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path, arguments, (int)requiredversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, theMaxValidityTimestamp, 2, requestlanguage, OperationTypeEnum.PflegeStufeList, typeof( DORRIVIK.Shared.Backend.RR.V1_Level2.PflegeStufeRR ), true, mustbedone: theMaxValidityTimestamp == null );
         }
-        else
+        else if (mandant != null)
         {
           var method = HttpMethod.Get;
-          // The version 1 path is per client, so mandant must not be null when the account is
-          // below version 2.
+          // The version 1 path is per client, so no refresh is queued for a null mandant when the
+          // account is below version 2.
           var path = string.Format("/DACs/{0}/Mandants/{1}/PflegeStufes", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString( mandant.BO.MandID ));
           var arguments = string.Empty;
           if (theMaxValidityTimestamp != null)
@@ -226,7 +226,7 @@ namespace DORRIVIK.Shared.Backend
           var requiredversion = ApiVersionEnum.V2;
           DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path, arguments, (int)requiredversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, theMaxValidityTimestamp, 3, requestlanguage, OperationTypeEnum.RaumGeratList, typeof( DORRIVIK.Shared.Backend.RR.V1_Level2.RaumGeratRR ), true, mustbedone: theMaxValidityTimestamp == null );
         }
-        else
+        else if (mandant != null)
         {
           var method = HttpMethod.Get;
           var path = string.Format("/DACs/{0}/Mandants/{1}/RaumGerats", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString( mandant.BO.MandID ));

@@ -179,7 +179,7 @@ namespace DORRIVIK.Shared.Backend
 						OperationTypeEnum.LeiKatList, typeof(RR.V1_Level2.LeiKatRR), true,
 						null, null, null, null, null, null, !ts.HasValue);
 					}
-					else
+					else if (mandant != null)
 					{
 
 						string query2 = String.Empty;
@@ -189,8 +189,8 @@ namespace DORRIVIK.Shared.Backend
 							query2 = "OnlyActive=true";
 						}
 
-						// Version 1 is scoped per unit, so mandant must not be null on this path,
-						// even though the local filter above accepts null.
+						// Version 1 is scoped per unit, so no refresh is queued here for a null mandant,
+						// which the local filter above accepts.
 						WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, String.Format("/DACs/{0}/Mandants/{1}/LeiKats",
 						RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID)),
 							query2, 1, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, ts, 3, EDKMApplicationSource.Application.SprachCode,
@@ -353,7 +353,7 @@ namespace DORRIVIK.Shared.Backend
 							OperationTypeEnum.FachPersonList, typeof(RR.V1_Level2.FachPersonRR), 
 							true,null,null,null,null,null,null, false);
 					}
-					else
+					else if (mandant != null)
 					{
 
 						string query = String.Empty;
@@ -363,7 +363,7 @@ namespace DORRIVIK.Shared.Backend
 							query = "OnlyActive=true";
 						}
 
-						// Version 1 puts the unit in the path, so mandant must not be null here.
+						// Version 1 puts the unit in the path, so it is queued only with a mandant.
 						WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, String.Format("/DACs/{0}/Mandants/{1}/FachPersons",
 						RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID)),
 							query, 1, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, ts, 3, EDKMApplicationSource.Application.SprachCode,
@@ -485,7 +485,7 @@ namespace DORRIVIK.Shared.Backend
 							OperationTypeEnum.FachPersonList, typeof(RR.V1_Level2.FachPersonRR), true,
 							null, null, null, null, null, null, !ts.HasValue);
 					}
-					else
+					else if (mandant != null)
 					{
 						string query = String.Empty;
 
