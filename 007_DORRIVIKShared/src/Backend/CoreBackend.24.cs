@@ -65,7 +65,7 @@ namespace DORRIVIK.Shared.Backend
       if(res != null && DORRIVIKApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected) // we want to get an update
       {
         // API 2 and later serve categories per DAC. Older servers need the client in the path, so
-        // the else branch reads mandant.BO.MandID even when mandant was passed as null.
+        // no refresh is queued for them when mandant was passed as null.
         if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
         {
           // GET /DACs/{dac}/DiagnoseKats         
@@ -83,11 +83,10 @@ namespace DORRIVIK.Shared.Backend
           WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                                                 maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, mustbedone: !maxvali.HasValue);
         }
-        else
+        else if(mandant != null)
         {
           // GET /DACs/{dac}/Mandants/{mandid}/DiagnoseKats
           HttpMethod hm = HttpMethod.Get;
-          // This dereferences mandant, unlike the local filter above, which allows a null mandant.
           string resource = string.Format("/DACs/{0}/Mandants/{1}/DiagnoseKats", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID));
           string para = string.Empty;
           if(maxvali.HasValue == false)
@@ -171,7 +170,7 @@ namespace DORRIVIK.Shared.Backend
           WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                                                 maxvali, 3, culturename, OperationTypeEnum.DiagnoseKatList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.DiagnoseKatRR), true, mustbedone: !maxvali.HasValue);
         }
-        else
+        else if(mandant != null)
         {
           // GET /DACs/{dac}/Mandants/{mandid}/DiagnoseKats
           HttpMethod hm = HttpMethod.Get;
