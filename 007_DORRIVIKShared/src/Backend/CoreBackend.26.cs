@@ -171,8 +171,20 @@ namespace DORRIVIK.Shared.Backend
 
                 // Residents are loaded once and matched in memory, so all lookups happen inside
                 // one lock.
-                var bewquery = db.Table<BewohnerDefBO>().Where(x => x.HausID == haus.ID && x.StationID == station.ID)
-                    .ToList();
+                var bewtable = db.Table<BewohnerDefBO>();
+                if (haus != null)
+                {
+                    var hausid = haus.ID;
+                    bewtable = bewtable.Where(x => x.HausID == hausid);
+                }
+
+                if (station != null)
+                {
+                    var stationid = station.ID;
+                    bewtable = bewtable.Where(x => x.StationID == stationid);
+                }
+
+                var bewquery = bewtable.ToList();
 
                 foreach (var f in fragenquery)
                 {
