@@ -164,5 +164,26 @@ namespace DORRIVIK.Tests.Shared007VL
                 Assert.All(uploads, x => Assert.False(x.Value<int?>("WundNr") > 0));
             }
         }
+
+        /// <summary>A plan asking for a Verlauf every second note: one is due where the note before has none.</summary>
+        [Fact]
+        public void ProofOfCareAsksForAVerlaufOnlyWhereTheNoteBeforeHasNone()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                host.DB.Insert(new PflegeleistungDefBO { ID = 3, GlobalID = Guid.NewGuid(), BewohnerID = 7, VerlaufIntervall = 2, IsActive = true });
+                var today = new DateTimeOffset(DateTime.Today);
+                var before = new PflegenachweisDefBO { ID = 1, GlobalID = Guid.NewGuid(), BewohnerID = 7, PflegeleistungID = 3, SollVon = today.AddHours(8), ErledigtDatum = today.AddHours(8), VerlaufBemerkung = "Gut gelaunt", IsActive = true };
+                host.DB.Insert(before);
+                var pn = new PflegenachweisBO(new PflegenachweisDefBO { GlobalID = Guid.NewGuid(), BewohnerID = 7, PflegeleistungID = 3, SollVon = today.AddHours(12), ErledigtDatum = today.AddHours(12), IsActive = true }, null);
+                Assert.False(app.CoreBackend.GetPNVerlaufNeed(app.CurrentAccount, app.CurrentMandant, pn).Result.Payload);
+
+                before.VerlaufBemerkung = null;
+                host.DB.Update(before);
+                Assert.True(app.CoreBackend.GetPNVerlaufNeed(app.CurrentAccount, app.CurrentMandant, pn).Result.Payload);
+            }
+        }
     }
 }

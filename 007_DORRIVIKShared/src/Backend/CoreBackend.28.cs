@@ -57,11 +57,11 @@ namespace DORRIVIK.Shared.Backend
 				default:
 					var dblck = EDKMApplicationSource.Application.DBLock;
 					lock (dblck) {
-						// Counts as obsolete only when none of the last (interval - 1) completed
+						// Counts as obsolete when one of the last (interval - 1) completed
 						// notes before this slot has a progress remark. With interval 3, the two
-						// latest earlier notes are checked; if either has a remark, a new one is
+						// latest earlier notes are checked; if neither has a remark, a new one is
 						// still due.
-						return new ServiceResponse<bool>(!EDKMApplicationSource.Application.DB.Table<PflegenachweisDefBO>()
+						return new ServiceResponse<bool>(EDKMApplicationSource.Application.DB.Table<PflegenachweisDefBO>()
 													.Where(x => x.BewohnerID == pn.BO.BewohnerID &&
 																 x.PflegeleistungID == pn.BO.PflegeleistungID &&
 													             x.ErledigtDatum != null &&
