@@ -391,7 +391,7 @@ namespace DORRIVIK.Shared.Backend
                 string.Format("/DACs/{0}/Mandants/{1}/Schichts",
                     account.BO.DAC.EncodeURLString(),
                     mandant.BO.MandID.EncodeURLString()),
-                    "OnlyActive=true",
+                    string.Format("{0}", (validityTimeStamp == null ? "OnlyActive=true" : string.Empty)),
                     1,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
