@@ -489,7 +489,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
                 {
-                    String endpaddress = String.Format("/DACs/{0}/Mitarbeiters", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID));
+                    String endpaddress = String.Format("/DACs/{0}/Mitarbeiters", RESTUtil.EncodeURLString(account.BO.DAC));
                     String args = String.Empty;
 
                     //only load if lastsync == null -> kind of a task replace (The EasyDOKGW only supports that scenario)
@@ -519,7 +519,7 @@ namespace DORRIVIK.Shared.Backend
                 }
                 else
                 {
-                    String endpaddress = String.Format("/DACs/{0}/Mandants/{1}/Mitarbeiters", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID));
+                    String endpaddress = String.Format("/DACs/{0}/Mandants/{1}/Mitarbeiters", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString((mandant ?? EDKMApplicationSource.Application.CurrentMandant).BO.MandID));
                     String args = String.Empty;
 
                     //only load if lastsync == null -> kind of a task replace (The EasyDOKGW only supports that scenario)
