@@ -382,6 +382,7 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
                 catch
                 {
                     db.Rollback();
+                    return new ServiceResponse<bool>(ServiceErrorCodeEnum.GeneralError);
                 }
                 finally
                 {

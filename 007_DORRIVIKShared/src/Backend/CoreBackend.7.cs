@@ -458,6 +458,7 @@ namespace DORRIVIK.Shared.Backend
                     // After a rollback IsInTransaction is false, so the finally block commits only
                     // when no exception occurred.
                     _db.Rollback();
+                    return new ServiceResponse<bool>(ServiceErrorCodeEnum.GeneralError);
                 }
                 finally
                 {

@@ -279,7 +279,8 @@ namespace DORRIVIK.Shared.Backend
             PrepareBackendCall();
 
             // Local rows are deleted only in the OccasionallyConnected and Offline modes. In every
-            // mode the method returns true, also when the order does not exist.
+            // mode the method returns true, also when the order does not exist; only a failed
+            // local delete answers an error.
             if ((EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected) ||
                 (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.Offline))
             {
@@ -320,8 +321,9 @@ namespace DORRIVIK.Shared.Backend
                     catch
                     {
                         // After a rollback IsInTransaction is false, so the finally block commits
-                        // only when no exception occurred. The exception is not passed on.
+                        // only when no exception occurred. The failure is answered with an error.
                         conn.Rollback();
+                        return new ServiceResponse<bool>(ServiceErrorCodeEnum.GeneralError);
                     }
                     finally
                     {
