@@ -530,7 +530,7 @@ namespace DORRIVIK.Shared.Backend
                         var ptsname = LookUpTypeEnum.PlanungTyp.GetStringValue();
                         var pts = db.Table<LookUpItemDefBO>().Where(x => x.LookUpName == ptsname);
 
-                        foreach (var pn in db.Table<PflegenachweisDefBO>())
+                        foreach (var pn in db.Table<PflegenachweisDefBO>().ToList())
                         {
                             // Only rows that have an ID but no name yet are filled; rows that
                             // already carry a PlanungTyp keep it.
@@ -541,6 +541,7 @@ namespace DORRIVIK.Shared.Backend
                                 if (bo != null)
                                 {
                                     pn.PlanungTyp = bo.ValueName;
+                                    db.Update(pn);
                                 }
                             }
                         }
