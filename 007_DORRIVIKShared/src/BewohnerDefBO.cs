@@ -742,7 +742,7 @@ namespace DORRIVIK.Shared
                     return;
 
                 this._blutGruppeID = value;
-                this.OnPropertyChanged("BlutGruppe");
+                this.OnPropertyChanged("BlutGruppeID");
             }
         }
 
