@@ -16,6 +16,7 @@ namespace DORRIVIK.Shared
             // Changing FachpBezugID must also raise FachpBezugName, otherwise bound views keep
             // showing the old relationship text.
             AddNotificationPair(dict, "FachpBezugID", new List<string> { "FachpBezugName"});
+            AddNotificationPair(dict, "FachPersonID", new List<string> { "FachPersonName" });
 			return dict;
         }
 
