@@ -627,6 +627,10 @@ namespace DORRIVIK.Shared
 			this.GewichtChangeIn = rr.GewichtChangeIn;
 			this.BMIMin = rr.BMIMin;
 			this.BMIMax = rr.BMIMax;
+			this.GrosseMin = rr.GrosseMin;
+			this.GrosseMax = rr.GrosseMax;
+			this.AtemFreqMin = rr.AtemFreqMin;
+			this.AtemFreqMax = rr.AtemFreqMax;
 			this.O2Min = rr.O2Min;
 			this.O2Max = rr.O2Max;
 			this.KniehoheMin = rr.KniehoheMin;
