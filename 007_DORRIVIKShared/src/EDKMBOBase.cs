@@ -45,6 +45,7 @@ namespace DORRIVIK.Shared
 
     public virtual void Merge(ResourceRepresentationBase rr)
     {
+    GlobalID = rr.GlobalID;
     ModifiedBy = rr.ModifiedBy;
     ModifiedOn = rr.ModifiedOn;
     CreatedBy = rr.CreatedBy;
