@@ -210,6 +210,7 @@ namespace DORRIVIK.Shared
             this.AddNotificationPair(pairs, "BewohnerID", new List<string>() { "BewohnerID" });
             this.AddNotificationPair(pairs, "ReiterTypID", new List<string>() { "ReiterTyp" });
             this.AddNotificationPair(pairs, "MedikationDatum", new List<string>() { "MedikationDate", "MedikationTime" });
+            this.AddNotificationPair(pairs, "InjektionDatum", new List<string>() { "InjektionDatum", "InjektionDate", "InjektionTime", "CreatedInfo" });
             this.AddNotificationPair(pairs, "MedikamentID", new List<string>() { "MedikamentID", "MedikamentName", "Medikament" });
             this.AddNotificationPair(pairs, "MedikamentBemerkung", new List<string>() { "MedikamentBemerkung" });
             this.AddNotificationPair(pairs, "AufDauer", new List<string>() { "AufDauer" });
@@ -219,8 +220,8 @@ namespace DORRIVIK.Shared
             this.AddNotificationPair(pairs, "Bis", new List<string>() { "Bis", "BisTime", "BisDate" });
             this.AddNotificationPair(pairs, "FachPersonID", new List<string>() { "FachPersonID" });
             this.AddNotificationPair(pairs, "FachPersonBemerkung", new List<string>() { "FachPersonBemerkung" });
-            this.AddNotificationPair(pairs, "ApplikationID", new List<string>() { "ApplikationID", "ApplicationName" });
-            this.AddNotificationPair(pairs, "ApplikationArtID", new List<string>() { "ApplicationArtID", "ApplicationArtName" });
+            this.AddNotificationPair(pairs, "ApplikationID", new List<string>() { "ApplikationID", "ApplikationName" });
+            this.AddNotificationPair(pairs, "ApplikationArtID", new List<string>() { "ApplikationArtID", "ApplikationArtName", "ApplicationArtName" });
             // AbgVorVisPresent depends on both the discontinued date and the sign-off date, so it
             // is listed under each of them.
             this.AddNotificationPair(pairs, "AbgesetztDatum", new List<string>() { "AbgesetztDatumPresent", "AbgesetztDatumText", "AbgVorVisPresent", "AbgesetztInfo" });
