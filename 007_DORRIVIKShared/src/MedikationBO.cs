@@ -543,10 +543,9 @@ namespace DORRIVIK.Shared
                 if (BO.AbgesetztDatum.HasValue)
                 {
                     var datestr = new DateTimeConverter().Convert(BO.AbgesetztDatum, null);
-                    // This dereferences AbgesetztID without checking it. A stop date with no stop
-                    // user ID throws InvalidOperationException here, unlike VisiertInfo, which
-                    // checks first.
-                    var userBO = DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == BO.AbgesetztID.Value);
+                    // A stop date with no stop user ID leaves the user text empty, as in
+                    // VisiertInfo.
+                    var userBO = BO.AbgesetztID.HasValue ? DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == BO.AbgesetztID.Value) : null;
                     string usertext;
                     if (userBO != null)
                     {
@@ -626,9 +625,8 @@ namespace DORRIVIK.Shared
                 if (BO.VorzeitigDatum.HasValue)
                 {
                     var datestr = new DateTimeConverter().Convert(BO.VorzeitigDatum, null);
-                    // This dereferences VorzeitigID without checking it. A premature stop date
-                    // with no user ID throws InvalidOperationException here.
-                    var userBO = DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == BO.VorzeitigID.Value);
+                    // A premature stop date with no user ID leaves the user text empty.
+                    var userBO = BO.VorzeitigID.HasValue ? DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == BO.VorzeitigID.Value) : null;
                     string usertext;
                     if (userBO != null)
                     {

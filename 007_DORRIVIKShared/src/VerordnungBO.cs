@@ -793,9 +793,8 @@ namespace DORRIVIK.Shared
                         StringBuilder sb = new StringBuilder();
                         string Kurzel = string.Empty;
                         var datum = new DateTimeConverter().Convert(BO.AbgesetztDatum, null, null);
-                        // Reads AbgesetztID.Value with no HasValue check. This needs a stop user
-                        // ID whenever a stop date is set.
-                        var x = DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(u => u.ID == BO.AbgesetztID.Value);
+                        // A stop date with no stop user ID leaves the short code empty.
+                        var x = BO.AbgesetztID.HasValue ? DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(u => u.ID == BO.AbgesetztID.Value) : null;
                         if (x != null)
                         {
                             // An account setting chooses which of the user's two short codes is
@@ -919,9 +918,8 @@ namespace DORRIVIK.Shared
                         StringBuilder sb = new StringBuilder();
                         string Kurzel = string.Empty;
                         var datum = new DateTimeConverter().Convert(BO.VorzeitigDatum, null, null);
-                        // Reads VorzeitigID.Value with no HasValue check. This needs a user ID
-                        // whenever an early-end date is set.
-                        var x = DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(u => u.ID == BO.VorzeitigID.Value);
+                        // An early-end date with no user ID leaves the short code empty.
+                        var x = BO.VorzeitigID.HasValue ? DORRIVIKApplicationSource.Application.UserCache.FirstOrDefault(u => u.ID == BO.VorzeitigID.Value) : null;
                         if (x != null)
                         {
                             Kurzel = DORRIVIKApplicationSource.Application.CurrentAccountSettings.GLB_VisumKurzel2 ? x.BO.Kuerzel2 : x.BO.Kuerzel;
@@ -1026,8 +1024,8 @@ namespace DORRIVIK.Shared
                         string Kurzel = string.Empty;
                         StringBuilder sb = new StringBuilder();
                         var x = new DateTimeConverter().Convert(BO.VisiertDatum, null, null);
-                        // Unlike the other two info texts, this one checks for the ID, so an
-                        // approval date with no approving user gives "date - ".
+                        // As in the other two info texts, an approval date with no approving
+                        // user gives "date - ".
                         if (BO.VisiertID.HasValue)
                         {
                             {
