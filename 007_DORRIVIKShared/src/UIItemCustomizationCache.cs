@@ -19,12 +19,12 @@ namespace DORRIVIK.Shared
         /// </summary>
         protected override System.IComparable OrderDelegate(UIItemCustomizationBO item)
         {
-            if (!string.IsNullOrEmpty(item.BO.LabelParentName) && !string.IsNullOrEmpty(item.BO.LabelItemName.ToUpper()))
+            if (!string.IsNullOrEmpty(item.BO.LabelParentName) && !string.IsNullOrEmpty(item.BO.LabelItemName))
             { //focused on Label Item
                 return item.BO.LabelParentName  + item.BO.LabelItemName;
                 
             }//focused on Editor
-            else if (!string.IsNullOrEmpty(item.BO.EditorParentName) && !string.IsNullOrEmpty(item.BO.EditorItemName.ToUpper()))
+            else if (!string.IsNullOrEmpty(item.BO.EditorParentName) && !string.IsNullOrEmpty(item.BO.EditorItemName))
             {
                 return item.BO.EditorParentName  + item.BO.EditorItemName;
             }
