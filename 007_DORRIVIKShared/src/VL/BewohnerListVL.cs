@@ -129,7 +129,7 @@ namespace DORRIVIK.Shared.VL
 
 
             // pre impostazione del filtro stazione => ultima stazione, oppure stazione di default
-            this.CurrentStation = DORRIVIKApplicationSource.Application.StationCache.ActiveItems.ToList().OrderBy(x => x.BO.Name).FirstOrDefault(x => x.BO.HausID == this.CurrentHaus.ID && x.BO.Name == DORRIVIKApplicationSource.Application.CurrentUser.BO.LastStation);
+            this.CurrentStation = DORRIVIKApplicationSource.Application.StationCache.ActiveItems.ToList().OrderBy(x => x.BO.Name).FirstOrDefault(x => this.CurrentHaus != null && x.BO.HausID == this.CurrentHaus.ID && x.BO.Name == DORRIVIKApplicationSource.Application.CurrentUser.BO.LastStation);
 
             if (this.CurrentStation == null && this.CurrentHaus != null)
             {
