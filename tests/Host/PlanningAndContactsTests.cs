@@ -67,6 +67,12 @@ namespace DORRIVIK.Tests.Host
             host.Do("tap btnBezPerOk");
             host.Until("bezugsPersonListItem_lblText3 TextView \"079 555 12 34\"");
             app.UntilOnServer(Rows + "BezugsPersons", "\"Mobiltelefon\": \"079 555 12 34\"");
+
+            // the search by name finds her
+            host.Do("type bezugsPersonFragment_editTextFilterBYNAME Meier");
+            host.Until("bezugsPersonFragment_list ListView rows=0");
+            host.Do("type bezugsPersonFragment_editTextFilterBYNAME hub");
+            host.Until("bezugsPersonListItem_lblText0 TextView \"Huber Eva\"");
         }
 
         [Fact]

@@ -338,7 +338,8 @@ namespace DORRIVIK.Shared.VL
         #region logic
 
         /// <summary>
-        /// Any non-empty search text hides every entry; an empty text shows all, sorted by surname.
+        /// A non-empty search text shows entries whose surname or first name contains it; an empty
+        /// text shows all, sorted by surname.
         /// </summary>
         private void UpdateFilter()
         {
@@ -349,7 +350,7 @@ namespace DORRIVIK.Shared.VL
             if ((string.IsNullOrEmpty(FullTextSearch)))
                 fulltextcond = b => true;
             else
-                fulltextcond = b => false;
+                fulltextcond = b => ((b.BO.Name ?? string.Empty) + " " + (b.BO.Vorname ?? string.Empty)).ToLower().Contains(txtlower);
 
             FilteredBezugsPersonList.Filter = (b) => fulltextcond(b);
             FilteredBezugsPersonList.OrderBy = (b) => b.BO.Name;
