@@ -85,9 +85,10 @@ namespace DORRIVIK.Tests.Host
             host.Until("fragment FragenEditFragment");
             host.Do("type lpFragen_FragenTb Braucht Brunner neue Brillengläser?");
             ChooseProfessional(host, "lpFragen_FachpersonBrowse");
+            host.Do("type lpFragen_AntwortTb Termin beim Optiker am Montag");
             host.Do("tap lpFragen_Save");
             host.Until("txtFragen TextView \"Braucht Brunner neue Brillengläser?\"");
-            app.UntilOnServer("Mandants/M1/Bewohners/3/Fragens", "Braucht Brunner neue Brillengläser?");
+            Assert.Contains("Termin beim Optiker am Montag", app.UntilOnServer("Mandants/M1/Bewohners/3/Fragens", "Braucht Brunner neue Brillengläser?"));
 
             // a question deleted with a remark: the remark reaches the server
             host.Do("tap btnLoschen");

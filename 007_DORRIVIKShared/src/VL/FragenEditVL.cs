@@ -95,9 +95,9 @@ namespace DORRIVIK.Shared.VL
                 {
                     BezugspersonList.Clear();
                     BezugspersonList.AddRange((await LoadBezugsPersonList(CurrentFRG.BO.BewohnerID)));
-                    // _bewohnerid is still 0 when the record is opened by FragenID, so this second
-                    // request is made for resident ID 0 and its entries are appended after those
-                    // of the record's resident.
+                    // _bewohnerid is still 0 when the record is opened by FragenID, and then no
+                    // second request is made.
+                    if (_bewohnerid != 0)
                     foreach (var item in await LoadBezugsPersonList(_bewohnerid))
                     {
                         BezugspersonList.Add(item);
@@ -585,9 +585,8 @@ namespace DORRIVIK.Shared.VL
                 // The question is locked once it has been answered in create or edit mode, and it
                 // is always locked in read-only mode.
                 QuestionEditableFS.ReadOnly = (CurrentFRG.IsAnswered  && (IsCreateNewMode || IsEditMode)) || (!IsCreateNewMode && !IsEditMode);
-                // This condition is true in every mode, so the answer field is always read-only
-                // here.
-                AnswerEditableFS.ReadOnly = (IsCreateNewMode || IsEditMode) || (!IsCreateNewMode && !IsEditMode);
+                // The answer is editable in create or edit mode and read-only otherwise.
+                AnswerEditableFS.ReadOnly = !IsCreateNewMode && !IsEditMode;
             }
 
         }
