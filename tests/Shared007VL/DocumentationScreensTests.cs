@@ -77,6 +77,23 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
 
+        [Fact]
+        public void ConversationCopiedGetsTheCareReportItsSettingAsksFor()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                host.DB.Insert(new SettingsDefBO { ID = Guid.NewGuid(), Domain = "PFLEGEBERICHT", Group = "GESPR", Attribute = "EintragPB", Value = "1", IsActive = true });
+                var gesprache = new GespracheDefBO { ID = 5, GlobalID = Guid.NewGuid(), BewohnerID = 7, GespracheDatum = DateTimeOffset.Now, ThemaBemerkung = "Eintritt", IsActive = true };
+                host.DB.Insert(gesprache);
+
+                var copy = host.Show(new GespracheEditVL(), "GespracheID=" + gesprache.GlobalID, "EditMode=1");
+                Assert.NotNull(copy.CurrentGESP.Pflegebericht);
+                Assert.True(copy.PBOn);
+            }
+        }
+
         /// <summary>Going back to a list makes a new logic, loads it and restores the state the old one saved.</summary>
         [Fact]
         public void ListsComeBackShowingTheirRestoredState()

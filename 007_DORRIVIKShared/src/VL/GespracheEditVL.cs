@@ -142,7 +142,7 @@ namespace DORRIVIK.Shared.VL
                                 this.CurrentGESP.Pflegebericht.BO.ReferenceGuid = this.CurrentGESP.BO.GlobalID;
                             }
                             else 
-                                if (DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.AnfallsLeiden) == true)
+                                if (DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.Gesprache) == true)
                                 this.CurrentGESP.Pflegebericht = CreatePB(this.CurrentGESP.BO.BewohnerID, this.CurrentGESP.BO.GespracheDatum, this.CurrentGESP.BO.GlobalID, ReferenceFromEnum.Gesprache);
 
 
