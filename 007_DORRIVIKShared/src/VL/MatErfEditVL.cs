@@ -86,8 +86,8 @@ namespace DORRIVIK.Shared.VL
             }
             else
             {
-                // If the ID does not parse or the load fails, CurrentME stays null. The
-                // AcceptChanges call after this branch runs without a null check on that path.
+                // If the ID does not parse or the load fails, CurrentME stays null, and
+                // OnNavigatedTo navigates back.
                 if (Guid.TryParse(Parameters["MatErfID"], out _id))
                 {
                     CurrentME = await LoadME(_id);
@@ -149,7 +149,7 @@ namespace DORRIVIK.Shared.VL
 
             // This sets the baseline, so the values filled in during loading do not count as
             // unsaved changes.
-            CurrentME.AcceptChanges();
+            CurrentME?.AcceptChanges();
 
         }
 
