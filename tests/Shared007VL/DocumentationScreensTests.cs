@@ -94,6 +94,30 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
 
+        [Fact]
+        public void StoredMedicationShowsItsResidentsDrugAllergies()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var bewohner = host.AddBewohner(7, "Muster");
+                bewohner.BO.MedikamentenAllergie = "Penicillin";
+                host.DB.Update(bewohner.BO);
+                var rights = new[] { new AccessRightDefBO { ItemName = "MEDIKATION", Show = true, Insert = true, Update = true, IsActive = true } };
+                host.App.SetupGet(a => a.CurrentUser).Returns(new UserBO(new UserDefBO { ID = 1, Login = "amu", Kuerzel = "AMU", IsActive = true }, rights));
+                var app = host.App.Object;
+                var medikation = app.CoreBackend.CreateMedikation(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                medikation.BO.MedikamentID = 12;
+                Assert.False(app.CoreBackend.WriteMedikation(app.CurrentAccount, app.CurrentMandant, medikation, true).Result.HasError);
+
+                var vl = host.Show(new MedikationEditVL(), "MedikationID=" + medikation.GlobalID, "EditMode=1");
+                vl.EnableDisable();
+                vl.AllergyCommand.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => host.Requests.OfType<BrowseTextArgs>().Any(), 5000));
+                Assert.Equal("Penicillin", host.Requests.OfType<BrowseTextArgs>().Single().Text);
+            }
+        }
+
         /// <summary>Going back to a list makes a new logic, loads it and restores the state the old one saved.</summary>
         [Fact]
         public void ListsComeBackShowingTheirRestoredState()

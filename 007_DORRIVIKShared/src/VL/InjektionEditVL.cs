@@ -743,9 +743,9 @@ namespace DORRIVIK.Shared.VL
 
     private async void OnAllergyCommand()
     {
-      // The resident ID is only read from the parameters in create mode; in edit mode it keeps its
-      // default value.
-      var ret = await DORRIVIKApplicationSource.Application.CoreBackend.GetBewohner(DORRIVIKApplicationSource.Application.CurrentAccount, _bewohnerid);
+      // The resident is taken from the loaded injection; _bewohnerid is used only when none is
+      // loaded.
+      var ret = await DORRIVIKApplicationSource.Application.CoreBackend.GetBewohner(DORRIVIKApplicationSource.Application.CurrentAccount, CurrentINJ?.BO.BewohnerID ?? _bewohnerid);
       if (ret.HasError == true)
         return;
       var bew = ret.Payload;

@@ -1052,8 +1052,9 @@ namespace DORRIVIK.Shared.VL
 
         private async void OnAllergyCommand()
         {
-            // _bewohnerid is set only in create mode, so in edit mode this looks up resident 0.
-            ServiceResponse<BewohnerBO> sr = await EDKMApplicationSource.Application.CoreBackend.GetBewohner(EDKMApplicationSource.Application.CurrentAccount, _bewohnerid);
+            // The resident is taken from the loaded medication; _bewohnerid is used only when none
+            // is loaded.
+            ServiceResponse<BewohnerBO> sr = await EDKMApplicationSource.Application.CoreBackend.GetBewohner(EDKMApplicationSource.Application.CurrentAccount, CurrentMED?.BO.BewohnerID ?? _bewohnerid);
 
             if (sr.HasError)
             {
