@@ -118,6 +118,34 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
 
+        [Fact]
+        public void ProofOfCareMarkedNotDoneTellsItsCareReportSo()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var app = host.App.Object;
+                var pn = app.CoreBackend.CreatePflegenachweis(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                pn.BO.MassnahmeID = 3;
+                pn.Pflegebericht = app.CoreBackend.CreatePflegeberichtForEntity(app.CurrentAccount, app.CurrentMandant, 7, DateTimeOffset.Now, pn.GlobalID, ReferenceFromEnum.Pflegenachweis).Result.Payload;
+                pn.Pflegebericht.BO.EreignisCode = 1;
+                Assert.False(app.CoreBackend.WritePflegenachweis(app.CurrentAccount, app.CurrentMandant, pn).Result.HasError);
+
+                var vl = new PflegenachweisEditVL { CommunicationBag = pn };
+                host.Show(vl, "BewohnerID=7", "EditMode=1");
+                vl.CurrentPN.BO.VerlaufBemerkung = "Schlief";
+                // not done, and not planned again
+                host.Answer = args => { if (args is BrowsePNPlaningArgs p) p.Chosen = false; return true; };
+                vl.EnableDisable();
+                vl.NichtErledigtCommand.Execute(null);
+                // saved, the entry is handed back
+                Assert.True(SpinWait.SpinUntil(() => vl.CommunicationBag is PflegenachweisBO[], 10000));
+                var bericht = Assert.Single(host.DB.Table<PflegeberichtDefBO>().ToList(), x => x.ReferenceGuid == pn.GlobalID);
+                Assert.Equal((0, ReferenceFromEnum.PflegenachweisNichtErl.GetStringValue()), (bericht.MassnahmenErledigt, bericht.ReferenceFrom));
+            }
+        }
+
         /// <summary>Going back to a list makes a new logic, loads it and restores the state the old one saved.</summary>
         [Fact]
         public void ListsComeBackShowingTheirRestoredState()

@@ -534,7 +534,7 @@ private async void OnNichtErledigtCommand()
                 CurrentPN.Pflegebericht.BO.MassnahmenID = CurrentPN.BO.MassnahmeID;
                 CurrentPN.Pflegebericht.BO.MedikamentID = CurrentPN.Medikation?.MedikamentID == null ? CurrentPN.Injektion?.MedikamentID == null ? null : CurrentPN.Injektion?.MedikamentID.Value : CurrentPN.Medikation?.MedikamentID.Value;
                 CurrentPN.Pflegebericht.BO.AnordnungID = CurrentPN.Verordnung?.VerordnungID == null ? null : CurrentPN.Verordnung?.VerordnungID.Value;
-                CurrentPN.Pflegebericht.BO.MassnahmenErledigt = 1;
+                CurrentPN.Pflegebericht.BO.MassnahmenErledigt = 0;
                 CurrentPN.Pflegebericht.BO.ReferenceFrom = ReferenceFromEnum.PflegenachweisNichtErl.GetStringValue();
                 CurrentPN.Pflegebericht.BO.ReferenceGuid = CurrentPN.BO.GlobalID;
                 CurrentPN.Pflegebericht.BO.IsActive = true;
@@ -543,14 +543,15 @@ private async void OnNichtErledigtCommand()
                 CurrentPN.Pflegebericht.BO.ModifiedOn = CurrentPN.BO.ModifiedOn;
                 CurrentPN.Pflegebericht.BO.ModifiedBy = CurrentPN.BO.ModifiedBy;
             }
-            // A failed save does not stop the flow. The reschedule below still runs and the entry
-            // is still handed back.
+            // A failed save stops the flow; a report created here is dropped and the screen stays
+            // open.
             if (await SaveDataAsync() == false)
             {
                 if (delete)
                 {
                     CurrentPN.Pflegebericht = null;
                 }
+                return;
             }
             // True means reschedule: a copy of the entry is created for the chosen date and shift.
             if ((bool)args.Chosen == true)
