@@ -140,14 +140,15 @@ namespace DORRIVIK.Shared.VL
 	    base.OnLocalBOChanged(BO);
 	    if (BO==null) return;
 
-	    // Copies the changed values into the matching list entry. The FirstOrDefault result is
-	    // used without a null check, so this relies on the entry already being in the list.
+	    // Copies the changed values into the matching list entry. Entries not in the list are
+	    // skipped.
 	    if (BO.GetType()==typeof(SozDienstBO) && BO!=null)
 	    {
 		SozDienstBO changed = BO as SozDienstBO;
 	    
 		//update Values
-		SozDienstList.FirstOrDefault(x=>x.GlobalID==changed.GlobalID).BO.Merge(changed.BO);
+		var existing = SozDienstList.FirstOrDefault(x=>x.GlobalID==changed.GlobalID);
+		if (existing != null) existing.BO.Merge(changed.BO);
 	    }
 	}
 
