@@ -207,17 +207,16 @@ namespace DORRIVIK.Shared.VL
                 hc |= this.CurrentUser.IsChanged;
             }
 
-            if (this.CurrentHaus != null)
+            if (this.CurrentUser != null && this.CurrentHaus != null)
             {
-                // CurrentUser is not checked for null here; this comparison assumes a user is
-                // loaded whenever a site is selected.
+                // Without a loaded user there is no stored default to compare a site against.
                 if (CurrentUser.BO.DefaultHausID != CurrentHaus.ID)
                 {
                     hc |= result;
                 }
             }
 
-            if (this.CurrentStation != null)
+            if (this.CurrentUser != null && this.CurrentStation != null)
             {
                 if (CurrentUser.BO.DefaultStationID != CurrentStation.ID)
                 {
@@ -225,7 +224,7 @@ namespace DORRIVIK.Shared.VL
                 }
             }
 
-            if (this.CurrentPT != null)
+            if (this.CurrentUser != null && this.CurrentPT != null)
             {
                 if (CurrentUser.BO.DefaultPlanungTyp != CurrentPT.BO.ValueName)
                 {
