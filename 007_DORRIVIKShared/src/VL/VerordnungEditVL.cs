@@ -95,6 +95,7 @@ namespace DORRIVIK.Shared.VL
                     CurrentVERORD = await LoadVERORD(_verordid);
                     if (CurrentVERORD != null)
                     {
+                        _bewohnerid = CurrentVERORD.BO.BewohnerID;
                         // Editing a prescription that is not rejected never changes the stored
                         // record. The loaded object is turned into a new version: a new GlobalID,
                         // and ID -1 for a row not yet saved. It starts now and is open-ended (Bis
