@@ -146,6 +146,29 @@ namespace DORRIVIK.Tests.Shared007VL
             }
         }
 
+        [Fact]
+        public void VitalSignTypeSwitchedShowsOrHidesItsValuesInTheRows()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var app = host.App.Object;
+                var messung = app.CoreBackend.CreateVitalwerte(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                messung.BO.Puls = 72;
+                messung.BO.Temperatur = 37.2m;
+                Assert.False(app.CoreBackend.WriteVitalwerte(app.CurrentAccount, app.CurrentMandant, messung).Result.HasError);
+
+                var vl = host.Show(new VitalwerteVL(), "BewohnerID=7");
+                var row = Assert.Single(vl.VitalwerteList);
+                Assert.Equal((true, false), (row.ShowPuls, row.ShowTemperatur));
+                vl.TemperaturOn = true;
+                Assert.True(row.ShowTemperatur);
+                vl.PulsOn = false;
+                Assert.Equal((false, true), (row.ShowPuls, row.ShowTemperatur));
+            }
+        }
+
         /// <summary>Going back to a list makes a new logic, loads it and restores the state the old one saved.</summary>
         [Fact]
         public void ListsComeBackShowingTheirRestoredState()

@@ -2454,9 +2454,9 @@ namespace DORRIVIK.Shared.VL
 		private enum ChangedScope
 		{
 			/// <summary>
-			/// The flags must stay distinct powers of two because UpdateFilter tests them with
-			/// HasFlag. HasFlag with a combined value such as TypeAny is true only when all of its
-			/// bits are set. TypeAny holds every type without Fulltext, and All adds Fulltext.
+			/// The flags must stay distinct powers of two because UpdateFilter tests them bit by
+			/// bit; a scope is in TypeAny when it holds any of its bits. TypeAny holds every type
+			/// without Fulltext, and All adds Fulltext.
 			/// </summary>
 			Fulltext = 0x01,
 			TypePuls = 0x02,
@@ -2526,7 +2526,7 @@ namespace DORRIVIK.Shared.VL
 				return false;
 			};
 
-			if (scope.HasFlag(ChangedScope.Fulltext) || scope.HasFlag(ChangedScope.TypeAny))
+			if (scope.HasFlag(ChangedScope.Fulltext) || (scope & ChangedScope.TypeAny) != 0)
 			{
 				// An entry appears in the combined list only if it passes both the type check and
 				// the text search. typecond reads the toggles when it is evaluated, not when it is
@@ -2542,7 +2542,7 @@ namespace DORRIVIK.Shared.VL
 			}
 
 			// Type Visible Flags
-			if (scope.HasFlag(ChangedScope.TypeAny))
+			if ((scope & ChangedScope.TypeAny) != 0)
 			{
 				// Show flags decide which values a row displays: a value shows only when the entry
 				// has it and its type is on.
