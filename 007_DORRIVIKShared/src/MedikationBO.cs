@@ -208,7 +208,7 @@ namespace DORRIVIK.Shared
             AddNotificationPair(pairs, "AbgesetztBemerkung", new List<string> { "AbgesetztVisumName", "AbgesetztInfo" });
             AddNotificationPair(pairs, "VorzeitigDatum", new List<string> { "VorzeitigAbgesetztDatumPresent", "VorzeitigAbgesetztDatumText", "AbgVorVisPresent", "VorzeitigAbgesetztInfo" });
             AddNotificationPair(pairs, "VorzeitigID", new List<string> { "VorzeitigAbgesetztVisumName", "VorzeitigAbgesetztInfo" });
-            AddNotificationPair(pairs, "VorzeitigAbgesetztBemerkung", new List<string> { "VorzeitigAbgesetztVisumName", "VorzeitigAbgesetztInfo" });
+            AddNotificationPair(pairs, "VorzeitigBemerkung", new List<string> { "VorzeitigAbgesetztBemerkung", "VorzeitigAbgesetztVisumName", "VorzeitigAbgesetztInfo" });
             AddNotificationPair(pairs, "VisiertDatum", new List<string> { "VisiertDatumPresent", "VisiertDatumText", "AbgVorVisPresent", "VisiertInfo" });
             AddNotificationPair(pairs, "VisiertID", new List<string> { "VisiertName", "VisiertInfo" });
 

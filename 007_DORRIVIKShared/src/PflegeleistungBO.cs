@@ -197,7 +197,7 @@ namespace DORRIVIK.Shared
             AddNotificationPair(baseResult, nameof(BO.AbgesetztBemerkung), new List<string> { nameof(AbgesetztVisumName), nameof(AbgesetztInfo) });
             AddNotificationPair(baseResult, nameof(BO.VorzeitigDatum), new List<string> { nameof(VorzeitigAbgesetztDatumPresent), nameof(VorzeitigAbgesetztDatumText), "AbgVorVisPresent", nameof(VorzeitigAbgesetztInfo) });
             AddNotificationPair(baseResult, nameof(BO.VorzeitigID), new List<string> { nameof(VorzeitigAbgesetztVisumName), nameof(VorzeitigAbgesetztInfo) });
-            AddNotificationPair(baseResult, nameof(VorzeitigAbgesetztBemerkung), new List<string> { nameof(AbgesetztVisumName), nameof(VorzeitigAbgesetztInfo) });
+            AddNotificationPair(baseResult, nameof(BO.VorzeitigBemerkung), new List<string> { nameof(VorzeitigAbgesetztBemerkung), nameof(AbgesetztVisumName), nameof(VorzeitigAbgesetztInfo) });
             return baseResult;
         }
 

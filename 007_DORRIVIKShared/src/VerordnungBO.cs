@@ -254,7 +254,7 @@ namespace DORRIVIK.Shared
             this.AddNotificationPair(notificationLists, nameof(AbgesetztBemerkung), new List<string>() { nameof(AbgesetztVisumName), nameof(AbgesetztInfo) });
             this.AddNotificationPair(notificationLists, "VorzeitigDatum", new List<string>() { nameof(VorzeitigAbgesetztDatumPresent), nameof(VorzeitigAbgesetztDatumText), nameof(AbgVorVisPresent), nameof(VorzeitigAbgesetztInfo) });
             this.AddNotificationPair(notificationLists, "VorzeitigID", new List<string>() { nameof(VorzeitigAbgesetztVisumName), nameof(VorzeitigAbgesetztInfo) });
-            this.AddNotificationPair(notificationLists, nameof(VorzeitigAbgesetztBemerkung), new List<string>() { nameof(VorzeitigAbgesetztVisumName), nameof(VorzeitigAbgesetztInfo) });
+            this.AddNotificationPair(notificationLists, "VorzeitigBemerkung", new List<string>() { nameof(VorzeitigAbgesetztBemerkung), nameof(VorzeitigAbgesetztVisumName), nameof(VorzeitigAbgesetztInfo) });
             this.AddNotificationPair(notificationLists, "VisiertDatum", new List<string>() { nameof(VisiertDatumPresent), nameof(VisiertDatumText), nameof(AbgVorVisPresent), nameof(VisiertInfo) });
             this.AddNotificationPair(notificationLists, "VisiertID", new List<string>() { nameof(VisiertName),nameof(VisiertInfo) });
             return notificationLists;
