@@ -2,6 +2,7 @@ using System.Linq;
 using Xunit;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
+using DORRIVIK.Shared.WebQueue;
 
 namespace DORRIVIK.Tests.Shared007VL
 {
@@ -43,6 +44,30 @@ namespace DORRIVIK.Tests.Shared007VL
                 vl.FullTextSearch = string.Empty;
                 vl.CurrentBewohnerStatus = vl.BewohnerStatusList.Single(x => x.BO.Bezeichnung == "Abwesend");
                 Assert.Equal("Adler", Shown());
+            }
+        }
+
+        /// <summary>
+        /// The queue's undo dialog on an edit still waiting to be sent: it postpones the edit and undoes it, and the
+        /// entry stands as it was before.
+        /// </summary>
+        [Fact]
+        public void QueuedEditOfARestraintIsUndone()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var measure = app.CoreBackend.CreateFreiheitMassnahme(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                measure.BO.EinschrArtBemerkung = "Bettgitter";
+                app.CoreBackend.WriteFreiheitMassnahme(app.CurrentAccount, app.CurrentMandant, measure).Wait();
+                measure.BO.EinschrArtBemerkung = "Gurt";
+                app.CoreBackend.WriteFreiheitMassnahme(app.CurrentAccount, app.CurrentMandant, measure).Wait();
+                int edit = app.WebQueue.Last(x => x.OperationType == OperationTypeEnum.FreiheitMassnahmeUpdate).ID;
+
+                Assert.True(WebQueueProcessor.Current.PostponeItemAsync(edit).Result);
+                Assert.Equal(UndoResult.Done, WebQueueProcessor.Current.UndoItemChain(edit).Result);
+                Assert.Equal("Bettgitter", host.DB.Table<FreiheitMassnahmeDefBO>().Single().EinschrArtBemerkung);
             }
         }
     }

@@ -303,9 +303,9 @@ namespace DORRIVIK.Shared.WebQueue
 
                     if (rr_written != null && rr_undo != null)
                     {
-                        // The lookup reads the entry table by the written header's GlobalID; if no
+                        // The lookup reads the header table by the written header's GlobalID; if no
                         // row is found, the undo reports failure.
-                        var localitem = db.Table<FreiheitMassnahmeDetailDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
+                        var localitem = db.Table<FreiheitMassnahmeDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
 
                         if (localitem != null)
                         {
