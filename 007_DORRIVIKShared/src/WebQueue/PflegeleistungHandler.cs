@@ -330,13 +330,13 @@ namespace DORRIVIK.Shared.WebQueue
 
                 if (rr != null)
                 {
-                    var localitem = db.Table<MedikationDefBO>().Where(x => x.GlobalID == rr.GlobalID).FirstOrDefault();
+                    var localitem = db.Table<PflegeleistungDefBO>().Where(x => x.GlobalID == rr.GlobalID).FirstOrDefault();
                     if (localitem != null)
                     {
                         db.Delete(localitem);
                     }
                     //del old time entries
-                    var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<MedikationTimeEntryDefBO>().Where(x => x.MedikationGuid == rr.GlobalID);
+                    var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<PflegeleistungTimeEntryDefBO>().Where(x => x.PflegeleistungGuid == rr.GlobalID);
                     foreach (var item in oldEntries)
                     {
                         db.Delete(item);
@@ -381,7 +381,7 @@ namespace DORRIVIK.Shared.WebQueue
 
                     if (rr_written != null && rr_undo != null)
                     {
-                        var localitem = db.Table<MedikationDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
+                        var localitem = db.Table<PflegeleistungDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
                         if (localitem != null)
                         {
                             // The item is reset to the undo state, and its version is decreased so
@@ -391,7 +391,7 @@ namespace DORRIVIK.Shared.WebQueue
                             db.Update(localitem);
 
                             //del old time entries
-                            var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<MedikationTimeEntryDefBO>().Where(x => x.MedikationGuid == localitem.GlobalID);
+                            var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<PflegeleistungTimeEntryDefBO>().Where(x => x.PflegeleistungGuid == localitem.GlobalID);
                             foreach (var item in oldEntries)
                             {
                                 db.Delete(item);
@@ -445,13 +445,13 @@ namespace DORRIVIK.Shared.WebQueue
 
                 if (rr != null)
                 {
-                    var localitem = db.Table<MedikationDefBO>().Where(x => x.GlobalID == rr.GlobalID).FirstOrDefault();
+                    var localitem = db.Table<PflegeleistungDefBO>().Where(x => x.GlobalID == rr.GlobalID).FirstOrDefault();
                     if (localitem != null)
                     {
                         db.Delete(localitem);
                     }
                     //del old time entries
-                    var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<MedikationTimeEntryDefBO>().Where(x => x.MedikationGuid == rr.GlobalID);
+                    var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<PflegeleistungTimeEntryDefBO>().Where(x => x.PflegeleistungGuid == rr.GlobalID);
                     foreach (var item in oldEntries)
                     {
                         db.Delete(item);
@@ -496,7 +496,7 @@ namespace DORRIVIK.Shared.WebQueue
 
                     if (rr_written != null && rr_undo != null)
                     {
-                        var localitem = db.Table<MedikationDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
+                        var localitem = db.Table<PflegeleistungDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
                         if (localitem != null)
                         {
                             localitem.Merge(rr_undo);
@@ -504,7 +504,7 @@ namespace DORRIVIK.Shared.WebQueue
                             db.Update(localitem);
 
                             //del old time entries
-                            var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<MedikationTimeEntryDefBO>().Where(x => x.MedikationGuid == localitem.GlobalID);
+                            var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<PflegeleistungTimeEntryDefBO>().Where(x => x.PflegeleistungGuid == localitem.GlobalID);
                             foreach (var item in oldEntries)
                             {
                                 db.Delete(item);
@@ -559,13 +559,13 @@ namespace DORRIVIK.Shared.WebQueue
 
                 if (rr != null)
                 {
-                    var localitem = db.Table<MedikationDefBO>().Where(x => x.GlobalID == rr.GlobalID).FirstOrDefault();
+                    var localitem = db.Table<PflegeleistungDefBO>().Where(x => x.GlobalID == rr.GlobalID).FirstOrDefault();
                     if (localitem != null)
                     {
                         db.Delete(localitem);
                     }
                     //del old time entries
-                    var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<MedikationTimeEntryDefBO>().Where(x => x.MedikationGuid == rr.GlobalID);
+                    var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<PflegeleistungTimeEntryDefBO>().Where(x => x.PflegeleistungGuid == rr.GlobalID);
                     foreach (var item in oldEntries)
                     {
                         db.Delete(item);
@@ -626,7 +626,7 @@ namespace DORRIVIK.Shared.WebQueue
 
                     if (rr_written != null && rr_undo != null)
                     {
-                        var localitem = db.Table<MedikationDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
+                        var localitem = db.Table<PflegeleistungDefBO>().Where(x => x.GlobalID == rr_written.GlobalID).FirstOrDefault();
                         if (localitem != null)
                         {
                             localitem.Merge(rr_undo);
@@ -634,7 +634,7 @@ namespace DORRIVIK.Shared.WebQueue
                             db.Update(localitem);
 
                             //del old time entries
-                            var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<MedikationTimeEntryDefBO>().Where(x => x.MedikationGuid == localitem.GlobalID);
+                            var oldEntries = DORRIVIKApplicationSource.Application.DB.Table<PflegeleistungTimeEntryDefBO>().Where(x => x.PflegeleistungGuid == localitem.GlobalID);
                             foreach (var item in oldEntries)
                             {
                                 db.Delete(item);
