@@ -267,7 +267,7 @@ namespace DORRIVIK.Shared.WebQueue
                             {
                                 // always call ProcessUndo for pflegeberichte, because they are actually
                                 // Elements and therefore subject to versioning
-                                if (handler.ProcessUndo(written_pbcontent, string.IsNullOrEmpty(undo_pbcontent) ? "NewContentCreated" : written_pbcontent,
+                                if (handler.ProcessUndo(written_pbcontent, string.IsNullOrEmpty(undo_pbcontent) ? "NewContentCreated" : undo_pbcontent,
                                     typeof(PflegeberichtRR), login, password) == false)
                                 {
                                     return false;
