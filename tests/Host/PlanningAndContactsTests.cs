@@ -128,6 +128,20 @@ namespace DORRIVIK.Tests.Host
             host.Until("td_fromto_lbl TextView \"09:15 - 10:00\"\n");
             host.Until("td_remark_lbl TextView \"Zahnarzt Kontrolle\"\n");
             app.UntilOnServer(Rows + "Termins", "\"Bemerkung\": \"Zahnarzt Kontrolle\"");
+
+            // a daily series of three: its appointments upload one after another, so the third reaches the backend only
+            // when the ones before were taken back without error (the series is chosen first: the screen doesn't show it,
+            // and the dialog's answer reaches it from a waiting thread)
+            host.Do("tap global_add_btn");
+            host.Until("fragment TerminEditFragment");
+            host.Do("tap Wiederholung");
+            host.Until("dialog TerminViederholungDialog");
+            host.Do("type countEdit 3");
+            host.Do("tap okButton");
+            Pick(host, "DatumVon", DateTime.Today.ToString("yyyy-MM-dd"));
+            Pick(host, "InputTimeFrom", "11:00");
+            host.Do("tap save");
+            app.UntilOnServer(Rows + "Termins", "Date(" + new DateTimeOffset(DateTime.Today.AddDays(2).AddHours(11)).ToUnixTimeMilliseconds() + ")");
         }
 
         [Fact]

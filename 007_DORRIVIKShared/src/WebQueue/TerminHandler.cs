@@ -158,6 +158,11 @@ namespace DORRIVIK.Shared.WebQueue
 
             if (rr.Serie != null)
             {
+                // A series shared by several appointments is already stored: it is replaced.
+                var oldSerie = db.Table<TerminSerieDefBO>().Where(x => x.GlobalID == rr.Serie.GlobalID).FirstOrDefault();
+                if (oldSerie != null)
+                    db.Delete(oldSerie);
+
                 bo = new TerminSerieDefBO();
 
                 bo.ID = rr.Serie.ID;
@@ -262,10 +267,10 @@ namespace DORRIVIK.Shared.WebQueue
 						db.Delete(localitem);
 					}
 
-                    // The series row is deleted only if other appointments still reference it.
+                    // The series row is deleted only if no other appointments still reference it.
                     if (localitem != null && localitem.SerieGUID != null)
                     {
-                        if (db.Table<TerminDefBO>().Where(x => x.SerieGUID == localitem.SerieGUID.Value).Any())
+                        if (!db.Table<TerminDefBO>().Where(x => x.SerieGUID == localitem.SerieGUID.Value).Any())
                         {
                             var termInSerie = db.Table<TerminSerieDefBO>().Where(x => x.GlobalID == localitem.SerieGUID.Value).FirstOrDefault();
                             if (termInSerie != null)
