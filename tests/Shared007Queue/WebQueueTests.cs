@@ -153,15 +153,20 @@ namespace DORRIVIK.Tests.Shared007Queue
         [Fact]
         public void StatusCodes_DecideDoneRejectedRetriedOrFailed()
         {
-            _reply = path => path.StartsWith("/nm") ? (304, null) : path.StartsWith("/nf") ? (404, null) : path.StartsWith("/conflict") ? (409, "{\"ErrorMessage\":\"changed meanwhile\"}") : (500, null);
+            _reply = path => path.StartsWith("/nm") ? (304, null) : path.StartsWith("/nf") ? (404, null) : path.StartsWith("/conflict") ? (409, "{\"ErrorMessage\":\"changed meanwhile\"}") : path.StartsWith("/refused") ? (400, null) : (500, null);
             WebQueueProcessor.Current.Pause();
             int notmodified = Get("/nm");
             int notfound = Get("/nf");
             int conflict = Post("/conflict", "{}");
             int successor = Post("/after-conflict", "{}", conflict);
+            int third = Post("/after-conflict", "{}", successor);
+            int refused = Post("/refused", "{}");
+            int refusedthird = Post("/after-refused", "{}", Post("/after-refused", "{}", refused));
             Run();
-            WaitFor(() => Item(conflict).State == QueueItemStateEnum.Rejected && Item(notmodified).State == QueueItemStateEnum.Done && Item(notfound).State == QueueItemStateEnum.Done);
+            WaitFor(() => Item(conflict).State == QueueItemStateEnum.Rejected && Item(refused).State == QueueItemStateEnum.Rejected && Item(notmodified).State == QueueItemStateEnum.Done && Item(notfound).State == QueueItemStateEnum.Done);
             Assert.Equal(QueueItemStateEnum.Rejected, Item(successor).State);
+            Assert.Equal(QueueItemStateEnum.Rejected, Item(third).State);
+            Assert.Equal(QueueItemStateEnum.Rejected, Item(refusedthird).State);
             Assert.Contains("changed meanwhile", Item(conflict).Log);
             Assert.DoesNotContain(_requests, r => r.Path == "/after-conflict");
 
@@ -171,10 +176,14 @@ namespace DORRIVIK.Tests.Shared007Queue
             int retried = Get("/err-a");
             int failing = Get("/err-b");
             int mustbedone = Get("/err-c", mustbedone: true);
+            int withcredentials = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, "/err-d", string.Empty, 1, "AMU", "pw", null, 3, "de", OperationTypeEnum.MandantList, typeof(MandantRR), true, mustbedone: true);
             Item(failing).RetryCount = 4;
             Item(mustbedone).RetryCount = 4;
+            Item(withcredentials).RetryCount = 4;
             Run();
-            WaitFor(() => Item(retried).RetryCount == 1 && Item(failing).State == QueueItemStateEnum.Failed && Item(mustbedone).RetryCount == 5);
+            WaitFor(() => Item(retried).RetryCount == 1 && Item(failing).State == QueueItemStateEnum.Failed && Item(mustbedone).RetryCount == 5 && Item(withcredentials).RetryCount == 5);
+            // the report of the fifth failure, which can't parse a GET's empty body, leaves the item its credentials
+            Assert.NotNull(Item(withcredentials).Password);
             Assert.Equal(4, Item(retried).Prio);
             Assert.NotEqual(QueueItemStateEnum.Failed, Item(retried).State);
             Assert.NotEqual(QueueItemStateEnum.Failed, Item(mustbedone).State);

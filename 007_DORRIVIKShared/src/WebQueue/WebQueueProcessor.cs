@@ -356,9 +356,9 @@ namespace DORRIVIK.Shared.WebQueue
         {
             // Re-encrypts the new password and writes it into every unfinished item of that user
             // whose stored value differs, so later retries of those items use the current
-            // credentials. This holds DBQueueLock, not WebQueueLock, while walking the queue.
+            // credentials. This holds WebQueueLock while walking the queue.
             string cryptedpwd;
-            lock (DORRIVIKApplicationSource.Application.DBQueueLock)
+            lock (DORRIVIKApplicationSource.Application.WebQueueLock)
             {
                 cryptedpwd = Crypt.EncryptString(user.BO.Password);
                 foreach (WebQueueItem webitem in DORRIVIKApplicationSource.Application.WebQueue.Where(x => x.StateInt != (int)QueueItemStateEnum.Done && x.Username == user.BO.Kuerzel && (x.Password != cryptedpwd)))
@@ -642,6 +642,17 @@ namespace DORRIVIK.Shared.WebQueue
             return qitem.ID;
         }
 
+        //Rejects the items that follow the given one, down the whole chain.
+        private void RejectFollowingItems(int predecessorid)
+        {
+            foreach (WebQueueItem webitem in DORRIVIKApplicationSource.Application.WebQueue.Where(x => x.Predecessor == predecessorid).ToList())
+            {
+                webitem.State = QueueItemStateEnum.Rejected;
+                EnsureImportantWebItemIsPersisted(webitem);
+                RejectFollowingItems(webitem.ID);
+            }
+        }
+
         //Persists the WebQueueItem, but only if it is 'important'. GET request that were not already processed
         //are not important and therefore are not persisted
         //Optional forceadd does persist in any case.
@@ -907,7 +918,7 @@ namespace DORRIVIK.Shared.WebQueue
         /// <summary>
         /// A Failed, Rejected, Waiting or already Postponed item becomes Postponed at once. A
         /// Processing item is flagged, and the task completes only when the running attempt fails
-        /// into Postponed (true), succeeds (false) or the queue is stopped (false).
+        /// into Postponed (true), succeeds or ends Rejected or Failed (false) or the queue is stopped (false).
         /// </summary>
         public Task<bool> PostponeItemAsync(int id)
         {
@@ -946,6 +957,11 @@ namespace DORRIVIK.Shared.WebQueue
                                         }
                                         else if (item.State == QueueItemStateEnum.Done)
                                         {
+                                            return false;
+                                        }
+                                        else if (item.State == QueueItemStateEnum.Rejected || item.State == QueueItemStateEnum.Failed)
+                                        {
+                                            item.PostponeOnFailure = false;
                                             return false;
                                         }
                                         else if (_cancellationTokenSource.IsCancellationRequested)
@@ -1416,11 +1432,7 @@ namespace DORRIVIK.Shared.WebQueue
                                 queueitem.Log = DecodeErrorMessage(w.Content.ReadAsStreamAsync().Sync(), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_ConflictedRequest", "Server rejected this request, because of conflicted data."));
 
                                 //Even the following ones are rejected
-                                foreach (WebQueueItem webitem in DORRIVIKApplicationSource.Application.WebQueue.Where(x => x.Predecessor == queueitem.ID))
-                                {
-                                    webitem.State = QueueItemStateEnum.Rejected;
-                                    EnsureImportantWebItemIsPersisted(webitem);
-                                }
+                                RejectFollowingItems(queueitem.ID);
 
                                 EnsureImportantWebItemIsPersisted(queueitem);
                             }
@@ -1508,11 +1520,7 @@ namespace DORRIVIK.Shared.WebQueue
                                 queueitem.Done = DateTimeOffset.Now;
                                 queueitem.Log = DecodeErrorMessage(w.Content.ReadAsStreamAsync().Sync(), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_NotAcceptableRequest", "Server rejected this request, because of not acceptable data."));
                                 EnsureImportantWebItemIsPersisted(queueitem);
-                                foreach (WebQueueItem webitem in DORRIVIKApplicationSource.Application.WebQueue.Where(x => x.Predecessor == queueitem.ID))
-                                {
-                                    webitem.State = QueueItemStateEnum.Rejected;
-                                    EnsureImportantWebItemIsPersisted(webitem);
-                                }
+                                RejectFollowingItems(queueitem.ID);
                                 LogQueueItemFailure(queueitem);
                             }
                         }
@@ -1840,15 +1848,14 @@ namespace DORRIVIK.Shared.WebQueue
 
         /// <summary>
         /// Sends a report of the item without its password and with the body pretty-printed
-        /// separately. The item's fields are restored afterwards; if anything throws before that,
-        /// the empty catch leaves Password and Content cleared.
+        /// separately. The item's fields are restored afterwards, also when anything throws.
         /// </summary>
         private void LogQueueItemFailure(WebQueueItem queueitem)
         {
+            string pwd = queueitem.Password;
+            string content = queueitem.Content;
             try
             {
-                string pwd = queueitem.Password;
-                string content = queueitem.Content;
                 queueitem.Password = null;
                 queueitem.Content = null;
                 string reqasjson = JsonConvert.SerializeObject(queueitem, Formatting.Indented);
@@ -1866,6 +1873,8 @@ namespace DORRIVIK.Shared.WebQueue
             }
             catch
             {
+                queueitem.Password = pwd;
+                queueitem.Content = content;
             }
         }
 
