@@ -9,10 +9,12 @@ namespace DORRIVIK.Shared.WebQueue
         {
         }
 
+        [DataMember]
         public UndoResult Result { get; set; }
         /// <summary>
         /// Nullable, so a result with no failing item can leave this unset.
         /// </summary>
+        [DataMember]
         public int? FailedItemID { get; set; }
     }
 }
