@@ -268,9 +268,8 @@ namespace DORRIVIK.Shared
                 {
                     string wunde = string.Empty;
                     string einheit = string.Empty;
-                    // Whether depth is shown is decided by BO.Flache.HasValue, not by a check on
-                    // Tiefe.
-                    if (BO.Flache.HasValue)
+                    // Whether depth is shown is decided by BO.Tiefe.HasValue.
+                    if (BO.Tiefe.HasValue)
                     {
                         var item = EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.WundTiefeEinheit).FirstOrDefault(x => x.ID == BO.TiefeEinheitID);
                         if (item != null)

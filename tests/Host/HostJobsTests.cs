@@ -50,6 +50,9 @@ namespace DORRIVIK.Tests.Host
                 host.Until("fragment WunddokuEditFragment");
                 host.Do("tap TabWundMapButton");
                 host.Do("tap llWund");
+                // a depth without an area
+                host.Do("type tbTiefe 2.5");
+                host.Do("pick cbTiefeEinheit 1");
                 host.Do("tap TabPhotosButton");
                 host.Do("tap btnPictureChoose");
                 host.Until("request android.intent.action.GET_CONTENT");
@@ -73,6 +76,7 @@ namespace DORRIVIK.Tests.Host
                 app.OpenResident("Wunddokumentation");
                 host.Until("rightList ListView rows=1");
                 host.Do("pick rightList 0");
+                host.Until("tbTiefe TextView \"2.5 cm ()\"");
                 host.Tap("openButton");
                 host.Until("lvWundphotos ListView rows=1");
                 host.Do("quit");
