@@ -704,6 +704,7 @@ namespace DORRIVIK.Shared
             WunddokuDatum = rr.WunddokuDatum;
             GultigVonDatum = rr.GultigVonDatum;
             GultigBisDatum = rr.GultigBisDatum;
+            VerheiltDatum = rr.VerheiltDatum;
             WundtypID = rr.WundtypID;
             HerkunfttypID = rr.HerkunfttypID;
             LokalisationBemerkung = rr.LokalisationBemerkung;

@@ -631,6 +631,7 @@ namespace DORRIVIK.Shared.Backend.RR.V1_Level1
             rr.WunddokuDatum = wd.BO.WunddokuDatum;
             rr.GultigVonDatum = wd.BO.GultigVonDatum;
             rr.GultigBisDatum = wd.BO.GultigBisDatum;
+            rr.VerheiltDatum = wd.BO.VerheiltDatum;
             rr.WundtypID = wd.BO.WundtypID;
             rr.HerkunfttypID = wd.BO.HerkunfttypID;
             rr.LokalisationBemerkung = wd.BO.LokalisationBemerkung;
