@@ -1,4 +1,4 @@
-// Stand-in replacement of the app's backend server (the mobile service the client in 007_DORRIVIKShared calls through
+// Stand-in replacement of the app's backend server (the mobile service the client in DORRIVIK.Shared calls through
 // CoreBackend and its WebQueue): serves the routes under /{serviceRoot}/MobileServiceV1.svc/ on 127.0.0.1 from Store
 // and renders the residents' reports (PDF) from its rows.
 // Start: dotnet run --project stubs/Backend -- 5080 [seed.json]

@@ -1,4 +1,4 @@
-// Stand-in replacement of the app's backend server (the mobile service the client in 007_DORRIVIKShared calls through
+// Stand-in replacement of the app's backend server (the mobile service the client in DORRIVIK.Shared calls through
 // CoreBackend and its WebQueue): an in-memory store of JSON rows per collection, seeded from seed.json beside the project.
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 using DORRIVIK.Shared.WebQueue;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// Jobs of the app whose work is all in their view logic (the host only binds it).

@@ -2,7 +2,7 @@
 """Writes src/Resource.generated.designer.cs: the Resource constants of the files under Resources/
 (layout/, menu/, drawable/, values/) that no other src/Resource*.designer.cs piece declares.
 Existing names keep their values; a new name of a kind gets the next value after the highest of that kind
-(names in ordinal order). Run: python3 004_DORRIVIKDroid/Resources/gen_resource_ids.py"""
+(names in ordinal order). Run: python3 DORRIVIK.Droid/Resources/gen_resource_ids.py"""
 import glob, os, re
 
 HERE = os.path.dirname(os.path.abspath(__file__))

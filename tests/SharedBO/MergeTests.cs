@@ -5,7 +5,7 @@ using L1 = DORRIVIK.Shared.Backend.RR.V1_Level1;
 using L2 = DORRIVIK.Shared.Backend.RR.V1_Level2;
 using L11 = DORRIVIK.Shared.Backend.RR.V1_Level11;
 
-namespace DORRIVIK.Tests.Shared007BO
+namespace DORRIVIK.Tests.SharedBO
 {
     public class MergeTests
     {

@@ -15,7 +15,7 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend.RR.V1_Level1;
 using DORRIVIK.Shared.WebQueue;
 
-namespace DORRIVIK.Tests.Shared007Queue
+namespace DORRIVIK.Tests.SharedQueue
 {
     /// <summary>
     /// The offline queue through its own workers against a server on 127.0.0.1, with the

@@ -4,7 +4,7 @@ using SQLite;
 using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 
-namespace DORRIVIK.Tests.Shared007BO
+namespace DORRIVIK.Tests.SharedBO
 {
     /// <summary>
     /// The application the shared code reaches through DORRIVIKApplicationSource: a mock of the

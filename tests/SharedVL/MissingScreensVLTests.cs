@@ -11,7 +11,7 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.VL;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// The reports the server renders for a resident, through their view logic.

@@ -7,7 +7,7 @@ using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// Documentation screens of a resident: a list and its edit screen through their view logics.

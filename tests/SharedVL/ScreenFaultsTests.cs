@@ -3,7 +3,7 @@ using System.Net.Http;
 using Xunit;
 using DORRIVIK.Shared.WebQueue;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// What the queue dialog lists beside the header's up counter.

@@ -6,7 +6,7 @@ using DORRIVIK.Localizations;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// Account, main menu and resident screens through their view logics.

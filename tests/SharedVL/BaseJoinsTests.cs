@@ -6,7 +6,7 @@ using Zendanix.Belmerel.Shared;
 using DORRIVIK.Shared;
 using DORRIVIK.Shared.VL;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// What the screens rest on in their view logics: the defaults a logic sets while it loads, the

@@ -11,7 +11,7 @@ using DORRIVIK.Shared;
 using DORRIVIK.Shared.Backend;
 using DORRIVIK.Shared.WebQueue;
 
-namespace DORRIVIK.Tests.Shared007VL
+namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
     /// What the Android host gives a view logic: the application (a mock of the framework base that

@@ -8,7 +8,7 @@ using L2 = DORRIVIK.Shared.Backend.RR.V1_Level2;
 using L4 = DORRIVIK.Shared.Backend.RR.V1_Level4;
 using L6 = DORRIVIK.Shared.Backend.RR.V1_Level6;
 
-namespace DORRIVIK.Tests.Shared007BO
+namespace DORRIVIK.Tests.SharedBO
 {
     [Collection("BelmerelApplication")]
     public class LookUpItemTests
