@@ -1,339 +1,730 @@
-using Zendanix.Belmerel.Shared;
-using DORRIVIK.Shared.Backend;
 using System;
 using System.Runtime.Serialization;
+using DORRIVIK.Shared;
+using System.Diagnostics;
+using SQLite;
+using DORRIVIK.Shared.Backend.RR;
+using DORRIVIK.Shared.Backend.RR.V1_Level1;
+using Zendanix.Belmerel.Shared;
 
 namespace DORRIVIK.Shared
 {
-	[DataContract]
-	public partial class SturzProtokollDefBO : EDKMBOBase<int>
+    #region SturzProtokollDefBO
+    /// <summary>
+    /// Fall report record, stored through SQLite-net and serialized through its DataMember
+    /// properties. The public fields carry no DataMember, so they travel only through the
+    /// properties. Every setter raises a change notice only when the value differs.
+    /// </summary>
+    [DataContract]
+    [DebuggerDisplay("{GetType()} {SturzProtokollDatum}")]
+    public class SturzProtokollDefBO : EDKMBOBase<int>
     {
-		#region Base Props
+        Guid? _reiterTypID;
+        int _bewohnerID;
+        /// <summary>
+        /// Public fields: writing one directly skips the equality guard and raises no change
+        /// notice. This field defaults to DateTimeOffset.MinValue until assigned, whereas the
+        /// nullable fields use null for unset.
+        /// </summary>
+        public DateTimeOffset _sturzProtokollDatum;
+        public DateTimeOffset? _sturzZeitpunkt;
+        public int? _hilfeLeistungsDauer;
+        public int? _sturzOrtID;
+        public string _sturzOrtBemerkung;
+        public int? _sturzArtID;
+        public string _sturzArtBemerkung;
+        public int? _sturzUrsacheID;
+        public string _sturzUrsacheBemerkung;
+        public int? _verletzungArtID;
+        public string _verletzungArtBemerkung;
+        public int? _pflegeIntensitatID;
+        public int? _bodenVerhaltnisID;
+        public int? _schuhwerkID;
+        public int? _bettNiveauID;
+        public string _sturzBeschreibung;
+        /// <summary>
+        /// Bool fields default to false, so an unanswered question and a "no" look the same.
+        /// </summary>
+        public bool _sturzHosen;
+        public int? _bettGitterID;
+        public int? _rollenRaderID;
+        public int? _sturzFolgenID;
+        public string _sturzFolgenBemerkung;
+        public int? _spitalEinweisID;
+        public int? _risikoID;
+        public bool _rufGlockErreichbar;
+        public bool _lichtErreichbar;
+        public bool _arztbericht;
+        public string _arztberichtBemerkung;
+        public bool _angehorigebericht;
+        public string _angehorigeBemerkung;
+        public bool _spitaleinweisung;
+        public string _spitaleinweisungBemerkung;
+        public int? _risikoMedikamentID;
+        public string _risikoMedikamentBemerkung;
+        public DateTimeOffset? _arztEintragDatum;
+        public string _arztSturzFolgeBemerkung;
+        public int? _arztDiagnoseID;
+        public int? _sturzRoenID;
+        public int? _sturzMarztID;
+        public int? _sturzIntenID;
+        public int? _sturzMangID;
+        public int? _sturzMpdlID;
+        public string _arztWeitereMassnahmen;
 
-		[DataMember]
-		[ReferenceField(ReferenceFieldType.Reiter)]
-		public Guid? ReiterTypID
-		{
-			get { return _reiterTypID; }
-			set
-			{
-				// Every setter returns early on an equal value, so change notifications fire only
-				// on a real change.
-				if (ReiterTypID == value)
-					return;
-				_reiterTypID = value;
-				OnPropertyChanged(nameof(ReiterTypID));
-			}
+        /// <summary>
+        /// SQLite-net materializes rows through a parameterless constructor, so this one has to
+        /// stay public.
+        /// </summary>
+        public SturzProtokollDefBO() : base() { }
 
-		}
-		private Guid? _reiterTypID;
+        /// <summary>
+        /// Follows the same rules as Merge(ResourceRepresentationBase): anything other than a
+        /// SturzProtokollRR makes the constructor throw NotSupportedException.
+        /// </summary>
+        public SturzProtokollDefBO(ResourceRepresentationBase rr) : base()
+        {
+            this.Merge(rr);
+        }
+        [DataMember]
+        [ReferenceField(ReferenceFieldType.Reiter)]
+        public Guid? ReiterTypID
+        {
+            get { return _reiterTypID; }
+            set
+            {
+                // The equality guard keeps reassigning the same value from raising a notice. Guid?
+                // comparison is lifted, so null over null is ignored, while null to a Guid counts
+                // as a change.
+                if (ReiterTypID == value) return;
+                _reiterTypID = value;
+                // The name passed must match the property name exactly. Renaming the property
+                // without this string leaves listeners waiting for a name that never comes.
+                OnPropertyChanged("ReiterTypID");
+            }
+        }
+        [DataMember]
+        [Indexed]
+        public int BewohnerID
+        {
+            get { return _bewohnerID; }
+            set
+            {
+                if (BewohnerID == value) return;
+                _bewohnerID = value;
+                OnPropertyChanged("BewohnerID");
+            }
+        }
+        [DataMember]
+        public DateTimeOffset SturzProtokollDatum
+        {
+            get { return _sturzProtokollDatum; }
+            set
+            {
+                // DateTimeOffset == compares only the instant, so 10:00+01:00 equals 09:00+00:00.
+                // Assigning one over the other keeps the old offset and raises no notice.
+                if (SturzProtokollDatum == value) return;
+                _sturzProtokollDatum = value;
+                OnPropertyChanged("SturzProtokollDatum");
+            }
+        }
+        [DataMember]
+        public DateTimeOffset? SturzZeitpunkt
+        {
+            get { return _sturzZeitpunkt; }
+            set
+            {
+                // Lifted == on DateTimeOffset?: null equals null, and non-null values compare by
+                // instant only. A change of offset alone is therefore dropped.
+                if (SturzZeitpunkt == value) return;
+                _sturzZeitpunkt = value;
+                OnPropertyChanged("SturzZeitpunkt");
+            }
+        }
+        [DataMember]
+        public int? HilfeLeistungsDauer
+        {
+            get { return _hilfeLeistungsDauer; }
+            set
+            {
+                if (HilfeLeistungsDauer == value) return;
+                _hilfeLeistungsDauer = value;
+                OnPropertyChanged("HilfeLeistungsDauer");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzOrt)]
+        public int? SturzOrtID
+        {
+            get { return _sturzOrtID; }
+            set
+            {
+                if (SturzOrtID == value) return;
+                _sturzOrtID = value;
+                OnPropertyChanged("SturzOrtID");
+            }
+        }
+        [DataMember]
+        public string SturzOrtBemerkung
+        {
+            get { return _sturzOrtBemerkung; }
+            set
+            {
+                // String == compares content ordinally, so null and "" differ: replacing null with
+                // "" stores it and raises a notice.
+                if (SturzOrtBemerkung == value) return;
+                _sturzOrtBemerkung = value;
+                OnPropertyChanged("SturzOrtBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzArt)]
+        public int? SturzArtID
+        {
+            get { return _sturzArtID; }
+            set
+            {
+                if (SturzArtID == value) return;
+                _sturzArtID = value;
+                OnPropertyChanged("SturzArtID");
+            }
+        }
+        [DataMember]
+        public string SturzArtBemerkung
+        {
+            get { return _sturzArtBemerkung; }
+            set
+            {
+                if (SturzArtBemerkung == value) return;
+                _sturzArtBemerkung = value;
+                OnPropertyChanged("SturzArtBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzUrsache)]
+        public int? SturzUrsacheID
+        {
+            get { return _sturzUrsacheID; }
+            set
+            {
+                if (SturzUrsacheID == value) return;
+                _sturzUrsacheID = value;
+                OnPropertyChanged("SturzUrsacheID");
+            }
+        }
+        [DataMember]
+        public string SturzUrsacheBemerkung
+        {
+            get { return _sturzUrsacheBemerkung; }
+            set
+            {
+                if (SturzUrsacheBemerkung == value) return;
+                _sturzUrsacheBemerkung = value;
+                OnPropertyChanged("SturzUrsacheBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.VerlArt)]
+        public int? VerletzungArtID
+        {
+            get { return _verletzungArtID; }
+            set
+            {
+                if (VerletzungArtID == value) return;
+                _verletzungArtID = value;
+                OnPropertyChanged("VerletzungArtID");
+            }
+        }
+        [DataMember]
+        public string VerletzungArtBemerkung
+        {
+            get { return _verletzungArtBemerkung; }
+            set
+            {
+                if (VerletzungArtBemerkung == value) return;
+                _verletzungArtBemerkung = value;
+                OnPropertyChanged("VerletzungArtBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.PflInten)]
+        public int? PflegeIntensitatID
+        {
+            get { return _pflegeIntensitatID; }
+            set
+            {
+                if (PflegeIntensitatID == value) return;
+                _pflegeIntensitatID = value;
+                OnPropertyChanged("PflegeIntensitatID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.BodenV)]
+        public int? BodenVerhaltnisID
+        {
+            get { return _bodenVerhaltnisID; }
+            set
+            {
+                if (BodenVerhaltnisID == value) return;
+                _bodenVerhaltnisID = value;
+                OnPropertyChanged("BodenVerhaltnisID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SchuhW)]
+        public int? SchuhwerkID
+        {
+            get { return _schuhwerkID; }
+            set
+            {
+                if (SchuhwerkID == value) return;
+                _schuhwerkID = value;
+                OnPropertyChanged("SchuhwerkID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.BettNiv)]
+        public int? BettNiveauID
+        {
+            get { return _bettNiveauID; }
+            set
+            {
+                if (BettNiveauID == value) return;
+                _bettNiveauID = value;
+                OnPropertyChanged("BettNiveauID");
+            }
+        }
+        [DataMember]
+        public string SturzBeschreibung
+        {
+            get { return _sturzBeschreibung; }
+            set
+            {
+                if (SturzBeschreibung == value) return;
+                _sturzBeschreibung = value;
+                OnPropertyChanged("SturzBeschreibung");
+            }
+        }
+        [DataMember]
+        public bool SturzHosen
+        {
+            get { return _sturzHosen; }
+            set
+            {
+                if (SturzHosen == value) return;
+                _sturzHosen = value;
+                OnPropertyChanged("SturzHosen");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.BettGi)]
+        public int? BettGitterID
+        {
+            get { return _bettGitterID; }
+            set
+            {
+                if (BettGitterID == value) return;
+                _bettGitterID = value;
+                OnPropertyChanged("BettGitterID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.RollRae)]
+        public int? RollenRaderID
+        {
+            get { return _rollenRaderID; }
+            set
+            {
+                if (RollenRaderID == value) return;
+                _rollenRaderID = value;
+                OnPropertyChanged("RollenRaderID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzFolg)]
+        public int? SturzFolgenID
+        {
+            get { return _sturzFolgenID; }
+            set
+            {
+                if (SturzFolgenID == value) return;
+                _sturzFolgenID = value;
+                OnPropertyChanged("SturzFolgenID");
+            }
+        }
+        [DataMember]
+        public string SturzFolgenBemerkung
+        {
+            get { return _sturzFolgenBemerkung; }
+            set
+            {
+                if (SturzFolgenBemerkung == value) return;
+                _sturzFolgenBemerkung = value;
+                OnPropertyChanged("SturzFolgenBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SpitalWeis)]
+        public int? SpitalEinweisID
+        {
+            get { return _spitalEinweisID; }
+            set
+            {
+                if (SpitalEinweisID == value) return;
+                _spitalEinweisID = value;
+                OnPropertyChanged("SpitalEinweisID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.StRisiko)]
+        public int? RisikoID
+        {
+            get { return _risikoID; }
+            set
+            {
+                if (RisikoID == value) return;
+                _risikoID = value;
+                OnPropertyChanged("RisikoID");
+            }
+        }
+        [DataMember]
+        public bool RufGlockErreichbar
+        {
+            get { return _rufGlockErreichbar; }
+            set
+            {
+                if (RufGlockErreichbar == value) return;
+                _rufGlockErreichbar = value;
+                OnPropertyChanged("RufGlockErreichbar");
+            }
+        }
+        [DataMember]
+        public bool LichtErreichbar
+        {
+            get { return _lichtErreichbar; }
+            set
+            {
+                if (LichtErreichbar == value) return;
+                _lichtErreichbar = value;
+                OnPropertyChanged("LichtErreichbar");
+            }
+        }
+        [DataMember]
+        public bool Arztbericht
+        {
+            get { return _arztbericht; }
+            set
+            {
+                if (Arztbericht == value) return;
+                _arztbericht = value;
+                OnPropertyChanged("Arztbericht");
+            }
+        }
+        [DataMember]
+        public string ArztberichtBemerkung
+        {
+            get { return _arztberichtBemerkung; }
+            set
+            {
+                if (ArztberichtBemerkung == value) return;
+                _arztberichtBemerkung = value;
+                OnPropertyChanged("ArztberichtBemerkung");
+            }
+        }
+        [DataMember]
+        public bool Angehorigebericht
+        {
+            get { return _angehorigebericht; }
+            set
+            {
+                if (Angehorigebericht == value) return;
+                _angehorigebericht = value;
+                OnPropertyChanged("Angehorigebericht");
+            }
+        }
+        [DataMember]
+        public string AngehorigeBemerkung
+        {
+            get { return _angehorigeBemerkung; }
+            set
+            {
+                if (AngehorigeBemerkung == value) return;
+                _angehorigeBemerkung = value;
+                OnPropertyChanged("AngehorigeBemerkung");
+            }
+        }
+        [DataMember]
+        public bool Spitaleinweisung
+        {
+            get { return _spitaleinweisung; }
+            set
+            {
+                if (Spitaleinweisung == value) return;
+                _spitaleinweisung = value;
+                OnPropertyChanged("Spitaleinweisung");
+            }
+        }
+        [DataMember]
+        public string SpitaleinweisungBemerkung
+        {
+            get { return _spitaleinweisungBemerkung; }
+            set
+            {
+                if (SpitaleinweisungBemerkung == value) return;
+                _spitaleinweisungBemerkung = value;
+                OnPropertyChanged("SpitaleinweisungBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(ReferenceFieldType.LeiKat)]
+        public int? RisikoMedikamentID
+        {
+            get { return _risikoMedikamentID; }
+            set
+            {
+                if (RisikoMedikamentID == value) return;
+                _risikoMedikamentID = value;
+                OnPropertyChanged("RisikoMedikamentID");
+            }
+        }
+        [DataMember]
+        public string RisikoMedikamentBemerkung
+        {
+            get { return _risikoMedikamentBemerkung; }
+            set
+            {
+                if (RisikoMedikamentBemerkung == value) return;
+                _risikoMedikamentBemerkung = value;
+                OnPropertyChanged("RisikoMedikamentBemerkung");
+            }
+        }
 
+        [DataMember]
+        public DateTimeOffset? ArztEintragDatum
+        {
+            get { return _arztEintragDatum; }
+            set
+            {
+                // Same instant-only comparison as SturzZeitpunkt: a value differing only in offset
+                // is not stored.
+                if (ArztEintragDatum == value) return;
+                _arztEintragDatum = value;
+                OnPropertyChanged("ArztEintragDatum");
+            }
+        }
+        [DataMember]
+        public string ArztSturzFolgeBemerkung
+        {
+            get { return _arztSturzFolgeBemerkung; }
+            set
+            {
+                if (ArztSturzFolgeBemerkung == value) return;
+                _arztSturzFolgeBemerkung = value;
+                OnPropertyChanged("ArztSturzFolgeBemerkung");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.ArztDiag)]
+        public int? ArztDiagnoseID
+        {
+            get { return _arztDiagnoseID; }
+            set
+            {
+                if (ArztDiagnoseID == value) return;
+                _arztDiagnoseID = value;
+                OnPropertyChanged("ArztDiagnoseID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzRoen)]
+        public int? SturzRoenID
+        {
+            get { return _sturzRoenID; }
+            set
+            {
+                if (SturzRoenID == value) return;
+                _sturzRoenID = value;
+                OnPropertyChanged("SturzRoenID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzMarzt)]
+        public int? SturzMarztID
+        {
+            get { return _sturzMarztID; }
+            set
+            {
+                if (SturzMarztID == value) return;
+                _sturzMarztID = value;
+                OnPropertyChanged("SturzMarztID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzInten)]
+        public int? SturzIntenID
+        {
+            get { return _sturzIntenID; }
+            set
+            {
+                if (SturzIntenID == value) return;
+                _sturzIntenID = value;
+                OnPropertyChanged("SturzIntenID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzMang)]
+        public int? SturzMangID
+        {
+            get { return _sturzMangID; }
+            set
+            {
+                if (SturzMangID == value) return;
+                _sturzMangID = value;
+                OnPropertyChanged("SturzMangID");
+            }
+        }
+        [DataMember]
+        [ReferenceField(LookUpTypeEnum.SturzMpdl)]
+        public int? SturzMpdlID
+        {
+            get { return _sturzMpdlID; }
+            set
+            {
+                if (SturzMpdlID == value) return;
+                _sturzMpdlID = value;
+                OnPropertyChanged("SturzMpdlID");
+            }
+        }
+        [DataMember]
+        public string ArztWeitereMassnahmen
+        {
+            get { return _arztWeitereMassnahmen; }
+            set
+            {
+                if (ArztWeitereMassnahmen == value) return;
+                _arztWeitereMassnahmen = value;
+                OnPropertyChanged("ArztWeitereMassnahmen");
+            }
+        }
 
-		/// <summary>
-		/// Indexed for SQLite so reports can be queried per resident.
-		/// </summary>
-		[DataMember]
-		[SQLite.Indexed]
-		public int BewohnerID
-		{
-			get { return _bewohnerID; }
-			set
-			{
-				if (BewohnerID == value)
-					return;
+        #region IEquatable, Copy
+        /// <summary>
+        /// The new modifier hides the base method rather than overriding it. A call through a
+        /// base-typed reference runs the base method and returns the base type. The cast throws
+        /// InvalidCastException if the base returns an object of another type.
+        /// </summary>
+        public new SturzProtokollDefBO Copy()
+        {
+            return (SturzProtokollDefBO)base.Copy();
+        }
 
-				_bewohnerID = value;
-				OnPropertyChanged(nameof(BewohnerID));
-			}
-		}
-		private int _bewohnerID;
+        /// <summary>
+        /// Same hiding rule as Copy: only calls through a SturzProtokollDefBO reference reach this
+        /// method.
+        /// </summary>
+        public new SturzProtokollDefBO Clone()
+        {
+            return (SturzProtokollDefBO)base.Clone();
+        }
 
-		#endregion
-		#region common Props
+        public override void Merge(object other)
+        {
 
-		[DataMember()]
-		public DateTimeOffset SturzProtokollDatum
-		{
-			get { return _sturzProtokollDatum; }
-			set
-			{
-				if (SturzProtokollDatum == value)
-					return;
+            // Dispatch is on the runtime type. Null, other business objects, and even a
+            // SturzProtokollDefBO passed as object all go to base.Merge(object), not to the typed
+            // overload.
+            if (other is ResourceRepresentationBase)
+                Merge(other as ResourceRepresentationBase);
+            else
+                base.Merge(other);
+        }
 
-				_sturzProtokollDatum = value;
-				OnPropertyChanged(nameof(SturzProtokollDatum));
-			}
-		}
-		private DateTimeOffset _sturzProtokollDatum;
+        /// <summary>
+        /// The cast selects the base's BOBase overload. Merging from another SturzProtokollDefBO
+        /// adds nothing beyond what the base does.
+        /// </summary>
+        public void Merge(SturzProtokollDefBO other)
+        {
+            base.Merge((BOBase)other);
+        }
 
-		[DataMember()]
-		public DateTimeOffset? SturzZeitpunkt
-		{
-			get { return _sturzZeitpunkt; }
-			set
-			{
-				if (SturzZeitpunkt == value)
-					return;
+        /// <summary>
+        /// base.Merge(rr) runs before the type check. An rr of any other type, or null, still goes
+        /// through the base merge and only then raises NotSupportedException. Whatever the base
+        /// merge applied stays in place.
+        /// </summary>
+        public override void Merge(ResourceRepresentationBase rr)
+        {
+            base.Merge(rr);
+            if (rr is SturzProtokollRR) 
+                Merge(rr as SturzProtokollRR);
+            else 
+                throw new NotSupportedException("Can merge only SturzProtokollRR");
+        }
 
-				_sturzZeitpunkt = value;
-				OnPropertyChanged(nameof(SturzZeitpunkt));
-			}
-		}
-		private DateTimeOffset? _sturzZeitpunkt;
-
-		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SturzOrt)]
-		public int? SturzOrtID
-		{
-			get { return _sturzOrtID; }
-			set
-			{
-				if (SturzOrtID == value)
-					return;
-
-				_sturzOrtID = value;
-				OnPropertyChanged(nameof(SturzOrtID));
-			}
-		}
-		private int? _sturzOrtID;
-
-		/// <summary>
-		/// Uses the same SturzOrt lookup list as SturzOrtID.
-		/// </summary>
-		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SturzOrt)]
-		public int? SturzOrtBalkonID
-		{
-			get { return _sturzOrtBalkonID; }
-			set
-			{
-				if (SturzOrtBalkonID == value)
-					return;
-
-				_sturzOrtBalkonID = value;
-				OnPropertyChanged(nameof(SturzOrtBalkonID));
-			}
-		}
-		private int? _sturzOrtBalkonID;
-
-		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SturzArt)]
-		public int? SturzArtID
-		{
-			get { return _sturzArtID; }
-			set
-			{
-				if (SturzArtID == value)
-					return;
-
-				_sturzArtID = value;
-				OnPropertyChanged(nameof(SturzArtID));
-			}
-		}
-		private int? _sturzArtID;
-
-		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SturzZustand)]
-		public int? SturzZustandID
-		{
-			get { return _sturzZustandID; }
-			set
-			{
-				if (SturzZustandID == value)
-					return;
-
-				_sturzZustandID = value;
-				OnPropertyChanged(nameof(SturzZustandID));
-			}
-		}
-		private int? _sturzZustandID;
-
-		/// <summary>
-		/// Null means not answered, as distinct from an explicit yes or no.
-		/// </summary>
-		[DataMember()]
-		public bool? SelbstaendigesAufstehenMoeglich
-		{
-			get { return _selbstaendigesAufstehenMoeglich; }
-			set
-			{
-				if (SelbstaendigesAufstehenMoeglich == value)
-					return;
-
-				_selbstaendigesAufstehenMoeglich = value;
-				OnPropertyChanged(nameof(SelbstaendigesAufstehenMoeglich));
-			}
-		}
-		private bool? _selbstaendigesAufstehenMoeglich;
-
-		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SturzAufstehenHilfeBrauchtID)]
-		public int? SturzAufstehenHilfeBrauchtID
-		{
-			get { return _sturzAufstehenHilfeBrauchtID; }
-			set
-			{
-				if (SturzAufstehenHilfeBrauchtID == value)
-					return;
-
-				_sturzAufstehenHilfeBrauchtID = value;
-				OnPropertyChanged(nameof(SturzAufstehenHilfeBrauchtID));
-			}
-		}
-		private int? _sturzAufstehenHilfeBrauchtID;
-
-		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SturzAufstehenHilfeDurchID)]
-		public int? SturzAufstehenHilfeDurchID
-		{
-			get { return _sturzAufstehenHilfeDurchID; }
-			set
-			{
-				if (SturzAufstehenHilfeDurchID == value)
-					return;
-
-				_sturzAufstehenHilfeDurchID = value;
-				OnPropertyChanged(nameof(SturzAufstehenHilfeDurchID));
-			}
-		}
-		private int? _sturzAufstehenHilfeDurchID;
-
-		[DataMember()]
-		public bool? DekubitusErsteGradNachKurzerZeit
-		{
-			get { return _dekubitusErsteGradNachKurzerZeit; }
-			set
-			{
-				if (DekubitusErsteGradNachKurzerZeit == value)
-					return;
-
-				_dekubitusErsteGradNachKurzerZeit = value;
-				OnPropertyChanged(nameof(DekubitusErsteGradNachKurzerZeit));
-			}
-		}
-		private bool? _dekubitusErsteGradNachKurzerZeit;
-
-
-		[DataMember()]
-		public string GewaehrendeMassnahmeBeschreibung
-		{
-			get { return _gewaehrendeMassnahmeBeschreibung; }
-			set
-			{
-				if (GewaehrendeMassnahmeBeschreibung == value)
-					return;
-
-				_gewaehrendeMassnahmeBeschreibung = value;
-				OnPropertyChanged(nameof(GewaehrendeMassnahmeBeschreibung));
-			}
-		}
-		private string _gewaehrendeMassnahmeBeschreibung;
-
-
-		[DataMember()]
-		public string UnmittelarbareMassnahmeBeschreibung
-		{
-			get { return _unmittelarbareMassnahmeBeschreibung; }
-			set
-			{
-				if (UnmittelarbareMassnahmeBeschreibung == value)
-					return;
-
-				_unmittelarbareMassnahmeBeschreibung = value;
-				OnPropertyChanged(nameof(UnmittelarbareMassnahmeBeschreibung));
-			}
-		}
-		private string _unmittelarbareMassnahmeBeschreibung;
-
-		/// <summary>
-		/// Stored as free text, not as a time value, so nothing here checks its format.
-		/// </summary>
-		[DataMember()]
-		public string ArztErreichtUmUhrzeit
-		{
-			get { return _arztErreichtUhr; }
-			set
-			{
-				if (ArztErreichtUmUhrzeit == value)
-					return;
-
-				_arztErreichtUhr = value;
-				OnPropertyChanged(nameof(ArztErreichtUmUhrzeit));
-			}
-		}
-		private string _arztErreichtUhr;
-
-		[DataMember()]
-		public string ArztMassnahmeBeschreibung
-		{
-			get { return _arztMassnahmeBeschreibung; }
-			set
-			{
-				if (ArztMassnahmeBeschreibung == value)
-					return;
-
-				_arztMassnahmeBeschreibung = value;
-				OnPropertyChanged(nameof(ArztMassnahmeBeschreibung));
-			}
-		}
-		private string _arztMassnahmeBeschreibung;
-
-
-
-		[DataMember()]
-		public string Bemerkung
-		{
-			get { return _bemerkung; }
-			set
-			{
-				if (Bemerkung == value)
-					return;
-
-				_bemerkung = value;
-				OnPropertyChanged(nameof(Bemerkung));
-			}
-		}
-		private string _bemerkung;
-
-
-
-		#endregion
-		#region Full Props
-
-		/// <summary>
-		/// Doctor's entry time; nullable because it is absent until a doctor has made an entry.
-		/// </summary>
-		[DataMember()]
-		public DateTimeOffset? ArztEintragDatum
-		{
-			get { return _arztEintragDatum; }
-			set
-			{
-				if (ArztEintragDatum == value)
-					return;
-
-				_arztEintragDatum = value;
-				OnPropertyChanged(nameof(ArztEintragDatum));
-			}
-		}
-		private DateTimeOffset? _arztEintragDatum;
-
-		#endregion
-
-		/// <summary>
-		/// Hides the base Copy only to return the concrete type; the cast relies on the base
-		/// returning an instance of this class.
-		/// </summary>
-		public new SturzProtokollDefBO Copy()
-		{
-			return (SturzProtokollDefBO)base.Copy();
-		}
-
-		public new SturzProtokollDefBO Clone()
-		{
-			return (SturzProtokollDefBO)base.Clone();
-		}
-
-
-	}
+        /// <summary>
+        /// Overwrites every field with the value from rr, nulls included, so any local value is
+        /// replaced. Each setter raises a change notice only for fields whose value actually
+        /// differs. A null rr throws NullReferenceException at the first assignment.
+        /// </summary>
+        public void Merge(SturzProtokollRR rr)
+        {
+            // Identity is assigned first, so handlers of every later notice already see the
+            // server's ID and GlobalID. Any handler still sees the fields further down holding
+            // their old values.
+            GlobalID = rr.GlobalID;
+            ID = rr.ID;
+            BewohnerID = rr.BewohnerID;
+            ReiterTypID = rr.ReiterTypID;
+            SturzProtokollDatum = rr.SturzProtokollDatum;
+            SturzZeitpunkt = rr.SturzZeitpunkt;
+            HilfeLeistungsDauer = rr.HilfeLeistungsDauer;
+            SturzOrtID = rr.SturzOrtID;
+            SturzOrtBemerkung = rr.SturzOrtBemerkung;
+            SturzArtID = rr.SturzArtID;
+            SturzArtBemerkung = rr.SturzArtBemerkung;
+            SturzUrsacheID = rr.SturzUrsacheID;
+            SturzUrsacheBemerkung = rr.SturzUrsacheBemerkung;
+            VerletzungArtID = rr.VerletzungArtID;
+            VerletzungArtBemerkung = rr.VerletzungArtBemerkung;
+            PflegeIntensitatID = rr.PflegeIntensitatID;
+            BodenVerhaltnisID = rr.BodenVerhaltnisID;
+            SchuhwerkID = rr.SchuhwerkID;
+            BettNiveauID = rr.BettNiveauID;
+            SturzBeschreibung = rr.SturzBeschreibung;
+            SturzHosen = rr.SturzHosen;
+            BettGitterID = rr.BettGitterID;
+            RollenRaderID = rr.RollenRaderID;
+            SturzFolgenID = rr.SturzFolgenID;
+            SturzFolgenBemerkung = rr.SturzFolgenBemerkung;
+            SpitalEinweisID = rr.SpitalEinweisID;
+            RisikoID = rr.RisikoID;
+            RufGlockErreichbar = rr.RufGlockErreichbar;
+            LichtErreichbar = rr.LichtErreichbar;
+            Arztbericht = rr.Arztbericht;
+            ArztberichtBemerkung = rr.ArztberichtBemerkung;
+            Angehorigebericht = rr.Angehorigebericht;
+            AngehorigeBemerkung = rr.AngehorigeBemerkung;
+            Spitaleinweisung = rr.Spitaleinweisung;
+            SpitaleinweisungBemerkung = rr.SpitaleinweisungBemerkung;
+            RisikoMedikamentID = rr.RisikoMedikamentID;
+            RisikoMedikamentBemerkung = rr.RisikoMedikamentBemerkung;
+            ArztEintragDatum = rr.ArztEintragDatum;
+            ArztSturzFolgeBemerkung = rr.ArztSturzFolgeBemerkung;
+            ArztDiagnoseID = rr.ArztDiagnoseID;
+            SturzRoenID = rr.SturzRoenID;
+            SturzMarztID = rr.SturzMarztID;
+            SturzIntenID = rr.SturzIntenID;
+            SturzMangID = rr.SturzMangID;
+            SturzMpdlID = rr.SturzMpdlID;
+            ArztWeitereMassnahmen = rr.ArztWeitereMassnahmen;
+            // Base-class state is copied last, so the IsActive and LoschBemerkung notices fire
+            // after all the report fields.
+            IsActive = rr.IsActive;
+            LoschBemerkung = rr.LoschBemerkung;
+        }
+        
+        #endregion
+    }
+    #endregion
 }
