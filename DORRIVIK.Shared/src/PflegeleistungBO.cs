@@ -556,15 +556,15 @@ namespace DORRIVIK.Shared
                     var converter = new Zendanix.Belmerel.Shared.DateTimeConverter();
                     var dateText = converter.Convert(BO.AbgesetztDatum, null, null); ;
                     var user = EDKMApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == BO.AbgesetztID);
-                    string ida;
+                    string visum;
                     // The short sign is Kuerzel2 or Kuerzel depending on the account setting
                     // GLB_VisumKurzel2.
                     if (user != null)
-                        ida = EDKMApplicationSource.Application.CurrentAccountSettings.GLB_VisumKurzel2 ? user.BO.Kuerzel2 : user.BO.Kuerzel;
+                        visum = EDKMApplicationSource.Application.CurrentAccountSettings.GLB_VisumKurzel2 ? user.BO.Kuerzel2 : user.BO.Kuerzel;
                     else
-                        ida = string.Empty;
+                        visum = string.Empty;
                     // Without a matching user the sign is empty, giving "<date> - , <Bemerkung>".
-                    return $"{dateText} - {ida}, {BO.AbgesetztBemerkung}";
+                    return $"{dateText} - {visum}, {BO.AbgesetztBemerkung}";
                 }
                 else
                     return string.Empty;
@@ -657,15 +657,15 @@ namespace DORRIVIK.Shared
                     var converter = new Zendanix.Belmerel.Shared.DateTimeConverter();
                     var dateText = converter.Convert(BO.VorzeitigDatum, null, null); ;
                     var user = EDKMApplicationSource.Application.UserCache.FirstOrDefault(x => x.ID == BO.VorzeitigID);
-                    string ida;
+                    string visum;
                     // Same choice of short sign as for the regular discontinuation, driven by
                     // GLB_VisumKurzel2.
                     if (user != null)
-                        ida = EDKMApplicationSource.Application.CurrentAccountSettings.GLB_VisumKurzel2 ? user.BO.Kuerzel2 : user.BO.Kuerzel;
+                        visum = EDKMApplicationSource.Application.CurrentAccountSettings.GLB_VisumKurzel2 ? user.BO.Kuerzel2 : user.BO.Kuerzel;
                     else
-                        ida = string.Empty;
+                        visum = string.Empty;
                     // Without a matching user the sign is empty, giving "<date> - , <Bemerkung>".
-                    return $"{dateText} - {ida}, {BO.VorzeitigBemerkung}";
+                    return $"{dateText} - {visum}, {BO.VorzeitigBemerkung}";
                 }
                 else
                     return string.Empty;

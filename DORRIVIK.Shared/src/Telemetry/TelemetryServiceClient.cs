@@ -65,7 +65,7 @@ namespace DORRIVIK.Shared.Telemetry
                     // Accepts a certificate only without policy errors, unless
                     // _telemetryUrlIgnoreSecurityErrors is set, in which case every certificate
                     // passes.
-                    _telemetryClientHandler.ServerCertificateCustomValidationCallback = (httpRequestMessage, cert, cetChain, policyErrors) =>
+                    _telemetryClientHandler.ServerCertificateCustomValidationCallback = (httpRequestMessage, cert, certChain, policyErrors) =>
                     {
                         if (_telemetryUrlIgnoreSecurityErrors) return true;
                         else return (policyErrors == System.Net.Security.SslPolicyErrors.None);

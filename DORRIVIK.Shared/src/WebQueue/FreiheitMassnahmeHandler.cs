@@ -60,11 +60,11 @@ namespace DORRIVIK.Shared.WebQueue
                 // Runs after the insert, so the header row exists before its lookups are resolved.
                 CheckMissingLookUps(localitem, login, password);
 
-                var plainDetaisl = new List<FreiheitMassnahmeDetailDefBO>();
+                var plainDetails = new List<FreiheitMassnahmeDetailDefBO>();
 
                 if (rrobj.Details != null)
                 {
-                    plainDetaisl.AddRange(WriteDetailEntries(db, rrobj, login, password));
+                    plainDetails.AddRange(WriteDetailEntries(db, rrobj, login, password));
                 }
 
                 PflegeberichtDefBO pb = null;
@@ -85,7 +85,7 @@ namespace DORRIVIK.Shared.WebQueue
                     }
                 }
 
-                var fmbo1 = new FreiheitMassnahmeBO(localitem, plainDetaisl, pb);
+                var fmbo1 = new FreiheitMassnahmeBO(localitem, plainDetails, pb);
 
                 result.Add(new ActionDoneResult()
                 {
@@ -114,11 +114,11 @@ namespace DORRIVIK.Shared.WebQueue
                 }
 
                 /*write new entries*/
-                var plainDetaisl = new List<FreiheitMassnahmeDetailDefBO>();
+                var plainDetails = new List<FreiheitMassnahmeDetailDefBO>();
 
                 if (rrobj.Details != null)
                 {
-                    plainDetaisl.AddRange(WriteDetailEntries(db, rrobj, login, password));
+                    plainDetails.AddRange(WriteDetailEntries(db, rrobj, login, password));
                 }
 
                 PflegeberichtDefBO pb = null;
@@ -137,7 +137,7 @@ namespace DORRIVIK.Shared.WebQueue
                     }
                 }
                 
-                var fmbo1 = new FreiheitMassnahmeBO(localitem, plainDetaisl, pb);
+                var fmbo1 = new FreiheitMassnahmeBO(localitem, plainDetails, pb);
 
                 result.Add(new ActionDoneResult()
                 {

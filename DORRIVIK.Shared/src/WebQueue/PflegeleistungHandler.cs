@@ -92,8 +92,8 @@ namespace DORRIVIK.Shared.WebQueue
                         // The care report goes through its own handler, so it is stored by that
                         // handler's rules. Only the result whose GlobalID matches the report's is
                         // used.
-                        var pbRessult = pbh.ProcessObject(pbrr, login, password).FirstOrDefault(x => x.globalID == pbrr.GlobalID);
-                        var pb = pbRessult?.BO as PflegeberichtBO;
+                        var pbResult = pbh.ProcessObject(pbrr, login, password).FirstOrDefault(x => x.globalID == pbrr.GlobalID);
+                        var pb = pbResult?.BO as PflegeberichtBO;
                         if (pb != null)
                             lbo = pb.BO;
                     }
@@ -153,8 +153,8 @@ namespace DORRIVIK.Shared.WebQueue
                     if (pbrr != null)
                     {
                         var pbh = new PflegeberichtHandler();
-                        var pbRessult = pbh.ProcessObject(pbrr, login, password).FirstOrDefault(x => x.globalID == pbrr.GlobalID);
-                        var pb = pbRessult?.BO as PflegeberichtBO;
+                        var pbResult = pbh.ProcessObject(pbrr, login, password).FirstOrDefault(x => x.globalID == pbrr.GlobalID);
+                        var pb = pbResult?.BO as PflegeberichtBO;
                         if (pb != null)
                             lbo = pb.BO;
                     }
