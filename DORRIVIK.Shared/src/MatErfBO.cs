@@ -77,7 +77,7 @@ namespace DORRIVIK.Shared
                         {
                             // TryGetData writes its out value into _material, so a miss leaves the
                             // result as whatever the cache returns on failure.
-                            EDKMApplicationSource.Application.LeiKatCache.TryGetData((int)BO.MaterialID.Value, out _material);
+                            EDKMApplicationSource.Application.LeiKatCache.TryGetData(BO.MaterialID.Value, out _material);
                         }
                         else
                         {

@@ -766,7 +766,7 @@ namespace DORRIVIK.Shared
         public int PlanDauer
         {
             // A missing duration is reported to planning as 0.
-            get { return BO.Dauer ?? (int)0; }
+            get { return BO.Dauer ?? 0; }
         }
 
         public bool PlanAnzahlInsteadMenge

@@ -65,7 +65,7 @@ namespace DORRIVIK.Shared
         /// Setting the date keeps the existing time of day, so date and time can be edited
         /// independently.
         /// </summary>
-        public DateTimeOffset SozBetreuDate { get { return (DateTimeOffset)BO.SozBetreuDatum.ExtractLocalDate(); } set { BO.SozBetreuDatum = BO.SozBetreuDatum.SetLocalDate((DateTimeOffset)value); } }
+        public DateTimeOffset SozBetreuDate { get { return (DateTimeOffset)BO.SozBetreuDatum.ExtractLocalDate(); } set { BO.SozBetreuDatum = BO.SozBetreuDatum.SetLocalDate(value); } }
 
         public string SozBetreuName
         {

@@ -249,12 +249,9 @@ namespace DORRIVIK.Shared
             get { return _blutzuckerID; }
             set
             {
-                // The int? values are widened to decimal? for the comparison, which gives the same
-                // result as comparing them as int?. For example, 5 vs 5 is equal and null vs 5
-                // differs. Casting back to int? leaves the value unchanged.
-                if ((decimal?)BlutzuckerID != value)
+                if (BlutzuckerID != value)
                 {
-                    _blutzuckerID = (int?)value;
+                    _blutzuckerID = value;
                     OnPropertyChanged("BlutzuckerID");
                 }
             }
@@ -310,9 +307,9 @@ namespace DORRIVIK.Shared
             get { return _grosseID; }
             set
             {
-                if ((decimal?)GrosseID != value)
+                if (GrosseID != value)
                 {
-                    _grosseID = (int?)value;
+                    _grosseID = value;
                     OnPropertyChanged("GrosseID");
                 }
             }
@@ -324,9 +321,9 @@ namespace DORRIVIK.Shared
             get { return _atemFreq; }
             set
             {
-                if ((decimal?)AtemFreq != value)
+                if (AtemFreq != value)
                 {
-                    _atemFreq = (int?)value;
+                    _atemFreq = value;
                     OnPropertyChanged("AtemFreq");
                 }
             }
@@ -339,9 +336,9 @@ namespace DORRIVIK.Shared
             get { return _atemFreqID; }
             set
             {
-                if ((decimal?)AtemFreqID != value)
+                if (AtemFreqID != value)
                 {
-                    _atemFreqID = (int?)value;
+                    _atemFreqID = value;
                     OnPropertyChanged("AtemFreqID");
                 }
             }
@@ -368,9 +365,9 @@ namespace DORRIVIK.Shared
             get { return _O2ID; }
             set
             {
-                if ((decimal?)O2ID != value)
+                if (O2ID != value)
                 {
-                    _O2ID = (int?)value;
+                    _O2ID = value;
                     OnPropertyChanged("O2ID");
                 }
             }
@@ -397,9 +394,9 @@ namespace DORRIVIK.Shared
             get { return _kniehoheID; }
             set
             {
-                if ((decimal?)KniehoheID != value)
+                if (KniehoheID != value)
                 {
-                    _kniehoheID = (int?)value;
+                    _kniehoheID = value;
                     OnPropertyChanged("KniehoheID");
                 }
             }
@@ -426,9 +423,9 @@ namespace DORRIVIK.Shared
             get { return _quickwertID; }
             set
             {
-                if ((decimal?)QuickwertID != value)
+                if (QuickwertID != value)
                 {
-                    _quickwertID = (int?)value;
+                    _quickwertID = value;
                     OnPropertyChanged("QuickwertID");
                 }
             }
@@ -455,9 +452,9 @@ namespace DORRIVIK.Shared
             get { return _customwertID; }
             set
             {
-                if ((decimal?)CustomwertID != value)
+                if (CustomwertID != value)
                 {
-                    _customwertID = (int?)value;
+                    _customwertID = value;
                     OnPropertyChanged("CustomwertID");
                 }
             }

@@ -132,7 +132,7 @@ namespace DORRIVIK.Shared.WebQueue
 			BinaryDataDefBO bdef = db.Table<BinaryDataDefBO>().Where(x => x.GlobalID == rr.GlobalID && x.DataTypeInt == (int)bintype).FirstOrDefault();
 			if (bdef == null)
 			{
-				bdef = new BinaryDataDefBO((ResourceRepresentationBase)binrr);
+				bdef = new BinaryDataDefBO(binrr);
 				bdef.Version = 1;
 				bdef.VersionSynced = 1;
 
