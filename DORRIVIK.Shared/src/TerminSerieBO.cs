@@ -22,8 +22,7 @@ namespace DORRIVIK.Shared
         /// </summary>
         protected override System.Collections.Generic.IDictionary<string, System.Collections.Generic.IList<string>> OnGetNotificationPairs()
         {
-            var pairs = base.OnGetNotificationPairs();
-            return pairs;
+            return base.OnGetNotificationPairs();
         }
 
         #region SmartEdit properties

@@ -16,8 +16,7 @@ namespace DORRIVIK.Shared.WebQueue
 		/// </summary>
 		protected override List<ActionDoneResult> OnProcessObject(ResourceRepresentationBase rr, string login, string password)
 		{
-			var result = new List<ActionDoneResult>();
-			return result;
+			return new List<ActionDoneResult>();
 		}
 
 		/// <summary>

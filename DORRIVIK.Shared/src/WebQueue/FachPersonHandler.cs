@@ -16,8 +16,7 @@ namespace DORRIVIK.Shared.WebQueue
 	{
 		protected override List<ActionDoneResult> OnProcessObject(ResourceRepresentationBase rr, string login, string password)
 		{
-			var result = base.OnProcessObject(rr, login, password);
-			return result;
+			return base.OnProcessObject(rr, login, password);
 		}
 
 		protected override void OnProcessList(IEnumerable<ResourceRepresentationBase> list, string login, string password)

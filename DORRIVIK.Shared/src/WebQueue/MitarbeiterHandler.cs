@@ -188,8 +188,7 @@ namespace DORRIVIK.Shared.WebQueue
                     defbos.Add(item);
                 }
 
-            var bo = new UserBO(localitem, defbos);
-            return bo;
+            return new UserBO(localitem, defbos);
         }
 
         /// <summary>
@@ -294,8 +293,7 @@ namespace DORRIVIK.Shared.WebQueue
                     defbos.Add(item);
                 }
 
-            var bo = new UserBO(localitem, defbos);
-            return bo;
+            return new UserBO(localitem, defbos);
         }
 
         protected override void OnProcessList(IEnumerable<ResourceRepresentationBase> list, string login, string password)
