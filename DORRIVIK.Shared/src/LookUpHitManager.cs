@@ -59,8 +59,7 @@ namespace DORRIVIK.Shared
 
             using (MemoryStream ms = new MemoryStream())
             {
-                List<LookUpHitInfo> toSave = _lookUpHits;
-                serializer.WriteObject(ms, toSave);
+                serializer.WriteObject(ms, _lookUpHits);
                 Byte[] ab = new byte[ms.Length];
                 ms.Seek(0, SeekOrigin.Begin);
                 ms.Read(ab, 0, ab.Length);

@@ -148,8 +148,7 @@ namespace DORRIVIK.Shared
                     return new ReiterTypBO(new ReiterTypDefBO { Kuerzel = "TR", Color = -4128769, Bezeichnung = "Test Reiter" });
 
                 // Returns null when no tab type matches, so callers must handle null.
-                var reiterTyp = DORRIVIKApplicationSource.Application.ReiterTypCache.FirstOrDefault(x => x.GlobalID == BO.ReiterTypID);
-                return reiterTyp ?? null;
+                return DORRIVIKApplicationSource.Application.ReiterTypCache.FirstOrDefault(x => x.GlobalID == BO.ReiterTypID);
             }
         }
 
