@@ -28,7 +28,7 @@ namespace DORRIVIK.Shared {
         /// <summary>
         /// Defaults to 1, matching the lower bound that the setter enforces.
         /// </summary>
-        private int _apiVersion = 1;
+        private int _apiVersion = (int)ApiVersionEnum.V1;
 
         public AccountDefBO() { }
         public AccountDefBO(ResourceRepresentationBase rr) { Merge(rr); }
@@ -76,7 +76,7 @@ namespace DORRIVIK.Shared {
                 _apiVersion = value;
 
                 // Any value below 1 is stored as 1, e.g. setting -3 or 0 leaves 1.
-                if( _apiVersion < 1 ) _apiVersion = 1;
+                if( _apiVersion < (int)ApiVersionEnum.V1 ) _apiVersion = (int)ApiVersionEnum.V1;
 
                 OnPropertyChanged( nameof( MaxApiVersion ) );
             }

@@ -243,7 +243,7 @@ namespace DORRIVIK.Shared
         DokumentKategorie
         ,[StringValueAttribute("VERFDOC")]
         VerfugungTyp
-        ,[LookUpTypeMinAPILevel(2)]
+        ,[LookUpTypeMinAPILevel((int)ApiVersionEnum.V2)]
         [StringValueAttribute("PATIENTENVERFUEGUNG")]
         PatientenVerfugungTyp
         ,[StringValueAttribute("RECHTSSTATUS")]
@@ -350,7 +350,7 @@ namespace DORRIVIK.Shared
         CBPH
         ,[StringValueAttribute("CBUROBILINOGEN")]
         CBUrobilinogen
-        ,[LookUpTypeMinAPILevel(12)]
+        ,[LookUpTypeMinAPILevel((int)ApiVersionEnum.V12)]
         [StringValueAttribute("CB_URINTYP")]
         CBUrinTyp
         ,[StringValueAttribute("LEISTUNGSKATEGORIE")]
@@ -371,10 +371,10 @@ namespace DORRIVIK.Shared
         MitarbeiterQualifikation
         ,[StringValueAttribute("MASSN_TYP")]
         MassnahmenTyp
-        ,[LookUpTypeMinAPILevel(2)]
+        ,[LookUpTypeMinAPILevel((int)ApiVersionEnum.V2)]
         [StringValueAttribute("USERACTION")]
         UserAction
-        ,[LookUpTypeMinAPILevel(2)]
+        ,[LookUpTypeMinAPILevel((int)ApiVersionEnum.V2)]
         [StringValueAttribute("USERACTION_TYPE")]
         UserActionType
         ,[StringValueAttribute("BLUTGRUPPE")]
@@ -383,10 +383,10 @@ namespace DORRIVIK.Shared
         RHesusFaktor
         ,[StringValueAttribute("AUSTRGRUND")]
         AustrittGrund
-        ,[LookUpTypeMinAPILevel(2)]
+        ,[LookUpTypeMinAPILevel((int)ApiVersionEnum.V2)]
         [StringValueAttribute("GESPR_EINSCHAETZUNG")]
         GespracheEinschatzung
-        ,[LookUpTypeMinAPILevel(10)]
+        ,[LookUpTypeMinAPILevel((int)ApiVersionEnum.V10)]
         [StringValueAttribute("LIEFERANT")]
         Lieferant
     }

@@ -9,7 +9,7 @@ namespace DORRIVIK.Shared
       var retVal = attributes?.FirstOrDefault();
       if (retVal == null)
       {
-        return 1; 
+        return (int)ApiVersionEnum.V1; 
       }
       else
       {

@@ -39,7 +39,7 @@ namespace DORRIVIK.Shared
             // values of the matching schedule type are copied.
             switch (origBO.PlaningType)
             {
-                case 1:
+                case (int)PlaningTypeEnum.Bedarf:
                     {
                         PlanDescriptor.PlaningType = PlaningTypeEnum.Bedarf;
                         PlanDescriptor.BedarfMenge = origBO.BedarfMenge;
@@ -47,7 +47,7 @@ namespace DORRIVIK.Shared
                         PlanDescriptor.BedarfBemerkung = origBO.BedarfBemerkung;
                         break;
                     }
-                case 2:
+                case (int)PlaningTypeEnum.Intervall:
                     {
                         PlanDescriptor.PlaningType = PlaningTypeEnum.Intervall;
                         PlanDescriptor.Intervall = origBO.Intervall;
@@ -59,7 +59,7 @@ namespace DORRIVIK.Shared
                         PlanDescriptor.IntervallZeitPunkt = origBO.IntervallZeitPunkt;
                         break;
                     }
-                case 3:
+                case (int)PlaningTypeEnum.Tabelle:
                     {
                         PlanDescriptor.PlaningType = PlaningTypeEnum.Tabelle;
                         PlanDescriptor.TabelleMo = origBO.TabelleMo;
@@ -88,7 +88,7 @@ namespace DORRIVIK.Shared
                         }
                         break;
                     }
-                case 4:
+                case (int)PlaningTypeEnum.Custom:
                     {
                         PlanDescriptor.PlaningType = PlaningTypeEnum.Custom;
                         if (customEntries != null)

@@ -174,12 +174,11 @@ namespace DORRIVIK.Shared.WebQueue
 		}
 
 		/// <summary>
-		/// Only data types 0 to 2 are resized; any other type is written byte for byte.
+		/// Only data types 0 to 2 (WundPhoto to UserPhoto) are resized; any other type is written byte for byte.
 		/// </summary>
 		private static bool IsResizableImage(EnumBinaryDataType datatype)
 		{
-			var value = (int)datatype;
-			return value >= 0 && value <= 2;
+			return datatype >= EnumBinaryDataType.WundPhoto && datatype <= EnumBinaryDataType.UserPhoto;
 		}
 
 		/// <summary>

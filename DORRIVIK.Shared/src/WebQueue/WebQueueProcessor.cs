@@ -396,7 +396,7 @@ namespace DORRIVIK.Shared.WebQueue
                     RemoveWebQueueItem(item.ID, false);
                 }
 
-                foreach (WebQueueItem item in DORRIVIKApplicationSource.Application.WebQueue.Where(x => x.Response == 200).ToList())
+                foreach (WebQueueItem item in DORRIVIKApplicationSource.Application.WebQueue.Where(x => x.Response == (int)HttpStatusCode.OK).ToList())
                 {
                     RemoveWebQueueItem(item.ID, false);
                 }
