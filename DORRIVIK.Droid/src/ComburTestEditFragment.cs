@@ -48,12 +48,12 @@ namespace DORRIVIK.Droid
         
         protected override Android.Views.View OnCreateRootView(LayoutInflater inflater, ViewGroup container)
         {
-            View view = (View)inflater.Inflate(2131427597/*Layout.ComburTestEditFragment*/, null);
+            View view = (View)inflater.Inflate(Resource.Layout.ComburTestEditLayout, null);
 
-            _TabGeneralButton = view.FindViewById<Button>(2131232485/*Id.TabGeneralButton*/);
-            _TabOptionsButton = view.FindViewById<Button>(2131232486/*Id.TabOptionsButton*/);
-            _vTabGeneral = view.FindViewById<View>(2131231139/*Id.TabGeneralView*/);
-            _vTabOptions = view.FindViewById<View>(2131231141/*Id.TabOptionsView*/);
+            _TabGeneralButton = view.FindViewById<Button>(Resource.Id.TabGeneralButton);
+            _TabOptionsButton = view.FindViewById<Button>(Resource.Id.TabOptionsButton);
+            _vTabGeneral = view.FindViewById<View>(Resource.Id.ComburTestEditGeneralTab);
+            _vTabOptions = view.FindViewById<View>(Resource.Id.ComburTestEditOptionsTab);
 
             RegisterTabs(new (Button TabButton, View TabView)[]
             {
@@ -71,83 +71,83 @@ namespace DORRIVIK.Droid
             this.UICustMgr.CustomizeElement(this, _TabGeneralButton, "ComburTestEditView_Allgemeine", "General", null, null, null, false, false);
             this.UICustMgr.CustomizeElement(this, _TabOptionsButton, "ComburTestEditView_Optionen", "Options", null, null, null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231138/*Id.lbllDatum*/), "ComburTestEditView_Datum", "Datum:", "ComburtestDialogNew", "cdotLabel10", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231136/*Id.dateDatum*/), null, null, "ComburtestDialogNew", "_datumEreignis", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231143/*Id.timeDatum*/), null, null, "ComburtestDialogNew", "_datumEreignis", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231425/*Id.lblFachperson*/), "ComburTestEditView_Fachperson", "Fachperson:", "ComburtestDialogNew", "lblFachperson", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231409/*Id.tbFachperson*/), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<Button>(2131231419/*Id.btnFachperson*/), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<Button>(2131231412/*Id.btnFachpersonBearb*/), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231905/*Id.lblMitarbeiter*/), "ComburTestEditView_Mitarbeiter", "Mitarbeiter:", "ComburtestDialogNew", "lblMitarbeiter", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131231904/*Id.cbMitarbeiter*/), null, null, "ComburtestDialogNew", "cbMitarbeiter", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.ComburTestDatumLabel), "ComburTestEditView_Datum", "Datum:", "ComburtestDialogNew", "cdotLabel10", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.ComburTestDate), null, null, "ComburtestDialogNew", "_datumEreignis", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.ComburTestTime), null, null, "ComburtestDialogNew", "_datumEreignis", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.FachpersonIDLabel), "ComburTestEditView_Fachperson", "Fachperson:", "ComburtestDialogNew", "lblFachperson", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.FachPerson), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<Button>(Resource.Id.FachPersonSearchButton), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<Button>(Resource.Id.FachPersonClearButton), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.MitarbeiterIDLabel), "ComburTestEditView_Mitarbeiter", "Mitarbeiter:", "ComburtestDialogNew", "lblMitarbeiter", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.MitarbeiterID), null, null, "ComburtestDialogNew", "cbMitarbeiter", null, false, false);
             if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
             {
-                this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232621/*Id.lblUrinTyp*/), "ComburTestEditView_UrinTyp", "Ureatype:", "ComburtestDialogNew", "lblUrinTyp", null, false, false);
-                this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131232620/*Id.cbUrintyp*/), null, null, "ComburtestDialogNew", "cbUrintyp", null, false, false);
+                this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.UrintypIDLabel), "ComburTestEditView_UrinTyp", "Ureatype:", "ComburtestDialogNew", "lblUrinTyp", null, false, false);
+                this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.UrintypID), null, null, "ComburtestDialogNew", "cbUrintyp", null, false, false);
             }
             else
             {
-                FindViewById<TextView>(2131232621/*Id.lblUrinTyp*/).Visibility = ViewStates.Gone;
-                FindViewById<Spinner>(2131232620/*Id.cbUrintyp*/).Visibility = ViewStates.Gone;
+                FindViewById<TextView>(Resource.Id.UrintypIDLabel).Visibility = ViewStates.Gone;
+                FindViewById<Spinner>(Resource.Id.UrintypID).Visibility = ViewStates.Gone;
 
             }
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131230967/*Id.lblBemerkung*/), "ComburTestEditView_Bemerkung", "Bemerkung:", "ComburtestDialogNew", "lblBemerkung", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131230963/*Id.tbBemerkung*/), null, null, "ComburtestDialogNew", "tbBemerkung", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.BemerkungLabel), "ComburTestEditView_Bemerkung", "Bemerkung:", "ComburtestDialogNew", "lblBemerkung", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.Bemerkung), null, null, "ComburtestDialogNew", "tbBemerkung", null, false, false);
 
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231739/*Id.lblLC*/), "ComburTestEditView_LC", "LC:", "ComburtestDialogNew", "lblLC", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231740/*Id.gvLC*/), null, null, "ComburtestDialogNew", "lblLC", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.LCLabel), "ComburTestEditView_LC", "LC:", "ComburtestDialogNew", "lblLC", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.LCList), null, null, "ComburtestDialogNew", "lblLC", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231962/*Id.lblNitrit*/), "ComburTestEditView_Nitrit", "Nitrit:", "ComburtestDialogNew", "lblNitrit", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231963/*Id.gvNitrit*/), null, null, "ComburtestDialogNew", "lblNitrit", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.NitritLabel), "ComburTestEditView_Nitrit", "Nitrit:", "ComburtestDialogNew", "lblNitrit", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.NitritList), null, null, "ComburtestDialogNew", "lblNitrit", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232024/*Id.lblPh*/), "ComburTestEditView_PH", "pH:", "ComburtestDialogNew", "lblPh", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131232025/*Id.gvPh*/), null, null, "ComburtestDialogNew", "lblPh", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.PHLabel), "ComburTestEditView_PH", "pH:", "ComburtestDialogNew", "lblPh", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.PHList), null, null, "ComburtestDialogNew", "lblPh", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231336/*Id.lblEiweiss*/), "ComburTestEditView_Eiweiss", "Eiweiss:", "ComburtestDialogNew", "lblEiweiss", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231337/*Id.gvEiweiss*/), null, null, "ComburtestDialogNew", "lblEiweiss", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.EiweissLabel), "ComburTestEditView_Eiweiss", "Eiweiss:", "ComburtestDialogNew", "lblEiweiss", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.EiweissList), null, null, "ComburtestDialogNew", "lblEiweiss", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231538/*Id.lblGlucose*/), "ComburTestEditView_Glucose", "Glucose:", "ComburtestDialogNew", "lblGlucose", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231539/*Id.gvGlucose*/), null, null, "ComburtestDialogNew", "lblGlucose", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.GlucoseLabel), "ComburTestEditView_Glucose", "Glucose:", "ComburtestDialogNew", "lblGlucose", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.GlucoseList), null, null, "ComburtestDialogNew", "lblGlucose", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231702/*Id.lblKeton*/), "ComburTestEditView_Keton", "Keton:", "ComburtestDialogNew", "lblKeton", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231703/*Id.gvKeton*/), null, null, "ComburtestDialogNew", "lblKeton", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.KetonLabel), "ComburTestEditView_Keton", "Keton:", "ComburtestDialogNew", "lblKeton", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.KetonList), null, null, "ComburtestDialogNew", "lblKeton", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232628/*Id.lblUrobilinogen*/), "ComburTestEditView_Urobilinogen", "Urobilinogen:", "ComburtestDialogNew", "lblUrobilinogen", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131232629/*Id.gvUrobilinogen*/), null, null, "ComburtestDialogNew", "lblUrobilinogen", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.UrobilinogenLabel), "ComburTestEditView_Urobilinogen", "Urobilinogen:", "ComburtestDialogNew", "lblUrobilinogen", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.UrobilinogenList), null, null, "ComburtestDialogNew", "lblUrobilinogen", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231040/*Id.lblBilirubin*/), "ComburTestEditView_Bilirubin", "Bilirubin:", "ComburtestDialogNew", "lblBilirubin", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231041/*Id.gvBilirubin*/), null, null, "ComburtestDialogNew", "lblBilirubin", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.BilirubinLabel), "ComburTestEditView_Bilirubin", "Bilirubin:", "ComburtestDialogNew", "lblBilirubin", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.BilirubinList), null, null, "ComburtestDialogNew", "lblBilirubin", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231060/*Id.lblBlut*/), "ComburTestEditView_Blut", "Blut:", "ComburtestDialogNew", "lblBlut", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231061/*Id.gvBlut*/), null, null, "ComburtestDialogNew", "lblBlut", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.BlutLabel), "ComburTestEditView_Blut", "Blut:", "ComburtestDialogNew", "lblBlut", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.BlutList), null, null, "ComburtestDialogNew", "lblBlut", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231576/*Id.lblHaemoglobin*/), "ComburTestEditView_Haemoglobin", "Haemoglobin:", "ComburtestDialogNew", "lblHaemoglobin", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(2131231577/*Id.gvHaemoglobin*/), null, null, "ComburtestDialogNew", "lblHaemoglobin", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.HaemoglobinLabel), "ComburTestEditView_Haemoglobin", "Haemoglobin:", "ComburtestDialogNew", "lblHaemoglobin", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<GridView>(Resource.Id.HaemoglobinList), null, null, "ComburtestDialogNew", "lblHaemoglobin", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232018/*Id.lblEintragPflegebericht*/), "ComburTestEditView_EintragPB", "Entry in Pflegebericht:", "EintragPflegeberichtUserControl", "lblEintragPflegebericht", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.PBOnLabel), "ComburTestEditView_EintragPB", "Entry in Pflegebericht:", "EintragPflegeberichtUserControl", "lblEintragPflegebericht", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231357/*Id.lblEreignis*/), "ComburTestEditView_Ereignis", "Event:", "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231355/*Id.lblKommentar*/), "ComburTestEditView_EreignisKomment", "Event comment:", "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.EreignisCodeLabel), "ComburTestEditView_Ereignis", "Event:", "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.EreignisBemerkungLabel), "ComburTestEditView_EreignisKomment", "Event comment:", "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
 
-            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232168/*Id.lblReiterTyp*/), "ComburTestEditView_ReiterTyp", "Reitertyp:", "ComburtestDialogNew", "btnSaveReiterType", null, true, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.ReiterTypIDLabel), "ComburTestEditView_ReiterTyp", "Reitertyp:", "ComburtestDialogNew", "btnSaveReiterType", null, true, false);
 
 
-            UICustMgr.CustomizeElement(this, FindViewById<Switch>(2131232017/*Id.swPflegebericht*/), null, null, "EintragPflegeberichtUserControl", "lblEintragPflegebericht", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), null, null, "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131232165/*Id.cbReiterTyp*/), null, null, "ComburtestDialogNew", "btnSaveReiterType", null, false, false);
-            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231354/*Id.editComment*/), null, null, "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
+            UICustMgr.CustomizeElement(this, FindViewById<Switch>(Resource.Id.PBOn), null, null, "EintragPflegeberichtUserControl", "lblEintragPflegebericht", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.EreignisCode), null, null, "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.ReiterTypID), null, null, "ComburtestDialogNew", "btnSaveReiterType", null, false, false);
+            this.UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.EreignisBemerkung), null, null, "EintragPflegeberichtUserControl", "tbPflegebericht", null, false, false);
         }
         
         protected override void OnCreateBindings()
         {
             base.OnCreateBindings();
 
-            SetupViewVisibilityBinding(FindViewById<ProgressBar>(2131232096/*Id.progressbar_LongAction*/), Logic, nameof(Logic.LongActionInProgress));
-            SetupButtonBinding(FindViewById<Button>(2131230926/*Id.backButton*/), Logic.GoBackCommand);
-            SetupButtonBinding(FindViewById<Button>(2131232207/*Id.saveButton*/), Logic.SaveCommand);
+            SetupViewVisibilityBinding(FindViewById<ProgressBar>(Resource.Id.ProgressBar), Logic, nameof(Logic.LongActionInProgress));
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.BackButton), Logic.GoBackCommand);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.SaveButton), Logic.SaveCommand);
 
-            EditText dateDatum = FindViewById<EditText>(2131231136/*Id.dateDatum*/);
+            EditText dateDatum = FindViewById<EditText>(Resource.Id.ComburTestDate);
             dateDatum.Click += (sender, e) =>
             {
                 new Android.App.DatePickerDialog(Activity, OnDateSet, this.Logic.CurrentCT.ComburTestDatum.Year, this.Logic.CurrentCT.ComburTestDatum.Month -1 , this.Logic.CurrentCT.ComburTestDatum.Day).Show();
@@ -156,7 +156,7 @@ namespace DORRIVIK.Droid
             {
                 et.Text = _dateTimeCnv.Convert(datum, "date");
             });
-            EditText timeDatum = FindViewById<EditText>(2131231143/*Id.timeDatum*/);
+            EditText timeDatum = FindViewById<EditText>(Resource.Id.ComburTestTime);
             timeDatum.Click += (sender, e) =>
             {
                 new Android.App.TimePickerDialog(Activity, OnTimeSet, this.Logic.CurrentCT.BO.ComburTestDatum.Hour, this.Logic.CurrentCT.BO.ComburTestDatum.Minute, true).Show();
@@ -166,22 +166,22 @@ namespace DORRIVIK.Droid
                 et.Text = _dateTimeCnv.Convert(datum, "time");
             });
 
-            SetupEditTextBinding(FindViewById<EditText>(2131231409/*Id.tbFachperson*/), Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(ComburTestDefBO.FachPersonID), DORRIVIK.Shared.FachPersonNameConverter.DefaultInstance);
-            SetupButtonBinding(FindViewById<Button>(2131231419/*Id.btnFachperson*/), Logic.BrowseFachPersonCommand);
-            SetupButtonBinding(FindViewById<Button>(2131231412/*Id.btnFachpersonBearb*/), Logic.ClearFachPersonCommand);
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.FachPerson), Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(ComburTestDefBO.FachPersonID), DORRIVIK.Shared.FachPersonNameConverter.DefaultInstance);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.FachPersonSearchButton), Logic.BrowseFachPersonCommand);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.FachPersonClearButton), Logic.ClearFachPersonCommand);
 
-            SetupSpinnerUserBinding(FindViewById<Spinner>(2131231904/*Id.cbMitarbeiter*/), Logic.UserList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(ComburTestDefBO.MitarbeiterID), true);
-            SetupSpinnerLookUpBinding(FindViewById<Spinner>(2131232620/*Id.cbUrintyp*/), Logic.CBUrinTypList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(ComburTestDefBO.UrinTypID), true);
-            SetupEditTextBinding(FindViewById<EditText>(2131230963/*Id.tbBemerkung*/), Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.Bemerkung));
+            SetupSpinnerUserBinding(FindViewById<Spinner>(Resource.Id.MitarbeiterID), Logic.UserList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(ComburTestDefBO.MitarbeiterID), true);
+            SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.UrintypID), Logic.CBUrinTypList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(ComburTestDefBO.UrinTypID), true);
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.Bemerkung), Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.Bemerkung));
 
             #region LC
 
-            TextView lblLCFS = FindViewById<TextView>(2131231739/*Id.lblLC*/);
-            GridView gvLCFS = FindViewById<GridView>(2131231740/*Id.gvLC*/);
-            Button btnLCFS = FindViewById<Button>(2131231734/*Id.btnClearLC*/);
+            TextView lblLCFS = FindViewById<TextView>(Resource.Id.LCLabel);
+            GridView gvLCFS = FindViewById<GridView>(Resource.Id.LCList);
+            Button btnLCFS = FindViewById<Button>(Resource.Id.LCDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvLCFS, Logic.CBLcList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.LcID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231734/*Id.btnClearLC*/), Logic.ClearCommand, "LC");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.LCDelButton), Logic.ClearCommand, "LC");
             SetupSetterBinding(lblLCFS, Logic, nameof(Logic.LCFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblLCFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -205,12 +205,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Nitrit
 
-            TextView lblNitritFS = FindViewById<TextView>(2131231962/*Id.lblNitrit*/);
-            GridView gvNitritFS = FindViewById<GridView>(2131231963/*Id.gvNitrit*/);
-            Button btnNitritFS = FindViewById<Button>(2131231957/*Id.btnClearNitrit*/);
+            TextView lblNitritFS = FindViewById<TextView>(Resource.Id.NitritLabel);
+            GridView gvNitritFS = FindViewById<GridView>(Resource.Id.NitritList);
+            Button btnNitritFS = FindViewById<Button>(Resource.Id.NitritDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvNitritFS, Logic.CBNitritList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.NitritID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231957/*Id.btnClearNitrit*/), Logic.ClearCommand, "Nitrit");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.NitritDelButton), Logic.ClearCommand, "Nitrit");
             SetupSetterBinding(lblNitritFS, Logic, nameof(Logic.NitritFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblNitritFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -237,12 +237,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region PH
 
-            TextView lblPHFS = FindViewById<TextView>(2131232024/*Id.lblPh*/);
-            GridView gvPHFS = FindViewById<GridView>(2131232025/*Id.gvPh*/);
-            Button btnPHFS = FindViewById<Button>(2131232019/*Id.btnClearPH*/);
+            TextView lblPHFS = FindViewById<TextView>(Resource.Id.PHLabel);
+            GridView gvPHFS = FindViewById<GridView>(Resource.Id.PHList);
+            Button btnPHFS = FindViewById<Button>(Resource.Id.PHDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvPHFS, Logic.CBPHList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.PHID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131232019/*Id.btnClearPH*/), Logic.ClearCommand, "PH");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.PHDelButton), Logic.ClearCommand, "PH");
             SetupSetterBinding(lblPHFS, Logic, nameof(Logic.PHFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblPHFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -269,12 +269,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Eiweiss
 
-            TextView lblEiweissFS = FindViewById<TextView>(2131231336/*Id.lblEiweiss*/);
-            GridView gvEiweissFS = FindViewById<GridView>(2131231337/*Id.gvEiweiss*/);
-            Button btnEiweissFS = FindViewById<Button>(2131231331/*Id.btnClearEiweiss*/);
+            TextView lblEiweissFS = FindViewById<TextView>(Resource.Id.EiweissLabel);
+            GridView gvEiweissFS = FindViewById<GridView>(Resource.Id.EiweissList);
+            Button btnEiweissFS = FindViewById<Button>(Resource.Id.EiweissDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvEiweissFS, Logic.CBEiweissList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.EiweissID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231331/*Id.btnClearEiweiss*/), Logic.ClearCommand, "Eiweiss");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.EiweissDelButton), Logic.ClearCommand, "Eiweiss");
             SetupSetterBinding(lblEiweissFS, Logic, nameof(Logic.EiweissFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblEiweissFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -299,12 +299,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Glucose
 
-            TextView lblGlucoseFS = FindViewById<TextView>(2131231538/*Id.lblGlucose*/);
-            GridView gvGlucoseFS = FindViewById<GridView>(2131231539/*Id.gvGlucose*/);
-            Button btnGlucoseFS = FindViewById<Button>(2131231533/*Id.btnClearGlucose*/);
+            TextView lblGlucoseFS = FindViewById<TextView>(Resource.Id.GlucoseLabel);
+            GridView gvGlucoseFS = FindViewById<GridView>(Resource.Id.GlucoseList);
+            Button btnGlucoseFS = FindViewById<Button>(Resource.Id.GlucoseDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvGlucoseFS, Logic.CBGlucoseList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.GlucoseID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231533/*Id.btnClearGlucose*/), Logic.ClearCommand, "Glucose");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.GlucoseDelButton), Logic.ClearCommand, "Glucose");
             SetupSetterBinding(lblGlucoseFS, Logic, nameof(Logic.GlucoseFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblGlucoseFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -328,12 +328,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Keton
 
-            TextView lblKetonFS = FindViewById<TextView>(2131231702/*Id.lblKeton*/);
-            GridView gvKetonFS = FindViewById<GridView>(2131231703/*Id.gvKeton*/);
-            Button btnKetonFS = FindViewById<Button>(2131231697/*Id.btnClearKeton*/);
+            TextView lblKetonFS = FindViewById<TextView>(Resource.Id.KetonLabel);
+            GridView gvKetonFS = FindViewById<GridView>(Resource.Id.KetonList);
+            Button btnKetonFS = FindViewById<Button>(Resource.Id.KetonDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvKetonFS, Logic.CBKetonList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.KetonID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231697/*Id.btnClearKeton*/), Logic.ClearCommand, "Keton");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.KetonDelButton), Logic.ClearCommand, "Keton");
             SetupSetterBinding(lblKetonFS, Logic, nameof(Logic.KetonFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblKetonFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -357,12 +357,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Urobilinogen
 
-            TextView lblUrobilinogenFS = FindViewById<TextView>(2131232628/*Id.lblUrobilinogen*/);
-            GridView gvUrobilinogenFS = FindViewById<GridView>(2131232629/*Id.gvUrobilinogen*/);
-            Button btnUrobilinogenFS = FindViewById<Button>(2131232623/*Id.btnClearUrobilinogen*/);
+            TextView lblUrobilinogenFS = FindViewById<TextView>(Resource.Id.UrobilinogenLabel);
+            GridView gvUrobilinogenFS = FindViewById<GridView>(Resource.Id.UrobilinogenList);
+            Button btnUrobilinogenFS = FindViewById<Button>(Resource.Id.UrobilinogenDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvUrobilinogenFS, Logic.CBUrobilinogenList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.UrobilinogenID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131232623/*Id.btnClearUrobilinogen*/), Logic.ClearCommand, "Urobilinogen");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.UrobilinogenDelButton), Logic.ClearCommand, "Urobilinogen");
             SetupSetterBinding(lblUrobilinogenFS, Logic, nameof(Logic.UrobilinogenFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblUrobilinogenFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -387,12 +387,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Bilirubin
 
-            TextView lblBilirubinFS = FindViewById<TextView>(2131231040/*Id.lblBilirubin*/);
-            GridView gvBilirubinFS = FindViewById<GridView>(2131231041/*Id.gvBilirubin*/);
-            Button btnBilirubinFS = FindViewById<Button>(2131231035/*Id.btnClearBilirubin*/);
+            TextView lblBilirubinFS = FindViewById<TextView>(Resource.Id.BilirubinLabel);
+            GridView gvBilirubinFS = FindViewById<GridView>(Resource.Id.BilirubinList);
+            Button btnBilirubinFS = FindViewById<Button>(Resource.Id.BilirubinDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvBilirubinFS, Logic.CBBilirubinList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.BilirubinID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231035/*Id.btnClearBilirubin*/), Logic.ClearCommand, "Bilirubin");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.BilirubinDelButton), Logic.ClearCommand, "Bilirubin");
             SetupSetterBinding(lblBilirubinFS, Logic, nameof(Logic.BilirubinFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblBilirubinFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -416,12 +416,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Blut
 
-            TextView lblBlutFS = FindViewById<TextView>(2131231060/*Id.lblBlut*/);
-            GridView gvBlutFS = FindViewById<GridView>(2131231061/*Id.gvBlut*/);
-            Button btnBlutFS = FindViewById<Button>(2131231051/*Id.btnClearBlut*/);
+            TextView lblBlutFS = FindViewById<TextView>(Resource.Id.BlutLabel);
+            GridView gvBlutFS = FindViewById<GridView>(Resource.Id.BlutList);
+            Button btnBlutFS = FindViewById<Button>(Resource.Id.BlutDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvBlutFS, Logic.CBBlutList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.BlutID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231051/*Id.btnClearBlut*/), Logic.ClearCommand, "Blut");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.BlutDelButton), Logic.ClearCommand, "Blut");
             SetupSetterBinding(lblBlutFS, Logic, nameof(Logic.BlutFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblBlutFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -445,12 +445,12 @@ namespace DORRIVIK.Droid
             #endregion
             #region Haemoglobin
 
-            TextView lblHaemoglobinFS = FindViewById<TextView>(2131231576/*Id.lblHaemoglobin*/);
-            GridView gvHaemoglobinFS = FindViewById<GridView>(2131231577/*Id.gvHaemoglobin*/);
-            Button btnHaemoglobinFS = FindViewById<Button>(2131231571/*Id.btnClearHaemoglobin*/);
+            TextView lblHaemoglobinFS = FindViewById<TextView>(Resource.Id.HaemoglobinLabel);
+            GridView gvHaemoglobinFS = FindViewById<GridView>(Resource.Id.HaemoglobinList);
+            Button btnHaemoglobinFS = FindViewById<Button>(Resource.Id.HaemoglobinDelButton);
             SetupGridViewBinding<LookUpItemBO, int>(gvHaemoglobinFS, Logic.CBHaemoglobinList,
                 RenderCBLookupItem, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.HaemoglobinID), x => x.ID);
-            SetupButtonBinding<string>(FindViewById<Button>(2131231571/*Id.btnClearHaemoglobin*/), Logic.ClearCommand, "Haemoglobin");
+            SetupButtonBinding<string>(FindViewById<Button>(Resource.Id.HaemoglobinDelButton), Logic.ClearCommand, "Haemoglobin");
             SetupSetterBinding(lblHaemoglobinFS, Logic, nameof(Logic.HaemoglobinFS) + "." + nameof(FCStyleDefBO.Visible), (bool visible, TextView v) =>
             {
                 lblHaemoglobinFS.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
@@ -474,26 +474,26 @@ namespace DORRIVIK.Droid
 
             #endregion
 
-            SetupViewEnabledBinding(FindViewById<EditText>(2131231136/*Id.dateDatum*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupViewEnabledBinding(FindViewById<EditText>(2131231143/*Id.timeDatum*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupViewEnabledBinding(FindViewById<EditText>(2131231409/*Id.tbFachperson*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupViewEnabledBinding(FindViewById<Button>(2131231419/*Id.btnFachperson*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupViewEnabledBinding(FindViewById<Button>(2131231412/*Id.btnFachpersonBearb*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupViewEnabledBinding(FindViewById<Spinner>(2131231904/*Id.cbMitarbeiter*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupViewEnabledBinding(FindViewById<EditText>(2131230963/*Id.tbBemerkung*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.ComburTestDate), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.ComburTestTime), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.FachPerson), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.FachPersonSearchButton), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<Button>(Resource.Id.FachPersonClearButton), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.MitarbeiterID), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.Bemerkung), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
 
-            SetupSwitchBinding(FindViewById<Switch>(2131232017/*Id.swPflegebericht*/), Logic, nameof(Logic.PBOn));
-            SetupSpinnerLookUpBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic.EreignisList, Logic, nameof(Logic.CurrentCT) + "." + nameof(Logic.CurrentCT.Pflegebericht) + ".BO." + nameof(DORRIVIK.Shared.PflegeberichtDefBO.EreignisCode), true);
-            SetupEditTextBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.CurrentCT) + "." + nameof(Logic.CurrentCT.Pflegebericht) + ".BO." + nameof(DORRIVIK.Shared.PflegeberichtDefBO.EreignisBemerkung));
-            SetupSpinnerReiterTypBinding(FindViewById<Spinner>(2131232165/*Id.cbReiterTyp*/), Logic.ReiterTypList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.ReiterTypID), true);
-            SetupViewEnabledBinding(FindViewById<Switch>(2131232017/*Id.swPflegebericht*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
-            SetupSetterBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(FCStyleDefBO.Enabled), (bool pfs, Spinner et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
-            SetupSetterBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled), (bool se, Spinner et) => et.Enabled = se && Logic.PflegeberichtFS.Enabled);
-            SetupViewVisibilityBinding(FindViewById<Spinner>(2131231356/*Id.cbEreignis*/), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(FCStyleDefBO.Visible));
-            SetupViewVisibilityBinding(FindViewById<TextView>(2131231357/*Id.lblEreignis*/), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(FCStyleDefBO.Visible));
-            SetupSetterBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(FCStyleDefBO.Enabled), (bool pfs, EditText et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
-            SetupSetterBinding(FindViewById<EditText>(2131231354/*Id.editComment*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled), (bool se, EditText et) => et.Enabled = se && Logic.PflegeberichtFS.Enabled);
-            SetupViewEnabledBinding(FindViewById<Spinner>(2131232165/*Id.cbReiterTyp*/), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupSwitchBinding(FindViewById<Switch>(Resource.Id.PBOn), Logic, nameof(Logic.PBOn));
+            SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic.EreignisList, Logic, nameof(Logic.CurrentCT) + "." + nameof(Logic.CurrentCT.Pflegebericht) + ".BO." + nameof(DORRIVIK.Shared.PflegeberichtDefBO.EreignisCode), true);
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.EreignisBemerkung), Logic, nameof(Logic.CurrentCT) + "." + nameof(Logic.CurrentCT.Pflegebericht) + ".BO." + nameof(DORRIVIK.Shared.PflegeberichtDefBO.EreignisBemerkung));
+            SetupSpinnerReiterTypBinding(FindViewById<Spinner>(Resource.Id.ReiterTypID), Logic.ReiterTypList, Logic, nameof(Logic.CurrentCT) + ".BO." + nameof(DORRIVIK.Shared.ComburTestDefBO.ReiterTypID), true);
+            SetupViewEnabledBinding(FindViewById<Switch>(Resource.Id.PBOn), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
+            SetupSetterBinding(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(FCStyleDefBO.Enabled), (bool pfs, Spinner et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
+            SetupSetterBinding(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled), (bool se, Spinner et) => et.Enabled = se && Logic.PflegeberichtFS.Enabled);
+            SetupViewVisibilityBinding(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(FCStyleDefBO.Visible));
+            SetupViewVisibilityBinding(FindViewById<TextView>(Resource.Id.EreignisCodeLabel), Logic, nameof(Logic.PBEreignisFS) + "." + nameof(FCStyleDefBO.Visible));
+            SetupSetterBinding(FindViewById<EditText>(Resource.Id.EreignisBemerkung), Logic, nameof(Logic.PflegeberichtFS) + "." + nameof(FCStyleDefBO.Enabled), (bool pfs, EditText et) => et.Enabled = pfs && Logic.SaveCommand.Enabled);
+            SetupSetterBinding(FindViewById<EditText>(Resource.Id.EreignisBemerkung), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled), (bool se, EditText et) => et.Enabled = se && Logic.PflegeberichtFS.Enabled);
+            SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.ReiterTypID), Logic, nameof(Logic.SaveCommand) + "." + nameof(MenuCommandDefBO.Enabled));
 
 
         }
@@ -509,16 +509,16 @@ namespace DORRIVIK.Droid
         private View RenderFPItem(DORRIVIK.Shared.FachPersonBO item, int position, IEnumerable<DORRIVIK.Shared.FachPersonBO> items, View convertView, ViewGroup parent)
         {
             if (convertView == null)
-                convertView = ((Android.App.Activity)this.Activity).LayoutInflater.Inflate(2131427783/*Layout.ListItemMitarbeiter*/, null);
+                convertView = ((Android.App.Activity)this.Activity).LayoutInflater.Inflate(Resource.Layout.SimpleTextItemLayout, null);
 
             if (item != null)
             {
-                var view = convertView.FindViewById<TextView>(2131232554/*Id.Fachperson*/);
+                var view = convertView.FindViewById<TextView>(Resource.Id.Text);
                 view.Text = _fachPersonNameCnv.Convert(item, null);
             }
             else
             {
-                var view = convertView.FindViewById<TextView>(2131232554/*Id.Fachperson*/);
+                var view = convertView.FindViewById<TextView>(Resource.Id.Text);
                 view.Text = string.Empty;
             }
 
@@ -527,22 +527,22 @@ namespace DORRIVIK.Droid
         private View RenderCBLookupItem(LookUpItemBO item, int position, IEnumerable<LookUpItemBO> items, View convertView, ViewGroup parent)
         {
             if (convertView == null)
-                convertView = ((Android.App.Activity)this.Activity).LayoutInflater.Inflate(2131427589/*Layout.FormCategoryResultListRow*/, null);
+                convertView = ((Android.App.Activity)this.Activity).LayoutInflater.Inflate(Resource.Layout.CBLookUpItemLayout, null);
 
-            convertView.FindViewById<TextView>(2131231620/*Id.categoryLabel*/).Text = item.BO.Bezeichnung;
+            convertView.FindViewById<TextView>(Resource.Id.ImageLabel).Text = item.BO.Bezeichnung;
             
             Android.Graphics.Bitmap bitmap = BitmapMisc.DecodeBitmap(item.BO.BinData);
 
             if (bitmap != null)
             {
-                ImageView image = convertView.FindViewById<ImageView>(2131231617/*Id.categoryImage*/);
+                ImageView image = convertView.FindViewById<ImageView>(Resource.Id.Image);
                 image.SetImageBitmap(bitmap);
                 image.ScaleX = 1.122f; //  Resize the image by x %
                 image.ScaleY = 1.212f; //  Resize the image by y %
                 
             }
             else
-                convertView.FindViewById<ImageView>(2131231617/*Id.categoryImage*/).SetImageBitmap(null);
+                convertView.FindViewById<ImageView>(Resource.Id.Image).SetImageBitmap(null);
 
             return convertView;
         }

@@ -57,11 +57,11 @@ namespace DORRIVIK.Droid
 
         protected override View OnCreateRootView(LayoutInflater inflater, ViewGroup container)
         {
-            View result = inflater.Inflate(2131427743, null);
-            _TabGeneralButton = result.FindViewById<Button>(2131232485);
-            _TabOptionsButton = result.FindViewById<Button>(2131232486);
-            _vTabGeneral = result.FindViewById<View>(2131232065);
-            _vTabOptions = result.FindViewById<View>(2131232067);
+            View result = inflater.Inflate(Resource.Layout.PflegenachweisCreateLayout, null);
+            _TabGeneralButton = result.FindViewById<Button>(Resource.Id.TabGeneralButton);
+            _TabOptionsButton = result.FindViewById<Button>(Resource.Id.TabOptionsButton);
+            _vTabGeneral = result.FindViewById<View>(Resource.Id.PflegenachweisCreateGeneralTab);
+            _vTabOptions = result.FindViewById<View>(Resource.Id.PflegenachweisCreateOptionsTab);
             // Each tab button is paired with the view it shows. The pairs are registered together
             // so that switching a tab swaps the matching view.
             RegisterTabs((_TabGeneralButton, _vTabGeneral), (_TabOptionsButton, _vTabOptions));
@@ -76,69 +76,69 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, _TabGeneralButton, "PflegenachweisCreateView_Allgemeine", "General");
             UICustMgr.CustomizeElement(this, _TabOptionsButton, "PflegenachweisCreateView_Optionen", "Options");
             
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232732), "PflegenachweisCreateView_Datum", "Von:", "PflegenachweisDialog", "lblDatVon");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131232731), viewElementName: "PflegenachweisDialog", bindingElementName: "dtVon");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131232733), viewElementName: "PflegenachweisDialog", bindingElementName: "dtVon");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.VonDateLabel), "PflegenachweisCreateView_Datum", "Von:", "PflegenachweisDialog", "lblDatVon");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.VonDate), viewElementName: "PflegenachweisDialog", bindingElementName: "dtVon");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.VonTime), viewElementName: "PflegenachweisDialog", bindingElementName: "dtVon");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231047), "PflegenachweisCreateView_ZeitBis", "Uhrzeit bis:", "PflegenachweisDialog", "lblDatBis");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131232861), viewElementName: "PflegenachweisDialog", bindingElementName: "dtBis");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.BisDateLabel), "PflegenachweisCreateView_ZeitBis", "Uhrzeit bis:", "PflegenachweisDialog", "lblDatBis");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.ZeitBisTime), viewElementName: "PflegenachweisDialog", bindingElementName: "dtBis");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231210), "PflegenachweisCreateView_Dauer", "Dauer:", "PflegenachweisDialog", "lblDauer");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231206), viewElementName: "PflegenachweisDialog", bindingElementName: "numDauer");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.DauerLabel), "PflegenachweisCreateView_Dauer", "Dauer:", "PflegenachweisDialog", "lblDauer");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.Dauer), viewElementName: "PflegenachweisDialog", bindingElementName: "numDauer");
             // The duration field is limited to 0 to 300 in steps of 1 with no decimals. OnDauerSet
             // runs for each accepted value, so picking a duration also moves the end time.
-            SetupNumericValueBrowser(FindViewById<EditText>(2131231206), 0, 300, 1, 0, "PflegenachweisCreateView_Dauer", "Dauer:", "PflegenachweisDialog", "lblDauer", validateFn: OnDauerSet);
+            SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.Dauer), 0, 300, 1, 0, "PflegenachweisCreateView_Dauer", "Dauer:", "PflegenachweisDialog", "lblDauer", validateFn: OnDauerSet);
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231211), "Global_Min", "Min", "PflegenachweisDialog", "lblDauer");
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232863), "PflegenachweisCreateView_Zeitpunkt", "Zeitpunkt:", "PflegenachweisDialog", "chkZeitpt");
-            UICustMgr.CustomizeElement(this, FindViewById<Switch>(2131232862), viewElementName: "PflegenachweisDialog", bindingElementName: "chkZeitpt");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.DauerMinLabel), "Global_Min", "Min", "PflegenachweisDialog", "lblDauer");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.ZeitPtLabel), "PflegenachweisCreateView_Zeitpunkt", "Zeitpunkt:", "PflegenachweisDialog", "chkZeitpt");
+            UICustMgr.CustomizeElement(this, FindViewById<Switch>(Resource.Id.ZeitPt), viewElementName: "PflegenachweisDialog", bindingElementName: "chkZeitpt");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231381), "PflegenachweisCreateView_Erledigt", "Erledigt:", "PflegenachweisDialog", "chkErledigt");
-            UICustMgr.CustomizeElement(this, FindViewById<Switch>(2131231374), viewElementName: "PflegenachweisDialog", bindingElementName: "chkErledigt");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.ErledigtLabel), "PflegenachweisCreateView_Erledigt", "Erledigt:", "PflegenachweisDialog", "chkErledigt");
+            UICustMgr.CustomizeElement(this, FindViewById<Switch>(Resource.Id.Erledigt), viewElementName: "PflegenachweisDialog", bindingElementName: "chkErledigt");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231812), "PflegenachweisCreateView_Massnahmegruppe", "Massnahmengruppe:", "PflegenachweisDialog", "lblPflegeItem");
-            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131231811), viewElementName: "PflegenachweisDialog", bindingElementName: "cbItemGrp");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.MassnahmeGrpIDLabel), "PflegenachweisCreateView_Massnahmegruppe", "Massnahmengruppe:", "PflegenachweisDialog", "lblPflegeItem");
+            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.MassnahmeGrpID), viewElementName: "PflegenachweisDialog", bindingElementName: "cbItemGrp");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231813), "PflegenachweisCreateView_Pflegemassnahme", "Pflegemassnahme:", "PflegenachweisDialog", "lblPflegemassnahme");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231819), viewElementName: "PflegenachweisDialog", bindingElementName: "cbPflegemassnahme");
-            UICustMgr.CustomizeElement(this, FindViewById<Button>(2131231804), viewElementName: "PflegenachweisDialog", bindingElementName: "cbPflegemassnahme");
-            UICustMgr.CustomizeElement(this, FindViewById<Button>(2131231805), viewElementName: "PflegenachweisDialog", bindingElementName: "cbPflegemassnahme");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.MassnahmeIDLabel), "PflegenachweisCreateView_Pflegemassnahme", "Pflegemassnahme:", "PflegenachweisDialog", "lblPflegemassnahme");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.MassnahmeTyp), viewElementName: "PflegenachweisDialog", bindingElementName: "cbPflegemassnahme");
+            UICustMgr.CustomizeElement(this, FindViewById<Button>(Resource.Id.MassnahmeBrowse), viewElementName: "PflegenachweisDialog", bindingElementName: "cbPflegemassnahme");
+            UICustMgr.CustomizeElement(this, FindViewById<Button>(Resource.Id.MassnahmeClear), viewElementName: "PflegenachweisDialog", bindingElementName: "cbPflegemassnahme");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231881), "PflegenachweisCreateView_Menge", "Menge:");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.MengeLabel), "PflegenachweisCreateView_Menge", "Menge:");
             // The quantity uses the same 0 to 300 range but has no validation callback. It
             // therefore never touches the times.
-            SetupNumericValueBrowser(FindViewById<EditText>(2131231872), 0, 300, 1, 0, "PflegenachweisCreateView_Menge", "Menge:");
+            SetupNumericValueBrowser(FindViewById<EditText>(Resource.Id.Menge), 0, 300, 1, 0, "PflegenachweisCreateView_Menge", "Menge:");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232063), "PflegenachweisCreateView_Kriterium", "Kriterium:", "PflegenachweisDialog", "lblKriterium");
-            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131232062), viewElementName: "PflegenachweisDialog", bindingElementName: "cbKriterium");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.PflegekriteriumIDLabel), "PflegenachweisCreateView_Kriterium", "Kriterium:", "PflegenachweisDialog", "lblKriterium");
+            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.PflegekriteriumID), viewElementName: "PflegenachweisDialog", bindingElementName: "cbKriterium");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131230984), "PflegenachweisCreateView_Beschreibung", "Beschreibung:", "PflegenachweisDialog", "lblBeschreibung");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131230982), viewElementName: "PflegenachweisCreateView_Beschreibung", bindingElementName: "tbBeschreibung");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.BeschreibungLabel), "PflegenachweisCreateView_Beschreibung", "Beschreibung:", "PflegenachweisDialog", "lblBeschreibung");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.Beschreibung), viewElementName: "PflegenachweisCreateView_Beschreibung", bindingElementName: "tbBeschreibung");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231376), "PflegenachweisCreateView_ErledigtBemerkung", "Kommentar erledigt:", "PflegenachweisDialog", "lblKommErledigt");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231375), viewElementName: "PflegenachweisDialog", bindingElementName: "tbKommErledigt");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.ErledigtBemerkungLabel), "PflegenachweisCreateView_ErledigtBemerkung", "Kommentar erledigt:", "PflegenachweisDialog", "lblKommErledigt");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.ErledigtBemerkung), viewElementName: "PflegenachweisDialog", bindingElementName: "tbKommErledigt");
 
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232018), "PflegenachweisCreateView_EintragPB", "Entry in Pflegebericht:", "EintragPflegeberichtUserControl", "lblEintragPflegebericht");
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231357), "PflegenachweisCreateView_Ereignis", "Event:", "EintragPflegeberichtUserControl", "tbPflegebericht");
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131231355), "PflegenachweisCreateView_EreignisKomment", "Event comment:", "EintragPflegeberichtUserControl", "tbPflegebericht");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.PBOnLabel), "PflegenachweisCreateView_EintragPB", "Entry in Pflegebericht:", "EintragPflegeberichtUserControl", "lblEintragPflegebericht");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.EreignisCodeLabel), "PflegenachweisCreateView_Ereignis", "Event:", "EintragPflegeberichtUserControl", "tbPflegebericht");
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.EreignisBemerkungLabel), "PflegenachweisCreateView_EreignisKomment", "Event comment:", "EintragPflegeberichtUserControl", "tbPflegebericht");
 
             // Only this label passes allowReplacementText. It therefore follows a different text
             // rule than the other labels.
-            UICustMgr.CustomizeElement(this, FindViewById<TextView>(2131232168), "PflegenachweisCreateView_ReiterTyp", "Reitertyp:", "PflegenachweisDialog", "btnSaveReiterType", allowReplacementText: true);
+            UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.ReiterTypIDLabel), "PflegenachweisCreateView_ReiterTyp", "Reitertyp:", "PflegenachweisDialog", "btnSaveReiterType", allowReplacementText: true);
             
-            UICustMgr.CustomizeElement(this, FindViewById<Switch>(2131232017), viewElementName: "EintragPflegeberichtUserControl", bindingElementName: "lblEintragPflegebericht");
-            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131231356), viewElementName: "EintragPflegeberichtUserControl", bindingElementName: "tbPflegebericht");
-            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(2131232165), viewElementName: "PflegenachweisDialog", bindingElementName: "btnSaveReiterType");
-            UICustMgr.CustomizeElement(this, FindViewById<EditText>(2131231354), viewElementName: "EintragPflegeberichtUserControl", bindingElementName: "tbPflegebericht");
+            UICustMgr.CustomizeElement(this, FindViewById<Switch>(Resource.Id.PBOn), viewElementName: "EintragPflegeberichtUserControl", bindingElementName: "lblEintragPflegebericht");
+            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.EreignisCode), viewElementName: "EintragPflegeberichtUserControl", bindingElementName: "tbPflegebericht");
+            UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.ReiterTypID), viewElementName: "PflegenachweisDialog", bindingElementName: "btnSaveReiterType");
+            UICustMgr.CustomizeElement(this, FindViewById<EditText>(Resource.Id.EreignisBemerkung), viewElementName: "EintragPflegeberichtUserControl", bindingElementName: "tbPflegebericht");
         }
 
     protected override void OnCreateBindings()
     {
             base.OnCreateBindings();
-            SetupViewVisibilityBinding(FindViewById<ProgressBar>(2131232096), Logic, "LongActionInProgress");
-            SetupButtonBinding(FindViewById<Button>(2131230926), Logic.GoBackCommand);
-            SetupButtonBinding(FindViewById<Button>(2131232207), Logic.SaveCommand);
-            EditText var_etfrom = FindViewById<EditText>(2131232731);
+            SetupViewVisibilityBinding(FindViewById<ProgressBar>(Resource.Id.ProgressBar), Logic, "LongActionInProgress");
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.BackButton), Logic.GoBackCommand);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.SaveButton), Logic.SaveCommand);
+            EditText var_etfrom = FindViewById<EditText>(Resource.Id.VonDate);
             var_etfrom.Click += (object sender, EventArgs e) =>
             {
                 // An empty start defaults to the current time rounded down to the minute. The end
@@ -156,7 +156,7 @@ namespace DORRIVIK.Droid
             // The date field and the time field both show ZeitVon, in two formats chosen by the
             // converter argument.
             SetupSetterBinding<DateTimeOffset?, EditText>(var_etfrom, Logic, "CurrentPN.BO.ZeitVon", (datum, et) => { et.Text = _dateTimeCnv.Convert(datum, "date"); });
-            EditText var_ettime = FindViewById<EditText>(2131232733);
+            EditText var_ettime = FindViewById<EditText>(Resource.Id.VonTime);
             var_ettime.Click += (object sender, EventArgs e) =>
             {
                 DateTime selectedTime = DateTime.Now.FloorToMinutes();
@@ -170,7 +170,7 @@ namespace DORRIVIK.Droid
             };
             SetupSetterBinding<DateTimeOffset?, EditText>(var_ettime, Logic, "CurrentPN.BO.ZeitVon", (datum, et) => { et.Text = _dateTimeCnv.Convert(datum, "time"); });
 
-            EditText var_etdauerbis = FindViewById<EditText>(2131232861);
+            EditText var_etdauerbis = FindViewById<EditText>(Resource.Id.ZeitBisTime);
             var_etdauerbis.Click += (object sender, EventArgs e) =>
             {
                 // Rounding up keeps the suggested end at or after the current minute.
@@ -185,37 +185,37 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset?, EditText>(var_etdauerbis, Logic, "CurrentPN.BO.ZeitBis", (datum, et) => { et.Text = _dateTimeCnv.Convert(datum, "time"); });
             // An empty duration binds as a null int rather than zero, through the "int?" target
             // type.
-            SetupEditTextBinding(FindViewById<EditText>(2131231206), Logic, "CurrentPN.BO.PflegeDauer", _intCnv, "int?");
-            SetupSwitchBinding(FindViewById<Switch>(2131232862), Logic, "CurrentPN.BO.ZeitPt");
-            SetupSwitchBinding(FindViewById<Switch>(2131231374), Logic, "CurrentPN.BO.Erledigt");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.Dauer), Logic, "CurrentPN.BO.PflegeDauer", _intCnv, "int?");
+            SetupSwitchBinding(FindViewById<Switch>(Resource.Id.ZeitPt), Logic, "CurrentPN.BO.ZeitPt");
+            SetupSwitchBinding(FindViewById<Switch>(Resource.Id.Erledigt), Logic, "CurrentPN.BO.Erledigt");
             // The quantity binds as a nullable decimal, so an empty field means no value rather
             // than 0.
-            SetupEditTextBinding(FindViewById<EditText>(2131231872), Logic, "CurrentPN.BO.Menge", _decimalCnv, "decimal?");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.Menge), Logic, "CurrentPN.BO.Menge", _decimalCnv, "decimal?");
             // The measure group binds to MassnahmeGrpID on the logic itself, not on the entry.
-            SetupSpinnerLookUpBinding(FindViewById<Spinner>(2131231811), Logic.ItemGrpList, Logic, "MassnahmeGrpID");
-            SetupEditTextBinding(FindViewById<EditText>(2131231819), Logic, "CurrentPN.Massnahme.BO.Bezeichnung");
-            SetupButtonBinding(FindViewById<Button>(2131231804), Logic.BrowseMassnahmeCommand);
-            SetupButtonBinding(FindViewById<Button>(2131231805), Logic.ClearMassnahmeCommand);
-            SetupSpinnerLookUpBinding(FindViewById<Spinner>(2131232062), Logic.PflegekriteriumList, Logic, "CurrentPN.BO.PflegekriteriumID");
-            SetupEditTextBinding(FindViewById<EditText>(2131230982), Logic, "CurrentPN.BO.Beschreibung");
-            SetupEditTextBinding(FindViewById<EditText>(2131231375), Logic, "CurrentPN.BO.ErledigtBemerkung");
-            SetupSwitchBinding(FindViewById<Switch>(2131232017), Logic, "PBOn");
-            SetupSpinnerLookUpBinding(FindViewById<Spinner>(2131231356), Logic.EreignisList, Logic, "CurrentPN.Pflegebericht.BO.EreignisCode");
-            SetupEditTextBinding(FindViewById<EditText>(2131231354), Logic, "CurrentPN.Pflegebericht.BO.EreignisBemerkung");
-            SetupSpinnerReiterTypBinding(FindViewById<Spinner>(2131232165), Logic.ReiterTypList, Logic, "CurrentPN.BO.ReiterTypID");
+            SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.MassnahmeGrpID), Logic.ItemGrpList, Logic, "MassnahmeGrpID");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.MassnahmeTyp), Logic, "CurrentPN.Massnahme.BO.Bezeichnung");
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.MassnahmeBrowse), Logic.BrowseMassnahmeCommand);
+            SetupButtonBinding(FindViewById<Button>(Resource.Id.MassnahmeClear), Logic.ClearMassnahmeCommand);
+            SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.PflegekriteriumID), Logic.PflegekriteriumList, Logic, "CurrentPN.BO.PflegekriteriumID");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.Beschreibung), Logic, "CurrentPN.BO.Beschreibung");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.ErledigtBemerkung), Logic, "CurrentPN.BO.ErledigtBemerkung");
+            SetupSwitchBinding(FindViewById<Switch>(Resource.Id.PBOn), Logic, "PBOn");
+            SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic.EreignisList, Logic, "CurrentPN.Pflegebericht.BO.EreignisCode");
+            SetupEditTextBinding(FindViewById<EditText>(Resource.Id.EreignisBemerkung), Logic, "CurrentPN.Pflegebericht.BO.EreignisBemerkung");
+            SetupSpinnerReiterTypBinding(FindViewById<Spinner>(Resource.Id.ReiterTypID), Logic.ReiterTypList, Logic, "CurrentPN.BO.ReiterTypID");
 
             // The care report switch and the tab type spinner can only be changed while saving is
             // possible. This keeps them locked during a save or when saving is not allowed.
-            SetupViewEnabledBinding(FindViewById<Switch>(2131232017), Logic, "SaveCommand.Enabled");
-            SetupSetterBinding<bool, Spinner>(FindViewById<Spinner>(2131231356), Logic, "PflegeberichtFS.Enabled", (se, et) => { et.Enabled = se && Logic.PflegeberichtFS.Enabled;});
+            SetupViewEnabledBinding(FindViewById<Switch>(Resource.Id.PBOn), Logic, "SaveCommand.Enabled");
+            SetupSetterBinding<bool, Spinner>(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic, "PflegeberichtFS.Enabled", (se, et) => { et.Enabled = se && Logic.PflegeberichtFS.Enabled;});
             // The event spinner and its label are shown and hidden together by one flag, so they
             // never appear apart.
-            SetupViewVisibilityBinding(FindViewById<Spinner>(2131231356), Logic, "PBEreignisFS.Visible");
-            SetupViewVisibilityBinding(FindViewById<TextView>(2131231357), Logic, "PBEreignisFS.Visible");
+            SetupViewVisibilityBinding(FindViewById<Spinner>(Resource.Id.EreignisCode), Logic, "PBEreignisFS.Visible");
+            SetupViewVisibilityBinding(FindViewById<TextView>(Resource.Id.EreignisCodeLabel), Logic, "PBEreignisFS.Visible");
             // The event comment field needs both conditions: saving must be enabled and the care
             // report must be editable.
-            SetupSetterBinding<bool, EditText>(FindViewById<EditText>(2131231354), Logic, "SaveCommand.Enabled", (se, et) => { et.Enabled = se && Logic.PflegeberichtFS.Enabled; });
-            SetupViewEnabledBinding(FindViewById<Spinner>(2131232165), Logic, "SaveCommand.Enabled");
+            SetupSetterBinding<bool, EditText>(FindViewById<EditText>(Resource.Id.EreignisBemerkung), Logic, "SaveCommand.Enabled", (se, et) => { et.Enabled = se && Logic.PflegeberichtFS.Enabled; });
+            SetupViewEnabledBinding(FindViewById<Spinner>(Resource.Id.ReiterTypID), Logic, "SaveCommand.Enabled");
         }
 
         /// <summary>
