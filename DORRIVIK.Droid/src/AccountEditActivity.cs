@@ -132,8 +132,7 @@ namespace DORRIVIK.Droid
 
 
             var backButton = this.FindViewById<Button>(Resource.Id.BackButton);
-            // The cast to ViewLogicBase reaches GoBackCommand on the base type.
-            this.SetupButtonBinding(backButton, ((ViewLogicBase)Logic).GoBackCommand);
+            this.SetupButtonBinding(backButton, this.Logic.GoBackCommand);
             var saveButton = this.FindViewById<Button>(Resource.Id.AccountEditView_Save_button);
             this.SetupButtonBinding(saveButton, this.Logic.SaveCommand);
             Button createButton = this.FindViewById<Button>(Resource.Id.AccountEditView_Create_button);

@@ -124,7 +124,7 @@ namespace DORRIVIK.Droid {
       this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_ReiterBtn), item, nameof(ArztBefundBO.ReiterEnabled));
       this.SetupViewEnabledBinding(_layout.FindViewById<Button>(Resource.Id.ArztBefund_Phone_List_DeleteBtn), item, nameof(ArztBefundBO.DeleteEnabled));
 
-      lblDate = (TextView)_layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_FachpersonVal);
+      lblDate = _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_FachpersonVal);
       this.RemoveBindings(lblDate);
       this.SetupTextViewBinding(lblDate, item, nameof(item.FachPersonName));
       // Value fields are customized without a text key or default, so only the installation
@@ -132,7 +132,7 @@ namespace DORRIVIK.Droid {
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, lblDate, null, null, "ArztDiagDialog", "cbFachperson", null, true);
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_FachpersonLbl), "ArztBefundView_Arzt", "Arzt:", "ArztDiagDialog", "lblFachperson");
 
-      lblDate = (TextView)_layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_AbgesetztDatumVal);
+      lblDate = _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_AbgesetztDatumVal);
       this.RemoveBindings(lblDate);
       this.SetupTextViewBinding(lblDate, item, nameof(item.AbgesetztDatum), _dateTimeCnv);
       // The end-date column is customized under the form grid's "abgesetzt_id" column rather than
@@ -140,13 +140,13 @@ namespace DORRIVIK.Droid {
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, lblDate, null, null, "ArztDiagForm", "cdotGrid1", "abgesetzt_id", true);
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_AbgesetztDatumLbl), "ArztBefundView_AbgesetztDatum", "Abgesetzt Datum:", "ArztDiagForm", "cdotGrid1", "abgesetzt_id");
 
-      lblDate = (TextView)_layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_BefundVal);
+      lblDate = _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_BefundVal);
       this.RemoveBindings(lblDate);
       this.SetupTextViewBinding(lblDate, item, nameof(item.BefundName));
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, lblDate, null, null, "ArztDiagDialog", "cbBefund", null, true);
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_BefundLbl), "ArztBefundView_Befund", "Befund:", "ArztDiagDialog", "lblBefund");
 
-      lblDate = (TextView)_layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_UntersuchungVal);
+      lblDate = _layout.FindViewById<TextView>(Resource.Id.ArztBefund_Phone_List_UntersuchungVal);
       this.RemoveBindings(lblDate);
       this.SetupTextViewBinding(lblDate, item, "BO.BefundBemerkung");
       DORRIVIK.Droid.UICustMgr.CustomizeElement(this, lblDate, null, null, "ArztDiagDialog", "tbBefundKomm", null, true);

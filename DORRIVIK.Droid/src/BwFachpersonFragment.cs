@@ -79,7 +79,7 @@ namespace DORRIVIK.Droid
 		{
 			// The ListView passes back an earlier row for reuse when it has one; a new row is
 			// inflated only when convertView is null.
-			var row = convertView ?? ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.BwFachpersonItemLayout, null);
+			var row = convertView ?? Activity.LayoutInflater.Inflate(Resource.Layout.BwFachpersonItemLayout, null);
 			// A recycled row still carries the bindings of the entry it showed before; they are
 			// removed first so a reused row does not keep reacting to, or writing into, the
 			// earlier entry.

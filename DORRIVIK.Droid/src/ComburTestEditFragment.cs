@@ -31,7 +31,7 @@ namespace DORRIVIK.Droid
 
         protected override ViewLogicBase CreateViewLogic()
         {
-            return (ComburTestEditVL) new DORRIVIK.Shared.VL.ComburTestEditVL();   
+            return new DORRIVIK.Shared.VL.ComburTestEditVL();   
         }
 
         protected new DORRIVIK.Shared.VL.ComburTestEditVL Logic
@@ -48,7 +48,7 @@ namespace DORRIVIK.Droid
         
         protected override Android.Views.View OnCreateRootView(LayoutInflater inflater, ViewGroup container)
         {
-            View view = (View)inflater.Inflate(Resource.Layout.ComburTestEditLayout, null);
+            View view = inflater.Inflate(Resource.Layout.ComburTestEditLayout, null);
 
             _TabGeneralButton = view.FindViewById<Button>(Resource.Id.TabGeneralButton);
             _TabOptionsButton = view.FindViewById<Button>(Resource.Id.TabOptionsButton);

@@ -113,7 +113,7 @@ namespace DORRIVIK.Droid
             var viewHolder = convertView;
             if (viewHolder == null)
             {
-                viewHolder = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.quabefen_comburtest_item, null);
+                viewHolder = Activity.LayoutInflater.Inflate(Resource.Layout.quabefen_comburtest_item, null);
             }
 
             // A recycled convertView still carries the previous item's bindings; dropping them

@@ -315,13 +315,13 @@ namespace DORRIVIK.Droid
 
             if (FindViewById(Resource.Id.IconServerStatus) != null)
             {
-                ((ImageView)FindViewById<ImageView>(Resource.Id.IconServerStatus)).Click += WebQueueInfo_Click;
-                ((ImageView)FindViewById<ImageView>(Resource.Id.IconCommMode)).Click += WebQueueInfo_Click;
-                ((ImageView)FindViewById<ImageView>(Resource.Id.UpQueueAnimation)).Click += WebQueueInfo_Click;
-                ((ImageView)FindViewById<ImageView>(Resource.Id.DownQueueAnimation)).Click += WebQueueInfo_Click;
-                ((TextView)FindViewById<TextView>(Resource.Id.TextQueueDown)).Click += WebQueueInfo_Click;
-                ((ImageView)FindViewById<ImageView>(Resource.Id.IconQueueError)).Click += WebQueueInfo_Click;
-                ((TextView)FindViewById<TextView>(Resource.Id.TextQueueUp)).Click += WebQueueInfo_Click;
+                FindViewById<ImageView>(Resource.Id.IconServerStatus).Click += WebQueueInfo_Click;
+                FindViewById<ImageView>(Resource.Id.IconCommMode).Click += WebQueueInfo_Click;
+                FindViewById<ImageView>(Resource.Id.UpQueueAnimation).Click += WebQueueInfo_Click;
+                FindViewById<ImageView>(Resource.Id.DownQueueAnimation).Click += WebQueueInfo_Click;
+                FindViewById<TextView>(Resource.Id.TextQueueDown).Click += WebQueueInfo_Click;
+                FindViewById<ImageView>(Resource.Id.IconQueueError).Click += WebQueueInfo_Click;
+                FindViewById<TextView>(Resource.Id.TextQueueUp).Click += WebQueueInfo_Click;
             }
         }
 

@@ -291,7 +291,7 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset, EditText>(vonDateText, Logic, "CurrentFM.BO.Von",
                (datum, et) =>
                {
-                   ((TextView)et).Text = _dateTimeCnv.Convert(datum, "date");
+                   et.Text = _dateTimeCnv.Convert(datum, "date");
                });
 
             Android.Widget.EditText vonTimeText = FindViewById<Android.Widget.EditText>(Resource.Id.dtVonTime);
@@ -305,7 +305,7 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset, EditText>(vonTimeText, Logic, "CurrentFM.BO.Von",
                (datum, et) =>
                {
-                   ((TextView)et).Text = _dateTimeCnv.Convert(datum, "time");
+                   et.Text = _dateTimeCnv.Convert(datum, "time");
                });
 
             Android.Widget.EditText bisDateText = FindViewById<Android.Widget.EditText>(Resource.Id.dtBis);
@@ -335,7 +335,7 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset, EditText>(bisDateText, Logic, "CurrentFM.BO.Bis",
                (datum, et) =>
                {
-                   ((TextView)et).Text = _dateTimeCnv.Convert(datum, "date");
+                   et.Text = _dateTimeCnv.Convert(datum, "date");
                });
 
             Android.Widget.EditText bisTimeText = FindViewById<Android.Widget.EditText>(Resource.Id.dtBisTime);
@@ -361,7 +361,7 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset, EditText>(bisTimeText, Logic, "CurrentFM.BO.Bis",
                (datum, et) =>
                {
-                   ((TextView)et).Text = _dateTimeCnv.Convert(datum, "time");
+                   et.Text = _dateTimeCnv.Convert(datum, "time");
                });
 
             Android.Widget.EditText uberprufungDatePicker = FindViewById<Android.Widget.EditText>(Resource.Id.dtNaechstePruefung);
@@ -389,7 +389,7 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset, EditText>(uberprufungDatePicker, Logic, "CurrentFM.BO.UberprufungDatum",
                (datum, et) =>
                {
-                   ((TextView)et).Text = _dateTimeCnv.Convert(datum, "date");
+                   et.Text = _dateTimeCnv.Convert(datum, "date");
                });
 
             Android.Widget.EditText uberprufungTimePicker = FindViewById<Android.Widget.EditText>(Resource.Id.dtNaechstePruefungTime);
@@ -413,7 +413,7 @@ namespace DORRIVIK.Droid
             SetupSetterBinding<DateTimeOffset, EditText>(uberprufungTimePicker, Logic, "CurrentFM.BO.UberprufungDatum",
                (datum, et) =>
                {
-                   ((TextView)et).Text = _dateTimeCnv.Convert(datum, "time");
+                   et.Text = _dateTimeCnv.Convert(datum, "time");
                });
 
             SetupSpinnerLookUpBinding(FindViewById<Spinner>(Resource.Id.cbEinschrGrund), Logic.EmGrundList, Logic, "CurrentFM.BO.EinschrGrundID", true);

@@ -352,28 +352,28 @@ namespace DORRIVIK.Droid
 				// is taken off here. This applies to all the date pickers below.
 				new DatePickerDialog(Activity, OnDateSet, Logic.CurrentMED.MedikationDate.Year, Logic.CurrentMED.MedikationDate.Month - 1, Logic.CurrentMED.MedikationDate.Day).Show();
 			};
-			SetupSetterBinding(medikationDate, Logic, "CurrentMED.BO.MedikationDatum", (DateTimeOffset datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum, "date", null));
+			SetupSetterBinding(medikationDate, Logic, "CurrentMED.BO.MedikationDatum", (DateTimeOffset datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum, "date", null));
 
 			var medikationTime = FindViewById<EditText>(Resource.Id.MedikationEditView_medikationTime);
 			medikationTime.Click += (sender, e) =>
 			{
 				new TimePickerDialog(Activity, OnTimeSet, Logic.CurrentMED.MedikationTime.Hours, Logic.CurrentMED.MedikationTime.Minutes, true).Show();
 			};
-			SetupSetterBinding(medikationTime, Logic, "CurrentMED.BO.MedikationDatum", (DateTimeOffset datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum, "time", null));
+			SetupSetterBinding(medikationTime, Logic, "CurrentMED.BO.MedikationDatum", (DateTimeOffset datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum, "time", null));
 
 			var vonDate = FindViewById<EditText>(Resource.Id.MedikationEditView_medikationVonDate);
 			vonDate.Click += (sender, e) =>
 			{
 				new DatePickerDialog(Activity, OnVonDateSet, Logic.CurrentMED.VonDate.Year, Logic.CurrentMED.VonDate.Month - 1, Logic.CurrentMED.VonDate.Day).Show();
 			};
-			SetupSetterBinding(vonDate, Logic, "CurrentMED.BO.Von", (DateTimeOffset datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum, "date", null));
+			SetupSetterBinding(vonDate, Logic, "CurrentMED.BO.Von", (DateTimeOffset datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum, "date", null));
 
 			var vonTime = FindViewById<EditText>(Resource.Id.MedikationEditView_medikationVonTime);
 			vonTime.Click += (sender, e) =>
 			{
 				new TimePickerDialog(Activity, OnVonTimeSet, Logic.CurrentMED.Von.Hour, Logic.CurrentMED.Von.Minute, true).Show();
 			};
-			SetupSetterBinding(vonTime, Logic, "CurrentMED.BO.Von", (DateTimeOffset datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum, "time", null));
+			SetupSetterBinding(vonTime, Logic, "CurrentMED.BO.Von", (DateTimeOffset datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum, "time", null));
 
 			var bisDate = FindViewById<EditText>(Resource.Id.MedikationEditView_medikationBisDate);
 			bisDate.Click += (sender, e) =>
@@ -386,7 +386,7 @@ namespace DORRIVIK.Droid
 
 				new DatePickerDialog(Activity, OnBisDateSet, aktdate.Year, aktdate.Month - 1, aktdate.Day).Show();
 			};
-			SetupSetterBinding(bisDate, Logic, "CurrentMED.BO.Bis", (DateTimeOffset? datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum, "date", null));
+			SetupSetterBinding(bisDate, Logic, "CurrentMED.BO.Bis", (DateTimeOffset? datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum, "date", null));
 
 			var bisTime = FindViewById<EditText>(Resource.Id.MedikationEditView_medikationBisTime);
 			bisTime.Click += (sender, e) =>
@@ -398,7 +398,7 @@ namespace DORRIVIK.Droid
 
 				new TimePickerDialog(Activity, OnBisTimeSet, aktdate.Hour, aktdate.Minute, true).Show();
 			};
-			SetupSetterBinding(bisTime, Logic, "CurrentMED.BO.Bis", (DateTimeOffset? datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum, "time", null));
+			SetupSetterBinding(bisTime, Logic, "CurrentMED.BO.Bis", (DateTimeOffset? datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum, "time", null));
 
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.MedikationEditView_medikationVisiertInfo), Logic, "CurrentMED.VisiertInfo");
 			SetupViewVisibilityBinding(FindViewById<EditText>(Resource.Id.MedikationEditView_medikationVisiertInfo), Logic, "CurrentMED.AbgVorVisPresent");
@@ -477,7 +477,7 @@ namespace DORRIVIK.Droid
 				else
 					new TimePickerDialog(Activity, OnIntervallVonTimeSet, 12, 0, true).Show();
 			};
-			SetupSetterBinding(intervallVon, Logic, "CurrentMED.PlanDescriptor.IntervallVon", (TimeSpan? datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum.ToDateTime(), "time", null));
+			SetupSetterBinding(intervallVon, Logic, "CurrentMED.PlanDescriptor.IntervallVon", (TimeSpan? datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum.ToDateTime(), "time", null));
 			var intervallBis = FindViewById<EditText>(Resource.Id.MedikationEditView_IntervallBis);
 			intervallBis.Click += (sender, e) =>
 			{
@@ -486,7 +486,7 @@ namespace DORRIVIK.Droid
 				else
 					new TimePickerDialog(Activity, OnIntervallBisTimeSet, 12, 0, true).Show();
 			};
-			SetupSetterBinding(intervallBis, Logic, "CurrentMED.PlanDescriptor.IntervallBis", (TimeSpan? datum, EditText et) => ((TextView)et).Text = _dateTimeCnv.Convert(datum.ToDateTime(), "time", null));
+			SetupSetterBinding(intervallBis, Logic, "CurrentMED.PlanDescriptor.IntervallBis", (TimeSpan? datum, EditText et) => et.Text = _dateTimeCnv.Convert(datum.ToDateTime(), "time", null));
 			SetupEditTextBinding(FindViewById<EditText>(Resource.Id.MedikationEditView_IntervallMenge), Logic, "CurrentMED.PlanDescriptor.IntervallMenge", _decimalCnv, "decimal?");
 			SetupSwitchBinding(FindViewById<Switch>(Resource.Id.MedikationEditView_IntervallZeitpunkt), Logic, "CurrentMED.PlanDescriptor.IntervallZeitPunkt");
 			SetupViewEnabledBinding(FindViewById<EditText>(Resource.Id.MedikationEditView_InervallAlle), Logic, "SaveCommand.Enabled", false);

@@ -94,7 +94,7 @@ namespace DORRIVIK.Droid
 
 		private View RenderItem(GridItem item, int position, IEnumerable<GridItem> items, View convertView, ViewGroup parent)
 		{
-			var view = convertView ?? ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.MultipleItemSelectionDialog_PhoneGridItem, null);
+			var view = convertView ?? Activity.LayoutInflater.Inflate(Resource.Layout.MultipleItemSelectionDialog_PhoneGridItem, null);
 			view.FindViewById<TextView>(Resource.Id.name).Text = item.Description;
 			// Views are recycled through convertView, so the old switch binding must be removed
 			// before binding to this row's item, or toggling one row would also change the item it

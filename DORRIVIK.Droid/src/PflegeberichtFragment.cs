@@ -94,7 +94,7 @@ namespace DORRIVIK.Droid
       {
         // The row is inflated without a parent, so root layout parameters from the item layout are
         // not applied against the list.
-        view = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.PflegeberichtListItem, null);
+        view = Activity.LayoutInflater.Inflate(Resource.Layout.PflegeberichtListItem, null);
       }
 
       // A recycled convertView still carries the bindings of the item it showed before; they are

@@ -146,7 +146,7 @@ namespace DORRIVIK.Droid
             View rootView = convertView;
             if (rootView == null)
             {
-                rootView = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.cell_pflege, null);
+                rootView = Activity.LayoutInflater.Inflate(Resource.Layout.cell_pflege, null);
             }
 
             // Rows are recycled by the list, so a reused view still carries the bindings and click
@@ -297,7 +297,7 @@ namespace DORRIVIK.Droid
             View rootView = convertView;
             if (rootView == null)
             {
-                rootView = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.ztable_cell, null);
+                rootView = Activity.LayoutInflater.Inflate(Resource.Layout.ztable_cell, null);
             }
             var tv = rootView.FindViewById<TextView>(Resource.Id.z_in_liste);
             RemoveBindings(tv);

@@ -76,7 +76,7 @@ namespace DORRIVIK.Droid
 			View view = convertView;
 
 			if (view == null)
-				view = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.CurrentSozBetreuItemView, null);
+				view = Activity.LayoutInflater.Inflate(Resource.Layout.CurrentSozBetreuItemView, null);
 
 			// Clears row-level bindings left from a previous entry before the click binding for
 			// this entry is attached.

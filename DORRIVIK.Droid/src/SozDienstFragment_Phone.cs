@@ -84,7 +84,7 @@ namespace DORRIVIK.Droid
 			// A fresh row layout is inflated only when there is no view to reuse.
 			if (rootView == null)
 			{
-				rootView = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.SozDienstListItemPhone, null);
+				rootView = Activity.LayoutInflater.Inflate(Resource.Layout.SozDienstListItemPhone, null);
 			}
 
 			// Rows are recycled through convertView, so every binding from the item this view

@@ -950,7 +950,7 @@ namespace DORRIVIK.Droid
             if (view == null)
             {
                 // A new row is inflated only when Android has no row to recycle.
-                view = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.wundphotoitem_userctrl, null);
+                view = Activity.LayoutInflater.Inflate(Resource.Layout.wundphotoitem_userctrl, null);
             }
 
             {

@@ -211,7 +211,7 @@ namespace DORRIVIK.Droid
             var root = convertView;
             if (root == null)
             {
-                root = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.wunddokumentation_item, null);
+                root = Activity.LayoutInflater.Inflate(Resource.Layout.wunddokumentation_item, null);
             }
 
             // Clears the bindings on the row root before the click binding is attached, so tapping
@@ -348,7 +348,7 @@ namespace DORRIVIK.Droid
             var root = convertView;
             if (root == null)
             {
-                root = ((Activity)Activity).LayoutInflater.Inflate(Resource.Layout.wunddokumentation_overview_item, null);
+                root = Activity.LayoutInflater.Inflate(Resource.Layout.wunddokumentation_overview_item, null);
             }
 
             xx++;
