@@ -80,7 +80,7 @@ namespace DORRIVIK.Droid
             this.UICustMgr.CustomizeElement(this, FindViewById<Button>(Resource.Id.FachPersonClearButton), null, null, "ComburtestDialogNew", "cbFachperson", null, false, false);
             this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.MitarbeiterIDLabel), "ComburTestEditView_Mitarbeiter", "Mitarbeiter:", "ComburtestDialogNew", "lblMitarbeiter", null, false, false);
             this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.MitarbeiterID), null, null, "ComburtestDialogNew", "cbMitarbeiter", null, false, false);
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
             {
                 this.UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.UrintypIDLabel), "ComburTestEditView_UrinTyp", "Ureatype:", "ComburtestDialogNew", "lblUrinTyp", null, false, false);
                 this.UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.UrintypID), null, null, "ComburtestDialogNew", "cbUrintyp", null, false, false);

@@ -88,7 +88,7 @@ namespace DORRIVIK.Droid
 			// MaxApiVersion 12 or higher. Below that, the label and spinner are set to Gone so
 			// they take no space. The binding for cbUrinTyp further down is still created in both
 			// cases.
-			if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+			if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
 			{
 				UICustMgr.CustomizeElement(this, FindViewById<TextView>(Resource.Id.lblUrinTyp), "ComburTestEditView_UrinTyp", "Ureatype:", "ComburtestDialogNew", "lblUrinTyp");
 				UICustMgr.CustomizeElement(this, FindViewById<Spinner>(Resource.Id.cbUrinTyp), null, null, "ComburtestDialogNew", "cbUrintyp"); 				

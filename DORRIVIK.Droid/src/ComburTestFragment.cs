@@ -188,7 +188,7 @@ namespace DORRIVIK.Droid
             UICustMgr.CustomizeElement(this, viewHolder.FindViewById<TextView>(Resource.Id.comburTest_lbl_mitarbeiter), "ComburTestView_Mitarbeiter", "Mitarbeiter:", "ComburtestDialogNew", "lblMitarbeiter");
 
             //UrinTyp related fields
-            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
             {
                 tv = viewHolder.FindViewById<TextView>(Resource.Id.tv_urinTyp);
                 RemoveBindings(tv);

@@ -181,7 +181,7 @@ namespace DORRIVIK.Droid
 
       // The urine type is shown only when the current account's API version is 12 or higher. Below
       // that, both the value and its label are hidden.
-      if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+      if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
       {
         tv = view.FindViewById<TextView>(Resource.Id.tv_urintyp);
         RemoveBindings(tv);

@@ -711,7 +711,7 @@ namespace DORRIVIK.Droid
                 var currentuser = CurrentUser;
                 var operationmode = WebQueueOperationMode;
 
-                if (currentaccount != null && currentaccount.BO.MaxApiVersion >= 8
+                if (currentaccount != null && currentaccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V8
                     && currentbewohnerlist != null && currentbewohnerlist.Count > 0
                     && currentmandant != null 
                     && currentuser != null
