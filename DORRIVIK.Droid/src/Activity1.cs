@@ -65,13 +65,13 @@ namespace DORRIVIK.Droid
             button.Enabled = false;
             progressBar.Visibility = ViewStates.Visible;
 
-            await Xamarin();
+            await RunLongTask();
             
             button.Enabled = true;
             progressBar.Visibility = ViewStates.Gone;
         }
 
-        private async Task Xamarin() {
+        private async Task RunLongTask() {
             await Task.Run(() => {
                 // Integer division by i stays defined since i starts at 1, never 0.
                 for(int i=1; i<100000000; i++) {

@@ -321,18 +321,18 @@ namespace DORRIVIK.Droid
 			}
 			else if (e is BrowseBewohnerArgs)
 			{
-				BrowseBewohnerArgs tmaa = e as BrowseBewohnerArgs;
+				BrowseBewohnerArgs bba = e as BrowseBewohnerArgs;
 				// Hands the dialog a fresh copy of the current resident list, so changes made
 				// through the dialog do not alter the application's list.
-				tmaa.BewohnerList = new List<BewohnerBO>();
+				bba.BewohnerList = new List<BewohnerBO>();
 				foreach (var item in EDKMApplication.Current.CurrentBewohnerList)
 				{
-					tmaa.BewohnerList.Add(item);
+					bba.BewohnerList.Add(item);
 				}
 				BewohnerBrowseDialog_Phone dlg1 = new BewohnerBrowseDialog_Phone(this);
-				var rr = (await dlg1.ShowDialogAsync(tmaa)).Result;
+				var rr = (await dlg1.ShowDialogAsync(bba)).Result;
 				// Marked handled whatever the dialog returns; the result itself is not used here.
-				tmaa.Handled = true;
+				bba.Handled = true;
 				return;
 			}
 		}

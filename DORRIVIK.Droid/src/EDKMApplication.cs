@@ -2408,17 +2408,17 @@ namespace DORRIVIK.Droid
 
         public async Task<bool> ResetDB(AccountBO account, bool alsobackup)
         {
-            string that = GetDBPath(account);
-            if (!File.Exists(that))
+            string path = GetDBPath(account);
+            if (!File.Exists(path))
                 return true;
 
-            string backup = that + "_backup";
-            string journal = that + "-journal";
+            string backup = path + "_backup";
+            string journal = path + "-journal";
             try
             {
                 if (!alsobackup)
                 {
-                    File.Copy(that, that + "_backup", true);
+                    File.Copy(path, path + "_backup", true);
                 }
                 else
                 {
@@ -2426,7 +2426,7 @@ namespace DORRIVIK.Droid
                         File.Delete(backup);
                 }
 
-                File.Delete(that);
+                File.Delete(path);
                 if (File.Exists(journal))
                     File.Delete(journal);
             }
@@ -2435,18 +2435,18 @@ namespace DORRIVIK.Droid
                 return false;
             }
 
-            string qthat = GetDBQueuePath(account);
-            if (!File.Exists(qthat))
+            string qpath = GetDBQueuePath(account);
+            if (!File.Exists(qpath))
                 return true;
 
-            string qbackup = qthat + "_backup";
-            string qjournal = qthat + "-journal";
+            string qbackup = qpath + "_backup";
+            string qjournal = qpath + "-journal";
             try
             {
 
                 if (!alsobackup)
                 {
-                    File.Copy(qthat, qthat + "_backup", true);
+                    File.Copy(qpath, qpath + "_backup", true);
                 }
                 else
                 {
@@ -2454,7 +2454,7 @@ namespace DORRIVIK.Droid
                         File.Delete(qbackup);
                 }
 
-                File.Delete(qthat);
+                File.Delete(qpath);
                 if (File.Exists(qjournal))
                     File.Delete(qjournal);
             }

@@ -289,7 +289,7 @@ namespace DORRIVIK.Droid
 			return lView;
 
 		}
-		private View ReiterTypCacheItem(ReiterTypBO item, int position, IEnumerable<ReiterTypBO> items, View convertView, ViewGroup parent)
+		private View RenderReiterTypItem(ReiterTypBO item, int position, IEnumerable<ReiterTypBO> items, View convertView, ViewGroup parent)
 		{
 			View lView = convertView;
 			if (lView == null)

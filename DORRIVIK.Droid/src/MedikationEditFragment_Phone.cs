@@ -1110,9 +1110,9 @@ namespace DORRIVIK.Droid
 
 			UICustMgr.CustomizeElement(this, menEdit, null, null, "MedikationDialog", "cdotGrid1", "menge");
 
-			var swZickelZeitPkt = view.FindViewById<ImageView>(Resource.Id.ivZickelZeitPkt);
+			var ivZickelZeitPkt = view.FindViewById<ImageView>(Resource.Id.ivZickelZeitPkt);
 			// The time-point indicator is always hidden for custom entries.
-			swZickelZeitPkt.Visibility = ViewStates.Gone;
+			ivZickelZeitPkt.Visibility = ViewStates.Gone;
 
 			return view;
 		}

@@ -260,9 +260,9 @@ namespace DORRIVIK.Droid
 
             // In this layout the tbBemerkung view shows the adapter's Text, not the appointment
             // notes.
-            var clock = layout.FindViewById<TextView>(Resource.Id.tbBemerkung);
-            this.RemoveBindings(clock);
-            this.SetupTextViewBinding(clock, item, "Text");
+            var textView = layout.FindViewById<TextView>(Resource.Id.tbBemerkung);
+            this.RemoveBindings(textView);
+            this.SetupTextViewBinding(textView, item, "Text");
 
             // Edit, tab and delete buttons are shown only when EndItem is true and removed from
             // layout otherwise. A disabled button can therefore still be visible, while a

@@ -967,11 +967,11 @@ namespace DORRIVIK.Droid
                 // arrives.
                 var updater = new EventHandler<(Guid, EnumBinaryDataType)>((object sender, (Guid objectid, EnumBinaryDataType bintype) e) =>
                 {
-                    var pau = item;
-                    if (e.objectid == pau.GlobalID && e.bintype == EnumBinaryDataType.BewohnerPhoto)
+                    var itemlocal = item;
+                    if (e.objectid == itemlocal.GlobalID && e.bintype == EnumBinaryDataType.BewohnerPhoto)
                     {
                         var imgData = DORRIVIKApplication.Current.BinaryDataHelper.GetImageData(
-                            (pau.GlobalID, EnumBinaryDataType.BewohnerPhoto), true);
+                            (itemlocal.GlobalID, EnumBinaryDataType.BewohnerPhoto), true);
                         var bitmap = imgData as Bitmap;
                         if (bitmap != null)
                         {

@@ -33,7 +33,7 @@ namespace DORRIVIK.Droid
         Button _overviewButton, _listviewButton;
         Button _leftButton, _rightButton;
         Button _reiterButton, _editButton, _deleteButton, _openButton;
-        int xx;
+        int _overviewRenderCount;
 
 
         protected override ViewLogicBase CreateViewLogic()
@@ -719,7 +719,7 @@ namespace DORRIVIK.Droid
 
             // Counts how many times overview tiles are rendered. The count is only incremented in
             // the code shown.
-            xx++;
+            _overviewRenderCount++;
 
             RemoveBindings(mainView.FindViewById<RelativeLayout>(Resource.Id.colorViewAssigned));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(mainView.FindViewById<RelativeLayout>(Resource.Id.colorViewAssigned), item, "ReiterTyp", (reiter, ll) => 

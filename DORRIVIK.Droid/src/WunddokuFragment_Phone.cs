@@ -199,7 +199,7 @@ namespace DORRIVIK.Droid
             Logic.FilteredWunddokuList.CollectionChanged -= WunddokuList_CollectionChanged;
         }
 
-        int xx = 0;
+        int _overviewRenderCount = 0;
 
         /// <summary>
         /// Renders one list row. Rows are recycled through convertView, so every binding on the
@@ -351,7 +351,7 @@ namespace DORRIVIK.Droid
                 root = Activity.LayoutInflater.Inflate(Resource.Layout.wunddokumentation_overview_item, null);
             }
 
-            xx++;
+            _overviewRenderCount++;
 
             // card color
             RemoveBindings(root.FindViewById<RelativeLayout>(Resource.Id.wund_status_card));
