@@ -42,8 +42,7 @@ namespace DORRIVIK.Droid {
 
     protected override View OnCreateRootView(LayoutInflater inflater, ViewGroup container)
     {
-      View _rootView = inflater.Inflate(Resource.Layout.ArztBefund_Phone, null);
-      return _rootView;
+      return inflater.Inflate(Resource.Layout.ArztBefund_Phone, null);
     } // OnCreateRootView
 
     /// <summary>

@@ -40,8 +40,7 @@ namespace DORRIVIK.Droid
 
 		protected override View OnCreateRootView(LayoutInflater inflater, ViewGroup container)
 		{
-            View v = inflater.Inflate(Resource.Layout.freiheitmassnahmeview, null);
-			return v;
+            return inflater.Inflate(Resource.Layout.freiheitmassnahmeview, null);
 		}
 
 		protected override void OnCustomizeControls()
