@@ -4,17 +4,28 @@ using System.Threading.Tasks;
 namespace Zendanix.Belmerel.Shared.OAuth
 {
     /// <summary>
-    /// Common surface of the providers; Authenticate(true) discards the stored account before
-    /// signing in again.
+    /// Holds the OAuth sign-in state and token that the HTTP clients use to authorize requests.
     /// </summary>
     public interface IOAuthAuthenticator
     {
-        Task<bool> Authenticate(bool forceAuthentication);
-        Task Logout();
-        Task<bool> HasAccessToken();
+        string ClientID { get; }
         string RedirectUrl { get; }
+
         string AccessToken { get; }
+        string AccessTokenSchema { get; }
+
+        /// <summary>
+        /// Null when no expiry time is known.
+        /// </summary>
         DateTimeOffset? AccessTokenExpirationTime { get; }
-        bool IsAuthenticated { get; }
+
+        /// <summary>
+        /// Passing true asks for a fresh sign-in even when a token is already held.
+        /// </summary>
+        Task<Boolean> Authenticate(Boolean forceAuthentication = false);
+        Boolean IsAuthenticated { get; }
+
+        Task<bool> HasAccessToken();
+        Task Logout();
     }
 }
