@@ -3,21 +3,21 @@ using System.Windows.Input;
 
 namespace Zendanix.Belmerel.Shared
 {
-    public class PageCommand : PageCommandBase, IBelmerelCommand, ICommand
+    public class PageCommand<T> : PageCommandBase, IBelmerelCommand<T>, ICommand
     {
-        private Action _action;
+        private Action<T> _action;
         /// <summary>
-        /// Starts false, so Execute throws until the command is enabled.
+        /// Defaults to false, so a new command refuses to run until Enabled is set.
         /// </summary>
         private bool _enabled;
 
-        public PageCommand(string key, Action action)
+        public PageCommand(string key, Action<T> action)
         {
             Key = key;
             Action = action;
         }
 
-        public Action Action
+        public Action<T> Action
         {
             get { return _action; }
             set
@@ -36,7 +36,8 @@ namespace Zendanix.Belmerel.Shared
                 if (_enabled == value) return;
                 _enabled = value;
                 OnPropertyChanged(nameof(Enabled));
-                // Raised after PropertyChanged, and only when the value actually changes.
+                // Bound views learn of the new state through this event; it fires only on a real
+                // change.
                 OnCanExecuteChanged();
             }
         }
@@ -54,16 +55,16 @@ namespace Zendanix.Belmerel.Shared
             if (handler != null) handler(this, null);
         }
 
-        /// <summary>
-        /// The parameter is never read, so any value, including null, is accepted.
-        /// </summary>
         public void Execute(object parameter)
         {
+            // The argument plays no part here; only Enabled decides.
             if (!CanExecute(null)) throw new InvalidOperationException("Command cannot be executed, because it IsEnabled property is set to false. Check CanExecute property before executing.");
+            // A null argument passes this check; any other must be a T.
+            if (parameter != null && !(parameter is T)) throw new ArgumentException(string.Format("Argument 'parameter' must be of type {0}", typeof(T).Name));
 
             var action = Action;
-            // Read once into a local so a reset to null cannot slip between check and call.
-            if (action != null) action();
+            // With no Action set, Execute does nothing.
+            if (action != null) action(parameter == null ? default(T) : (T)parameter);
         }
     }
 }
