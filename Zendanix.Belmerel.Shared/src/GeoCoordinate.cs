@@ -92,12 +92,12 @@ namespace Zendanix.Belmerel.Shared
 
             // This is the cosine of the central angle, not radians. Rounding can push it just
             // outside -1..1, so it is clamped before Acos.
-            var radians = Math.Sin((double)this.Latitude.Value * Math.PI / 180)
-                * Math.Sin((double)other.Latitude.Value * Math.PI / 180)
-                + Math.Cos((double)this.Latitude.Value * Math.PI / 180)
-                * Math.Cos((double)other.Latitude.Value * Math.PI / 180)
-                * Math.Cos((double)this.Longitude.Value * Math.PI / 180 -
-                (double)other.Longitude.Value * Math.PI / 180);
+            var radians = Math.Sin(this.Latitude.Value * Math.PI / 180)
+                * Math.Sin(other.Latitude.Value * Math.PI / 180)
+                + Math.Cos(this.Latitude.Value * Math.PI / 180)
+                * Math.Cos(other.Latitude.Value * Math.PI / 180)
+                * Math.Cos(this.Longitude.Value * Math.PI / 180 -
+                other.Longitude.Value * Math.PI / 180);
 
             // The result is in the units of EarthRadius. Casting to decimal throws if the double
             // is NaN.

@@ -61,15 +61,15 @@ namespace Zendanix.Belmerel.Shared
             if (timespanResult < new TimeSpan(90, 0, 0, 0)) // kleiner als 90 Tage: Wochen anzeigen
                 {
                 // Whole weeks, rounded down, for example 20 days gives "2w".
-                return string.Format("{0}{1}", ((int)timespanResult.Days / 7).ToString(),
+                return string.Format("{0}{1}", (timespanResult.Days / 7).ToString(),
                     BelmerelApplicationBase.Current.GetStringTranslation("AgeConverterWeeks", "w"));
                 }
             if (timespanResult < new TimeSpan(365, 0, 0, 0)) // kleiner 12 Monate: Monate + Wochen anzeigen, aber Monate annähren.
                 {
                 // A month is taken as 30 days, and leftover days become whole weeks. For example
                 // 100 days gives "3m1w".
-                int months = (((int)timespanResult.Days) / 30);  //4Monate werden als 120 tage gerechnet 
-                int weeks = ((int)timespanResult.Days % 30) / 7;
+                int months = (timespanResult.Days / 30);  //4Monate werden als 120 tage gerechnet 
+                int weeks = (timespanResult.Days % 30) / 7;
                 System.Text.StringBuilder sb = new StringBuilder();
                 if (months > 0)
                     {
@@ -89,8 +89,8 @@ namespace Zendanix.Belmerel.Shared
                 {
                 // A year is taken as 365 days and a month as 30. For example 400 days gives
                 // "1y1m".
-                int years = (((int)timespanResult.Days) / 365);
-                int months = ((int)timespanResult.Days % 365) / 30;
+                int years = (timespanResult.Days / 365);
+                int months = (timespanResult.Days % 365) / 30;
 
                 StringBuilder sb = new StringBuilder();
                 if (years > 0)

@@ -78,9 +78,9 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
             {
                 // Both value and hemisphere are required; without the reference the sign could not
                 // be known.
-                if (GpsDirectory.ContainsTag((int)GpsDirectory.TagLatitude) && GpsDirectory.ContainsTag((int)GpsDirectory.TagLatitudeRef))
+                if (GpsDirectory.ContainsTag(GpsDirectory.TagLatitude) && GpsDirectory.ContainsTag(GpsDirectory.TagLatitudeRef))
                 {
-                    var latitude = GpsDirectory.GetObject((int)GpsDirectory.TagLatitude);
+                    var latitude = GpsDirectory.GetObject(GpsDirectory.TagLatitude);
 
                     if (latitude == null)
                     {
@@ -96,7 +96,7 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
                         return null;
                     }
 
-                    var latitudeRef = GpsDirectory.GetObject((int)GpsDirectory.TagLatitudeRef)?.ToString().Trim();
+                    var latitudeRef = GpsDirectory.GetObject(GpsDirectory.TagLatitudeRef)?.ToString().Trim();
 
                     // Degrees, minutes and seconds add up, e.g. 45, 30, 36 gives 45 + 0.5 + 0.01 =
                     // 45.51.
@@ -126,9 +126,9 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
         {
             if (GpsDirectory != null)
             {
-                if (GpsDirectory.ContainsTag((int)GpsDirectory.TagLongitude) && GpsDirectory.ContainsTag((int)GpsDirectory.TagLongitudeRef))
+                if (GpsDirectory.ContainsTag(GpsDirectory.TagLongitude) && GpsDirectory.ContainsTag(GpsDirectory.TagLongitudeRef))
                 {
-                    var longitude = GpsDirectory.GetObject((int)GpsDirectory.TagLongitude);
+                    var longitude = GpsDirectory.GetObject(GpsDirectory.TagLongitude);
 
                     if (longitude == null)
                     {
@@ -142,7 +142,7 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
                         return null;
                     }
 
-                    var longitudeRef = GpsDirectory.GetObject((int)GpsDirectory.TagLongitudeRef)?.ToString().Trim();
+                    var longitudeRef = GpsDirectory.GetObject(GpsDirectory.TagLongitudeRef)?.ToString().Trim();
 
                     // Same degree, minute, second sum as latitude; the local name lat holds the
                     // longitude here.
@@ -171,15 +171,15 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
         {
             if (GpsDirectory != null)
             {
-                if (GpsDirectory.ContainsTag((int)GpsDirectory.TagAltitude) && GpsDirectory.ContainsTag((int)GpsDirectory.TagAltitudeRef))
+                if (GpsDirectory.ContainsTag(GpsDirectory.TagAltitude) && GpsDirectory.ContainsTag(GpsDirectory.TagAltitudeRef))
                 {
-                    var altitude = GpsDirectory.GetObject((int)GpsDirectory.TagAltitude);
+                    var altitude = GpsDirectory.GetObject(GpsDirectory.TagAltitude);
 
                     // Conversion goes through the value's text, so a rational only parses if its
                     // ToString gives a plain number.
                     var value = altitude.ConvertToDouble();
 
-                    var altitudeRef = GpsDirectory.GetObject((int)GpsDirectory.TagAltitudeRef).ConvertToInt();
+                    var altitudeRef = GpsDirectory.GetObject(GpsDirectory.TagAltitudeRef).ConvertToInt();
 
                     if (value != null && altitudeRef != null)
                     {
