@@ -146,7 +146,7 @@ namespace Zendanix.Belmerel.Android
                     _currentFragmentDescriptor.Fragment.ToDoOnStart = () => {
                         // Parameters reach the fragment as "key=value" strings when it starts, not
                         // during this call. For example {"id":"7"} becomes "id=7".
-                        _currentFragmentDescriptor.Fragment.NavigatedTo(new NavigationEventArgs(NavigationMode.New, new List<string>((IEnumerable<string>)(from x in targetParameters select String.Format("{0}={1}", x.Key, x.Value)))));
+                        _currentFragmentDescriptor.Fragment.NavigatedTo(new NavigationEventArgs(NavigationMode.New, new List<string>(from x in targetParameters select String.Format("{0}={1}", x.Key, x.Value))));
                     };
                 }
                 else if (prevfragmentdesc != null)
@@ -322,7 +322,7 @@ namespace Zendanix.Belmerel.Android
             _currentFragmentDescriptor.Fragment.ToDoOnStart = () => {
                 // The lambda runs when the fragment starts and reports the original parameters
                 // with NavigationMode.Back.
-                _currentFragmentDescriptor.Fragment.NavigatedTo(new NavigationEventArgs(NavigationMode.Back, new List<string>((IEnumerable<string>)(from x in prevfragmentdesc.TargetParameters select String.Format("{0}={1}", x.Key, x.Value)))));
+                _currentFragmentDescriptor.Fragment.NavigatedTo(new NavigationEventArgs(NavigationMode.Back, new List<string>(from x in prevfragmentdesc.TargetParameters select String.Format("{0}={1}", x.Key, x.Value))));
             };
 
             if (currentfragment != null)

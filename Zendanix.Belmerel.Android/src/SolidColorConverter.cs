@@ -29,7 +29,7 @@ namespace Zendanix.Belmerel.Android
 				// 30%, so 255 becomes 76.
 				if (parameter != null && parameter.ToString().ToLower().Contains("mild"))
 				{
-					a = (byte)((int)a * 40 / 100);
+					a = (byte)(a * 40 / 100);
 				}
 
 				r = (byte)((color >> 16) & 0xFF);
@@ -68,7 +68,7 @@ namespace Zendanix.Belmerel.Android
 
 				if (parameter != null && parameter.ToString().ToLower().Contains("mild"))
 				{
-					a = (byte)((int)a * 30 / 100);
+					a = (byte)(a * 30 / 100);
 				}
 
 				return new Color(r, g, b, a);
@@ -84,7 +84,7 @@ namespace Zendanix.Belmerel.Android
 
 				if (parameter != null && parameter.ToString().ToLower().Contains("mild"))
 				{
-					a = (byte)((int)a * 30 / 100);
+					a = (byte)(a * 30 / 100);
 				}
 
 				return new Color(r, g, b, a);
@@ -102,7 +102,7 @@ namespace Zendanix.Belmerel.Android
 
 				if (parameter != null && parameter.ToString().ToLower().Contains("mild"))
 				{
-					a = (byte)((int)a * 30 / 100);
+					a = (byte)(a * 30 / 100);
 				}
 
 				return new Color(r, g, b, a);

@@ -130,7 +130,7 @@ namespace Zendanix
 
           if (!e.Handled)
           {
-            ((global::Android.App.Activity)(Current.CurrentActivity)).FinishAffinity();
+            Current.CurrentActivity.FinishAffinity();
             Java.Lang.JavaSystem.Exit(0);
             e.Handled = true;
           }
