@@ -36,7 +36,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
         /// default constructor takes the authenticator
         /// </summary>
         /// <param name="authenticator">authenticator to use</param>
-        public OAuthHttpClient(IOAuthAuthenticator authenticator) : this(authenticator, 3, 1000)
+        public OAuthHttpClient(IOAuthAuthenticator authenticator) : this(authenticator, _defaultRetryCount, _defaultRetryDelay)
         {
         }
 
