@@ -197,12 +197,12 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     // These methods are not overrides, so a caller holding this object as a plain
                     // HttpClient reaches the base methods and gets no sign-in, retry or custom
                     // headers.
-                    var test = await base.GetAsync(requestUri);
+                    var response = await base.GetAsync(requestUri);
                     // A 401 leads to one forced sign-in and one repeat of the same call. If that
                     // sign-in returns false, the first 401 response goes back to the caller. The
                     // repeat's response is returned whatever its status, so a second 401 triggers
                     // no further sign-in.
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         // The argument true is passed only here, after the server refused the
                         // call. The sign-in at the top of each attempt passes none.
@@ -212,7 +212,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                             return await base.GetAsync(requestUri);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -277,15 +277,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.GetAsync(requestUri);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.GetAsync(requestUri);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.GetAsync(requestUri);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -333,15 +333,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.GetAsync(requestUri, completionOptions);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.GetAsync(requestUri, completionOptions);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.GetAsync(requestUri, completionOptions);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -389,15 +389,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.GetAsync(requestUri, completionOptions, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.GetAsync(requestUri, completionOptions, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.GetAsync(requestUri, completionOptions, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -443,15 +443,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.GetAsync(requestUri, completionOptions, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.GetAsync(requestUri, completionOptions, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.GetAsync(requestUri, completionOptions, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -498,15 +498,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PostAsync(requestUri, content);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PostAsync(requestUri, content);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PostAsync(requestUri, content);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -553,15 +553,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PostAsync(requestUri, content);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PostAsync(requestUri, content);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PostAsync(requestUri, content);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -609,15 +609,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PostAsync(requestUri, content, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PostAsync(requestUri, content, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PostAsync(requestUri, content, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -664,15 +664,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PostAsync(requestUri, content, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PostAsync(requestUri, content, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PostAsync(requestUri, content, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -719,15 +719,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PutAsync(requestUri, content);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PutAsync(requestUri, content);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PutAsync(requestUri, content);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -775,15 +775,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PutAsync(requestUri, content, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PutAsync(requestUri, content, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PutAsync(requestUri, content, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -830,15 +830,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.PutAsync(requestUri, content, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.PutAsync(requestUri, content, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.PutAsync(requestUri, content, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -884,15 +884,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.DeleteAsync(requestUri);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.DeleteAsync(requestUri);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.DeleteAsync(requestUri);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -939,15 +939,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.DeleteAsync(requestUri, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.DeleteAsync(requestUri, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.DeleteAsync(requestUri, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -993,15 +993,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.DeleteAsync(requestUri, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.DeleteAsync(requestUri, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.DeleteAsync(requestUri, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1048,15 +1048,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(CloneRequest(request));
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1104,15 +1104,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(CloneRequest(request), cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1160,15 +1160,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, completionOption);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, completionOption);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(CloneRequest(request), completionOption);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1217,15 +1217,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         AddCustomHeaders(customheaders);
                     }
-                    var test = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, completionOption, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(retrycounter > 1 ? CloneRequest(request) : request, completionOption, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(CloneRequest(request), completionOption, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1276,15 +1276,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     // inside the loop, so each attempt starts with a new one.
                     var req = new HttpRequestMessage(new HttpMethod("PATCH"), requestUri);
                     req.Content = content;
-                    var test = await base.SendAsync(req);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(req);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content });
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1333,15 +1333,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     // The PATCH message is built as in the Uri overload.
                     var request = new HttpRequestMessage(new HttpMethod("PATCH"), requestUri);
                     request.Content = content;
-                    var test = await base.SendAsync(request);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(request);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content });
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1391,15 +1391,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     // on the first send.
                     var request = new HttpRequestMessage(new HttpMethod("PATCH"), requestUri);
                     request.Content = content;
-                    var test = await base.SendAsync(request,cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(request,cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content }, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
@@ -1449,15 +1449,15 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     // caller's token goes to the first send.
                     var request = new HttpRequestMessage(new HttpMethod("PATCH"), requestUri);
                     request.Content = content;
-                    var test = await base.SendAsync(request, cancellationToken);
-                    if (test.StatusCode == HttpStatusCode.Unauthorized)
+                    var response = await base.SendAsync(request, cancellationToken);
+                    if (response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         if (await _authenticator.Authenticate(true))
                         {
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content }, cancellationToken);
                         }
                     }
-                    return test;
+                    return response;
                 }
                 catch
                 {
