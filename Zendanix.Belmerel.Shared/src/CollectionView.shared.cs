@@ -135,15 +135,15 @@ namespace Zendanix.Belmerel.Shared
                 {
                 if (_sourceCollection == value)
                     return;
-                var oldLog = _sourceCollection as INotifyCollectionChanged;
-                if (oldLog != null)
-                    oldLog.CollectionChanged -= _collection_CollectionChanged;
+                var oldNotifier = _sourceCollection as INotifyCollectionChanged;
+                if (oldNotifier != null)
+                    oldNotifier.CollectionChanged -= _collection_CollectionChanged;
                 // Assigning null keeps the current source; it never clears the view.
                 if (value != null)
                     _sourceCollection = value;
-                var newLog = _sourceCollection as INotifyCollectionChanged;
-                if (newLog != null)
-                    newLog.CollectionChanged += _collection_CollectionChanged;
+                var newNotifier = _sourceCollection as INotifyCollectionChanged;
+                if (newNotifier != null)
+                    newNotifier.CollectionChanged += _collection_CollectionChanged;
                 if (_sourceSyncPaused == false)
                     {
                     PauseSourceSync();

@@ -32,9 +32,9 @@ namespace Zendanix.Belmerel.Shared
 
 
         //Orario
-        public static DateTime SetLocalTime(this DateTime d, TimeSpan newdate)
+        public static DateTime SetLocalTime(this DateTime d, TimeSpan newtime)
         {
-            return d.Date + newdate;
+            return d.Date + newtime;
         }
 
 

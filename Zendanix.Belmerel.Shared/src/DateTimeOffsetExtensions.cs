@@ -64,9 +64,9 @@ namespace Zendanix.Belmerel.Shared
         }
 
 
-        public static DateTimeOffset SetLocalTime(this DateTimeOffset d, TimeSpan newdate)
+        public static DateTimeOffset SetLocalTime(this DateTimeOffset d, TimeSpan newtime)
         {
-            return d.ToLocalTime().Date + newdate;
+            return d.ToLocalTime().Date + newtime;
         }
 
 

@@ -90,9 +90,9 @@ namespace Zendanix.Belmerel.Shared
                 return null;
             }
 
-            // This is the cosine of the central angle, not radians. Rounding can push it just
-            // outside -1..1, so it is clamped before Acos.
-            var radians = Math.Sin(this.Latitude.Value * Math.PI / 180)
+            // This is the cosine of the central angle. Rounding can push it just outside -1..1, so
+            // it is clamped before Acos.
+            var cosCentralAngle = Math.Sin(this.Latitude.Value * Math.PI / 180)
                 * Math.Sin(other.Latitude.Value * Math.PI / 180)
                 + Math.Cos(this.Latitude.Value * Math.PI / 180)
                 * Math.Cos(other.Latitude.Value * Math.PI / 180)
@@ -101,7 +101,7 @@ namespace Zendanix.Belmerel.Shared
 
             // The result is in the units of EarthRadius. Casting to decimal throws if the double
             // is NaN.
-            return (decimal)(Zendanix.Shared.Constants.EarthRadius * Math.Acos(Math.Max(-1.0, Math.Min(radians, 1.0))));
+            return (decimal)(Zendanix.Shared.Constants.EarthRadius * Math.Acos(Math.Max(-1.0, Math.Min(cosCentralAngle, 1.0))));
         }
 
         /// <summary>

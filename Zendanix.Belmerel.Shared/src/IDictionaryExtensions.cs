@@ -65,12 +65,12 @@ namespace Zendanix.Belmerel.Shared
         {
             if (dict.ContainsKey(key))
             {
-                var test = dict[key];
+                var value = dict[key];
                 // A null stored value becomes a new empty collection when TValue is enumerable, so
                 // callers can iterate without checking.
-                if (test != null)
+                if (value != null)
                 {
-                    return test;
+                    return value;
                 }
                 else
                 {

@@ -144,23 +144,22 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
 
                     var longitudeRef = GpsDirectory.GetObject(GpsDirectory.TagLongitudeRef)?.ToString().Trim();
 
-                    // Same degree, minute, second sum as latitude; the local name lat holds the
-                    // longitude here.
-                    var lat = rationals[0].ToDouble();
+                    // Same degree, minute, second sum as latitude.
+                    var lon = rationals[0].ToDouble();
 
                     if (rationals.Length > 1)
                     {
-                        lat += rationals[1].ToDouble() / 60.0;
+                        lon += rationals[1].ToDouble() / 60.0;
                     }
 
                     if (rationals.Length > 2)
                     {
-                        lat += rationals[2].ToDouble() / 3600.0;
+                        lon += rationals[2].ToDouble() / 3600.0;
                     }
 
                     // Anything other than exactly "E" makes the value negative, i.e. west.
-                    lat = lat * (longitudeRef == "E" ? 1.0 : -1.0);
-                    return lat;
+                    lon = lon * (longitudeRef == "E" ? 1.0 : -1.0);
+                    return lon;
                 }
             }
 

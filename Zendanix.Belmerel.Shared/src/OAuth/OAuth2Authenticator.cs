@@ -165,16 +165,16 @@ namespace Zendanix.Belmerel.Shared.OAuth
 				// Everything before "<redirect>?" is dropped. Redirect text that does not start
 				// with the redirect URL and "?" is not split, and the whole string is parsed as
 				// the query.
-				var combOfStr = redirectstring.Split(new string[] { _redirectUrl.OriginalString + "?" }, StringSplitOptions.RemoveEmptyEntries);
+				var redirectParts = redirectstring.Split(new string[] { _redirectUrl.OriginalString + "?" }, StringSplitOptions.RemoveEmptyEntries);
 
-				if (combOfStr.Length < 1)
+				if (redirectParts.Length < 1)
 				{
 					OnFailed("Invalid redirect string.");
 
 					return;
 				}
 
-				var pairs = combOfStr[0].Split('&');
+				var pairs = redirectParts[0].Split('&');
 
 				var query = new Dictionary<string, string>();
 

@@ -105,14 +105,14 @@ namespace Zendanix.Belmerel.Shared.Storage.GoogleDriveFS
                     throw new RemoteServiceException(String.Format("{0} - {1}", response.StatusCode, response.ReasonPhrase));
                 }
 
-                ObservableStream newosteam = new ObservableStream(readstream);
+                ObservableStream newostream = new ObservableStream(readstream);
 
                 // The upload runs on Closing, so CanClose can keep the stream open when the upload
                 // fails.
-                newosteam.Closing += WriteableStream_Closing;
-                newosteam.Closed += WriteableStream_Closed;
+                newostream.Closing += WriteableStream_Closing;
+                newostream.Closed += WriteableStream_Closed;
 
-                return newosteam;
+                return newostream;
 
             }
             catch (StorageException)

@@ -84,9 +84,9 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
             }
 
         }
-        public async Task MoveAsync(SambaFolder targetpath)
+        public async Task MoveAsync(SambaFolder targetfolder)
         {
-            await MoveAsync(targetpath, CollisionOptions.FailIfExists);
+            await MoveAsync(targetfolder, CollisionOptions.FailIfExists);
         }
         protected SambaFolder _parentFolder;
 

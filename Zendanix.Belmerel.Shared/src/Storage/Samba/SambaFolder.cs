@@ -248,13 +248,13 @@ namespace Zendanix.Belmerel.Shared.Storage.Samba
             // The new path keeps the segments between the first and the last and replaces the last
             // with the new name. Segment 0, the part before the first '\', is dropped.
             var sparts = filepath.Split('\\');
-            var newfilename = string.Empty;
+            var newfolderpath = string.Empty;
             for (int i = 1; i < sparts.Length - 1; i++)
-                newfilename += "\\" + sparts[i];
-            newfilename = newfilename + '\\' + newfoldername;
+                newfolderpath += "\\" + sparts[i];
+            newfolderpath = newfolderpath + '\\' + newfoldername;
             try
             {
-                await SambaFXProxy.RenameFolder(filepath, newfilename, FS.Username, FS.Password, FS.MaxRetryCount, FS.RetryDelay);
+                await SambaFXProxy.RenameFolder(filepath, newfolderpath, FS.Username, FS.Password, FS.MaxRetryCount, FS.RetryDelay);
                 // The in-memory name is updated only after the rename succeeds on the share.
                 Foldername = newfoldername;
             }
