@@ -88,7 +88,7 @@ namespace Zendanix.Belmerel.Mobile {
 		/// A null exception writes nothing and keeps the base result.
 		/// </summary>
 		public override bool HandleUnhandledException(Exception exceptionObject) {
-			bool _HandleUnhandledException_retVal = base.HandleUnhandledException(exceptionObject);
+			bool handled = base.HandleUnhandledException(exceptionObject);
 			if (exceptionObject != null) {
 				StringBuilder logmessage = new StringBuilder();
 				// The header is the ISO 8601 round-trip time, the app version, then the exception
@@ -115,9 +115,9 @@ namespace Zendanix.Belmerel.Mobile {
 				delegate {
 					return this.AppendLogFile(logmessage.ToString());
 				});
-				_HandleUnhandledException_retVal = true;
+				handled = true;
 			}
-			return _HandleUnhandledException_retVal;
+			return handled;
 		}
 		
 		protected abstract Task<MobileDeviceInfo> OnGetMobileDeviceInfo();
