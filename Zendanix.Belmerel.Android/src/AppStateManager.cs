@@ -107,11 +107,11 @@ namespace Zendanix.Belmerel.Android
                 using (var fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     var state_ser = new DataContractSerializer(typeof(List<string>));
-                    var l = (List<string>)state_ser.ReadObject(fStream);
+                    var typeNames = (List<string>)state_ser.ReadObject(fStream);
                     // Names that no longer resolve to a loaded type give null and are dropped
                     // instead of failing the restore.
-                    var l1 = l.Select(x => System.Type.GetType(x)).Where(x => x != null);
-                    foreach (var item in l1)
+                    var knownTypes = typeNames.Select(x => System.Type.GetType(x)).Where(x => x != null);
+                    foreach (var item in knownTypes)
                     {
                         BelmerelApplicationBase.Current.AddToKnownTypes(item);
                     }

@@ -24,12 +24,12 @@ namespace Zendanix.Belmerel.Android
             Bitmap resizedImage;
 
             // Current size in megapixels; for example 4000x3000 gives 12.0.
-            var currentx = (originalimage.Width * originalimage.Height) / 1000000.0;
+            var currentmpx = (originalimage.Width * originalimage.Height) / 1000000.0;
 
             // The side scale factor is the square root of the area ratio. For example, 3 MP from
             // 12 MP gives sqrt(0.25) = 0.5, so 4000x3000 becomes 2000x1500. A zero-area image
             // makes this infinite.
-            var factor = Math.Sqrt(targetmpx / currentx);
+            var factor = Math.Sqrt(targetmpx / currentmpx);
 
             // With onlydownsize set, an image already smaller than the target is copied at its own
             // size.
