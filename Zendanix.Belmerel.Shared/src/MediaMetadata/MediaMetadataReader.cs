@@ -10,9 +10,7 @@ namespace Zendanix.Belmerel.Shared.MediaMetadata
         {
             // The stream is read by the library and is not disposed here; the caller keeps
             // ownership.
-            var report = new MediaMetadata(MetadataExtractor.ImageMetadataReader.ReadMetadata(stream));          
-
-            return report;
+            return new MediaMetadata(MetadataExtractor.ImageMetadataReader.ReadMetadata(stream));
         }
     }
 }

@@ -93,9 +93,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
 
 				if (response.IsSuccessStatusCode)
 				{
-					var dic = RESTUtil.DeserializeFromJson<Dictionary<string, string>>(await response.Content.ReadAsStringAsync());
-
-					return dic;
+					return RESTUtil.DeserializeFromJson<Dictionary<string, string>>(await response.Content.ReadAsStringAsync());
 				}
 
 				// This throws on any non-success status. Unlike the sign-in flow, no Failed event

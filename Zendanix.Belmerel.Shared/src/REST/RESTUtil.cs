@@ -363,8 +363,7 @@ namespace Zendanix.Belmerel.Shared.REST
             settings.DateTimeZoneHandling = DateTimeZoneHandling.Unspecified;
             settings.Converters.Add(new DateTimeOffsetConverter());
             settings.Converters.Add(new TimeSpanConverter());
-            T result = JsonConvert.DeserializeObject<T>(json, settings);
-            return result;
+            return JsonConvert.DeserializeObject<T>(json, settings);
         }
 
         public static object DeserializeFromJson(string json, Type resultType)
@@ -378,8 +377,7 @@ namespace Zendanix.Belmerel.Shared.REST
             settings.DateTimeZoneHandling = DateTimeZoneHandling.Unspecified;
             settings.Converters.Add(new DateTimeOffsetConverter());
             settings.Converters.Add(new TimeSpanConverter());
-            object result = JsonConvert.DeserializeObject(json, resultType, settings);
-            return result;
+            return JsonConvert.DeserializeObject(json, resultType, settings);
         }
 
         /// <summary>

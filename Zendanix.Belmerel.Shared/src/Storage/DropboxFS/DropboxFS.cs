@@ -159,8 +159,7 @@ namespace Zendanix.Belmerel.Shared.Storage.DropboxFS
         /// </summary>
         public async Task<DropboxFolder> GetRootFolder()
         {
-            var rootfolder = new DropboxFolder(this, null, RootFolderPath);
-            return rootfolder;
+            return new DropboxFolder(this, null, RootFolderPath);
         }
 
         /// <summary>
