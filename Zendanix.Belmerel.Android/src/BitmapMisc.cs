@@ -233,8 +233,7 @@ namespace Zendanix.Belmerel.Android
             //Create an image
             using (var stream = new MemoryStream(data))
             {
-                var image = await DecodeBitmapAsync(stream);
-                return image;
+                return await DecodeBitmapAsync(stream);
             }
         }
     }
