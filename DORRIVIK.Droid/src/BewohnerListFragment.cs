@@ -263,7 +263,7 @@ namespace DORRIVIK.Droid
                 while (infoIndex < 12)
                 {
                     infoIndex++;
-                    info = item.BO.GetStringPropertyValue2(string.Format("GesundInfo{0}", infoIndex));
+                    info = item.BO.GetStringPropertyValueOrNull(string.Format("GesundInfo{0}", infoIndex));
                     int? flagColor = item.BO.GetValuePropertyStructValue<int>(string.Format("FlagColor{0}", infoIndex));
                     // A colour is applied only when the note has text and a flag colour is set. A
                     // flag colour without text gives a transparent background.

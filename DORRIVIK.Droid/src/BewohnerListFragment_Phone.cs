@@ -295,7 +295,7 @@ namespace DORRIVIK.Droid
                     // There are 12 slots; once they are used up the remaining groups stay empty.
                     if (index >= 12) { content = null; fcolor = Color.Transparent; break; }
                     index++;
-                    content = item.BO.GetStringPropertyValue2($"GesundInfo{index}");
+                    content = item.BO.GetStringPropertyValueOrNull($"GesundInfo{index}");
                     var color = item.BO.GetValuePropertyStructValue<int>($"FlagColor{index}");
                     // A colour is applied only when both the colour and the text are present. Text
                     // without a colour gets a transparent background.

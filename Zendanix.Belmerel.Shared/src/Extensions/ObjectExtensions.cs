@@ -501,7 +501,7 @@ namespace Zendanix.Belmerel.Shared.Extensions
         /// <summary>
         /// Restituisce il valore string di una proprietà di un oggetto. ritorna null per valori null o in caso di errore
         /// </summary>
-        public static string GetStringPropertyValue2(this object o, string propertyname)
+        public static string GetStringPropertyValueOrNull(this object o, string propertyname)
         {
             // Same walk as GetStringPropertyValue, but every failure, including a missing property
             // or a non-string value, becomes null.
