@@ -6,9 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-// Shared code reaches the app only through its contract.
-using EDKMApplication = DORRIVIK.Shared.IEDKMApplication;
-
 namespace DORRIVIK.Shared.VL
 {
 /// <summary>
@@ -177,7 +174,7 @@ protected override async Task<bool> OnVerifyDataAsync()
         {   
             // For a done entry the backend decides whether a Verlauf note is required. If that
             // lookup fails, the check is skipped and saving is allowed.
-            var verlaufNeed = await ((EDKMApplication)EDKMApplicationSource.Application).CoreBackend.GetPNVerlaufNeed(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, CurrentPN); 
+            var verlaufNeed = await EDKMApplicationSource.Application.CoreBackend.GetPNVerlaufNeed(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, CurrentPN); 
             if (!verlaufNeed.HasError && verlaufNeed.Payload == true)
             {
                 await ShowMessageBoxAsync(GetStringTranslation("VerlaufMandatoryFehler", "Enter 'Verlauf' please."), EDKMApplicationSource.Application.GetStringTranslation("Global_Error2", "Error"), MessageButton.OK);
@@ -211,7 +208,7 @@ protected override async Task<Boolean> OnSaveDataAsync()
         // The entry's GlobalID is used as the serial group, so queued writes for the same entry
         // are processed in order.
         var serial = WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(CurrentPN.GlobalID, CurrentPN.GlobalID);
-        var retVal = await ((EDKMApplication)EDKMApplicationSource.Application).CoreBackend.WritePflegenachweis(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, CurrentPN, serial, true);
+        var retVal = await EDKMApplicationSource.Application.CoreBackend.WritePflegenachweis(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, CurrentPN, serial, true);
         if (retVal.HasError == false)
             {
             // The server result is merged into CurrentPN, which then becomes the new baseline. It
@@ -287,7 +284,7 @@ public CollectionView<LookUpItemBO> EreignisList {
             {
             // Lists are built once and cached. Read-only mode shows all items, including inactive
             // ones, so historic values still resolve; edit mode offers only active items.
-            _ereignisList = new CollectionView<LookUpItemBO>(IsReadOnlyMode? ((EDKMApplication)EDKMApplicationSource.Application).GetLookUpItemCache(LookUpTypeEnum.Ereignis).Ordered:((EDKMApplication)EDKMApplicationSource.Application).GetLookUpItemCache(LookUpTypeEnum.Ereignis).ActiveItems);
+            _ereignisList = new CollectionView<LookUpItemBO>(IsReadOnlyMode? EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ereignis).Ordered:EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Ereignis).ActiveItems);
         }
         return _ereignisList;
     }
@@ -301,7 +298,7 @@ public CollectionView<ReiterTypBO> ReiterTypList {
             }
         if (_reiterTypList == null)
             {
-            _reiterTypList = new CollectionView<ReiterTypBO>(IsReadOnlyMode? ((EDKMApplication)EDKMApplicationSource.Application).ReiterTypCache.Ordered:((EDKMApplication)EDKMApplicationSource.Application).ReiterTypCache.ActiveItems);
+            _reiterTypList = new CollectionView<ReiterTypBO>(IsReadOnlyMode? EDKMApplicationSource.Application.ReiterTypCache.Ordered:EDKMApplicationSource.Application.ReiterTypCache.ActiveItems);
         }
         return _reiterTypList;
     }
@@ -315,7 +312,7 @@ public CollectionView<LookUpItemBO> MitwirkungbewohnerList {
             }
         if (_mitwirkungbewohnerList == null)
             {
-            _mitwirkungbewohnerList = new CollectionView<LookUpItemBO>(IsReadOnlyMode? ((EDKMApplication)EDKMApplicationSource.Application).GetLookUpItemCache(LookUpTypeEnum.Mitwirkungbewohner).Ordered:((EDKMApplication)EDKMApplicationSource.Application).GetLookUpItemCache(LookUpTypeEnum.Mitwirkungbewohner).ActiveItems);
+            _mitwirkungbewohnerList = new CollectionView<LookUpItemBO>(IsReadOnlyMode? EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Mitwirkungbewohner).Ordered:EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Mitwirkungbewohner).ActiveItems);
         }
         return _mitwirkungbewohnerList;
     }
@@ -329,7 +326,7 @@ public CollectionView<LookUpItemBO> AnwesenheitPflegeList {
             }
         if (_anwesenheitPflegeList == null)
             {
-            _anwesenheitPflegeList = new CollectionView<LookUpItemBO>(IsReadOnlyMode? ((EDKMApplication)EDKMApplicationSource.Application).GetLookUpItemCache(LookUpTypeEnum.AnwesenheitPflege).Ordered:((EDKMApplication)EDKMApplicationSource.Application).GetLookUpItemCache(LookUpTypeEnum.AnwesenheitPflege).ActiveItems);
+            _anwesenheitPflegeList = new CollectionView<LookUpItemBO>(IsReadOnlyMode? EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.AnwesenheitPflege).Ordered:EDKMApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.AnwesenheitPflege).ActiveItems);
         }
         return _anwesenheitPflegeList;
     }
@@ -618,7 +615,7 @@ private async void OnNichtErledigtCommand()
                     }
                 }
             }
-            ((EDKMApplication)EDKMApplicationSource.Application).AddToKnownTypes(typeof(PflegenachweisBO[]));
+            EDKMApplicationSource.Application.AddToKnownTypes(typeof(PflegenachweisBO[]));
             // The edited entry always comes last, after any rescheduled copy.
             pnlist.Add(CurrentPN);
             CommunicationBag = pnlist.ToArray();
