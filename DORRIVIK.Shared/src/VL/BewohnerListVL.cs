@@ -412,7 +412,7 @@ namespace DORRIVIK.Shared.VL
         {
             get
             {
-                return (FeatureState)this.FeatureStates.FirstOrDefault(x => x.FeatureName == "XxxxFS");
+                return this.FeatureStates.FirstOrDefault(x => x.FeatureName == "XxxxFS");
             }
         }
 

@@ -63,7 +63,7 @@ namespace DORRIVIK.Shared.VL
                 return; 
             // Reloads only for binary data of this view's report type whose GlobalID matches the
             // current resident's GlobalID. Other residents' or other types' data are ignored.
-            if (BO is BinaryDataBO bo && bo.GlobalID == EDKMApplicationSource.Application.CurrentBewohner.GlobalID && ((BinaryDataBO)BO).BO.DataType == this.ReportBinType)
+            if (BO is BinaryDataBO bo && bo.GlobalID == EDKMApplicationSource.Application.CurrentBewohner.GlobalID && bo.BO.DataType == this.ReportBinType)
                 RefreshReport(false);
             }
         protected override async Task OnLoadDataAsync()
@@ -180,7 +180,7 @@ namespace DORRIVIK.Shared.VL
             // in OnEnableDisable.
             if (string.IsNullOrEmpty(rpt)) return;
 
-            string bewname = new BewohnerNameConverter().Convert(EDKMApplicationSource.Application.CurrentBewohner,null,null) as string;
+            string bewname = new BewohnerNameConverter().Convert(EDKMApplicationSource.Application.CurrentBewohner,null,null);
 
             // The menu entry whose Name equals ViewID supplies the report title for the file name.
             // If it is absent, the title is left out.

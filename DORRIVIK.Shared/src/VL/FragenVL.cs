@@ -236,7 +236,7 @@ namespace DORRIVIK.Shared.VL
         {
             get
             {
-                return FeatureStates.FirstOrDefault(x => x.FeatureName == "ImportNewMediaFS") as FeatureState;
+                return FeatureStates.FirstOrDefault(x => x.FeatureName == "ImportNewMediaFS");
             }
         }
 

@@ -150,9 +150,9 @@ namespace DORRIVIK.Shared.VL
 							if (t.IsFaulted)
 								return;
 
-							// When the load returns null (backend error), this cast yields null,
-							// and that null is passed to SyncList.
-							List<MatErfBO> list = (List<MatErfBO>)t.Result;
+							// When the load returns null (backend error), that null is passed to
+							// SyncList.
+							List<MatErfBO> list = t.Result;
 
 							MatErfList.SyncList (list, x => x.GlobalID, 
 												(target, source) => {

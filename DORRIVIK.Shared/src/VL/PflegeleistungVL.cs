@@ -159,7 +159,7 @@ namespace DORRIVIK.Shared.VL
                 if (t.IsFaulted) return;
                 else
                 {
-                    List<PflegeleistungAdapter> itemList = t.Result as List<PflegeleistungAdapter>;
+                    List<PflegeleistungAdapter> itemList = t.Result;
 
                     // Merges into the existing adapters instead of replacing the list, so bound
                     // rows, the current selection and any edits keep their object identity; a

@@ -276,7 +276,7 @@ namespace DORRIVIK.Shared.VL
 		{
 			get
 			{
-				return (FeatureState)(this.FeatureStates.FirstOrDefault(x => x.FeatureName == "PropertyPanelFS"));
+				return this.FeatureStates.FirstOrDefault(x => x.FeatureName == "PropertyPanelFS");
 			}
 		}
 

@@ -265,7 +265,7 @@ namespace DORRIVIK.Shared.VL
                 {
                     return;
                 }
-                _sturzProtokollList = (ObservableCollection<SturzProtokollBO>)value;
+                _sturzProtokollList = value;
                 OnPropertyChanged(nameof(SturzProtokollList));
             }
         }
@@ -322,7 +322,7 @@ namespace DORRIVIK.Shared.VL
                 {
                     return;
                 }
-                _currentsp = (SturzProtokollBO)value;
+                _currentsp = value;
                 OnPropertyChanged(nameof(CURRENTSP));
             }
         }

@@ -635,31 +635,31 @@ namespace DORRIVIK.Shared.VL
 
         public FeatureState PflegeberichtFS
         {
-            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "PflegeberichtFS") as FeatureState; }
+            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "PflegeberichtFS"); }
         }
 
 
         public FeatureState BedarfFS
         {
-            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "BedarfFS") as FeatureState; }
+            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "BedarfFS"); }
         }
 
 
         public FeatureState IntervallFS
         {
-            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "IntervallFS") as FeatureState; }
+            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "IntervallFS"); }
         }
 
 
         public FeatureState TabelleFS
         {
-            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "TabelleFS") as FeatureState; }
+            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "TabelleFS"); }
         }
 
 
         public FeatureState CustomFS
         {
-            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "CustomFS") as FeatureState; }
+            get { return FeatureStates.FirstOrDefault(x => x.FeatureName == "CustomFS"); }
         }
         #endregion
         #region  Local BO collections

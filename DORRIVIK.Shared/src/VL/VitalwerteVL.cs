@@ -657,7 +657,7 @@ namespace DORRIVIK.Shared.VL
 									- (prev1.Item.BO.MessungDatum.HasValue ? prev1.Item.BO.MessungDatum.Value : prev1.Item.BO.VitalwerteDatum)).Days;
 									// Example continued: 2.778 over 7 days ≈ 0.397 per day, which
 									// is above 0.357, so the warning is set.
-									if ((Decimal)D2 / D3 > D1) vw.GewichtWarning = string.Format(warning2, warning1, prev1.Item.GewichtText, (prev1.Item.BO.MessungDatum.HasValue ? prev1.Item.BO.MessungDatum.Value : prev1.Item.BO.VitalwerteDatum).ToLocalTime().ToString("g"));
+									if (D2 / D3 > D1) vw.GewichtWarning = string.Format(warning2, warning1, prev1.Item.GewichtText, (prev1.Item.BO.MessungDatum.HasValue ? prev1.Item.BO.MessungDatum.Value : prev1.Item.BO.VitalwerteDatum).ToLocalTime().ToString("g"));
 								}
 							}
 						}

@@ -504,7 +504,7 @@ namespace DORRIVIK.Shared.VL
 					// Photos created before the first save carry no wound number yet, so they are
 					// bound here after the record has one.
 					wp.BO.WundNr = (int)CurrentWD.BO.WundNr;
-					wp.BO.WundGUID = (Guid)CurrentWD.BO.GlobalID;
+					wp.BO.WundGUID = CurrentWD.BO.GlobalID;
 					wp.AcceptChanges();
 				}
 			}
@@ -516,7 +516,7 @@ namespace DORRIVIK.Shared.VL
 					foreach (var wp in WundPhotos.Where(x => (x.ID < 0) || (x.BO.IsActive == false)))
 					{
 						wp.BO.WundNr = (int)CurrentWD.BO.WundNr;
-						wp.BO.WundGUID = (Guid)CurrentWD.BO.GlobalID;
+						wp.BO.WundGUID = CurrentWD.BO.GlobalID;
 					}
 
 
