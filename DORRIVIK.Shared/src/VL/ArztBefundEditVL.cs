@@ -301,11 +301,11 @@ namespace DORRIVIK.Shared.VL
       return true;
     }
 
-    private async Task<ArztBefundBO> LoadARZTBEFUND(Guid gespid)
+    private async Task<ArztBefundBO> LoadARZTBEFUND(Guid id)
     {
       var response = await EDKMApplicationSource.Application.CoreBackend.GetArztBefund(EDKMApplicationSource.Application.CurrentAccount,
                                                                                               EDKMApplicationSource.Application.CurrentMandant,
-                                                                                              gespid);
+                                                                                              id);
       // A missing or failed response gives null. Callers treat that as "nothing to show".
       if ((response == null) || (response.HasError))
       {

@@ -290,9 +290,9 @@ namespace DORRIVIK.Shared.VL
 		/// Returns null on a missing response or on a backend error, so callers must check for
 		/// null.
 		/// </summary>
-		private async Task <AusscheidungBO> LoadAus(Guid wdid)
+		private async Task <AusscheidungBO> LoadAus(Guid id)
 		{
-			var resp = await DORRIVIKApplicationSource.Application.CoreBackend.GetAusscheidung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, wdid);
+			var resp = await DORRIVIKApplicationSource.Application.CoreBackend.GetAusscheidung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
 
 			if (resp == null) return null;
 

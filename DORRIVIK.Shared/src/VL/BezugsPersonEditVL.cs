@@ -243,9 +243,9 @@ namespace DORRIVIK.Shared.VL
         /// Returns null when the backend call has no response or reports an error; the caller then
         /// navigates back.
         /// </summary>
-        private async Task<BezugsPersonBO> LoadBP(Guid wdid)
+        private async Task<BezugsPersonBO> LoadBP(Guid id)
         {
-            var response = await DORRIVIKApplicationSource.Application.CoreBackend.GetBezugsPerson(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, wdid);
+            var response = await DORRIVIKApplicationSource.Application.CoreBackend.GetBezugsPerson(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
             if (response != null && !response.HasError)
             {
                 return response.Payload;

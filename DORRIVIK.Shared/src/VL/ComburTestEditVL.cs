@@ -351,9 +351,9 @@ namespace DORRIVIK.Shared.VL
         /// Fetches one test by its GlobalID; any failure is turned into null rather than an
         /// exception.
         /// </summary>
-        private async Task<ComburTestBO> LoadCT(Guid gespid)
+        private async Task<ComburTestBO> LoadCT(Guid id)
         {
-            var localresult = await EDKMApplicationSource.Application.CoreBackend.GetComburTest(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, gespid);
+            var localresult = await EDKMApplicationSource.Application.CoreBackend.GetComburTest(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, id);
             if ((localresult == null) || localresult.HasError)
             {
                 return null;

@@ -274,9 +274,9 @@ namespace DORRIVIK.Shared.VL
         /// Returns null on a missing response or a backend error. The caller treats null as nothing
         /// loaded.
         /// </summary>
-        private async Task<FreiheitMassnahmeBO> LoadFM(Guid wdid)
+        private async Task<FreiheitMassnahmeBO> LoadFM(Guid id)
         {
-            var response = await DORRIVIKApplicationSource.Application.CoreBackend.GetFreiheitMassnahme(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, wdid);
+            var response = await DORRIVIKApplicationSource.Application.CoreBackend.GetFreiheitMassnahme(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
 
             if (response == null || response.HasError) return null;
 

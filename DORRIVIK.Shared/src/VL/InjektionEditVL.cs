@@ -392,10 +392,10 @@ namespace DORRIVIK.Shared.VL
     #endregion
 
     #region Data Access
-    private async Task<InjektionBO> LoadINJ(Guid medid)
+    private async Task<InjektionBO> LoadINJ(Guid id)
     {
       // Any error from the backend gives null, which the callers treat as "nothing to edit".
-      var ret = await DORRIVIKApplicationSource.Application.CoreBackend.GetInjektion(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, medid);
+      var ret = await DORRIVIKApplicationSource.Application.CoreBackend.GetInjektion(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
       if (ret == null || ret.HasError)
         return null;
       return ret.Payload;

@@ -277,9 +277,9 @@ namespace DORRIVIK.Shared.VL
         /// <summary>
         /// Returns null on a missing response or a backend error.
         /// </summary>
-        private async Task<MatErfBO> LoadME(Guid gespid)
+        private async Task<MatErfBO> LoadME(Guid id)
         {
-            var resp = await DORRIVIKApplicationSource.Application.CoreBackend.GetMatErf(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, gespid);
+            var resp = await DORRIVIKApplicationSource.Application.CoreBackend.GetMatErf(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
 
             if (resp == null || resp.HasError)
                 return null;

@@ -285,9 +285,9 @@ namespace DORRIVIK.Shared.VL
 			return true;
 		}
 
-		async Task<SozDienstBO> LoadSOZD(Guid gespid)
+		async Task<SozDienstBO> LoadSOZD(Guid id)
 		{
-			var sozr = await EDKMApplicationSource.Application.CoreBackend.GetSozDienst(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, gespid);
+			var sozr = await EDKMApplicationSource.Application.CoreBackend.GetSozDienst(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, id);
 			if (sozr == null || sozr.HasError)
 			{
 				return null;

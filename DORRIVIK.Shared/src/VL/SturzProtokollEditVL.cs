@@ -664,7 +664,7 @@ namespace DORRIVIK.Shared.VL
                 // check parameters
                 if (Guid.TryParse(Parameters["SturzProtokollID"], out _id))
                 {
-                    CurrentSP = await LoadSOZD(_id);
+                    CurrentSP = await LoadSP(_id);
                     if (CurrentSP != null)
                     {
                         // make a copy
@@ -709,7 +709,7 @@ namespace DORRIVIK.Shared.VL
                                 // OriginalSP must keep the old GlobalID and ID so the save can
                                 // deactivate exactly that record. Reusing CurrentSP would carry
                                 // the new identity.
-                                OriginalSP = await LoadSOZD(_id);
+                                OriginalSP = await LoadSP(_id);
                             }
 
                         }
@@ -907,9 +907,9 @@ namespace DORRIVIK.Shared.VL
         /// Returns null when the response is missing or has an error. Callers treat null as "not
         /// found".
         /// </summary>
-        async Task<SturzProtokollBO> LoadSOZD(Guid gespid)
+        async Task<SturzProtokollBO> LoadSP(Guid id)
         {
-            var r = await EDKMApplicationSource.Application.CoreBackend.GetSturzProtokoll(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, gespid);
+            var r = await EDKMApplicationSource.Application.CoreBackend.GetSturzProtokoll(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, id);
             if (r == null || r.HasError)
                 return null;
             else

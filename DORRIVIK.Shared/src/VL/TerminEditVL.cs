@@ -287,9 +287,9 @@ namespace DORRIVIK.Shared.VL
         /// Returns null when there is no response or the response has an error, and the callers
         /// treat null as "not found".
         /// </summary>
-        private async Task<TerminBO> LoadTERMIN(Guid gespid)
+        private async Task<TerminBO> LoadTERMIN(Guid id)
         {
-            var serviceResponse = await DORRIVIKApplicationSource.Application.CoreBackend.GetTermin(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, gespid);
+            var serviceResponse = await DORRIVIKApplicationSource.Application.CoreBackend.GetTermin(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
             if (serviceResponse == null || serviceResponse.HasError)
                 return null;
             return serviceResponse.Payload;

@@ -368,12 +368,12 @@ namespace DORRIVIK.Shared.VL
         /// <summary>
         /// Returns null on any backend error, and the callers treat null as not found.
         /// </summary>
-        async Task<VerfugungBO> LoadVERFUGUNG(Guid gespid)
+        async Task<VerfugungBO> LoadVERFUGUNG(Guid id)
         {
             var sr = await DORRIVIKApplicationSource.Application.CoreBackend.GetVerfugung(
                 DORRIVIKApplicationSource.Application.CurrentAccount,
                 DORRIVIKApplicationSource.Application.CurrentMandant,
-                gespid);
+                id);
 
             if (sr == null || sr.HasError == true)
             {

@@ -451,9 +451,9 @@ namespace DORRIVIK.Shared.VL
         /// <summary>
         /// Returns null on a missing or failed response, and the callers treat that as "not found".
         /// </summary>
-        private async Task<VerordnungBO> LoadVERORD(Guid medid)
+        private async Task<VerordnungBO> LoadVERORD(Guid id)
         {
-            ServiceResponse<VerordnungBO> response = await DORRIVIKApplicationSource.Application.CoreBackend.GetVerordnung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, medid);
+            ServiceResponse<VerordnungBO> response = await DORRIVIKApplicationSource.Application.CoreBackend.GetVerordnung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
             if (response == null || response.HasError)
             {
                 return null;

@@ -449,9 +449,9 @@ namespace DORRIVIK.Shared.VL
             return true;
         }
 
-        private async Task<VitalwerteBO> LoadVW(Guid schmprotid)
+        private async Task<VitalwerteBO> LoadVW(Guid id)
         {
-            var serverResponse = await DORRIVIKApplicationSource.Application.CoreBackend.GetVitalwerte(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, schmprotid);
+            var serverResponse = await DORRIVIKApplicationSource.Application.CoreBackend.GetVitalwerte(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, id);
             if (serverResponse == null || serverResponse.HasError)
                 return null;
 
