@@ -11,7 +11,7 @@ namespace DORRIVIK.Shared.VL
     {
         public AnfallsLeidenDemoVL()
         {
-            int MBP = 10;
+            int dauer = 10;
             // Turns on design mode globally so lookup lists return null instead of reaching
             // application caches.
             DORRIVIKApplicationSource.IsDesignMode = true;
@@ -31,7 +31,7 @@ namespace DORRIVIK.Shared.VL
                 Ort = "Anfallort",
                 Vorboten = "Vorbotenwert",
                 Ablauf = "Abluafwert",
-                Dauer = MBP,
+                Dauer = dauer,
                 Stadien = "Stadienwert",
                 Verletzungen = "Verletzungenwert",
                 Inkontinenz = true,
@@ -51,7 +51,7 @@ namespace DORRIVIK.Shared.VL
                 Ort = "Anfallort",
                 Vorboten = "Vorbotenwert",
                 Ablauf = "Abluafwert",
-                Dauer = MBP,
+                Dauer = dauer,
                 Stadien = "Stadienwert",
                 Verletzungen = "Verletzungenwert",
                 Inkontinenz = true,

@@ -11,65 +11,65 @@ namespace DORRIVIK.Shared.VL
 			// All three entries share this one care report object.
 			var pb = new PflegeberichtDefBO() { EreignisBemerkung = "AS PB bemerkung" };
 
-			var wdBO = new AusscheidungDefBO() { CreatedBy = 1 };
-			wdBO.CreatedOn = new System.DateTimeOffset(2016, 1, 20, 12, 0, 3, new System.TimeSpan());
-			wdBO.ModifiedBy = 1;
-			wdBO.ModifiedOn = new System.DateTimeOffset(2016, 1, 20, 12, 0, 3, new System.TimeSpan());
+			var ausschBO = new AusscheidungDefBO() { CreatedBy = 1 };
+			ausschBO.CreatedOn = new System.DateTimeOffset(2016, 1, 20, 12, 0, 3, new System.TimeSpan());
+			ausschBO.ModifiedBy = 1;
+			ausschBO.ModifiedOn = new System.DateTimeOffset(2016, 1, 20, 12, 0, 3, new System.TimeSpan());
 
 
 
-			wdBO.IsActive = true;
+			ausschBO.IsActive = true;
 		
 	
 			// The excretion date matches the create and modified stamps so each demo row shows a
 			// consistent day.
-			wdBO.AusscheidungDatum = new System.DateTimeOffset(2016, 1, 20, 12, 0, 3, new System.TimeSpan());
-			wdBO.AusscheidungartID = 1;
-			wdBO.AusscheidungartBemerkung = "Art Bemerkung";
-			wdBO.AusscheidungBemerkungID = 1;
-			wdBO.AusscheidungBemerkung = "Bemerkung bemerkung";
+			ausschBO.AusscheidungDatum = new System.DateTimeOffset(2016, 1, 20, 12, 0, 3, new System.TimeSpan());
+			ausschBO.AusscheidungartID = 1;
+			ausschBO.AusscheidungartBemerkung = "Art Bemerkung";
+			ausschBO.AusscheidungBemerkungID = 1;
+			ausschBO.AusscheidungBemerkung = "Bemerkung bemerkung";
 			
-			var wd = new AusscheidungBO(wdBO, pb);
-			AusscheidungList.Add(wd);
+			var aussch = new AusscheidungBO(ausschBO, pb);
+			AusscheidungList.Add(aussch);
 
 
-			var wdBO2 = new AusscheidungDefBO() { CreatedBy = 1 };
-			wdBO2.CreatedOn = new System.DateTimeOffset(2016, 1, 21, 12, 0, 3, new System.TimeSpan());
-			wdBO2.ModifiedBy = 1;
-			wdBO2.ModifiedOn = new System.DateTimeOffset(2016, 1, 21, 12, 0, 3, new System.TimeSpan());
-
-
-
-			wdBO2.IsActive = true;
-
-
-			wdBO2.AusscheidungDatum = new System.DateTimeOffset(2016, 1, 21, 12, 0, 3, new System.TimeSpan());
-			wdBO2.AusscheidungartID = 1;
-			wdBO2.AusscheidungartBemerkung = "Art Bemerkung";
-			wdBO2.AusscheidungBemerkungID = 1;
-			wdBO2.AusscheidungBemerkung = "Bemerkung bemerkung";
-
-			wd = new AusscheidungBO(wdBO2, pb);
-			AusscheidungList.Add(wd);
-
-			var wdBO3 = new AusscheidungDefBO() { CreatedBy = 1 };
-			wdBO3.CreatedOn = new System.DateTimeOffset(2016, 1, 22, 12, 0, 3, new System.TimeSpan());
-			wdBO3.ModifiedBy = 1;
-			wdBO3.ModifiedOn = new System.DateTimeOffset(2016, 1, 22, 12, 0, 3, new System.TimeSpan());
+			var ausschBO2 = new AusscheidungDefBO() { CreatedBy = 1 };
+			ausschBO2.CreatedOn = new System.DateTimeOffset(2016, 1, 21, 12, 0, 3, new System.TimeSpan());
+			ausschBO2.ModifiedBy = 1;
+			ausschBO2.ModifiedOn = new System.DateTimeOffset(2016, 1, 21, 12, 0, 3, new System.TimeSpan());
 
 
 
-			wdBO3.IsActive = true;
+			ausschBO2.IsActive = true;
 
 
-			wdBO3.AusscheidungDatum = new System.DateTimeOffset(2016, 1, 22, 12, 0, 3, new System.TimeSpan());
-			wdBO3.AusscheidungartID = 1;
-			wdBO3.AusscheidungartBemerkung = "Art Bemerkung";
-			wdBO3.AusscheidungBemerkungID = 1;
-			wdBO3.AusscheidungBemerkung = "Bemerkung bemerkung";
+			ausschBO2.AusscheidungDatum = new System.DateTimeOffset(2016, 1, 21, 12, 0, 3, new System.TimeSpan());
+			ausschBO2.AusscheidungartID = 1;
+			ausschBO2.AusscheidungartBemerkung = "Art Bemerkung";
+			ausschBO2.AusscheidungBemerkungID = 1;
+			ausschBO2.AusscheidungBemerkung = "Bemerkung bemerkung";
 
-			wd = new AusscheidungBO(wdBO3, pb);
-			AusscheidungList.Add(wd);
+			aussch = new AusscheidungBO(ausschBO2, pb);
+			AusscheidungList.Add(aussch);
+
+			var ausschBO3 = new AusscheidungDefBO() { CreatedBy = 1 };
+			ausschBO3.CreatedOn = new System.DateTimeOffset(2016, 1, 22, 12, 0, 3, new System.TimeSpan());
+			ausschBO3.ModifiedBy = 1;
+			ausschBO3.ModifiedOn = new System.DateTimeOffset(2016, 1, 22, 12, 0, 3, new System.TimeSpan());
+
+
+
+			ausschBO3.IsActive = true;
+
+
+			ausschBO3.AusscheidungDatum = new System.DateTimeOffset(2016, 1, 22, 12, 0, 3, new System.TimeSpan());
+			ausschBO3.AusscheidungartID = 1;
+			ausschBO3.AusscheidungartBemerkung = "Art Bemerkung";
+			ausschBO3.AusscheidungBemerkungID = 1;
+			ausschBO3.AusscheidungBemerkung = "Bemerkung bemerkung";
+
+			aussch = new AusscheidungBO(ausschBO3, pb);
+			AusscheidungList.Add(aussch);
 		}
 	}
 }

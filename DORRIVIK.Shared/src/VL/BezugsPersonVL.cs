@@ -142,8 +142,8 @@ namespace DORRIVIK.Shared.VL
                 if (t.IsFaulted)
                     return;
 
-                var biol = t.Result;
-                this.BezugsPersonList.SyncList(biol, s => s.GlobalID, (target, source) =>
+                var list = t.Result;
+                this.BezugsPersonList.SyncList(list, s => s.GlobalID, (target, source) =>
                 {
                     // Only newer server data overwrites a local item; equal or older timestamps
                     // keep local edits.

@@ -293,27 +293,27 @@ namespace DORRIVIK.Shared.VL
 
         void OnOpenCommand(Guid id)
         {
-            var bwdia = BwFachpersonList.FirstOrDefault(x => x.GlobalID == id);
+            var item = BwFachpersonList.FirstOrDefault(x => x.GlobalID == id);
 
-            if (bwdia == null)
+            if (item == null)
                 return;
 
-            CurrentBWFACHPERSON = bwdia;
+            CurrentBWFACHPERSON = item;
 
             // Without EditMode the edit view opens read-only.
-            NavigateToAsync("FACHPERS_EDIT", PrepareParams("BwFachpersonID", bwdia.GlobalID));
+            NavigateToAsync("FACHPERS_EDIT", PrepareParams("BwFachpersonID", item.GlobalID));
         }
 
         public void OnEditCommand(Guid id)
         {
-            var gwin = BwFachpersonList.FirstOrDefault(x => x.GlobalID == id);
+            var item = BwFachpersonList.FirstOrDefault(x => x.GlobalID == id);
 
-            if (gwin == null)
+            if (item == null)
                 return;
 
-            CurrentBWFACHPERSON = gwin;
+            CurrentBWFACHPERSON = item;
 
-            NavigateToAsync("FACHPERS_EDIT", PrepareParams("BwFachpersonID", gwin.GlobalID, "EditMode", "1"));
+            NavigateToAsync("FACHPERS_EDIT", PrepareParams("BwFachpersonID", item.GlobalID, "EditMode", "1"));
         }
 
         /// <summary>
