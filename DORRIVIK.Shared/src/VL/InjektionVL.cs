@@ -715,7 +715,7 @@ namespace DORRIVIK.Shared.VL
 			if (item == null || InjektionList.FirstOrDefault(x => x == item) == null)
 				return;
 
-			InjektionBO med = item.Item;
+			InjektionBO inj = item.Item;
 
 			var args = new BrowseAbsetzenArgs(DateTimeOffset.Now, string.Empty);
 			await RequestViewAction(args);
@@ -724,21 +724,21 @@ namespace DORRIVIK.Shared.VL
 			{
 				// The fields are snapshotted so that a failed write restores the in-memory item to
 				// exactly what it was before the dialog.
-				DateTimeOffset? oldbis = med.BO.Bis;
-				int? oldabg = med.BO.AbgesetztID;
-				DateTimeOffset? oldabgdat = med.BO.AbgesetztDatum;
-				string oldabgbem = med.BO.AbgesetztBemerkung;
-				int? oldmodby = med.BO.ModifiedBy;
-				DateTimeOffset? oldmodon = med.BO.ModifiedOn;
+				DateTimeOffset? oldbis = inj.BO.Bis;
+				int? oldabg = inj.BO.AbgesetztID;
+				DateTimeOffset? oldabgdat = inj.BO.AbgesetztDatum;
+				string oldabgbem = inj.BO.AbgesetztBemerkung;
+				int? oldmodby = inj.BO.ModifiedBy;
+				DateTimeOffset? oldmodon = inj.BO.ModifiedOn;
 
 				// Stopping sets both Bis and AbgesetztDatum to the chosen date. OnEnableDisable
 				// later reads a non-null Bis as "no longer editable".
-				med.BO.Bis = args.AbsetzenDate;
-				med.BO.AbgesetztID = EDKMApplicationSource.Application.CurrentUser.ID;
-				med.BO.AbgesetztDatum = args.AbsetzenDate;
-				med.BO.AbgesetztBemerkung = args.Bemerkung;
-				med.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
-				med.BO.ModifiedOn = DateTime.Now;
+				inj.BO.Bis = args.AbsetzenDate;
+				inj.BO.AbgesetztID = EDKMApplicationSource.Application.CurrentUser.ID;
+				inj.BO.AbgesetztDatum = args.AbsetzenDate;
+				inj.BO.AbgesetztBemerkung = args.Bemerkung;
+				inj.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
+				inj.BO.ModifiedOn = DateTime.Now;
 
 				// The item's Rejected flag is passed along unchanged.
 				var res = await EDKMApplicationSource.Application.CoreBackend.WriteInjektion(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected);
@@ -747,12 +747,12 @@ namespace DORRIVIK.Shared.VL
 				{
 					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
 
-                    med.BO.Bis = oldbis;
-                    med.BO.AbgesetztID = oldabg;
-                    med.BO.AbgesetztDatum = oldabgdat;
-                    med.BO.AbgesetztBemerkung = oldabgbem;
-                    med.BO.ModifiedBy = oldmodby;
-                    med.BO.ModifiedOn = oldmodon;
+                    inj.BO.Bis = oldbis;
+                    inj.BO.AbgesetztID = oldabg;
+                    inj.BO.AbgesetztDatum = oldabgdat;
+                    inj.BO.AbgesetztBemerkung = oldabgbem;
+                    inj.BO.ModifiedBy = oldmodby;
+                    inj.BO.ModifiedOn = oldmodon;
 					return;
 				}
 			}
@@ -765,21 +765,21 @@ namespace DORRIVIK.Shared.VL
 			if (item == null || InjektionList.FirstOrDefault(x => x == item) == null)
 				return;
 
-			InjektionBO med = item.Item;
+			InjektionBO inj = item.Item;
 
 			if (await ShowMessageBoxAsync(GetStringTranslation("ReallyVisieren", "Really visieren?"), String.Empty, MessageButton.OKCancel) == MessageResult.OK)
 			{
-				var oldvis = med.BO.VisiertID;
-				DateTimeOffset? oldvisdat = med.BO.VisiertDatum;
-				int? oldmodby = med.BO.ModifiedBy;
-				DateTimeOffset? oldmodon = med.BO.ModifiedOn;
+				var oldvis = inj.BO.VisiertID;
+				DateTimeOffset? oldvisdat = inj.BO.VisiertDatum;
+				int? oldmodby = inj.BO.ModifiedBy;
+				DateTimeOffset? oldmodon = inj.BO.ModifiedOn;
 
 				// Approval records the current user and the time, and it also counts as a
 				// modification.
-				med.BO.VisiertID = EDKMApplicationSource.Application.CurrentUser.ID;
-				med.BO.VisiertDatum = DateTimeOffset.Now;
-				med.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
-				med.BO.ModifiedOn = DateTime.Now;
+				inj.BO.VisiertID = EDKMApplicationSource.Application.CurrentUser.ID;
+				inj.BO.VisiertDatum = DateTimeOffset.Now;
+				inj.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
+				inj.BO.ModifiedOn = DateTime.Now;
 
 				var res = await EDKMApplicationSource.Application.CoreBackend.WriteInjektion(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected);
 
@@ -787,10 +787,10 @@ namespace DORRIVIK.Shared.VL
 				{
 					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
 
-                    med.BO.VisiertID = oldvis;
-                    med.BO.VisiertDatum = oldvisdat;
-                    med.BO.ModifiedBy = oldmodby;
-                    med.BO.ModifiedOn = oldmodon;
+                    inj.BO.VisiertID = oldvis;
+                    inj.BO.VisiertDatum = oldvisdat;
+                    inj.BO.ModifiedBy = oldmodby;
+                    inj.BO.ModifiedOn = oldmodon;
 
 					return;
 				}
@@ -872,15 +872,15 @@ namespace DORRIVIK.Shared.VL
 
                 if (args.Chosen)
                 {
-                    var med = item.Item;
+                    var inj = item.Item;
 
-                    med.BO.IsActive = false;
-                    med.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
-                    med.BO.ModifiedOn = DateTime.Now;
+                    inj.BO.IsActive = false;
+                    inj.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
+                    inj.BO.ModifiedOn = DateTime.Now;
 
                     // The note is the local time in general format, then the user's Kuerzel2, then
                     // the entered remark.
-                    med.BO.LoschBemerkung = String.Format("{0:G} {1} {2}", DateTimeOffset.Now.LocalDateTime, EDKMApplicationSource.Application.CurrentUser.BO.Kuerzel2, args.Bemerkung);
+                    inj.BO.LoschBemerkung = String.Format("{0:G} {1} {2}", DateTimeOffset.Now.LocalDateTime, EDKMApplicationSource.Application.CurrentUser.BO.Kuerzel2, args.Bemerkung);
 
                     var res = await EDKMApplicationSource.Application.CoreBackend.WriteInjektion(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected);
                     if (res == null || res.HasError)

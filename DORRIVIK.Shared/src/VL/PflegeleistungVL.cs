@@ -645,7 +645,7 @@ namespace DORRIVIK.Shared.VL
             // while the command was pending.
             if (item == null || PflegeleistungList.FirstOrDefault(x => x == item) == null) return;
 
-            PflegeleistungBO med = item.Item;
+            PflegeleistungBO pl = item.Item;
 
             var args = new BrowseAbsetzenArgs(DateTimeOffset.Now, string.Empty);
 
@@ -656,21 +656,21 @@ namespace DORRIVIK.Shared.VL
                 // Saves every field that is about to change so the in-memory row can be rolled
                 // back if the write fails; the row is changed before the write so that the object
                 // sent to the backend carries the new values.
-                DateTimeOffset? oldbis = med.BO.Bis;
-                int? oldabg = med.BO.AbgesetztID;
-                DateTimeOffset? oldabgdat = med.BO.AbgesetztDatum;
-                string oldabgbem = med.BO.AbgesetztBemerkung;
-                int? oldmodby = med.BO.ModifiedBy;
-                DateTimeOffset? oldmodon = med.BO.ModifiedOn;
+                DateTimeOffset? oldbis = pl.BO.Bis;
+                int? oldabg = pl.BO.AbgesetztID;
+                DateTimeOffset? oldabgdat = pl.BO.AbgesetztDatum;
+                string oldabgbem = pl.BO.AbgesetztBemerkung;
+                int? oldmodby = pl.BO.ModifiedBy;
+                DateTimeOffset? oldmodon = pl.BO.ModifiedOn;
 
                 // Stopping a service sets both the end date and the stop date to the chosen date,
                 // and records the current user as the one who stopped it.
-                med.BO.Bis = args.AbsetzenDate;
-                med.BO.AbgesetztID = DORRIVIKApplicationSource.Application.CurrentUser.ID;
-                med.BO.AbgesetztDatum = args.AbsetzenDate;
-                med.BO.AbgesetztBemerkung = args.Bemerkung;
-                med.BO.ModifiedBy = DORRIVIKApplicationSource.Application.CurrentUser.ID;
-                med.BO.ModifiedOn = DateTime.Now;
+                pl.BO.Bis = args.AbsetzenDate;
+                pl.BO.AbgesetztID = DORRIVIKApplicationSource.Application.CurrentUser.ID;
+                pl.BO.AbgesetztDatum = args.AbsetzenDate;
+                pl.BO.AbgesetztBemerkung = args.Bemerkung;
+                pl.BO.ModifiedBy = DORRIVIKApplicationSource.Application.CurrentUser.ID;
+                pl.BO.ModifiedOn = DateTime.Now;
 
                 var result = await DORRIVIKApplicationSource.Application.CoreBackend.WritePflegeleistung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item.Item, null);
 
@@ -680,12 +680,12 @@ namespace DORRIVIK.Shared.VL
 
                     // Rolls back so the displayed row matches the stored state again after a
                     // failed write.
-                    med.BO.Bis = oldbis;
-                    med.BO.AbgesetztID = oldabg;
-                    med.BO.AbgesetztDatum = oldabgdat;
-                    med.BO.AbgesetztBemerkung = oldabgbem;
-                    med.BO.ModifiedBy = oldmodby;
-                    med.BO.ModifiedOn = oldmodon;
+                    pl.BO.Bis = oldbis;
+                    pl.BO.AbgesetztID = oldabg;
+                    pl.BO.AbgesetztDatum = oldabgdat;
+                    pl.BO.AbgesetztBemerkung = oldabgbem;
+                    pl.BO.ModifiedBy = oldmodby;
+                    pl.BO.ModifiedOn = oldmodon;
 
                     return;
                 }
@@ -698,37 +698,37 @@ namespace DORRIVIK.Shared.VL
         {
             if (item == null || PflegeleistungList.FirstOrDefault(x => x == item) == null) return;
 
-            PflegeleistungBO med = item.Item;
+            PflegeleistungBO pl = item.Item;
 
             // Early stopping applies only to a service that has an end date still in the future;
             // without one there is nothing to bring forward.
-            if (!med.Bis.HasValue) return;
+            if (!pl.Bis.HasValue) return;
 
-            if (med.Bis.Value < DateTimeOffset.Now) return;
+            if (pl.Bis.Value < DateTimeOffset.Now) return;
 
             // The dialog gets both now and the planned end, which are the bounds of the earlier
             // date that can be chosen.
-            var args = new BrowseVorzeitigAbsetzenArgs(DateTimeOffset.Now, med.Bis.Value, string.Empty, false, 0, string.Empty);
+            var args = new BrowseVorzeitigAbsetzenArgs(DateTimeOffset.Now, pl.Bis.Value, string.Empty, false, 0, string.Empty);
 
             await RequestViewAction(args);
 
             if (args.Chosen)
             {
-                DateTimeOffset? oldbis = med.BO.Bis;
-                int? oldvabg = med.BO.VorzeitigID;
-                DateTimeOffset? oldvabgdat = med.BO.VorzeitigDatum;
-                string oldvabgbem = med.BO.VorzeitigBemerkung;
-                int? oldmodby = med.BO.ModifiedBy;
-                DateTimeOffset? oldmodon = med.BO.ModifiedOn;
+                DateTimeOffset? oldbis = pl.BO.Bis;
+                int? oldvabg = pl.BO.VorzeitigID;
+                DateTimeOffset? oldvabgdat = pl.BO.VorzeitigDatum;
+                string oldvabgbem = pl.BO.VorzeitigBemerkung;
+                int? oldmodby = pl.BO.ModifiedBy;
+                DateTimeOffset? oldmodon = pl.BO.ModifiedOn;
 
                 // Brings the end date forward and records who stopped the service early and when,
                 // separately from the normal stop fields.
-                med.BO.Bis = args.AbsetzenDate;
-                med.BO.VorzeitigID = DORRIVIKApplicationSource.Application.CurrentUser.ID;
-                med.BO.VorzeitigDatum = args.AbsetzenDate;
-                med.BO.VorzeitigBemerkung = args.Bemerkung;
-                med.BO.ModifiedBy = DORRIVIKApplicationSource.Application.CurrentUser.ID;
-                med.BO.ModifiedOn = DateTime.Now;
+                pl.BO.Bis = args.AbsetzenDate;
+                pl.BO.VorzeitigID = DORRIVIKApplicationSource.Application.CurrentUser.ID;
+                pl.BO.VorzeitigDatum = args.AbsetzenDate;
+                pl.BO.VorzeitigBemerkung = args.Bemerkung;
+                pl.BO.ModifiedBy = DORRIVIKApplicationSource.Application.CurrentUser.ID;
+                pl.BO.ModifiedOn = DateTime.Now;
 
                 var result = await DORRIVIKApplicationSource.Application.CoreBackend.WritePflegeleistung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item.Item, null);
 
@@ -736,12 +736,12 @@ namespace DORRIVIK.Shared.VL
                 {
                     await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result.ErrorCode), string.Empty, MessageButton.OK);
 
-                    med.BO.Bis = oldbis;
-                    med.BO.VorzeitigID = oldvabg;
-                    med.BO.VorzeitigDatum = oldvabgdat;
-                    med.BO.VorzeitigBemerkung = oldvabgbem;
-                    med.BO.ModifiedBy = oldmodby;
-                    med.BO.ModifiedOn = oldmodon;
+                    pl.BO.Bis = oldbis;
+                    pl.BO.VorzeitigID = oldvabg;
+                    pl.BO.VorzeitigDatum = oldvabgdat;
+                    pl.BO.VorzeitigBemerkung = oldvabgbem;
+                    pl.BO.ModifiedBy = oldmodby;
+                    pl.BO.ModifiedOn = oldmodon;
 
                     return;
                 }
