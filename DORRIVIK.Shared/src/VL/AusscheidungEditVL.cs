@@ -111,9 +111,9 @@ namespace DORRIVIK.Shared.VL
 							// An entry loaded without a care report gets one here only if the
 							// account setting for excretion entries asks for it; a null setting
 							// counts as off.
-							var cSeting = DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.Ausscheidung);
+							var cSetting = DORRIVIKApplicationSource.Application.CurrentAccountSettings.GetPBEintrag(ReferenceFromEnum.Ausscheidung);
 
-							if (cSeting == true)
+							if (cSetting == true)
 							{
 								CurrentAUSSCH.Pflegebericht = CreatePB(CurrentAUSSCH.BO.BewohnerID, CurrentAUSSCH.BO.AusscheidungDatum, CurrentAUSSCH.BO.GlobalID, ReferenceFromEnum.Ausscheidung); ;
 							}

@@ -1057,9 +1057,9 @@ namespace DORRIVIK.Shared.VL
                 {
                     // The serial group id is looked up from the entry's GlobalID and passed with
                     // the write.
-                    var seriealgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
+                    var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
                     item.BO.ReiterTypID = args.ReiterTypID;
-                    var response = await EDKMApplicationSource.Application.CoreBackend.WriteTermin(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item, true,false,seriealgroupid);
+                    var response = await EDKMApplicationSource.Application.CoreBackend.WriteTermin(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item, true,false,serialgroupid);
                     if (response == null || response.HasError) return;
                     item.BO.Merge(response.Payload.BO);
                 }
@@ -1067,9 +1067,9 @@ namespace DORRIVIK.Shared.VL
                 {
                     if (item.BO.ReiterTypID == null) return;
                     if ((await ShowMessageBoxAsync(EDKMApplicationSource.Application.GetStringTranslation("Global_ReallyClearReiter", "Really clear the Reiter?"),string.Empty,MessageButton.YesNo)) != MessageResult.Yes) return;
-                    var seriealgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
+                    var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
                     item.BO.ReiterTypID = null;
-                    var response = await EDKMApplicationSource.Application.CoreBackend.WriteTermin(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item, true,false,seriealgroupid);
+                    var response = await EDKMApplicationSource.Application.CoreBackend.WriteTermin(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item, true,false,serialgroupid);
                     if (response == null || response.HasError) return;
                     item.BO.Merge(response.Payload.BO);
                 }
@@ -1112,10 +1112,10 @@ namespace DORRIVIK.Shared.VL
                 item.BO.ModifiedBy = EDKMApplicationSource.Application.CurrentUser.ID;
                 item.BO.ModifiedOn = DateTime.Now;
                 item.BO.LoschBemerkung = string.Format("{0:G} {1} {2}", DateTimeOffset.Now.LocalDateTime, EDKMApplicationSource.Application.CurrentUser.BO.Kuerzel2, args.Bemerkung);
-                var seriealgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
+                var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
                 // onlytermin is false when the whole series was chosen. The next argument marks
                 // the write as a deletion.
-                var response = await EDKMApplicationSource.Application.CoreBackend.WriteTermin(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item, onlytermin, true, seriealgroupid);
+                var response = await EDKMApplicationSource.Application.CoreBackend.WriteTermin(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item, onlytermin, true, serialgroupid);
                 if (response == null || response.HasError) return;
                 TerminList.Remove(item);
                 EnableDisable();

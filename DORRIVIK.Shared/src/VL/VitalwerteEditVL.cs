@@ -272,10 +272,10 @@ namespace DORRIVIK.Shared.VL
             if (!await base.OnVerifyDataAsync())
                 return false;
 
-            DateTimeOffset? meassurementDate = CurrentVW.MessungDatum;
+            DateTimeOffset? measurementDate = CurrentVW.MessungDatum;
             DateTimeOffset vwDate = CurrentVW.VitalwerteDatum;
 
-            if (meassurementDate > vwDate)
+            if (measurementDate > vwDate)
             {
                 await ShowMessageBoxAsync(GetStringTranslation("VitalwerteDatumFehler", "Das Datum Ereignis darf nicht in der Zukunft liegen."), DORRIVIKApplicationSource.Application.GetStringTranslation("Global_Error2", "Error"), MessageButton.Ok);
                 return false;

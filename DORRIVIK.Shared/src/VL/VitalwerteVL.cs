@@ -241,12 +241,12 @@ namespace DORRIVIK.Shared.VL
 
 			// The user record is re-read first, so the write below sends the current record with
 			// only LastVWVisible changed. If the re-read fails, the selection is not saved.
-			bool fretchuser = BelmerelTask.Sync(() =>
+			bool fetchuser = BelmerelTask.Sync(() =>
 			{
 				return DORRIVIKApplicationSource.Application.UpdateCurrentUserFromDB();
 			});
 
-			if (fretchuser)
+			if (fetchuser)
 			{
 				DORRIVIKApplicationSource.Application.CurrentUser.BO.LastVWVisible = sb.ToString();
 				var response = BelmerelTask.Sync(() => DORRIVIKApplicationSource.Application.CoreBackend.WriteUser(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentUser));

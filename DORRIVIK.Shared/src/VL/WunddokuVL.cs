@@ -197,7 +197,7 @@ namespace DORRIVIK.Shared.VL
         /// </summary>
         public async Task<List<WunddokuBO>> LoadWunddokuList(int bewohnerid)
         {
-            var repsonse = await Application.CoreBackend.GetWunddokuList(
+            var response = await Application.CoreBackend.GetWunddokuList(
                 Application.CurrentAccount,
                 Application.CurrentMandant,
                 bewohnerid,
@@ -206,7 +206,7 @@ namespace DORRIVIK.Shared.VL
                 validfrom: DateTimeOffset.Now,
                 validto: DateTimeOffset.Now);
 
-            if (repsonse == null || repsonse.HasError)
+            if (response == null || response.HasError)
             {
                 return null;
             }
@@ -214,7 +214,7 @@ namespace DORRIVIK.Shared.VL
             var now = DateTimeOffset.Now;
             // Both bounds are inclusive. A record with GultigBisDatum equal to now is still shown.
             var list =
-              (from x in repsonse.Payload
+              (from x in response.Payload
                where (x.BO.GultigVonDatum == null || x.BO.GultigVonDatum <= now) &&
                      (x.BO.GultigBisDatum == null || now <= x.BO.GultigBisDatum) //nur im GültigkeitsIntervall
                orderby x.BO.WunddokuDatum descending
