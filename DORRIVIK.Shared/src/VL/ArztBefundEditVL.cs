@@ -312,9 +312,7 @@ namespace DORRIVIK.Shared.VL
         return null;
       }
 
-      var gkon = response.Payload;
-
-      return gkon;
+      return response.Payload;
     }
 
     public override void OnSaveState(IDictionary<string, object> storage)

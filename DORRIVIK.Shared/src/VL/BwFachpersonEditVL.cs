@@ -73,8 +73,7 @@ namespace DORRIVIK.Shared.VL
                     // payload is read without checking resp for null or an error.
                     var resp = await Application.CoreBackend.CreateBwFachperson(Application.CurrentAccount, Application.CurrentMandant, _bewohnerid);
 
-                    BwFachpersonBO bo = resp.Payload;
-                    CurrentBWFP = bo;
+                    CurrentBWFP = resp.Payload;
                 }
             }
             else

@@ -129,8 +129,7 @@ namespace DORRIVIK.Shared.VL
                     // The backend creates the new test, which may already carry a care-report
                     // entry; PBOn is set from that.
                     var localresult = await EDKMApplicationSource.Application.CoreBackend.CreateComburTest(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, _bewohnerid);
-                    ComburTestBO local_gpbo = localresult.Payload;
-                    CurrentCT = local_gpbo;
+                    CurrentCT = localresult.Payload;
                     PBOn = CurrentCT.Pflegebericht != null;
                 }
             }

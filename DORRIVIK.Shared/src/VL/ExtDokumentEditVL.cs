@@ -109,8 +109,7 @@ namespace DORRIVIK.Shared.VL
                     , DORRIVIKApplicationSource.Application.CurrentMandant
                     , _bewohnerid
                     , (EnumDokumentKategorie)intEXT);
-                    ExtDokumentBO edokBO = response.Payload;
-                    CurrentEXTDOK = edokBO;
+                    CurrentEXTDOK = response.Payload;
                     CurrentEXTDOK.AcceptChanges();
                 }
             }

@@ -334,8 +334,7 @@ namespace DORRIVIK.Shared.VL
 
             this.FilteredFragenList.Filter = (b) =>
             {
-                var cond = fulltextcond(b);
-                return cond;
+                return fulltextcond(b);
             };
             this.FilteredFragenList.OrderBy = (b) =>
             {

@@ -108,8 +108,7 @@ namespace DORRIVIK.Shared.VL
                     // The backend builds the new record for the resident, so any defaults and a
                     // pre-attached care report come from the server.
                     var response = await DORRIVIKApplicationSource.Application.CoreBackend.CreateFreiheitMassnahme(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, _bewohnerid);
-                    FreiheitMassnahmeBO bd = response.Payload;
-                    CurrentFM = bd;
+                    CurrentFM = response.Payload;
                     // This runs while loading is in progress, so the PBOn setter only records the
                     // flag and does not create or drop a care report.
                     PBOn = CurrentFM.Pflegebericht != null;

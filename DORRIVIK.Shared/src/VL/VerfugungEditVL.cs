@@ -79,8 +79,7 @@ namespace DORRIVIK.Shared.VL
                 {
                     if (CurrentVERFUGUNG.BO.ExtDokumentID != null && CurrentVERFUGUNG.BO.ExtDokumentID.HasValue == true)
                     {
-                        ExtDokumentBO ed = await LoadEXTDOK(CurrentVERFUGUNG.BO.ExtDokumentID.Value);
-                        CurrentEXTDOK = ed;
+                        CurrentEXTDOK = await LoadEXTDOK(CurrentVERFUGUNG.BO.ExtDokumentID.Value);
                     }
                 }
                 return;

@@ -166,10 +166,9 @@ namespace DORRIVIK.Shared.VL
                     _bewohneroptions = (await DORRIVIKApplicationSource.Application.CoreBackend.GetVitalwerteOptions(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, _bewohnerid)).Payload;
 
                     var serverResponsevw = await DORRIVIKApplicationSource.Application.CoreBackend.CreateVitalwerte(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, _bewohnerid);
-                    VitalwerteBO bonew = serverResponsevw.Payload;
 
 
-                    CurrentVW = bonew;
+                    CurrentVW = serverResponsevw.Payload;
 
                     PBOn = CurrentVW.Pflegebericht != null;
                 }

@@ -610,9 +610,7 @@ namespace DORRIVIK.Shared.VL
 				return null;
 			}
 
-			var returnwds = serviceResponse.Payload.OrderBy (x => x.GultigVonDatum).ToList ();
-
-			return returnwds;
+			return serviceResponse.Payload.OrderBy (x => x.GultigVonDatum).ToList ();
 		}
 
 		async Task RefreshWundPhotosAsync()
