@@ -288,74 +288,74 @@ namespace DORRIVIK.Shared.VL
 
             if (CurrentVW.HasPuls)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Puls", "Puls"), CurrentVW.BO.Puls.Value, 0, 1000) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Puls", "Puls"), CurrentVW.BO.Puls.Value, Constants.VW_PulsMin, Constants.VW_PulsMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasTemperatur)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Temperature"), CurrentVW.BO.Temperatur.Value, 0, (decimal)99.9) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Temperature"), CurrentVW.BO.Temperatur.Value, 0, Constants.VW_TempMax) == false)
                     return false;
             }
 
             if (CurrentVW.BO.BlutdruckSys.HasValue)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Blutdruck", "Blutdruck"), CurrentVW.BO.BlutdruckSys.Value, 0, 500) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Blutdruck", "Blutdruck"), CurrentVW.BO.BlutdruckSys.Value, Constants.VW_BlutdruckSysMin, Constants.VW_BlutdruckSysMax) == false)
                     return false;
 
             }
 
             if (CurrentVW.BO.BlutdruckDia.HasValue)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Blutdruck", "Blutdruck"), CurrentVW.BO.BlutdruckDia.Value, 0, 500) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Blutdruck", "Blutdruck"), CurrentVW.BO.BlutdruckDia.Value, Constants.VW_BlutdruckDiaMin, Constants.VW_BlutdruckDiaMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasBlutzucker)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Blutzucker", "Blutzucker"), CurrentVW.BO.Blutzucker.Value, 0, (decimal)99999999.9) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Blutzucker", "Blutzucker"), CurrentVW.BO.Blutzucker.Value, 0, Constants.VW_BlutzuckerMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasGewicht)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Gewicht"), CurrentVW.BO.Gewicht.Value, 0, (decimal)999.9) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Gewicht"), CurrentVW.BO.Gewicht.Value, 0, Constants.VW_GewichtMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasGrosse)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Groesse"), CurrentVW.BO.Grosse.Value, 0, (decimal)9.99) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Groesse"), CurrentVW.BO.Grosse.Value, 0, Constants.VW_GrosseMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasAtem)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Atemfrequenz"), (decimal)CurrentVW.BO.AtemFreq.Value, 0, 9999999999.99m) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Atemfrequenz"), (decimal)CurrentVW.BO.AtemFreq.Value, 0, Constants.VW_AtemMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasO2)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "O2"), CurrentVW.BO.O2.Value, 0, (decimal)999.99) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "O2"), CurrentVW.BO.O2.Value, 0, Constants.VW_O2Max) == false)
                     return false;
             }
 
             if (CurrentVW.HasKniehohe)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Kniehoehe"), CurrentVW.BO.Kniehohe.Value, 0, (decimal)999.99) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Kniehoehe"), CurrentVW.BO.Kniehohe.Value, 0, Constants.VW_KniehoheMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasQuickwert)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Quickwert"), CurrentVW.BO.Quickwert.Value, 0, (decimal)999.99) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Quickwert"), CurrentVW.BO.Quickwert.Value, 0, Constants.VW_QuickwertMax) == false)
                     return false;
             }
 
             if (CurrentVW.HasCustomwert)
             {
-                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Custom"), CurrentVW.BO.Customwert.Value, 0, (decimal)99999999.9) == false)
+                if (await this.CheckRange(DORRIVIKApplicationSource.Application.GetStringTranslation("VitalwerteEditView_Temperatur", "Custom"), CurrentVW.BO.Customwert.Value, 0, Constants.VW_CustomMax) == false)
                     return false;
             }
 
