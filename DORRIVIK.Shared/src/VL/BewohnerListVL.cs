@@ -249,7 +249,7 @@ namespace DORRIVIK.Shared.VL
                 }
 
                 // Report refresh requires the account to report API version 8 or higher.
-                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
+                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V8)
                 {
                     await DORRIVIKApplicationSource.Application.CoreBackend.ScheduleDownloadedReportsRefresh(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, DORRIVIKApplicationSource.Application.CurrentBewohnerList.Select(x => x.GlobalID).ToList());
                 }

@@ -922,7 +922,7 @@ namespace DORRIVIK.Shared.VL
             HaemoglobinFS.Enabled = SaveCommand.Enabled;
             // The urine type field is only enabled when the account reports an API version of 12
             // or higher.
-            UrinTypFS.Enabled = (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12);
+            UrinTypFS.Enabled = (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12);
             ClearCommand.Enabled = !AsyncLoadingInProgress && !AsyncSavingInProgress && (IsCreateNewMode || IsEditMode);
             BrowseFachPersonCommand.Enabled = !AsyncLoadingInProgress && !AsyncSavingInProgress && (IsCreateNewMode || IsEditMode) && EDKMApplicationSource.Application.CurrentUser.GetAccessRight(ViewID).Insert && !EDKMApplicationSource.Application.EmergencyMode;
             ClearFachPersonCommand.Enabled = !AsyncLoadingInProgress && !AsyncSavingInProgress && (IsCreateNewMode || IsEditMode) && EDKMApplicationSource.Application.CurrentUser.GetAccessRight(ViewID).Insert && !EDKMApplicationSource.Application.EmergencyMode;

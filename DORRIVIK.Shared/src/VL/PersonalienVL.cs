@@ -92,7 +92,7 @@ namespace DORRIVIK.Shared.VL
             // Photos reach the server from API level 9 on (CoreBackend.WriteBinaryData).
             bool editable = Bewohner != null && !AsyncLoadingInProgress && !LongActionInProgress
                 && Application.CurrentUser.GetAccessRight(ViewID).Update && !Application.EmergencyMode
-                && Application.CurrentAccount.BO.MaxApiVersion >= 9;
+                && Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V9;
             PhotoEditableFS.Visible = editable;
             CapturePhotoCommand.Enabled = editable;
             BrowsePhotoCommand.Enabled = editable;
