@@ -31,7 +31,7 @@ namespace DORRIVIK.Shared.VL {
                     DauerBemerkung = "Dauerbemerkung",
                     ApplikationID = 1,
                     ApplikationArtID = 1,
-                    PlaningType = 3,
+                    PlaningType = (int)PlaningTypeEnum.Tabelle,
                     BedarfMenge = dec1,
                     BedarfMaxMenge = dec2,
                     BedarfBemerkung = "Bedarfbemerkung",

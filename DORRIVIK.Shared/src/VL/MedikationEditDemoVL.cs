@@ -53,7 +53,7 @@ namespace DORRIVIK.Shared.VL
                 RichtInfoID = 1,
                 MedikationArtID = 1,
 
-                PlaningType = 4,
+                PlaningType = (int)PlaningTypeEnum.Custom,
                 BedarfMenge = dose1,
                 BedarfMaxMenge = dose2,
                 BedarfBemerkung = "Bedarfbemerkung",
