@@ -385,9 +385,9 @@ namespace DORRIVIK.Shared.VL
                     if (rcv.ToLower().StartsWith("easydok://createaccount?") || rcv.ToLower().StartsWith("easydok://createaccount/?"))
                     {
                         string accountname, serveraddress, DAC, preferredwlan;
-                        bool ssqlerrorignore, fixedconmode, defaultaccount;
+                        bool sslerrorignore, fixedconmode, defaultaccount;
                         ConnectionModeEnum conmode;
-                        if (DORRIVIKApplicationSource.Application.ExtractAccountParametersFromURL(rcv, out accountname, out serveraddress, out DAC, out ssqlerrorignore, out conmode, out fixedconmode, out defaultaccount,out preferredwlan))
+                        if (DORRIVIKApplicationSource.Application.ExtractAccountParametersFromURL(rcv, out accountname, out serveraddress, out DAC, out sslerrorignore, out conmode, out fixedconmode, out defaultaccount,out preferredwlan))
                         {
                             if(!string.IsNullOrEmpty(accountname))
                             {
@@ -399,7 +399,7 @@ namespace DORRIVIK.Shared.VL
                                 account.BO.Name = accountname;
                                 account.BO.URL = serveraddress;
                                 account.BO.DAC = DAC;
-                                account.BO.IgnoreSSLError = ssqlerrorignore;
+                                account.BO.IgnoreSSLError = sslerrorignore;
                                 account.BO.FixedConnectionMode = fixedconmode;
                                 account.BO.ConnectionMode = conmode;
                                 account.BO.IsDefault = defaultaccount;
