@@ -68,11 +68,11 @@ namespace DORRIVIK.Shared.VL
             await base.OnLoadDataAsync();
 
 
-            // A missing or unparsable OnlyTermin value leaves ord at 0, so the flag defaults to
-            // false.
-            int ord;
-            int.TryParse(Parameters["OnlyTermin"], out ord);
-            _onlytermin = ord != 0;
+            // A missing or unparsable OnlyTermin value leaves onlytermin at 0, so the flag
+            // defaults to false.
+            int onlytermin;
+            int.TryParse(Parameters["OnlyTermin"], out onlytermin);
+            _onlytermin = onlytermin != 0;
 
             // Read-only mode shows inactive categories and tab types too, so older appointments
             // can still display their values. Editing offers only active entries.
