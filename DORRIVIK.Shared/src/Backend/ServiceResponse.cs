@@ -1,49 +1,64 @@
+using System;
 using System.Runtime.Serialization;
 
 namespace DORRIVIK.Shared.Backend
 {
+    /// <summary>
+    /// Sync answer with three lists of GlobalIDs. They name which records to download, which to
+    /// upload and which to delete. A list may be null when the reply only carries an error.
+    /// </summary>
     [DataContract]
-    public class ServiceResponse<T> : ServiceResponse
+    public class MergeResponse : ServiceResponse
     {
-        private T _payload;
+        [DataMember]
+        public System.Collections.Generic.List<Guid> DownloadList;
+        [DataMember]
+        public System.Collections.Generic.List<Guid> UploadList;
+        [DataMember]
+        public System.Collections.Generic.List<Guid> DeleteList;
+    }
 
+    /// <summary>
+    /// Common reply for backend services. ErrorCode NONE means success, and all other codes count
+    /// as an error.
+    /// </summary>
+    [DataContract]
+    public class ServiceResponse : DTOBase
+    {
         public ServiceResponse()
         {
         }
 
-        public ServiceResponse(T payload)
-        {
-            Payload = payload;
-        }
-
         /// <summary>
-        /// Error replies built here leave Payload at default(T).
+        /// With no message given, the enum name is used as the message, so ErrorMessage is never
+        /// left empty by this constructor.
         /// </summary>
         public ServiceResponse(ServiceErrorCodeEnum errorCode)
-            : base(errorCode)
         {
-        }
-
-        public ServiceResponse(ServiceErrorCodeEnum errorCode, string errorMessage)
-            : base(errorCode, errorMessage)
-        {
-        }
-
-        public ServiceResponse(ServiceErrorCodeEnum errorCode, string errorMessage, T payload)
-            : base(errorCode, errorMessage)
-        {
-            Payload = payload;
+            ErrorCode = errorCode;
+            ErrorMessage = errorCode.ToString();
         }
 
         /// <summary>
-        /// The payload is serialized through this property; the backing field carries no
-        /// DataMember.
+        /// The message is stored as given, so it may be null. HasError still depends only on
+        /// ErrorCode.
         /// </summary>
-        [DataMember]
-        public T Payload
+        public ServiceResponse(ServiceErrorCodeEnum errorCode, String errorMessage)
         {
-            get { return _payload; }
-            set { _payload = value; }
+            ErrorCode = errorCode;
+            ErrorMessage = errorMessage;
+        }
+
+        [DataMember]
+        public ServiceErrorCodeEnum ErrorCode { get; set; }
+        [DataMember]
+        public String ErrorMessage { get; set; }
+        /// <summary>
+        /// Has an Service Response an error?
+        /// </summary>
+        public Boolean HasError
+        {
+            get { return ErrorCode != ServiceErrorCodeEnum.NoError; }
         }
     }
 }
