@@ -224,7 +224,7 @@ namespace DORRIVIK.Shared.Backend
 			return new ServiceResponse<ArztBefundBO>(new ArztBefundBO(item_def, pb_def));
 		}
 
-		// GetVerfugungList: built once, in CoreBackend.29.cs (the fuller copy, with the web-queue refresh).
+		// GetVerfugungList: built once, in CoreBackend.SchmerzprotVerfugungVerordnungWunddokuLists.cs (the fuller copy, with the web-queue refresh).
 
 		public async Task<ServiceResponse<VerfugungBO>> GetVerfugung(AccountBO account, MandantBO mandant, Guid gsprid)
 		{

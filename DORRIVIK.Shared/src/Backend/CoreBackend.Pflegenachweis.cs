@@ -349,7 +349,7 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
         public async Task<ServiceResponse<bool>> GetPNVerlaufNeed(AccountBO account, MandantBO mandant, PflegenachweisBO pn)
         {
             // Built once: the Verlauf rule over the plan's interval and the earlier notes is
-            // IsPflegenachweisObsolete (CoreBackend.28.cs); a Verlauf is needed where the note is not
+            // IsPflegenachweisObsolete (CoreBackend.PflegenachweisObsoletePflegeleistungList.cs); a Verlauf is needed where the note is not
             // obsolete.
             var obsolete = await this.IsPflegenachweisObsolete(pn);
             return obsolete.HasError ? obsolete : new ServiceResponse<bool>(!obsolete.Payload);

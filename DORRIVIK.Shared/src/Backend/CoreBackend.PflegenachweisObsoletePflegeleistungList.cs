@@ -138,7 +138,7 @@ namespace DORRIVIK.Shared.Backend
                                                                                            AccountBO account,
                                                                                            MandantBO mandant)
         {
-            // Built once: the list with its web-queue refresh is GetSchmerzprotList in CoreBackend.29.cs.
+            // Built once: the list with its web-queue refresh is GetSchmerzprotList in CoreBackend.SchmerzprotVerfugungVerordnungWunddokuLists.cs.
             return await this.GetSchmerzprotList(account, mandant, bewohnerid, onlyactive, validfrom, validto);
         }
 		#endregion

@@ -731,7 +731,7 @@ namespace DORRIVIK.Shared.Backend
 
             PrepareBackendCall();
 
-            // Built once: the list with its web-queue refresh is the overload in CoreBackend.29.cs.
+            // Built once: the list with its web-queue refresh is the overload in CoreBackend.SchmerzprotVerfugungVerordnungWunddokuLists.cs.
             return await this.GetSchmerzprotList(account, mandant, bewohnerid, onlyactive, validfrom, validto);
         }
 
