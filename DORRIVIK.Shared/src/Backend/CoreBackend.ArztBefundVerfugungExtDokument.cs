@@ -168,20 +168,20 @@ namespace DORRIVIK.Shared.Backend
 
 				itemresend = RESTUtil.SerializeToJson(rr_itemcompare);
 			}
-			var reqleasturl = string.Empty;
+			var query = string.Empty;
 
 			var requesturl_mandant = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/ArztBefunds";
-			var itemresource = DORRIVIKApplicationSource.Application.SprachCode;
+			var language = DORRIVIKApplicationSource.Application.SprachCode;
 			var content = RESTUtil.SerializeToJson(rr_item);
 			var apilevel = 1;
 			var prio = 1;
-			var queueitemid = WebQueueProcessor.Current.EnqueueItem(method, requesturl_mandant, reqleasturl
+			var queueitemid = WebQueueProcessor.Current.EnqueueItem(method, requesturl_mandant, query
 					, apilevel
 					, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login
 					, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password
 					, null
 					, prio
-					, itemresource
+					, language
 					, OperationTypeEnum.ArztBefundUpdate
 					, typeof(ArztBefundRR)
 					, false
@@ -199,20 +199,20 @@ namespace DORRIVIK.Shared.Backend
 			// the last MOB_DaysGeneralPast days are requested. Example: 30 days on 2:00 UTC of day
 			// D gives DateFrom = D-30 at 00:00 UTC in round-trip format.
 			if (modifiedsince == null)
-				reqleasturl = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays((-1) * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
+				query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays((-1) * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
 			else
-				reqleasturl = string.Empty;
+				query = string.Empty;
 
 			// The list request carries the update's queue item ID and modifiedsince, so it follows
 			// the queued upload and fetches only entries changed since the local data's last
 			// validity timestamp.
-			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, requesturl, reqleasturl
+			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, requesturl, query
 				, apilevel
 				, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login
 				, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password
 				, modifiedsince
 				, prio
-				, itemresource
+				, language
 				, OperationTypeEnum.ArztBefundList
 				, typeof(RR.V1_Level1.ArztBefundRR)
 				, true
@@ -350,20 +350,20 @@ namespace DORRIVIK.Shared.Backend
 				if (itemtocompare != null)
 					itemresend = RESTUtil.SerializeToJson(RRFactory.GetVerfugungRR(itemtocompare));
 
-				var reqleasturl = string.Empty;
+				var query = string.Empty;
 
 				var requesturl_mandant = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Verfugungs";
-				var itemresource = DORRIVIKApplicationSource.Application.SprachCode;
+				var language = DORRIVIKApplicationSource.Application.SprachCode;
 				var content = RESTUtil.SerializeToJson(rr_item);
 				var apilevel = 1;
 				var prio = 1;
-				var queueitemid = WebQueueProcessor.Current.EnqueueItem(method, requesturl_mandant, reqleasturl
+				var queueitemid = WebQueueProcessor.Current.EnqueueItem(method, requesturl_mandant, query
 						, apilevel
 						, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login
 						, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password
 						, null
 						, prio
-						, itemresource
+						, language
 						, OperationTypeEnum.VerfugungUpdate
 						, typeof(VerfugungRR)
 						, false
@@ -379,17 +379,17 @@ namespace DORRIVIK.Shared.Backend
 				// Aktuelle Inhalte der Datenbank holen
 				var requesturl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())}/Verfugungs";
 				if (modifiedsince == null)
-					reqleasturl = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays((-1) * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
+					query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays((-1) * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
 				else
-					reqleasturl = string.Empty;
+					query = string.Empty;
 
-				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, requesturl, reqleasturl
+				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, requesturl, query
 					, apilevel
 					, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login
 					, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password
 					, modifiedsince
 					, prio
-					, itemresource
+					, language
 					, OperationTypeEnum.VerfugungList
 					, typeof(RR.V1_Level1.VerfugungRR)
 					, true
@@ -546,20 +546,20 @@ namespace DORRIVIK.Shared.Backend
 			if (itemtocompare != null)
 				itemresend = RESTUtil.SerializeToJson(RRFactory.GetExtDokumentRR(itemtocompare));
 
-			var reqleasturl = string.Empty;
+			var query = string.Empty;
 
 			var requesturl_mandant = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/ExtDokuments";
-			var itemresource = DORRIVIKApplicationSource.Application.SprachCode;
+			var language = DORRIVIKApplicationSource.Application.SprachCode;
 			var content = RESTUtil.SerializeToJson(rr_item);
 			var apilevel = 1;
 			var prio = 1;
-			var queueitemid = WebQueueProcessor.Current.EnqueueItem(method, requesturl_mandant, reqleasturl
+			var queueitemid = WebQueueProcessor.Current.EnqueueItem(method, requesturl_mandant, query
 					, apilevel
 					, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login
 					, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password
 					, null
 					, prio
-					, itemresource
+					, language
 					, OperationTypeEnum.ExtDokumentUpdate
 					, typeof(ExtDokumentRR)
 					, false
@@ -586,17 +586,17 @@ namespace DORRIVIK.Shared.Backend
 			var requesturl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(extdokument.BO.BewohnerID.ToString())}/ExtDokuments";
 			// Same time window rule as for findings.
 			if (modifiedsince == null)
-				reqleasturl = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays((-1) * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
+				query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays((-1) * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
 			else
-				reqleasturl = string.Empty;
+				query = string.Empty;
 
-			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, requesturl, reqleasturl
+			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, requesturl, query
 				, apilevel
 				, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login
 				, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password
 				, modifiedsince
 				, prio
-				, itemresource
+				, language
 				, OperationTypeEnum.ExtDokumentList
 				, typeof(RR.V1_Level1.ExtDokumentRR)
 				, true

@@ -120,20 +120,20 @@ namespace DORRIVIK.Shared.Backend
             url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Ausscheidungs";
             string slang = DORRIVIKApplicationSource.Application.SprachCode;
             string requestcontent = RESTUtil.SerializeToJson(req);
-            int resthandlertimeout = 1;
-            int queueentriesperhour = 1;
-            // The returned queue entry number o1 is passed as predecessorid to the refresh request below,
+            int apilevel = 1;
+            int prio = 1;
+            // The returned queue item ID is passed as predecessorid to the refresh request below,
             // which ties the GET to this POST.
-            int o1 = WebQueueProcessor.Current.EnqueueItem(
+            int queueitemid = WebQueueProcessor.Current.EnqueueItem(
                 action,
                 url,
                 urlparams,
-                resthandlertimeout,
+                apilevel,
 
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                 modifiedsince: null,
-                priority: queueentriesperhour,
+                priority: prio,
                 slang,
                 operationtype: OperationTypeEnum.AusscheidungUpdate,
                 resulttype: typeof(AusscheidungRR),
@@ -168,12 +168,12 @@ namespace DORRIVIK.Shared.Backend
                 HttpMethod.Get,
                 url,
                 urlparams,
-                resthandlertimeout,
+                apilevel,
 
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                 DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                 modifiedsince: maxdate,
-                priority: queueentriesperhour,
+                priority: prio,
                 slang,
                 operationtype: OperationTypeEnum.AusscheidungList,
                 resulttype: typeof(AusscheidungRR),
@@ -181,7 +181,7 @@ namespace DORRIVIK.Shared.Backend
                 minage: null,
                 content: null,
                 contentforundo: null,
-                predecessorid: o1,
+                predecessorid: queueitemid,
                 contentglobalid: null,
                 serialgroupid: null,
                 mustbedone: true);
@@ -231,8 +231,8 @@ namespace DORRIVIK.Shared.Backend
             // Queue BE Request to update data
             if (DORRIVIKApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
-                // Accounts that support API version 5 or higher get the Level5 response type and a
-                // handler timeout of 5. All others use the older types and a timeout of 1.
+                // Accounts that support API version 5 or higher get the Level5 response type and API
+                // level 5. All others use the older types and level 1.
                 if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
                 {
                     string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/Gespraches";
@@ -247,12 +247,12 @@ namespace DORRIVIK.Shared.Backend
                     }
 
                     string slang = DORRIVIKApplicationSource.Application.SprachCode;
-                    int resthandlertimeout = 5;
+                    int apilevel = 5;
                     WebQueueProcessor.Current.EnqueueItem(
                         HttpMethod.Get,
                         url,
                         urlparams,
-                        resthandlertimeout,
+                        apilevel,
 
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
@@ -284,12 +284,12 @@ namespace DORRIVIK.Shared.Backend
                     }
 
                     string slang = DORRIVIKApplicationSource.Application.SprachCode;
-                    int resthandlertimeout = 1;
+                    int apilevel = 1;
                     WebQueueProcessor.Current.EnqueueItem(
                         HttpMethod.Get,
                         url,
                         urlparams,
-                        resthandlertimeout,
+                        apilevel,
 
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                         DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
@@ -373,7 +373,7 @@ namespace DORRIVIK.Shared.Backend
         }
 
         /// <summary>
-        /// Same flow as WriteAusscheidung, but the request types, the handler timeout and the
+        /// Same flow as WriteAusscheidung, but the request types, the API level and the
         /// pre-edit payload depend on the account's MaxApiVersion.
         /// </summary>
         public async Task<ServiceResponse<GespracheBO>> WriteGesprache(AccountBO account, MandantBO mandant, GespracheBO itemtowrite, Guid? serialgroupid = null)
@@ -437,8 +437,8 @@ namespace DORRIVIK.Shared.Backend
 
             HttpMethod action = HttpMethod.Post;
             string url, urlparams, slang, requestcontent = null;
-            int resthandlertimeout, queueentriesperhour;
-            // Version 5 or higher uses the Level5 request types and a handler timeout of 5, and
+            int apilevel, prio;
+            // Version 5 or higher uses the Level5 request types and API level 5, and
             // sends null instead of the "NewContentCreated" marker when there is no earlier state.
             if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
             {
@@ -463,19 +463,19 @@ namespace DORRIVIK.Shared.Backend
                 url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Gespraches";
                 slang = DORRIVIKApplicationSource.Application.SprachCode;
                 requestcontent = RESTUtil.SerializeToJson(req);
-                resthandlertimeout = 5;
-                queueentriesperhour = 1;
-                // o1 links the list refresh below to this update through predecessorid.
-                int o1 = WebQueueProcessor.Current.EnqueueItem(
+                apilevel = 5;
+                prio = 1;
+                // queueitemid links the list refresh below to this update through predecessorid.
+                int queueitemid = WebQueueProcessor.Current.EnqueueItem(
                     action,
                     url,
                     urlparams,
-                    resthandlertimeout,
+                    apilevel,
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                     modifiedsince: null,
-                    priority: queueentriesperhour,
+                    priority: prio,
                     slang,
                     operationtype: OperationTypeEnum.GespracheUpdate,
                     resulttype: typeof(Level5.GespracheRR),
@@ -503,12 +503,12 @@ namespace DORRIVIK.Shared.Backend
                     HttpMethod.Get,
                     url,
                     urlparams,
-                    resthandlertimeout,
+                    apilevel,
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                     modifiedsince: maxdate,
-                    priority: queueentriesperhour,
+                    priority: prio,
                     slang,
                     operationtype: OperationTypeEnum.GespracheList,
                     resulttype: typeof(Level5.GespracheRR),
@@ -516,7 +516,7 @@ namespace DORRIVIK.Shared.Backend
                     minage: null,
                     content: null,
                     contentforundo: null,
-                    predecessorid: o1,
+                    predecessorid: queueitemid,
                     contentglobalid: null,
                     serialgroupid: null,
                     mustbedone: true);
@@ -546,18 +546,18 @@ namespace DORRIVIK.Shared.Backend
                 url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Gespraches";
                 slang = DORRIVIKApplicationSource.Application.SprachCode;
                 requestcontent = RESTUtil.SerializeToJson(req);
-                resthandlertimeout = 1;
-                queueentriesperhour = 1;
-                int o1 = WebQueueProcessor.Current.EnqueueItem(
+                apilevel = 1;
+                prio = 1;
+                int queueitemid = WebQueueProcessor.Current.EnqueueItem(
                     action,
                     url,
                     urlparams,
-                    resthandlertimeout,
+                    apilevel,
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                     modifiedsince: null,
-                    priority: queueentriesperhour,
+                    priority: prio,
                     slang,
                     operationtype: OperationTypeEnum.GespracheUpdate,
                     resulttype: typeof(GespracheRR),
@@ -585,12 +585,12 @@ namespace DORRIVIK.Shared.Backend
                     HttpMethod.Get,
                     url,
                     urlparams,
-                    resthandlertimeout,
+                    apilevel,
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
                     modifiedsince: maxdate,
-                    priority: queueentriesperhour,
+                    priority: prio,
                     slang,
                     operationtype: OperationTypeEnum.GespracheList,
                     resulttype: typeof(GespracheRR),
@@ -598,7 +598,7 @@ namespace DORRIVIK.Shared.Backend
                     minage: null,
                     content: null,
                     contentforundo: null,
-                    predecessorid: o1,
+                    predecessorid: queueitemid,
                     contentglobalid: null,
                     serialgroupid: null,
                     mustbedone: true);
@@ -655,12 +655,12 @@ namespace DORRIVIK.Shared.Backend
                 }
 
                 string slang = DORRIVIKApplicationSource.Application.SprachCode;
-                int resthandlertimeout = 1;
+                int apilevel = 1;
                 WebQueueProcessor.Current.EnqueueItem(
                     HttpMethod.Get,
                     url,
                     urlparams,
-                    resthandlertimeout,
+                    apilevel,
 
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
                     DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,

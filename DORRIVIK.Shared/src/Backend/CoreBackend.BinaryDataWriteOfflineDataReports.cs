@@ -136,15 +136,15 @@ namespace DORRIVIK.Shared.Backend
 					// For a new record it stays the literal "NewContentCreated".
 					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level9.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
-				string some_id = string.Empty;
+				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
-				string methodparam = RESTUtil.SerializeToJson(remoteobj);
-				int targetApiVersion = 9, maxuploadfailures = 1;
+				string body = RESTUtil.SerializeToJson(remoteobj);
+				int targetApiVersion = 9, prio = 1;
 				// The predecessor and serial group are passed through unchanged, so the caller
 				// controls ordering against other queued entries. The entry is keyed by the
 				// record's GlobalID.
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level9.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level9.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				// The response holds the queue entry ID, not a server result; the upload has only
 				// been queued at this point.
@@ -159,12 +159,12 @@ namespace DORRIVIK.Shared.Backend
 				{
 					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level8.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
-				string some_id = string.Empty;
+				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
-				string methodparam = RESTUtil.SerializeToJson(remoteobj);
-				int targetApiVersion = 8, maxuploadfailures = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level8.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				string body = RESTUtil.SerializeToJson(remoteobj);
+				int targetApiVersion = 8, prio = 1;
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level8.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -177,12 +177,12 @@ namespace DORRIVIK.Shared.Backend
 				{
 					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level7.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
-				string some_id = string.Empty;
+				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
-				string methodparam = RESTUtil.SerializeToJson(remoteobj);
-				int targetApiVersion = 7, maxuploadfailures = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level7.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				string body = RESTUtil.SerializeToJson(remoteobj);
+				int targetApiVersion = 7, prio = 1;
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level7.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -195,12 +195,12 @@ namespace DORRIVIK.Shared.Backend
 				{
 					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level1.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
-				string some_id = string.Empty;
+				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
-				string methodparam = RESTUtil.SerializeToJson(remoteobj);
-				int targetApiVersion = 1, maxuploadfailures = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, some_id, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, maxuploadfailures, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level1.BinaryDataRR), false,null, methodparam, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				string body = RESTUtil.SerializeToJson(remoteobj);
+				int targetApiVersion = 1, prio = 1;
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level1.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -308,14 +308,14 @@ namespace DORRIVIK.Shared.Backend
 
 			HttpMethod method = HttpMethod.Post;
 			string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/OfflineData";
-			// The resident ID also goes into the queue item's ID string.
-			string some_id = $"BewohnerID={RESTUtil.EncodeURLString(bewohnerid.ToString())}";
-			DateTimeOffset? methodeffectivedate = null;
+			// The resident ID also goes into the query string.
+			string query = $"BewohnerID={RESTUtil.EncodeURLString(bewohnerid.ToString())}";
+			DateTimeOffset? modifiedsince = null;
 			string langcode = DORRIVIKApplicationSource.Application.SprachCode;
-			int maxuploadfailures = 1;
+			int prio = 1;
 			string body = RESTUtil.SerializeToJson(requestinfo);
 			// Always targets API level 1, whatever level the account supports.
-			WebQueueProcessor.Current.EnqueueItem(method, url, some_id, 1, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, methodeffectivedate, maxuploadfailures, langcode, OperationTypeEnum.OfflineDataUpdate, typeof(RR.V1_Level1.OfflineDataRR), false,null, body, contentforundo: null, predecessorid: null, contentglobalid: null, serialgroupid: null);
+			WebQueueProcessor.Current.EnqueueItem(method, url, query, 1, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, langcode, OperationTypeEnum.OfflineDataUpdate, typeof(RR.V1_Level1.OfflineDataRR), false,null, body, contentforundo: null, predecessorid: null, contentglobalid: null, serialgroupid: null);
 
 			return new ServiceResponse();
 		}

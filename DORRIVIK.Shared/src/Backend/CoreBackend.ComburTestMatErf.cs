@@ -191,11 +191,11 @@ namespace DORRIVIK.Shared.Backend
                 string language = EDKMApplicationSource.Application.SprachCode;
                 string payloadjson = Zendanix.Belmerel.Shared.REST.RESTUtil.SerializeToJson(itemtowriterr);
                 int apiversion = 12;
-                int queuemanageruser = 1;
+                int prio = 1;
 
                 // The returned operation id is passed to the list refresh below, so that refresh
                 // is tied to this upload. serialgroupid lets callers group several writes.
-                int opidW = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, queuemanageruser, language,
+                int opidW = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio, language,
                     OperationTypeEnum.ComburTestUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level12.ComburTestRR), false,
                     null, payloadjson, orgitemjson, null, itemtowriterr.GlobalID, serialgroupid, false);
 
@@ -219,7 +219,7 @@ namespace DORRIVIK.Shared.Backend
                 }
 
                 // The refresh is queued after the write and carries opidW.
-                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, queuemanageruser, language, 
+                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, prio, language, 
                     OperationTypeEnum.ComburTestList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level12.ComburTestRR), true,
                     null, null, null, opidW, null, null, true);
             }
@@ -249,9 +249,9 @@ namespace DORRIVIK.Shared.Backend
                 string language = EDKMApplicationSource.Application.SprachCode;
                 string payloadjson = Zendanix.Belmerel.Shared.REST.RESTUtil.SerializeToJson(itemtowriterr);
                 int apiversion = 1;
-                int queuemanageruser = 1;
+                int prio = 1;
 
-                int opidW = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, queuemanageruser, language,
+                int opidW = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio, language,
                     OperationTypeEnum.ComburTestUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.ComburTestRR), false,
                     null, payloadjson, orgitemjson, null, itemtowriterr.GlobalID, serialgroupid, false);
 
@@ -268,7 +268,7 @@ namespace DORRIVIK.Shared.Backend
                     query = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysComburtestPast));
                 }
 
-                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, queuemanageruser, language, 
+                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, prio, language, 
                     OperationTypeEnum.ComburTestList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.ComburTestRR), true,
                     null, null, null, opidW, null, null, true);
             }
@@ -337,10 +337,10 @@ namespace DORRIVIK.Shared.Backend
 
                 string language = EDKMApplicationSource.Application.SprachCode;
                 int apiversion = 1;
-                int queuemanageruser = 1;
+                int prio = 1;
                 // The last argument is true only when no timestamp exists, which means a full
                 // initial load.
-                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, queuemanageruser, language,
+                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, prio, language,
                     OperationTypeEnum.MaterialErfassungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.MatErfRR), true,
                     null, null, null, null, null, null, maxtimestamp == null);
             }
@@ -488,10 +488,10 @@ namespace DORRIVIK.Shared.Backend
             string language = EDKMApplicationSource.Application.SprachCode;
             string payloadjson = Zendanix.Belmerel.Shared.REST.RESTUtil.SerializeToJson(itemtowriterr);
             int apiversion = 1;
-            int queuemanageruser = 1;
+            int prio = 1;
 
             // The returned id links the refresh below to this write.
-            int opidW = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, queuemanageruser, language,
+            int opidW = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio, language,
                 OperationTypeEnum.MaterialErfassungUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.MatErfRR), false,
                 null, payloadjson, orgitemjson, null, itemtowriterr.GlobalID, serialgroupid, false);
 
@@ -510,7 +510,7 @@ namespace DORRIVIK.Shared.Backend
                 query = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
             }
 
-            WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, queuemanageruser, language, 
+            WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, resource, query, apiversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxtimestamp, prio, language, 
                 OperationTypeEnum.MaterialErfassungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.MatErfRR), true,
                 null, null, null, opidW, null, null, true);
                 

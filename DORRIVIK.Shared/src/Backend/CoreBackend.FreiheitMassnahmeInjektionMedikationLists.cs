@@ -73,8 +73,8 @@ namespace DORRIVIK.Shared.Backend
                     parameters = $"OnlyActive=true&DateFrom={(DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * (EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast))):O}";
 
                 string lang = EDKMApplicationSource.Application.SprachCode;
-                int downloadrange = 1;
-                WebQueueProcessor.Current.EnqueueItem(httpmethod, url, parameters, 1, Application.CurrentUser.BO.Login, Application.CurrentUser.BO.Password, validfrom, downloadrange, lang, DORRIVIK.Shared.WebQueue.OperationTypeEnum.FreiheitMassnahmeList, typeof(FreiheitMassnahmeRR), 
+                int prio = 1;
+                WebQueueProcessor.Current.EnqueueItem(httpmethod, url, parameters, 1, Application.CurrentUser.BO.Login, Application.CurrentUser.BO.Password, validfrom, prio, lang, DORRIVIK.Shared.WebQueue.OperationTypeEnum.FreiheitMassnahmeList, typeof(FreiheitMassnahmeRR), 
                    true, default(TimeSpan?), null, null, default(int?), default(Guid?), default(Guid?), validfrom == null);
 
                 #endregion

@@ -170,15 +170,15 @@ namespace DORRIVIK.Shared.Backend
 					description = RESTUtil.SerializeToJson(fm_backend_def);
 				}
 
-				string actstr = string.Empty;
+				string query = string.Empty;
 				string apiuri = string.Format("/DACs/{0}/Mandants/{1}/FreiheitMassnahmes", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID));
 				var slang = DORRIVIKApplicationSource.Application.SprachCode;
 				string dat = RESTUtil.SerializeToJson(apicall);
-				int onlyforcurrentuser = 1;
-				int orderroutput = 1;
+				int apilevel = 1;
+				int prio = 1;
 				// The POST is enqueued first because its queue ID is passed to the follow-up GET
 				// below, tying the refresh to this write.
-				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, orderroutput, slang, OperationTypeEnum.FreiheitMassnahmeUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.FreiheitMassnahmeRR), false, null, dat, description, null, apicall.GlobalID, serialgroupid, false);
+				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, slang, OperationTypeEnum.FreiheitMassnahmeUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.FreiheitMassnahmeRR), false, null, dat, description, null, apicall.GlobalID, serialgroupid, false);
 
 				apiuri = string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/FreiheitMassnahmes", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString()));
 				// With a stored validity timestamp the refresh is passed that timestamp and sends
@@ -186,14 +186,14 @@ namespace DORRIVIK.Shared.Backend
 				// days back, counted from midnight UTC today.
 				if (max_validity != null)
 				{
-					actstr = string.Empty;
+					query = string.Empty;
 				} else
 				{
 					// Example: with MOB_DaysGeneralPast = 30 and today's UTC date being the 31st,
 					// DateFrom is midnight UTC on the 1st, written in round-trip "O" format.
-					actstr = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
+					query = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
 				}
-				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, orderroutput, slang, OperationTypeEnum.FreiheitMassnahmeList,
+				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, prio, slang, OperationTypeEnum.FreiheitMassnahmeList,
 					typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.FreiheitMassnahmeRR), true, null, null, null, qitemid, null, null, true);
 
 				return new ServiceResponse<FreiheitMassnahmeBO>(new FreiheitMassnahmeBO(fm_def, fmd_defs, pb_def));
@@ -231,19 +231,19 @@ namespace DORRIVIK.Shared.Backend
 		  		{
 					HttpMethod httpmethod = HttpMethod.Get;
 					string apiuri = string.Format ("/DACs/{0}/Mandants/{1}/Bewohners/{2}/AnfallsLeidens", RESTUtil.EncodeURLString (account.BO.DAC), RESTUtil.EncodeURLString (mandant.BO.MandID), RESTUtil.EncodeURLString (bewohnerid.ToString ()));
-					string actstr = string.Empty;
+					string query = string.Empty;
 					if (max_validity != null)
 					{
-						actstr = string.Empty;
+						query = string.Empty;
 					}
 					else
 					{
-						actstr = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
+						query = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
 					}
 					var slang = DORRIVIKApplicationSource.Application.SprachCode;
-					int onlyforcurrentuser = 1;
-					int orderroutput = 1;
-					WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, orderroutput, slang, OperationTypeEnum.AnfallsLeidenList,
+					int apilevel = 1;
+					int prio = 1;
+					WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, prio, slang, OperationTypeEnum.AnfallsLeidenList,
 						typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), true, null, null, null, null, null, null, false || max_validity == null);
 		  		}
 				return res;
@@ -368,23 +368,23 @@ namespace DORRIVIK.Shared.Backend
 					description = RESTUtil.SerializeToJson(al_backend_def);
 				}
 
-				string actstr = string.Empty;
+				string query = string.Empty;
 				string apiuri = string.Format("/DACs/{0}/Mandants/{1}/AnfallsLeidens", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID));
 				var slang = DORRIVIKApplicationSource.Application.SprachCode;
 				string dat = RESTUtil.SerializeToJson(apicall);
-				int onlyforcurrentuser = 1;
-				int orderroutput = 1;
-				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, orderroutput, slang, OperationTypeEnum.AnfallsLeidenUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), false, null, dat, description, null, apicall.GlobalID, serialgroupid, false);
+				int apilevel = 1;
+				int prio = 1;
+				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, slang, OperationTypeEnum.AnfallsLeidenUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), false, null, dat, description, null, apicall.GlobalID, serialgroupid, false);
 
 				apiuri = string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/AnfallsLeidens", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString()));
 				if (max_validity != null)
 				{
-					actstr = string.Empty;
+					query = string.Empty;
 				} else
 				{
-					actstr = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
+					query = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
 				}
-				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, apiuri, actstr, onlyforcurrentuser, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, orderroutput, slang, OperationTypeEnum.AnfallsLeidenList,
+				WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, max_validity, prio, slang, OperationTypeEnum.AnfallsLeidenList,
 					typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), true, null, null, null, qitemid, null, null, true);
 
 		        return new ServiceResponse<AnfallsLeidenBO>(new AnfallsLeidenBO(al_def, pb_def)); 

@@ -33,11 +33,11 @@ namespace DORRIVIK.Shared.Backend
         // under another DAC is a different identity on the server.
         using(HttpClient client=WebUtil.CreateEDKMClient( 1, user.BO.Login + "@" + account.BO.DAC, password,null, account.BO.IgnoreSSLError ))
         {
-          string domain=String.Format( "/DACs/{0}/Mandants/{1}/Mitarbeiters/{2}", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), user.BO.Login.EncodeURLString() );
+          string path=String.Format( "/DACs/{0}/Mandants/{1}/Mitarbeiters/{2}", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), user.BO.Login.EncodeURLString() );
           string urlextension=String.Format( "" );
           try
           {
-            WebResponse<MitarbeiterRR> response=await this.GetAsync<MitarbeiterRR>( client, account.URL, domain, urlextension );
+            WebResponse<MitarbeiterRR> response=await this.GetAsync<MitarbeiterRR>( client, account.URL, path, urlextension );
             if(response.Message.IsSuccessStatusCode)
             {
               serveruser=response.Payload as MitarbeiterRR;
@@ -210,7 +210,7 @@ namespace DORRIVIK.Shared.Backend
         if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
         {
           HttpMethod method=HttpMethod.Get;
-          string domain=String.Format( "/DACs/{0}/Hauses", account.BO.DAC.EncodeURLString() );
+          string path=String.Format( "/DACs/{0}/Hauses", account.BO.DAC.EncodeURLString() );
           string urlextension=String.Empty;
           // The first load asks only for active houses. Later loads send no filter, so houses that
           // became inactive also arrive through the validity timestamp.
@@ -220,7 +220,7 @@ namespace DORRIVIK.Shared.Backend
             urlextension=String.Format( "OnlyActive=true" );
           string sprachcode=EDKMApplicationSource.Application.SprachCode;
           int apilevel=2;
-          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
             urlextension, apilevel,
             null, null, maxvaliditytimestamp, 2, sprachcode,
             OperationTypeEnum.HausList, typeof(Backend.RR.V1_Level2.HausRR), true, null, null, null, null, null, null, ( maxvaliditytimestamp == null ) );
@@ -232,7 +232,7 @@ namespace DORRIVIK.Shared.Backend
           foreach(string currentmandant in mandantstoretrieve)
           {
             HttpMethod method=HttpMethod.Get;
-            string domain=String.Format( "/DACs/{0}/Mandants/{1}/Hauses", account.BO.DAC.EncodeURLString(), currentmandant.EncodeURLString() );
+            string path=String.Format( "/DACs/{0}/Mandants/{1}/Hauses", account.BO.DAC.EncodeURLString(), currentmandant.EncodeURLString() );
             string urlextension=String.Empty;
             if(maxvaliditytimestamp.HasValue)
               urlextension=String.Empty;
@@ -240,7 +240,7 @@ namespace DORRIVIK.Shared.Backend
               urlextension=String.Format( "OnlyActive=true" );
             string sprachcode=EDKMApplicationSource.Application.SprachCode;
             int apilevel=1;
-            DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+            DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
               urlextension, apilevel,
               null, null, maxvaliditytimestamp, 2, sprachcode,
               OperationTypeEnum.HausList, typeof(Backend.RR.V1_Level1.HausRR), true, null, null, null, null, null, null, ( maxvaliditytimestamp == null ) );
@@ -272,11 +272,11 @@ namespace DORRIVIK.Shared.Backend
             if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
             {
               HttpMethod method=HttpMethod.Get;
-              string domain=String.Format( "/DACs/{0}/Hauses", account.BO.DAC.EncodeURLString() );
+              string path=String.Format( "/DACs/{0}/Hauses", account.BO.DAC.EncodeURLString() );
               string urlextension=String.Format( "ID={0}", id );
               string sprachcode=EDKMApplicationSource.Application.SprachCode;
               int apilevel=2;
-              DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+              DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
                 urlextension, apilevel, login, password, null, 3, sprachcode,
                 OperationTypeEnum.HausList, typeof(Backend.RR.V1_Level2.HausRR), true, null, null, null, null, null, null, true );
             }
@@ -322,13 +322,13 @@ namespace DORRIVIK.Shared.Backend
           if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
           {
             HttpMethod method=HttpMethod.Get;
-            string domain=String.Format( "/DACs/{0}/Mandants/{1}/Customizations", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString() );
+            string path=String.Format( "/DACs/{0}/Mandants/{1}/Customizations", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString() );
             string urlextension=String.Empty;
             string sprachcode=EDKMApplicationSource.Application.SprachCode;
             int apilevel=12;
             // These requests carry the current user's login and password, unlike the house and
             // station lists, which are queued without credentials.
-            DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+            DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
               urlextension,apilevel,
               EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestamp, 2, sprachcode,
               OperationTypeEnum.UICustomizationUpdate,typeof(Backend.RR.V1_Level12.UICustomizationRR), false,null, null, null, null, null, null, (maxvaliditytimestamp==null) );
@@ -339,11 +339,11 @@ namespace DORRIVIK.Shared.Backend
         if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
         {
           HttpMethod method=HttpMethod.Get;
-          string domain=String.Format( "/DACs/{0}/Mandants/{1}/UICustomization", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString() );
+          string path=String.Format( "/DACs/{0}/Mandants/{1}/UICustomization", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString() );
           string urlextension=String.Empty;
           string sprachcode=EDKMApplicationSource.Application.SprachCode;
           int apilevel=1;
-          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
             urlextension,apilevel,
             EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestamp, 2, sprachcode,
             OperationTypeEnum.UICustomizationUpdate,typeof(Backend.RR.V1_Level1.UICustomizationRR), false,null, null, null, null, null, null, (maxvaliditytimestamp==null) );
@@ -387,11 +387,11 @@ namespace DORRIVIK.Shared.Backend
         if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
         {
           HttpMethod method=HttpMethod.Get;
-          string domain=String.Format( "/DACs/{0}/Mandants/{1}/Customizations", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString() );
+          string path=String.Format( "/DACs/{0}/Mandants/{1}/Customizations", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString() );
           string urlextension=String.Empty;
           string sprachcode=EDKMApplicationSource.Application.SprachCode;
           int apilevel=12;
-          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
             urlextension,apilevel,
             EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestamp, 2, sprachcode,
             OperationTypeEnum.UICustomizationUpdate,typeof(Backend.RR.V1_Level12.UICustomizationRR), false,null, null, null, null, null, null, (maxvaliditytimestamp==null) );
@@ -447,7 +447,7 @@ namespace DORRIVIK.Shared.Backend
         if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
         {
           HttpMethod method=HttpMethod.Get;
-          string domain=String.Format( "/DACs/{0}/Stations", account.BO.DAC.EncodeURLString() );
+          string path=String.Format( "/DACs/{0}/Stations", account.BO.DAC.EncodeURLString() );
           string urlextension=String.Empty;
           if(maxvaliditytimestamp.HasValue)
             urlextension=String.Empty;
@@ -455,7 +455,7 @@ namespace DORRIVIK.Shared.Backend
             urlextension=String.Format( "OnlyActive=true" );
           string sprachcode=EDKMApplicationSource.Application.SprachCode;
           int apilevel=2;
-          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
             urlextension, apilevel,
             null, null, maxvaliditytimestamp, 2, sprachcode,
             OperationTypeEnum.StationList, typeof(Backend.RR.V1_Level2.StationRR), true, null, null, null, null, null, null, ( maxvaliditytimestamp == null ) );
@@ -465,7 +465,7 @@ namespace DORRIVIK.Shared.Backend
           foreach(string currentmandant in mandantstoretrieve)
           {
             HttpMethod method=HttpMethod.Get;
-            string domain=String.Format( "/DACs/{0}/Mandants/{1}/Stations", account.BO.DAC.EncodeURLString(), currentmandant.EncodeURLString() );
+            string path=String.Format( "/DACs/{0}/Mandants/{1}/Stations", account.BO.DAC.EncodeURLString(), currentmandant.EncodeURLString() );
             string urlextension=String.Empty;
             if(maxvaliditytimestamp.HasValue)
               urlextension=String.Empty;
@@ -473,7 +473,7 @@ namespace DORRIVIK.Shared.Backend
               urlextension=String.Format( "OnlyActive=true" );
             string sprachcode=EDKMApplicationSource.Application.SprachCode;
             int apilevel=1;
-            DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+            DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
               urlextension, apilevel,
               null, null, maxvaliditytimestamp, 2, sprachcode,
               OperationTypeEnum.StationList, typeof(Backend.RR.V1_Level1.StationRR), true, null, null, null, null, null, null, ( maxvaliditytimestamp == null ) );
@@ -502,11 +502,11 @@ namespace DORRIVIK.Shared.Backend
             if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
             {
               HttpMethod method=HttpMethod.Get;
-              string domain=String.Format( "/DACs/{0}/Stations", account.BO.DAC.EncodeURLString() );
+              string path=String.Format( "/DACs/{0}/Stations", account.BO.DAC.EncodeURLString() );
               string urlextension=String.Format( "ID={0}", id );
               string sprachcode=EDKMApplicationSource.Application.SprachCode;
               int apilevel=2;
-              DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+              DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
                 urlextension, apilevel, login, password, null, 3, sprachcode,
                 OperationTypeEnum.StationList, typeof(Backend.RR.V1_Level2.StationRR), true, null, null, null, null, null, null, true );
             }
@@ -545,7 +545,7 @@ namespace DORRIVIK.Shared.Backend
           HttpMethod method=HttpMethod.Get;
           // This always uses the level-1 per-mandant URL, whatever API version the server
           // supports.
-          string domain=String.Format("/DACs/{0}/Mandants/{1}/Stations/{2}", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), stationid.ToString().EncodeURLString() );
+          string path=String.Format("/DACs/{0}/Mandants/{1}/Stations/{2}", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), stationid.ToString().EncodeURLString() );
           string urlextension=String.Empty;
           DateTimeOffset? validitytimestamp=default(DateTimeOffset?);
           // The station's ModifiedOn is used as the validity timestamp, so the server only needs
@@ -553,7 +553,7 @@ namespace DORRIVIK.Shared.Backend
           validitytimestamp=localresponse.Payload.BO.ModifiedOn;
           string sprachcode=EDKMApplicationSource.Application.SprachCode;
           int apilevel=1;
-          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, domain,
+          DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path,
             urlextension, apilevel,
             EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, validitytimestamp,1, sprachcode,
             OperationTypeEnum.StationUpdate, typeof(StationRR), false, null, null, null, null, null, null, false );

@@ -53,10 +53,10 @@ namespace DORRIVIK.Shared.Backend
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
                             var querystring = String.Format("ID={0}", id);
-                            var senderinfos = EDKMApplicationSource.Application.SprachCode;
+                            var sprachcode = EDKMApplicationSource.Application.SprachCode;
                             var maxapilevel = 6;
 
-                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, senderinfos, OperationTypeEnum.LookUpList,
+                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level6.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
                         else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
@@ -64,10 +64,10 @@ namespace DORRIVIK.Shared.Backend
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
                             var querystring = String.Format("ID={0}", id);
-                            var senderinfos = EDKMApplicationSource.Application.SprachCode;
+                            var sprachcode = EDKMApplicationSource.Application.SprachCode;
                             var maxapilevel = 4;
 
-                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, senderinfos, OperationTypeEnum.LookUpList,
+                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level4.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
                         else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
@@ -75,10 +75,10 @@ namespace DORRIVIK.Shared.Backend
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
                             var querystring = String.Format("ID={0}", id);
-                            var senderinfos = EDKMApplicationSource.Application.SprachCode;
+                            var sprachcode = EDKMApplicationSource.Application.SprachCode;
                             var maxapilevel = 2;
 
-                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, senderinfos, OperationTypeEnum.LookUpList,
+                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level2.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
 
@@ -119,10 +119,10 @@ namespace DORRIVIK.Shared.Backend
                             // The value name is appended to the query string as it is, without the
                             // URL encoding used for the path segments.
                             var querystring = "ValueName="+ valuename;
-                            var senderinfos = EDKMApplicationSource.Application.SprachCode;
+                            var sprachcode = EDKMApplicationSource.Application.SprachCode;
                             var maxapilevel = 6;
 
-                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, senderinfos, OperationTypeEnum.LookUpList,
+                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level6.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
                         else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
@@ -130,10 +130,10 @@ namespace DORRIVIK.Shared.Backend
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
                             var querystring = "ValueName=" + valuename;
-                            var senderinfos = EDKMApplicationSource.Application.SprachCode;
+                            var sprachcode = EDKMApplicationSource.Application.SprachCode;
                             var maxapilevel = 4;
 
-                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, senderinfos, OperationTypeEnum.LookUpList,
+                            WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level4.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
                     }
@@ -159,13 +159,13 @@ namespace DORRIVIK.Shared.Backend
             var method = HttpMethod.Get;
             var path = string.Format("/DACs/{0}/Settings", RESTUtil.EncodeURLString(account.BO.DAC));
             var querystring = string.Empty;
-            var senderinfos = EDKMApplicationSource.Application.SprachCode;
+            var sprachcode = EDKMApplicationSource.Application.SprachCode;
             // Settings are always requested at API level 1, whatever the account supports.
             var maxapilevel = 1;
 
             // No login or password is passed here, unlike the lookup requests.
             var reqid = WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, 
-                null, null, timestamp, 3, senderinfos, OperationTypeEnum.SettingsList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.SettingsRR), true, 
+                null, null, timestamp, 3, sprachcode, OperationTypeEnum.SettingsList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.SettingsRR), true, 
                 null,null, null, null, null, null, (!timestamp.HasValue));
 
             // The caller receives only the queue request ID. The settings themselves arrive later,

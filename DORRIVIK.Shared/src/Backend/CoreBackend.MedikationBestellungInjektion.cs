@@ -325,7 +325,7 @@ namespace DORRIVIK.Shared.Backend
             var ressource = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Medikations";
             int prio = 1;
 
-            DateTimeOffset? predecessorid = null;
+            DateTimeOffset? modifiedsince = null;
 
 
             //Create _ API
@@ -342,7 +342,7 @@ namespace DORRIVIK.Shared.Backend
                     apilevel: minapiversion,
                     username: Application.CurrentUser.BO.Login,
                     password: Application.CurrentUser.BO.Password,
-                    modifiedsince: predecessorid,
+                    modifiedsince: modifiedsince,
                     priority: prio,
                     language: localssprache,
                     operationtype: OperationTypeEnum.MedikationUpdate,
@@ -359,18 +359,18 @@ namespace DORRIVIK.Shared.Backend
             ressource = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())}/Medikations";
 
             // If a validity timestamp is known, the refresh asks only for changes after it,
-            // through the predecessor. Otherwise it loads all active plans starting
+            // through modifiedsince. Otherwise it loads all active plans starting
             // MOB_DaysGeneralPast days before today in UTC.
             if (maxValidity.HasValue == true)
             {
                 options = string.Empty;
 
-                predecessorid = maxValidity.Value;
+                modifiedsince = maxValidity.Value;
 
             }
             else
             {
-                predecessorid = null;
+                modifiedsince = null;
 
                 options = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
             }
@@ -385,7 +385,7 @@ namespace DORRIVIK.Shared.Backend
                     apilevel: minapiversion,
                     username: Application.CurrentUser.BO.Login,
                     password: Application.CurrentUser.BO.Password,
-                    modifiedsince: predecessorid,
+                    modifiedsince: modifiedsince,
                     priority: prio,
                     language: localssprache,
                     operationtype: OperationTypeEnum.MedikationList,

@@ -136,7 +136,7 @@ namespace DORRIVIK.Shared.Backend
 
                     string serializedpbrr = "NewContentCreated";
                     if (aufbewobo != null) { serializedpbrr = RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
-                    string requestheaderarg = string.Empty;
+                    string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
                     string languagecode = DORRIVIKApplicationSource.Application.SprachCode;
                     string body = rr.SerializeToJson();
@@ -145,7 +145,7 @@ namespace DORRIVIK.Shared.Backend
                     // The upload is chained after queuepredecessorid and can join serialgroupid,
                     // so it runs after whatever the caller queued before it. The returned item ID
                     // is used to chain the list refresh.
-                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, rr.GlobalID, serialgroupid, false);
+                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, rr.GlobalID, serialgroupid, false);
 
                     url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{pb.BO.BewohnerID.ToString().EncodeURLString()}/Pflegeberichts";
 
@@ -153,12 +153,12 @@ namespace DORRIVIK.Shared.Backend
                     // sent. Otherwise only active reports from MOB_DaysGeneralPast days before
                     // today (UTC midnight) are fetched. With 30 days, for example, DateFrom is
                     // today's UTC date minus 30 days in round-trip format.
-                    if (contentfrom.HasValue) { requestheaderarg = string.Empty; }
-                    else { requestheaderarg = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
+                    if (contentfrom.HasValue) { query = string.Empty; }
+                    else { query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
 
                     // The refresh has the upload's item ID as its predecessor, so the list is only
                     // reloaded after the upload has been processed.
-                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(PflegeberichtRR), true, null, null, null, itemid, null, null, true);
+                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(PflegeberichtRR), true, null, null, null, itemid, null, null, true);
                 }
                 else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
                 {
@@ -167,20 +167,20 @@ namespace DORRIVIK.Shared.Backend
                
                             string serializedpbrr = "NewContentCreated";
                     if (aufbewobo != null) { serializedpbrr = RR.V1_Level11.RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
-                    string requestheaderarg = string.Empty;
+                    string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
                     string languagecode = DORRIVIKApplicationSource.Application.SprachCode;
                     string body = rr.SerializeToJson();
                     int reqapiversion = 11;
                     int prio = 1;
-                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(RR.V1_Level11.PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, rr.GlobalID, serialgroupid, false);
+                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(RR.V1_Level11.PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, rr.GlobalID, serialgroupid, false);
 
                     url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{pb.BO.BewohnerID.ToString().EncodeURLString()}/Pflegeberichts";
 
-                    if (contentfrom.HasValue) { requestheaderarg = string.Empty; }
-                    else { requestheaderarg = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
+                    if (contentfrom.HasValue) { query = string.Empty; }
+                    else { query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
 
-                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level11.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
+                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level11.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
                 }
                 else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
                 {
@@ -189,20 +189,20 @@ namespace DORRIVIK.Shared.Backend
 
                     string serializedpbrr = "NewContentCreated";
                     if (aufbewobo != null) { serializedpbrr = RR.V1_Level6.RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
-                    string requestheaderarg = string.Empty;
+                    string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
                     string languagecode = DORRIVIKApplicationSource.Application.SprachCode;
                     string body = rr.SerializeToJson();
                     int reqapiversion = 6;
                     int prio = 1;
-                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(RR.V1_Level6.PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, rr.GlobalID, serialgroupid, false);
+                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(RR.V1_Level6.PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, rr.GlobalID, serialgroupid, false);
 
                     url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{pb.BO.BewohnerID.ToString().EncodeURLString()}/Pflegeberichts";
 
-                    if (contentfrom.HasValue) { requestheaderarg = string.Empty; }
-                    else { requestheaderarg = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
+                    if (contentfrom.HasValue) { query = string.Empty; }
+                    else { query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
 
-                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level6.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
+                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level6.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
                 }
                 else
                 {
@@ -211,7 +211,7 @@ namespace DORRIVIK.Shared.Backend
 
                     string serializedpbrr = "NewContentCreated";
                     if (aufbewobo != null) { serializedpbrr = RR.V1_Level6.RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
-                    string requestheaderarg = string.Empty;
+                    string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
                     string languagecode = DORRIVIKApplicationSource.Application.SprachCode;
                     string body = rr.SerializeToJson();
@@ -219,13 +219,13 @@ namespace DORRIVIK.Shared.Backend
                     int prio = 1;
                     // At this level the queue item is keyed by the business object's GlobalID,
                     // while the other branches use the request object's GlobalID.
-                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(RR.V1_Level1.PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, pb.GlobalID, serialgroupid, false);
+                    int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, languagecode, OperationTypeEnum.PflegeberichtUpdate, typeof(RR.V1_Level1.PflegeberichtRR), false, null, body, serializedpbrr, queuepredecessorid, pb.GlobalID, serialgroupid, false);
 
                     url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{pb.BO.BewohnerID.ToString().EncodeURLString()}/Pflegeberichts";
 
                     // Unlike the branches above, this level sends no date filter for a full
-                    // reload, because requestheaderarg is still empty here.
-                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level1.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
+                    // reload, because query is still empty here.
+                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level1.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
                 }
             }
             return new ServiceResponse<PflegeberichtBO>(new PflegeberichtBO(retVal));
@@ -315,16 +315,16 @@ namespace DORRIVIK.Shared.Backend
         {
             HttpMethod method = HttpMethod.Get;
             string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Medikations";
-            string requestheaderarg = string.Empty;
+            string query = string.Empty;
 
             // With modifiedsince set, only changes since then are requested. Otherwise there is a
             // full reload of active items from MOB_DaysGeneralPast days back.
-            if (modifiedsince.HasValue) { requestheaderarg = string.Empty; }
-            else { requestheaderarg = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
+            if (modifiedsince.HasValue) { query = string.Empty; }
+            else { query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}"; }
 
             string languagecode = DORRIVIKApplicationSource.Application.SprachCode;
             int reqapiversion = 1;
-            int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, requestheaderarg, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, languagecode, OperationTypeEnum.MedikationList, typeof(RR.V1_Level1.MedikationRR), true, null, null, null, predecessorid, null, serialgroupid, mustbedone);
+            int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, languagecode, OperationTypeEnum.MedikationList, typeof(RR.V1_Level1.MedikationRR), true, null, null, null, predecessorid, null, serialgroupid, mustbedone);
             return itemid;
         }
 

@@ -25,18 +25,18 @@ namespace DORRIVIK.Shared.Backend
             {
                 HttpMethod method = HttpMethod.Get;
                 string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Pflegenachweiss";
-                string content = string.Empty;
-                // A known modifiedsince means an incremental request with empty content; without
+                string query = string.Empty;
+                // A known modifiedsince means an incremental request with an empty query; without
                 // it the request asks for active records from today minus
                 // MOB_DaysPflegenachweisPast days, as UTC midnight in round-trip format.
                 if (modifiedsince != null)
-                    content = string.Empty;
+                    query = string.Empty;
                 else
-                    content = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
+                    query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
                 string langCode = EDKMApplicationSource.Application.SprachCode;
                 int apilevel = 11;
 
-                return WebQueueProcessor.Current.EnqueueItem(method, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio,
+                return WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio,
                     langCode, OperationTypeEnum.PflegenachweisList, typeof(RR.V1_Level11.PflegenachweisRR), true,
                     null, null, null, predecessorid, null, serialgroupid, mustbedone);
             }
@@ -44,15 +44,15 @@ namespace DORRIVIK.Shared.Backend
             {
                 HttpMethod method = System.Net.Http.HttpMethod.Get;
                 string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Pflegenachweiss";
-                string content = string.Empty;
+                string query = string.Empty;
                 if (modifiedsince != null)
-                    content = string.Empty;
+                    query = string.Empty;
                 else
-                    content = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
+                    query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
                 string langCode = EDKMApplicationSource.Application.SprachCode;
                 int apilevel = 3;
 
-                return WebQueueProcessor.Current.EnqueueItem(method, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio,
+                return WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio,
                     langCode, OperationTypeEnum.PflegenachweisList, typeof(RR.V1_Level3.PflegenachweisRR), true,
                     null, null, null, predecessorid, null, serialgroupid, mustbedone);
             }
@@ -60,17 +60,17 @@ namespace DORRIVIK.Shared.Backend
             {
                 HttpMethod method = System.Net.Http.HttpMethod.Get;
                 string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Pflegenachweiss";
-                string content = string.Empty;
+                string query = string.Empty;
                 if (modifiedsince != null)
-                    content = string.Empty;
+                    query = string.Empty;
                 else
-                    content = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
+                    query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
                 string langCode = EDKMApplicationSource.Application.SprachCode;
                 int apilevel = 1;
 
                 // The level 1 request never passes predecessorid or serialgroupid, so those
                 // arguments are ignored for older servers.
-                return WebQueueProcessor.Current.EnqueueItem(method, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio,
+                return WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio,
                     langCode, OperationTypeEnum.PflegenachweisList, typeof(RR.V1_Level1.PflegenachweisRR), true,
                     null, null, null, null, null, null, mustbedone);
 
@@ -274,14 +274,14 @@ namespace DORRIVIK.Shared.Backend
                     }
 
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegenachweiss";
-                    string content = string.Empty;
+                    string query = string.Empty;
                     string langCode = EDKMApplicationSource.Application.SprachCode;
                     string serializedordervocag = rr.SerializeToJson();
                     int apilevel = 3;
                     prio = 1;
                     // The returned queue ID is passed as predecessor to the following download, so
                     // the list refresh is chained after this POST.
-                    int newwqid = WebQueueProcessor.Current.EnqueueItem(method, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio,
+                    int newwqid = WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio,
                         langCode, OperationTypeEnum.PflegenachweisUpdate, typeof(RR.V1_Level3.PflegenachweisRR), false,
                         null, serializedordervocag, backupcontent,
                         null, rr.GlobalID, serialgroupid, false);
@@ -291,15 +291,15 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
                     
                     // With no stored timestamp for this resident a full list is requested, limited
                     // to active records from the configured number of past days; otherwise the
-                    // empty content together with maxts requests only later changes.
+                    // empty query together with maxts requests only later changes.
                     if (maxts!=null)
-                    content = string.Empty;
+                    query = string.Empty;
                     else
-                        content = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
+                        query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
 
                     // The download is queued with mustbedone set to true, while the POST above is
                     // queued with false.
-                    WebQueueProcessor.Current.EnqueueItem(System.Net.Http.HttpMethod.Get, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxts, prio,
+                    WebQueueProcessor.Current.EnqueueItem(System.Net.Http.HttpMethod.Get, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxts, prio,
                         langCode, OperationTypeEnum.PflegenachweisList, typeof(RR.V1_Level3.PflegenachweisRR), true, null, null, null, newwqid, null, null,true);
 
                 }
@@ -317,12 +317,12 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
                     }
 
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegenachweiss";
-                    string content = string.Empty;
+                    string query = string.Empty;
                     string langCode = EDKMApplicationSource.Application.SprachCode;
                     string serializedordervocag = rr.SerializeToJson();
                     int apilevel = 1;
                     prio = 1;
-                    int newwqid = WebQueueProcessor.Current.EnqueueItem(method, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio,
+                    int newwqid = WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio,
                         langCode, OperationTypeEnum.PflegenachweisUpdate, typeof(RR.V1_Level1.PflegenachweisRR), false,
                         null, serializedordervocag, backupcontent,
                         null, rr.GlobalID, serialgroupid, false);
@@ -330,11 +330,11 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
                     // download after post
                     url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{itemtowrite.BewohnerID.ToString().EncodeURLString()}/Pflegenachweiss";
                     if (maxts != null)
-                        content = string.Empty;
+                        query = string.Empty;
                     else
-                        content = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
+                        query = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysPflegenachweisPast):O}";
 
-                    WebQueueProcessor.Current.EnqueueItem(System.Net.Http.HttpMethod.Get, url, content, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxts, prio,
+                    WebQueueProcessor.Current.EnqueueItem(System.Net.Http.HttpMethod.Get, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxts, prio,
                         langCode, OperationTypeEnum.PflegenachweisList, typeof(RR.V1_Level1.PflegenachweisRR), true, null, null, null, newwqid, null, null, true);
                 }
 

@@ -67,28 +67,28 @@ namespace DORRIVIK.Shared.Backend
                                                 RESTUtil.EncodeURLString(mandant.BO.MandID),
                                                 RESTUtil.EncodeURLString(bewohnerid.ToString()));
 
-                string data = String.Empty;
+                string query = String.Empty;
                 // Both branches decide only the query string. With a known max validity timestamp
                 // it stays empty. Otherwise the server is asked for active rows from the past
                 // MOB_DaysGeneralPast days.
                 if (maxvalto.HasValue)
                 {
-                    data = String.Empty;
+                    query = String.Empty;
                 }
                 else
                 {
                     // DateFrom is midnight UTC, MOB_DaysGeneralPast days back, in round-trip "O"
                     // format. For example, with 30 days on 2024-03-31 it is
                     // 2024-03-01T00:00:00.0000000.
-                    data = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
+                    query = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
                 }
 
                 String language = EDKMApplicationSource.Application.SprachCode;
-                int connectionmode = 1;
+                int apilevel = 1;
                 // When a max validity timestamp is known, it is handed over as maxvalto and
                 // mustbedone is false. When none is known, the request carries the date filter
                 // and mustbedone is true.
-                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.SchmerzprotList, typeof(SchmerzprotRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method, resource, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.SchmerzprotList, typeof(SchmerzprotRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;
@@ -126,19 +126,19 @@ namespace DORRIVIK.Shared.Backend
                                                 RESTUtil.EncodeURLString(account.BO.DAC),
                                                 RESTUtil.EncodeURLString(mandant.BO.MandID),
                                                 RESTUtil.EncodeURLString(bewohnerid.ToString()));
-                string data = String.Empty;
+                string query = String.Empty;
                 if (maxvalto.HasValue)
                 {
-                    data = String.Empty;
+                    query = String.Empty;
                 }
                 else
                 {
-                    data = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
+                    query = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
                 }
 
                 String language = EDKMApplicationSource.Application.SprachCode;
-                int connectionmode = 1;
-                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.VerfugungList, typeof(VerfugungRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
+                int apilevel = 1;
+                WebQueueProcessor.Current.EnqueueItem(method, resource, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.VerfugungList, typeof(VerfugungRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;
@@ -220,20 +220,20 @@ namespace DORRIVIK.Shared.Backend
                                                 RESTUtil.EncodeURLString(mandant.BO.MandID),
                                                 RESTUtil.EncodeURLString(bewohnerid.ToString()));
 
-                string data = String.Empty;
+                string query = String.Empty;
                 if (maxvalto.HasValue)
                 {
-                    data = String.Empty;
+                    query = String.Empty;
                 }
                 else
                 {
-                    data = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
+                    query = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
                 }
 
                 String language = EDKMApplicationSource.Application.SprachCode;
-                int connectionmode = 1;
+                int apilevel = 1;
 
-                WebQueueProcessor.Current.EnqueueItem(method, resource, data, connectionmode, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.WunddokuList, typeof(WunddokuRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method, resource, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalto, 1, language, OperationTypeEnum.WunddokuList, typeof(WunddokuRR), true, null, null, null, null, null, null, mustbedone: !maxvalto.HasValue);
             }
 
             return ret1;

@@ -191,8 +191,8 @@ namespace DORRIVIK.Shared.Backend
 
 			var lang = DORRIVIKApplicationSource.Application.SprachCode;
 			var jc = RESTUtil.SerializeToJson(itemRR);
+			var apilevel = 1;
 			var prio = 1;
-			var subtask_Index = 1; // If subTask is left out then only one backend template ist posted to the OPS service
 
 			// The returned reference ID is passed to the list GET below, which ties the refresh to
 			// this POST.
@@ -200,11 +200,11 @@ namespace DORRIVIK.Shared.Backend
 				requestMethod,
 				subUri,
 				subUriKeyRequestParameter,
-				prio,
+				apilevel,
 				DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
 				DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
 				null,
-				subtask_Index,
+				prio,
 				lang,
 				OperationTypeEnum.SchmerzprotUpdate,
 				typeof(SchmerzprotRR),
@@ -240,7 +240,7 @@ namespace DORRIVIK.Shared.Backend
 			}
 
 			// The last argument is true, while the POST above passes false.
-			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, subUri, subUriKeyRequestParameter, prio, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestampA, subtask_Index, lang,
+			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, subUri, subUriKeyRequestParameter, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestampA, prio, lang,
 				OperationTypeEnum.SchmerzprotList, typeof(SchmerzprotRR), true, null, null, null, refid, null, null, true);
 
 
@@ -319,9 +319,9 @@ namespace DORRIVIK.Shared.Backend
 				}
 				var lang = DORRIVIKApplicationSource.Application.SprachCode;
 
-				var prio = 1;
+				var apilevel = 1;
 
-				WebQueueProcessor.Current.EnqueueItem(requestMethod, subUri, subUriKeyRequestParameter, prio, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestampA, 1, lang,
+				WebQueueProcessor.Current.EnqueueItem(requestMethod, subUri, subUriKeyRequestParameter, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestampA, 1, lang,
 					OperationTypeEnum.VitalwerteList, typeof(VitalwerteRR), true, null, null, null, null, null, null, !(maxvaliditytimestampA != null));
 			}
 
@@ -371,9 +371,9 @@ namespace DORRIVIK.Shared.Backend
 
 				var lang = DORRIVIKApplicationSource.Application.SprachCode;
 
-				var prio = 1;
+				var apilevel = 1;
 
-				WebQueueProcessor.Current.EnqueueItem(requestMethod, subUri, subUriKeyRequestParameter, prio, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, datetimeoffset, 1, lang,
+				WebQueueProcessor.Current.EnqueueItem(requestMethod, subUri, subUriKeyRequestParameter, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, datetimeoffset, 1, lang,
 					OperationTypeEnum.VitalwerteOptionsUpdate, typeof(VitalwerteOptionsRR), false, null, null, null, null, null, null, false);
 			}
 
@@ -543,18 +543,18 @@ namespace DORRIVIK.Shared.Backend
 
 			var lang = DORRIVIKApplicationSource.Application.SprachCode;
 			var jc = RESTUtil.SerializeToJson(itemRR);
+			var apilevel = 1;
 			var prio = 1;
-			var subtask_Index = 1; // If subTask is left out then only one backend template ist posted to the OPS service
 
 			var refid = WebQueueProcessor.Current.EnqueueItem(
 				requestMethod,
 				subUri,
 				subUriKeyRequestParameter,
-				prio,
+				apilevel,
 				DORRIVIKApplicationSource.Application.CurrentUser.BO.Login,
 				DORRIVIKApplicationSource.Application.CurrentUser.BO.Password,
 				null,
-				subtask_Index,
+				prio,
 				lang,
 				OperationTypeEnum.VitalwerteUpdate,
 				typeof(VitalwerteRR),
@@ -587,7 +587,7 @@ namespace DORRIVIK.Shared.Backend
 			}
 
 
-			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, subUri, subUriKeyRequestParameter, prio, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestampA, subtask_Index, lang,
+			WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, subUri, subUriKeyRequestParameter, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, maxvaliditytimestampA, prio, lang,
 				OperationTypeEnum.VitalwerteList, typeof(VitalwerteRR), true, null, null, null, refid, null, null, true);
 
 			// Create response with current BO

@@ -228,20 +228,20 @@ namespace DORRIVIK.Shared.Backend
             var uri = string.Format("/DACs/{0}/Mandants/{1}/SozDiensts", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString());
             var lang = EDKMApplicationSource.Application.SprachCode;
             var data = RESTUtil.SerializeToJson(payload);
+            var apilevel = 1;
             var prio = 1;
-            var maxtry = 1;
 
 
             // The returned queue item number is passed to the refresh request below so the refresh
             // is tied to this update.
-            int mbf = WebQueueProcessor.Current.EnqueueItem(reqmethod,
+            int queueitemid = WebQueueProcessor.Current.EnqueueItem(reqmethod,
                                                    uri,
                                                    reqpara,
-                                                   prio,
+                                                   apilevel,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Login,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Password,
                                                    null,
-                                                   maxtry,
+                                                   prio,
                                                    lang,
                                                    OperationTypeEnum.SozDienstUpdate,
                                                    typeof(SozDienstRR),
@@ -269,11 +269,11 @@ namespace DORRIVIK.Shared.Backend
             WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                                                    refreshuri,
                                                    refreshreqpara,
-                                                   prio,
+                                                   apilevel,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Login,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Password,
                                                    maxvalts,
-                                                   maxtry,
+                                                   prio,
                                                    lang,
                                                    OperationTypeEnum.SozDienstList,
                                                    typeof(SozDienstRR),
@@ -281,7 +281,7 @@ namespace DORRIVIK.Shared.Backend
                                                    null,
                                                    null,
                                                    null,
-                                                   mbf,
+                                                   queueitemid,
                                                    null,
                                                    null,
                                                    true);
@@ -469,18 +469,18 @@ namespace DORRIVIK.Shared.Backend
             var uri = string.Format("/DACs/{0}/Mandants/{1}/SozBetreus", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString());
             var lang = EDKMApplicationSource.Application.SprachCode;
             var data = RESTUtil.SerializeToJson(payload);
+            var apilevel = 1;
             var prio = 1;
-            var maxtry = 1;
 
 
-            int mbf = WebQueueProcessor.Current.EnqueueItem(reqmethod,
+            int queueitemid = WebQueueProcessor.Current.EnqueueItem(reqmethod,
                                                    uri,
                                                    reqpara,
-                                                   prio,
+                                                   apilevel,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Login,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Password,
                                                    null,
-                                                   maxtry,
+                                                   prio,
                                                    lang,
                                                    OperationTypeEnum.SozBetreuUpdate,
                                                    typeof(SozBetreuRR),
@@ -508,11 +508,11 @@ namespace DORRIVIK.Shared.Backend
             WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                                                    refreshuri,
                                                    refreshreqpara,
-                                                   prio,
+                                                   apilevel,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Login,
                                                    EDKMApplicationSource.Application.CurrentUser.BO.Password,
                                                    maxvalts,
-                                                   maxtry,
+                                                   prio,
                                                    lang,
                                                    OperationTypeEnum.SozBetreuList,
                                                    typeof(SozBetreuRR),
@@ -520,7 +520,7 @@ namespace DORRIVIK.Shared.Backend
                                                    null,
                                                    null,
                                                    null,
-                                                   mbf,
+                                                   queueitemid,
                                                    null,
                                                    null,
                                                    true);

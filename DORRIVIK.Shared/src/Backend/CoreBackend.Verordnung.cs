@@ -28,8 +28,8 @@ namespace DORRIVIK.Shared.Backend
 				query = string.Format ("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays (-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
 			}
 			var lang = DORRIVIKApplicationSource.Application.SprachCode;
-			var operationpriority = 1;
-			return WebQueueProcessor.Current.EnqueueItem (reqtyp, url, query, operationpriority,
+			var apilevel = 1;
+			return WebQueueProcessor.Current.EnqueueItem (reqtyp, url, query, apilevel,
 				DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, lang, OperationTypeEnum.VerordnungList, typeof (VerordnungRR), true, null, 
 				predecessorid: predecessorid, 
 				serialgroupid: serialgroupid, 

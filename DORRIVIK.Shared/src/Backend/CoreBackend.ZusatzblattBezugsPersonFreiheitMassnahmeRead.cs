@@ -407,8 +407,8 @@ namespace DORRIVIK.Shared.Backend
                         // This value goes into the version argument of EnqueueItem, the same
                         // position that holds 1 in the other calls here. The request runs with
                         // priority 3 instead of 1.
-                        int requestedInactive = 2;
-                        WebQueueProcessor.Current.EnqueueItem(method, address, parameters, requestedInactive, login, password, null, 3, language, OperationTypeEnum.BewohnerList, typeof(RR.V1_Level2.BewohnerRR), true, null, null, null, null, null, null, true);
+                        int apilevel = 2;
+                        WebQueueProcessor.Current.EnqueueItem(method, address, parameters, apilevel, login, password, null, 3, language, OperationTypeEnum.BewohnerList, typeof(RR.V1_Level2.BewohnerRR), true, null, null, null, null, null, null, true);
                     }
                 }
             }
@@ -620,10 +620,10 @@ namespace DORRIVIK.Shared.Backend
                 string address = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/FreiheitMassnahmes";
                 string language = EDKMApplicationSource.Application.SprachCode;
                 // This value goes into the version argument of EnqueueItem.
-                int requestedInactive = 1;
+                int apilevel = 1;
                 // The request carries no query parameters and always asks for the full list. A
                 // cached validity timestamp is handed to the queue item instead.
-                WebQueueProcessor.Current.EnqueueItem(method, address, string.Empty, requestedInactive, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalidity, 1, language, Shared.WebQueue.OperationTypeEnum.FreiheitMassnahmeList, typeof(RR.V1_Level1.FreiheitMassnahmeRR), true, null, null, null, null, null, null, !maxvalidity.HasValue);
+                WebQueueProcessor.Current.EnqueueItem(method, address, string.Empty, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, maxvalidity, 1, language, Shared.WebQueue.OperationTypeEnum.FreiheitMassnahmeList, typeof(RR.V1_Level1.FreiheitMassnahmeRR), true, null, null, null, null, null, null, !maxvalidity.HasValue);
             }
 
             return serviceResponse;
