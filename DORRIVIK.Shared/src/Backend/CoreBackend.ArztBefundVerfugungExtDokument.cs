@@ -158,7 +158,7 @@ namespace DORRIVIK.Shared.Backend
 
 			// "NewContentCreated" marks an insert; for an update, the JSON of the state before
 			// merging is sent instead, so the earlier content goes with the request.
-			var itemresend = "NewContentCreated";
+			var undocontent = "NewContentCreated";
 
 			if (itemtocompare != null)
 			{
@@ -166,7 +166,7 @@ namespace DORRIVIK.Shared.Backend
 				if (itemtocompare.Pflegebericht != null)
 					rr_itemcompare.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtocompare.Pflegebericht);
 
-				itemresend = RESTUtil.SerializeToJson(rr_itemcompare);
+				undocontent = RESTUtil.SerializeToJson(rr_itemcompare);
 			}
 			var query = string.Empty;
 
@@ -187,7 +187,7 @@ namespace DORRIVIK.Shared.Backend
 					, false
 					, null
 					, content
-					, itemresend
+					, undocontent
 					, null
 					, rr_item.GlobalID
 					, serialgroupid
@@ -346,9 +346,9 @@ namespace DORRIVIK.Shared.Backend
 
 				var rr_item = RRFactory.GetVerfugungRR(itemtowrite);
 
-				var itemresend = "NewContentCreated";
+				var undocontent = "NewContentCreated";
 				if (itemtocompare != null)
-					itemresend = RESTUtil.SerializeToJson(RRFactory.GetVerfugungRR(itemtocompare));
+					undocontent = RESTUtil.SerializeToJson(RRFactory.GetVerfugungRR(itemtocompare));
 
 				var query = string.Empty;
 
@@ -369,7 +369,7 @@ namespace DORRIVIK.Shared.Backend
 						, false
 						, null
 						, content
-						, itemresend
+						, undocontent
 						, null
 						, rr_item.GlobalID
 						, serialgroupid
@@ -542,9 +542,9 @@ namespace DORRIVIK.Shared.Backend
 
 			var rr_item = RRFactory.GetExtDokumentRR(extdokument);
 
-			var itemresend = "NewContentCreated";
+			var undocontent = "NewContentCreated";
 			if (itemtocompare != null)
-				itemresend = RESTUtil.SerializeToJson(RRFactory.GetExtDokumentRR(itemtocompare));
+				undocontent = RESTUtil.SerializeToJson(RRFactory.GetExtDokumentRR(itemtocompare));
 
 			var query = string.Empty;
 
@@ -565,7 +565,7 @@ namespace DORRIVIK.Shared.Backend
 					, false
 					, null
 					, content
-					, itemresend
+					, undocontent
 					, null
 					, rr_item.GlobalID
 					, serialgroupid

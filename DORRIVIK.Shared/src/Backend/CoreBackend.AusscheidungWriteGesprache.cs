@@ -23,7 +23,7 @@ namespace DORRIVIK.Shared.Backend
         {
             AusscheidungDefBO item_def = null;
             PrepareBackendCall();
-            AusscheidungBO? static_data = null;
+            AusscheidungBO? olddata = null;
             PflegeberichtDefBO? pb_data = null;
 
             DateTimeOffset? maxdate = null;
@@ -42,9 +42,9 @@ namespace DORRIVIK.Shared.Backend
                     // The care-report entry linked to the record is looked up by GlobalID only,
                     // without a ReferenceFrom filter.
                     PflegeberichtDefBO existing_pb = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID).ToList().FirstOrDefault();
-                    // Copies the stored row before Merge changes it, so static_data keeps the
-                    // state from before this edit. It is sent later as static_data_json.
-                    static_data = new AusscheidungBO(item_def.Copy(), existing_pb);
+                    // Copies the stored row before Merge changes it, so olddata keeps the
+                    // state from before this edit. It is sent later as undocontent.
+                    olddata = new AusscheidungBO(item_def.Copy(), existing_pb);
 
                     item_def.Merge(itemtowrite.BO);
                     item_def.IncreaseVersion();
@@ -103,15 +103,15 @@ namespace DORRIVIK.Shared.Backend
             }
             // This marker stands for "no previous state". It is replaced by the serialized
             // pre-edit copy when an existing row was updated.
-            string static_data_json = "NewContentCreated";
-            if (static_data != null)
+            string undocontent = "NewContentCreated";
+            if (olddata != null)
             {
-                AusscheidungRR req2 = RRFactory.GetAusscheidungRR(static_data);
-                if (static_data.Pflegebericht != null)
+                AusscheidungRR req2 = RRFactory.GetAusscheidungRR(olddata);
+                if (olddata.Pflegebericht != null)
                 {
-                    req2.Pflegebericht = RRFactory.GetPflegeberichtRR(static_data.Pflegebericht);
+                    req2.Pflegebericht = RRFactory.GetPflegeberichtRR(olddata.Pflegebericht);
                 }
-                static_data_json = RESTUtil.SerializeToJson(req2);
+                undocontent = RESTUtil.SerializeToJson(req2);
             }
 
             string url = string.Empty;
@@ -140,7 +140,7 @@ namespace DORRIVIK.Shared.Backend
                 resultislist: false,
                 minage: null,
                 content: requestcontent,
-                static_data_json,
+                undocontent,
                 predecessorid: null,
                 contentglobalid: req.GlobalID,
                 serialgroupid,
@@ -380,7 +380,7 @@ namespace DORRIVIK.Shared.Backend
         {
             GespracheDefBO item_def = null;
             PrepareBackendCall();
-            GespracheBO? static_data = null;
+            GespracheBO? olddata = null;
             PflegeberichtDefBO? pb_data = null;
 
             DateTimeOffset? maxdate = null;
@@ -399,7 +399,7 @@ namespace DORRIVIK.Shared.Backend
 
                     // Copied before Merge so the serialized old state reflects the row as it was
                     // before this edit.
-                    static_data = new GespracheBO(item_def.Copy(), existing_pb);
+                    olddata = new GespracheBO(item_def.Copy(), existing_pb);
 
                     item_def.Merge(itemtowrite.BO);
                     item_def.IncreaseVersion();
@@ -447,15 +447,15 @@ namespace DORRIVIK.Shared.Backend
                 {
                     req.Pflegebericht = Level5.RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
                 }
-                string static_data_json = null;
-                if (static_data != null)
+                string undocontent = null;
+                if (olddata != null)
                 {
-                    Level5.GespracheRR req2 = Level5.RRFactory.GetGespracheRR(static_data);
-                    if (static_data.Pflegebericht != null)
+                    Level5.GespracheRR req2 = Level5.RRFactory.GetGespracheRR(olddata);
+                    if (olddata.Pflegebericht != null)
                     {
-                        req2.Pflegebericht = Level5.RRFactory.GetPflegeberichtRR(static_data.Pflegebericht);
+                        req2.Pflegebericht = Level5.RRFactory.GetPflegeberichtRR(olddata.Pflegebericht);
                     }
-                    static_data_json = RESTUtil.SerializeToJson(req2);
+                    undocontent = RESTUtil.SerializeToJson(req2);
                 }
 
                 url = string.Empty;
@@ -482,7 +482,7 @@ namespace DORRIVIK.Shared.Backend
                     resultislist: false,
                     minage: null,
                     content: requestcontent,
-                    static_data_json,
+                    undocontent,
                     predecessorid: null,
                     contentglobalid: req.GlobalID,
                     serialgroupid,
@@ -530,15 +530,15 @@ namespace DORRIVIK.Shared.Backend
                 }
                 // On older API versions a brand-new note is sent with the "NewContentCreated"
                 // marker as its previous state.
-                string static_data_json = "NewContentCreated";
-                if (static_data != null)
+                string undocontent = "NewContentCreated";
+                if (olddata != null)
                 {
-                    Level5.GespracheRR req2 = Level5.RRFactory.GetGespracheRR(static_data);
-                    if (static_data.Pflegebericht != null)
+                    Level5.GespracheRR req2 = Level5.RRFactory.GetGespracheRR(olddata);
+                    if (olddata.Pflegebericht != null)
                     {
-                        req2.Pflegebericht = Level5.RRFactory.GetPflegeberichtRR(static_data.Pflegebericht);
+                        req2.Pflegebericht = Level5.RRFactory.GetPflegeberichtRR(olddata.Pflegebericht);
                     }
-                    static_data_json = RESTUtil.SerializeToJson(req2);
+                    undocontent = RESTUtil.SerializeToJson(req2);
                 }
 
                 url = string.Empty;
@@ -564,7 +564,7 @@ namespace DORRIVIK.Shared.Backend
                     resultislist: false,
                     minage: null,
                     content: requestcontent,
-                    static_data_json,
+                    undocontent,
                     predecessorid: null,
                     contentglobalid: req.GlobalID,
                     serialgroupid: null,

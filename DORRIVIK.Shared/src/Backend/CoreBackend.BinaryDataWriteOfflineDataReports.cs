@@ -35,7 +35,7 @@ namespace DORRIVIK.Shared.Backend
 				if (existingbindata != null)
 				{
 					// The copy is taken before Merge, so existingbo keeps the previous state. It
-					// is later serialized into the queue entry's success message.
+					// is later serialized into the queue entry's undo content.
 					existingbo = new BinaryDataBO(existingbindata.Copy());
 					existingbindata.Merge(binarydata.BO);
 					existingbindata.IncreaseVersion();
@@ -129,12 +129,12 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level9.BinaryDataRR remoteobj = RR.V1_Level9.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string successmessage_newcontent = "NewContentCreated";
+				string undocontent = "NewContentCreated";
 				if (existingbo != null)
 				{
-					// For an update, the success message carries the serialized previous state.
+					// For an update, the undo content carries the serialized previous state.
 					// For a new record it stays the literal "NewContentCreated".
-					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level9.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
+					undocontent = RESTUtil.SerializeToJson(RR.V1_Level9.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
 				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
@@ -144,7 +144,7 @@ namespace DORRIVIK.Shared.Backend
 				// The predecessor and serial group are passed through unchanged, so the caller
 				// controls ordering against other queued entries. The entry is keyed by the
 				// record's GlobalID.
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level9.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level9.BinaryDataRR), false,null, body, undocontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				// The response holds the queue entry ID, not a server result; the upload has only
 				// been queued at this point.
@@ -154,17 +154,17 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level8.BinaryDataRR remoteobj = RR.V1_Level8.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string successmessage_newcontent = "NewContentCreated";
+				string undocontent = "NewContentCreated";
 				if (existingbo != null)
 				{
-					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level8.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
+					undocontent = RESTUtil.SerializeToJson(RR.V1_Level8.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
 				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
 				string body = RESTUtil.SerializeToJson(remoteobj);
 				int targetApiVersion = 8, prio = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level8.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level8.BinaryDataRR), false,null, body, undocontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -172,17 +172,17 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level7.BinaryDataRR remoteobj = RR.V1_Level7.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string successmessage_newcontent = "NewContentCreated";
+				string undocontent = "NewContentCreated";
 				if (existingbo != null)
 				{
-					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level7.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
+					undocontent = RESTUtil.SerializeToJson(RR.V1_Level7.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
 				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
 				string body = RESTUtil.SerializeToJson(remoteobj);
 				int targetApiVersion = 7, prio = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level7.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level7.BinaryDataRR), false,null, body, undocontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
@@ -190,17 +190,17 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level1.BinaryDataRR remoteobj = RR.V1_Level1.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string successmessage_newcontent = "NewContentCreated";
+				string undocontent = "NewContentCreated";
 				if (existingbo != null)
 				{
-					successmessage_newcontent = RESTUtil.SerializeToJson(RR.V1_Level1.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
+					undocontent = RESTUtil.SerializeToJson(RR.V1_Level1.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
 				}
 				string query = string.Empty;
 				string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/BinaryData";
 				string langcode = DORRIVIKApplicationSource.Application.SprachCode;
 				string body = RESTUtil.SerializeToJson(remoteobj);
 				int targetApiVersion = 1, prio = 1;
-				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level1.BinaryDataRR), false,null, body, successmessage_newcontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
+				int queueentryid = WebQueueProcessor.Current.EnqueueItem(method, url, query, targetApiVersion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, langcode, OperationTypeEnum.BinaryDataUpdate, typeof(RR.V1_Level1.BinaryDataRR), false,null, body, undocontent, queuepredecessor, contentglobalid: remoteobj.GlobalID, serialgroupid: serialgroupid);
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}

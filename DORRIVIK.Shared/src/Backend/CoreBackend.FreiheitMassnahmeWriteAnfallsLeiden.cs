@@ -86,7 +86,7 @@ namespace DORRIVIK.Shared.Backend
 						var dbpb = db.Table<PflegeberichtDefBO> ().Where (x => x.ReferenceGuid == fm_def.GlobalID).ToList ().FirstOrDefault ();
 						// The stored state, with its details and linked care report, is captured
 						// before Merge changes fm_def, so the queue item can carry the previous
-						// version as its description.
+						// version as its undo content.
 						fm_bo = new FreiheitMassnahmeBO (fm_def.Copy (), dbfmdet, dbpb);
 						fm_def.Merge (itemtowrite.BO);
 						fm_def.IncreaseVersion ();
@@ -156,8 +156,8 @@ namespace DORRIVIK.Shared.Backend
 				{
 					apicall.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 				}
-				string description = "NewContentCreated";
-				// fm_bo is set only when the measure already existed locally; then the description
+				string undocontent = "NewContentCreated";
+				// fm_bo is set only when the measure already existed locally; then the undo content
 				// holds the JSON of the state before this write instead of the "NewContentCreated"
 				// marker.
 				if (fm_bo != null)
@@ -167,7 +167,7 @@ namespace DORRIVIK.Shared.Backend
 					{
 						fm_backend_def.Pflegebericht = RRFactory.GetPflegeberichtRR(fm_bo.Pflegebericht);
 					}
-					description = RESTUtil.SerializeToJson(fm_backend_def);
+					undocontent = RESTUtil.SerializeToJson(fm_backend_def);
 				}
 
 				string query = string.Empty;
@@ -178,7 +178,7 @@ namespace DORRIVIK.Shared.Backend
 				int prio = 1;
 				// The POST is enqueued first because its queue ID is passed to the follow-up GET
 				// below, tying the refresh to this write.
-				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, slang, OperationTypeEnum.FreiheitMassnahmeUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.FreiheitMassnahmeRR), false, null, dat, description, null, apicall.GlobalID, serialgroupid, false);
+				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, slang, OperationTypeEnum.FreiheitMassnahmeUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.FreiheitMassnahmeRR), false, null, dat, undocontent, null, apicall.GlobalID, serialgroupid, false);
 
 				apiuri = string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/FreiheitMassnahmes", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString()));
 				// With a stored validity timestamp the refresh is passed that timestamp and sends
@@ -357,7 +357,7 @@ namespace DORRIVIK.Shared.Backend
 				{
 					apicall.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 				}
-				string description = "NewContentCreated";
+				string undocontent = "NewContentCreated";
 				if (al_bo != null)
 				{
 					var al_backend_def = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetAnfallsLeidenRR(al_bo);
@@ -365,7 +365,7 @@ namespace DORRIVIK.Shared.Backend
 					{
 						al_backend_def.Pflegebericht = RRFactory.GetPflegeberichtRR(al_bo.Pflegebericht);
 					}
-					description = RESTUtil.SerializeToJson(al_backend_def);
+					undocontent = RESTUtil.SerializeToJson(al_backend_def);
 				}
 
 				string query = string.Empty;
@@ -374,7 +374,7 @@ namespace DORRIVIK.Shared.Backend
 				string dat = RESTUtil.SerializeToJson(apicall);
 				int apilevel = 1;
 				int prio = 1;
-				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, slang, OperationTypeEnum.AnfallsLeidenUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), false, null, dat, description, null, apicall.GlobalID, serialgroupid, false);
+				var qitemid = WebQueueProcessor.Current.EnqueueItem (httpmethod, apiuri, query, apilevel, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, null, prio, slang, OperationTypeEnum.AnfallsLeidenUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.AnfallsLeidenRR), false, null, dat, undocontent, null, apicall.GlobalID, serialgroupid, false);
 
 				apiuri = string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/AnfallsLeidens", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString()));
 				if (max_validity != null)

@@ -143,7 +143,7 @@ namespace DORRIVIK.Shared.Backend
                     var beforepb = _db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == existing.GlobalID).ToList().FirstOrDefault();
 
                     // The snapshot is taken before Merge changes existing. It is sent later as
-                    // answeraction so the previous state travels with the queued request.
+                    // undocontent so the previous state travels with the queued request.
                     before = new MedikationBO(existing.Copy(), beforezeit, beforecustom, beforepb);
 
                     //prepare data for write request as full object
@@ -299,7 +299,7 @@ namespace DORRIVIK.Shared.Backend
             }
 
             // A create sends this marker. An update replaces it with the JSON of the prior state.
-            string answeraction = ResponseActionTypeEnum.NewContentCreated.ToString();
+            string undocontent = ResponseActionTypeEnum.NewContentCreated.ToString();
 
             if (before != null)
             {
@@ -311,7 +311,7 @@ namespace DORRIVIK.Shared.Backend
                     before_rr.Pflegebericht = RR.V1_Level1.RRFactory.GetPflegeberichtRR(before.Pflegebericht);
                 }
 
-                answeraction = RESTUtil.SerializeToJson(before_rr);
+                undocontent = RESTUtil.SerializeToJson(before_rr);
             }
 
 
@@ -350,7 +350,7 @@ namespace DORRIVIK.Shared.Backend
                     resultislist: false,
                     minage: null,
                     content: payloaddef,
-                    contentforundo: answeraction,
+                    contentforundo: undocontent,
                     predecessorid: null,
                     contentglobalid: medikationrr.GlobalID,
                     serialgroupid: serialgroupid,
@@ -492,7 +492,7 @@ namespace DORRIVIK.Shared.Backend
 
             HttpMethod method = HttpMethod.Post;
 
-            string answeraction = ResponseActionTypeEnum.NewContentCreated.ToString();
+            string undocontent = ResponseActionTypeEnum.NewContentCreated.ToString();
 
             var payload = RR.V1_Level10.RRFactory.GetBestellungDetailCreateRR(bestellungid, bewohnerid, lieferantid, leikatid, menge, bemerkung);
 
@@ -521,7 +521,7 @@ namespace DORRIVIK.Shared.Backend
                     resultislist: false,
                     minage: null,
                     content: payloaddef,
-                    contentforundo: answeraction,
+                    contentforundo: undocontent,
                     predecessorid: null,
                     contentglobalid: payload.GlobalID,
                     serialgroupid: serialgroupid,

@@ -211,7 +211,7 @@ namespace DORRIVIK.Shared.Backend
             }
             // Marker sent in place of the previous content when no local row existed, so the queue
             // can tell a creation from an update.
-            var hashorg = "NewContentCreated";
+            var undocontent = "NewContentCreated";
             if (oldversion != null)
             {
                 var payloadorg = RRFactory.GetSozDienstRR(oldversion);
@@ -221,7 +221,7 @@ namespace DORRIVIK.Shared.Backend
                 }
                 // The serialized previous state, including its linked care report, travels with
                 // the update so the queue can compare it with the server's current version.
-                hashorg = RESTUtil.SerializeToJson(payloadorg);
+                undocontent = RESTUtil.SerializeToJson(payloadorg);
             }
             var reqpara = string.Empty;
 
@@ -248,7 +248,7 @@ namespace DORRIVIK.Shared.Backend
                                                    false,
                                                    null,
                                                    data,
-                                                   hashorg,
+                                                   undocontent,
                                                    null,
                                                    payload.GlobalID,
                                                    serialgroupid,
@@ -454,7 +454,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 payload.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
             }
-            var hashorg = "NewContentCreated";
+            var undocontent = "NewContentCreated";
             if (oldversion != null)
             {
                 var payloadorg = RRFactory.GetSozBetreuRR(oldversion);
@@ -462,7 +462,7 @@ namespace DORRIVIK.Shared.Backend
                 {
                     payloadorg.Pflegebericht = RRFactory.GetPflegeberichtRR(oldversion.Pflegebericht);
                 }
-                hashorg = RESTUtil.SerializeToJson(payloadorg);
+                undocontent = RESTUtil.SerializeToJson(payloadorg);
             }
             var reqpara = string.Empty;
 
@@ -487,7 +487,7 @@ namespace DORRIVIK.Shared.Backend
                                                    false,
                                                    null,
                                                    data,
-                                                   hashorg,
+                                                   undocontent,
                                                    null,
                                                    payload.GlobalID,
                                                    serialgroupid,
