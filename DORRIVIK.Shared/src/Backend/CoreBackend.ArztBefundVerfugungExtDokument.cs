@@ -19,13 +19,13 @@ namespace DORRIVIK.Shared.Backend
 		/// Returns GeneralError when no finding has this GlobalID. The linked report entry is
 		/// matched by both reference GUID and reference type and may be null.
 		/// </summary>
-		public async Task<ServiceResponse<ArztBefundBO>> GetArztBefund(AccountBO account, MandantBO mandant, Guid gsprid)
+		public async Task<ServiceResponse<ArztBefundBO>> GetArztBefund(AccountBO account, MandantBO mandant, Guid globalid)
 		{
 			PrepareBackendCall();
 
 			lock (DORRIVIKApplicationSource.Application.DBLock)
 			{
-				var item_def = DORRIVIKApplicationSource.Application.DB.Table<ArztBefundDefBO>().Where(x => x.GlobalID == gsprid)?.FirstOrDefault();
+				var item_def = DORRIVIKApplicationSource.Application.DB.Table<ArztBefundDefBO>().Where(x => x.GlobalID == globalid)?.FirstOrDefault();
 				if (item_def != null)
 				{
 					var reftyp = (ReferenceFromEnum.ArztBefund).GetStringValue();
@@ -226,13 +226,13 @@ namespace DORRIVIK.Shared.Backend
 
 		// GetVerfugungList: built once, in CoreBackend.SchmerzprotVerfugungVerordnungWunddokuLists.cs (the fuller copy, with the web-queue refresh).
 
-		public async Task<ServiceResponse<VerfugungBO>> GetVerfugung(AccountBO account, MandantBO mandant, Guid gsprid)
+		public async Task<ServiceResponse<VerfugungBO>> GetVerfugung(AccountBO account, MandantBO mandant, Guid globalid)
 		{
 			PrepareBackendCall();
 
 			lock (DORRIVIKApplicationSource.Application.DBLock)
 			{
-				var item_def = DORRIVIKApplicationSource.Application.DB.Table<VerfugungDefBO>().Where(x => x.GlobalID == gsprid)?.FirstOrDefault();
+				var item_def = DORRIVIKApplicationSource.Application.DB.Table<VerfugungDefBO>().Where(x => x.GlobalID == globalid)?.FirstOrDefault();
 				if (item_def != null)
 					return new ServiceResponse<VerfugungBO>(new VerfugungBO(item_def));
 				else

@@ -68,10 +68,10 @@ namespace DORRIVIK.Shared.Backend
         /// Gets a specified bw fachperson.
         /// </summary>
         /// <param name="account">The current account.</param>
-        /// <param name="gsprid">The GlobalID of the bw fachperson to get.</param>
+        /// <param name="globalid">The GlobalID of the bw fachperson to get.</param>
         /// <param name="mandant">The current mandant.</param>
         /// <returns>The BwFachperson object.</returns>
-        public async Task<ServiceResponse<BwFachpersonBO>> GetBwFachperson(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<BwFachpersonBO>> GetBwFachperson(AccountBO account, MandantBO mandant, Guid globalid)
         {
             this.PrepareBackendCall();
             lock (Application.DBLock)
@@ -80,7 +80,7 @@ namespace DORRIVIK.Shared.Backend
 
                 // Returns GeneralError when no row has this GlobalID. There is no distinct
                 // not-found code.
-                var BwFachpersonDef = dbconn.Table<BwFachpersonDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                var BwFachpersonDef = dbconn.Table<BwFachpersonDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (BwFachpersonDef != null)
                 {
                     return new ServiceResponse<BwFachpersonBO>(new BwFachpersonBO(BwFachpersonDef));
@@ -275,16 +275,16 @@ namespace DORRIVIK.Shared.Backend
         /// Gets a specified Sturzprotokoll.
         /// </summary>
         /// <param name="account">The current account.</param>
-        /// <param name="gsprid">The GlobalID of the Sturzprotokoll to get.</param>
+        /// <param name="globalid">The GlobalID of the Sturzprotokoll to get.</param>
         /// <param name="mandant">The current mandant.</param>
         /// <returns>The Sturzprotokoll object.</returns>
-        public async Task<ServiceResponse<SturzProtokollBO>> GetSturzProtokoll(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<SturzProtokollBO>> GetSturzProtokoll(AccountBO account, MandantBO mandant, Guid globalid)
         {
             this.PrepareBackendCall();
             lock (Application.DBLock)
             {
                 var dbconn = Application.DB;
-                var item = dbconn.Table<SturzProtokollDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                var item = dbconn.Table<SturzProtokollDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (item != null)
                 {
                     var reftyp = ReferenceFromEnum.SturzProtokoll.GetStringValue();
@@ -359,7 +359,7 @@ namespace DORRIVIK.Shared.Backend
 
             SturzProtokollDefBO item_def;
             SturzProtokollBO originalItem = null;
-            PflegeberichtDefBO pblist = null;
+            PflegeberichtDefBO pb_def = null;
             DateTimeOffset? maxdatetime = null;
 
             lock (Application.DBLock)
@@ -438,7 +438,7 @@ namespace DORRIVIK.Shared.Backend
                 // the result carries no note.
                 var pbresp = Zendanix.Belmerel.Shared.BelmerelTask.Sync(() => this.WritePflegebericht(account, mandant, itemtowrite.Pflegebericht, webqueueitemid, serialgroupid), null);
                 if (pbresp != null && !pbresp.HasError)
-                    pblist = pbresp.Payload.BO;
+                    pb_def = pbresp.Payload.BO;
             }
 
             uriString = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{itemtowrite.BewohnerID.ToString().EncodeURLString()}/SturzProtokolls";
@@ -455,7 +455,7 @@ namespace DORRIVIK.Shared.Backend
             WebQueueProcessor.Current.EnqueueItem(method: HttpMethod.Get, path: uriString, query: param, priority: priority, username: Application.CurrentUser.BO.Login, password: Application.CurrentUser.BO.Password, modifiedsince: maxdatetime, language: lang, apilevel: 1, operationtype: OperationTypeEnum.SturzProtokollList,
                 resulttype: typeof(SturzProtokollRR), resultislist: true, content: null, contentforundo: null, predecessorid: webqueueitemid, contentglobalid: null, serialgroupid: null, mustbedone: true);
 
-            return (new ServiceResponse<SturzProtokollBO>(new SturzProtokollBO(item_def, pblist)));
+            return (new ServiceResponse<SturzProtokollBO>(new SturzProtokollBO(item_def, pb_def)));
         }
         #endregion
 

@@ -24,7 +24,7 @@ namespace DORRIVIK.Shared.Backend
         /// with the first care report linked to it through ReferenceGuid and the ComburTest
         /// reference type. An unknown id gives GeneralError.
         /// </summary>
-        public async Task<ServiceResponse<ComburTestBO>> GetComburTest(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<ComburTestBO>> GetComburTest(AccountBO account, MandantBO mandant, Guid globalid)
         {
             PrepareBackendCall();
 
@@ -32,7 +32,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                ComburTestDefBO item_def = db.Table<ComburTestDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                ComburTestDefBO item_def = db.Table<ComburTestDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (item_def != null)
                 {
                     // get pb
@@ -349,14 +349,14 @@ namespace DORRIVIK.Shared.Backend
         /// <summary>
         /// This reads a single material record by GlobalID. An unknown id gives GeneralError.
         /// </summary>
-        public async Task<ServiceResponse<MatErfBO>> GetMatErf(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<MatErfBO>> GetMatErf(AccountBO account, MandantBO mandant, Guid globalid)
         {
             PrepareBackendCall();
             
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                MatErfDefBO item_def = db.Table<MatErfDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                MatErfDefBO item_def = db.Table<MatErfDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (item_def != null)
                 {
                     // get pb

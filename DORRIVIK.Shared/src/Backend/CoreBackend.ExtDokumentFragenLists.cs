@@ -65,13 +65,13 @@ namespace DORRIVIK.Shared.Backend
                         query = query.Where(x => x.IsActive);
                     }
 
-                    foreach (var inj in query.ToList())
+                    foreach (var item_def in query.ToList())
                     {
-                        var bo = new ExtDokumentBO(inj);
+                        var bo = new ExtDokumentBO(item_def);
                         // Content counts as local when any BinaryDataDefBO row shares the
                         // document's GlobalID, compared as a string.
                         if (db.ExecuteScalar<int>(
-                                "SELECT Count(*) FROM BinaryDataDefBO WHERE GlobalID=?", inj.GlobalID.ToString()) > 0)
+                                "SELECT Count(*) FROM BinaryDataDefBO WHERE GlobalID=?", item_def.GlobalID.ToString()) > 0)
                         {
                             bo.HasContentInLocalDB = true;
                         }
@@ -193,13 +193,13 @@ namespace DORRIVIK.Shared.Backend
                     if (bo != null)
                     {
                         var reftyp = ReferenceFromEnum.Fragen.GetStringValue();
-                        var associatedpn = db.Table<PflegeberichtDefBO>()
+                        var associatedpb = db.Table<PflegeberichtDefBO>()
                             .Where(x => x.ReferenceGuid == f.GlobalID && x.ReferenceFrom == reftyp).ToList();
 
 
                         // Only the first matching care report is attached. Any further matches are
                         // ignored.
-                        raw.Add(new Tuple<FragenBO, BewohnerBO>(new FragenBO(f, associatedpn.FirstOrDefault()),
+                        raw.Add(new Tuple<FragenBO, BewohnerBO>(new FragenBO(f, associatedpb.FirstOrDefault()),
                             new BewohnerBO(bo)));
                     }
                 }

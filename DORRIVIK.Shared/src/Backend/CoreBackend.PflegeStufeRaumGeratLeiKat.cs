@@ -161,8 +161,8 @@ namespace DORRIVIK.Shared.Backend
       {
         lock (EDKMApplicationSource.Application.DBLock)
         {
-          List<PflegeStufeDefBO> reiteritempresent = EDKMApplicationSource.Application.DB.Table<PflegeStufeDefBO>().Where( x => x.ID == id ).ToList();
-          if ( (reiteritempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
+          List<PflegeStufeDefBO> itempresent = EDKMApplicationSource.Application.DB.Table<PflegeStufeDefBO>().Where( x => x.ID == id ).ToList();
+          if ( (itempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
           {
             var method = HttpMethod.Get;
             var path = string.Format( "/DACs/{0}/PflegeStufes", RESTUtil.EncodeURLString( account.BO.DAC ) );
@@ -259,8 +259,8 @@ namespace DORRIVIK.Shared.Backend
       {
         lock (EDKMApplicationSource.Application.DBLock)
         {
-          List<RaumGeratDefBO> reiteritempresent = EDKMApplicationSource.Application.DB.Table<RaumGeratDefBO>().Where( x => x.ID == id ).ToList();
-          if ( (reiteritempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
+          List<RaumGeratDefBO> itempresent = EDKMApplicationSource.Application.DB.Table<RaumGeratDefBO>().Where( x => x.ID == id ).ToList();
+          if ( (itempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
           {
             var method = HttpMethod.Get;
             var path = string.Format( "/DACs/{0}/RaumGerats", RESTUtil.EncodeURLString( account.BO.DAC ) );

@@ -145,7 +145,7 @@ namespace DORRIVIK.Shared.Backend
 
 
 
-        public async Task<ServiceResponse<PflegenachweisBO>> GetPflegenachweis(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<PflegenachweisBO>> GetPflegenachweis(AccountBO account, MandantBO mandant, Guid globalid)
         {
             PrepareBackendCall();
 
@@ -155,7 +155,7 @@ namespace DORRIVIK.Shared.Backend
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
                 // Only the first linked care report with reference type Pflegenachweis is attached
                 // to the result.
-                PflegenachweisDefBO pn = db.Table<PflegenachweisDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                PflegenachweisDefBO pn = db.Table<PflegenachweisDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (pn != null)
                 {
                     string reftype = ReferenceFromEnum.Pflegenachweis.GetStringValue();

@@ -94,13 +94,13 @@ namespace DORRIVIK.Shared.Backend
 
             return resp;
         }
-        public async Task<ServiceResponse<SozDienstBO>> GetSozDienst(DORRIVIK.Shared.AccountBO account, DORRIVIK.Shared.MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<SozDienstBO>> GetSozDienst(DORRIVIK.Shared.AccountBO account, DORRIVIK.Shared.MandantBO mandant, Guid globalid)
         {
             PrepareBackendCall();
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection conn = EDKMApplicationSource.Application.DB;
-                var item_def = conn.Table<SozDienstDefBO>().Where(x => (x.GlobalID == gsprid )).FirstOrDefault();
+                var item_def = conn.Table<SozDienstDefBO>().Where(x => (x.GlobalID == globalid )).FirstOrDefault();
                 if (item_def != null)
                 {
                     var reftyp = ReferenceFromEnum.SozDienst.GetStringValue();
@@ -354,13 +354,13 @@ namespace DORRIVIK.Shared.Backend
 
             return resp;
         }
-        public async Task<ServiceResponse<SozBetreuBO>> GetSozBetreu(DORRIVIK.Shared.AccountBO account, DORRIVIK.Shared.MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<SozBetreuBO>> GetSozBetreu(DORRIVIK.Shared.AccountBO account, DORRIVIK.Shared.MandantBO mandant, Guid globalid)
         {
             PrepareBackendCall();
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection conn = EDKMApplicationSource.Application.DB;
-                var item_def = conn.Table<SozBetreuDefBO>().Where(x => (x.GlobalID == gsprid )).FirstOrDefault();
+                var item_def = conn.Table<SozBetreuDefBO>().Where(x => (x.GlobalID == globalid )).FirstOrDefault();
                 if (item_def != null)
                 {
                     var reftyp = ReferenceFromEnum.SozBetreu.GetStringValue();

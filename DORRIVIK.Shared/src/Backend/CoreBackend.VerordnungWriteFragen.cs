@@ -290,15 +290,15 @@ namespace DORRIVIK.Shared.Backend
                     try
                     {
                         conn.BeginTransaction();
-                        VerordnungDefBO med_def = conn.Table<VerordnungDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
+                        VerordnungDefBO verord_def = conn.Table<VerordnungDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
 
-                        if (med_def != null)
+                        if (verord_def != null)
                         {
-                            foreach (var toremove in conn.Table<VerordnungTimeEntryDefBO>().Where(x => x.VerordnungGuid == med_def.GlobalID))
+                            foreach (var toremove in conn.Table<VerordnungTimeEntryDefBO>().Where(x => x.VerordnungGuid == verord_def.GlobalID))
                             {
                                 conn.Delete(toremove);
                             }
-                            foreach (var toremove in conn.Table<VerordnungCustomEntryDefBO>().Where(x => x.VerordnungGuid == med_def.GlobalID))
+                            foreach (var toremove in conn.Table<VerordnungCustomEntryDefBO>().Where(x => x.VerordnungGuid == verord_def.GlobalID))
                             {
                                 conn.Delete(toremove);
                             }
@@ -314,7 +314,7 @@ namespace DORRIVIK.Shared.Backend
 
                             // The order row is deleted last, after its schedule entries and
                             // care-report entries.
-                            conn.Delete(med_def);
+                            conn.Delete(verord_def);
                         }
 
                     }
@@ -488,13 +488,13 @@ namespace DORRIVIK.Shared.Backend
             {
                 var conn = EDKMApplicationSource.Application.DB;
 
-                FragenDefBO verord = conn.Table<FragenDefBO>().Where(x => x.GlobalID == frgid).FirstOrDefault();
+                FragenDefBO frg_def = conn.Table<FragenDefBO>().Where(x => x.GlobalID == frgid).FirstOrDefault();
 
-                if (verord != null)
+                if (frg_def != null)
                 {
                     var reftyp = ReferenceFromEnum.Fragen.GetStringValue();
-                    var pbs = conn.Table<PflegeberichtDefBO>().Where(x => (x.ReferenceGuid == verord.GlobalID) && (x.ReferenceFrom == reftyp)).ToList();
-                    return new ServiceResponse<FragenBO>(new FragenBO(verord, pbs.FirstOrDefault()));
+                    var pbs = conn.Table<PflegeberichtDefBO>().Where(x => (x.ReferenceGuid == frg_def.GlobalID) && (x.ReferenceFrom == reftyp)).ToList();
+                    return new ServiceResponse<FragenBO>(new FragenBO(frg_def, pbs.FirstOrDefault()));
                 }
             }
 

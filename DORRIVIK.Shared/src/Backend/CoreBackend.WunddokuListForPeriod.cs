@@ -70,13 +70,13 @@ namespace DORRIVIK.Shared.Backend
 				foreach (WunddokuDefBO item in query.ToList())
 				{
 					string reftyp = ReferenceFromEnum.Wunddoku.GetStringValue();
-					List<PflegeberichtDefBO> frg = conn.Table<PflegeberichtDefBO>()
+					List<PflegeberichtDefBO> pbs = conn.Table<PflegeberichtDefBO>()
 						.Where(x => x.ReferenceGuid == item.GlobalID
 							&& x.ReferenceFrom == reftyp).ToList();
 
 					// Only the first linked care report is attached; the record gets null when
 					// none matches.
-					llres.Add(new WunddokuBO(item, frg.FirstOrDefault()));
+					llres.Add(new WunddokuBO(item, pbs.FirstOrDefault()));
 				}
 
 				#endregion

@@ -560,7 +560,7 @@ public async Task<ServiceResponse<List<AusscheidungBO>>> GetAusscheidungList(Acc
 			return returnval;
 		}
 		
-public async Task<ServiceResponse<AusscheidungBO>> GetAusscheidung(AccountBO account, MandantBO mandant, Guid vwid)
+public async Task<ServiceResponse<AusscheidungBO>> GetAusscheidung(AccountBO account, MandantBO mandant, Guid globalid)
 		{	
 			PrepareBackendCall();
 
@@ -569,7 +569,7 @@ public async Task<ServiceResponse<AusscheidungBO>> GetAusscheidung(AccountBO acc
 				SQLiteConnection db = DORRIVIKApplicationSource.Application.DB;
 
 				// An unknown GUID yields GeneralError rather than a null payload.
-				AusscheidungDefBO item_def = db.Table<AusscheidungDefBO>().Where(x => x.GlobalID == vwid).FirstOrDefault();
+				AusscheidungDefBO item_def = db.Table<AusscheidungDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
 				if (item_def != null)
 				{
 					string reftyp = ReferenceFromEnum.Ausscheidung.GetStringValue();

@@ -104,9 +104,9 @@ namespace DORRIVIK.Shared.Backend
         /// </summary>
         /// <param name="account">The account<see cref="AccountBO"/></param>
         /// <param name="mandant">The mandant<see cref="MandantBO"/></param>
-        /// <param name="gsprid">The gsprid<see cref="Guid"/></param>
+        /// <param name="globalid">The globalid<see cref="Guid"/></param>
         /// <returns>The <see cref="Task{ServiceResponse{ZusatzblattBO}}"/></returns>
-        public async Task<ServiceResponse<ZusatzblattBO>> GetZusatzblatt(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<ZusatzblattBO>> GetZusatzblatt(AccountBO account, MandantBO mandant, Guid globalid)
         {
             this.PrepareBackendCall();
 
@@ -115,7 +115,7 @@ namespace DORRIVIK.Shared.Backend
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
 
                 // from queue
-                ZusatzblattDefBO e = db.Table<ZusatzblattDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                ZusatzblattDefBO e = db.Table<ZusatzblattDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (e != null)
                 {
                     string reftyp = ReferenceFromEnum.Zusatzblatt.GetStringValue();
@@ -419,9 +419,9 @@ namespace DORRIVIK.Shared.Backend
         /// </summary>
         /// <param name="account">The account<see cref="AccountBO"/></param>
         /// <param name="mandant">The mandant<see cref="MandantBO"/></param>
-        /// <param name="gsprid">The gsprid<see cref="Guid"/></param>
+        /// <param name="globalid">The globalid<see cref="Guid"/></param>
         /// <returns>The <see cref="Task{ServiceResponse{BezugsPersonBO}}"/></returns>
-        public async Task<ServiceResponse<BezugsPersonBO>> GetBezugsPerson(AccountBO account, MandantBO mandant, Guid gsprid)
+        public async Task<ServiceResponse<BezugsPersonBO>> GetBezugsPerson(AccountBO account, MandantBO mandant, Guid globalid)
         {
             this.PrepareBackendCall();
 
@@ -430,7 +430,7 @@ namespace DORRIVIK.Shared.Backend
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
 
                 // from queue
-                BezugsPersonDefBO e = db.Table<BezugsPersonDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                BezugsPersonDefBO e = db.Table<BezugsPersonDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (e != null)
                 {
                     return new ServiceResponse<BezugsPersonBO>(new BezugsPersonBO(e));
@@ -584,7 +584,7 @@ namespace DORRIVIK.Shared.Backend
         {
             // datenqueue
             DateTimeOffset? maxvalidity = null;
-            List<FreiheitMassnahmeBO> medList = new List<FreiheitMassnahmeBO>();
+            List<FreiheitMassnahmeBO> fmlist = new List<FreiheitMassnahmeBO>();
             // The window is counted in local time from this moment, using the account's general
             // past-days setting.
             DateTimeOffset datefrom = DateTimeOffset.Now - TimeSpan.FromDays(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast);
@@ -608,11 +608,11 @@ namespace DORRIVIK.Shared.Backend
 
                     string reftyp = ReferenceFromEnum.FreiheitMassnahme.GetStringValue();
                     List<PflegeberichtDefBO> res = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == w.GlobalID && x.ReferenceFrom == reftyp).ToList();
-                    medList.Add(new FreiheitMassnahmeBO(w, resdetail, res.FirstOrDefault()));
+                    fmlist.Add(new FreiheitMassnahmeBO(w, resdetail, res.FirstOrDefault()));
                 }
             }
 
-            ServiceResponse<List<FreiheitMassnahmeBO>> serviceResponse = new ServiceResponse<List<FreiheitMassnahmeBO>>(medList);
+            ServiceResponse<List<FreiheitMassnahmeBO>> serviceResponse = new ServiceResponse<List<FreiheitMassnahmeBO>>(fmlist);
 
             if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
@@ -634,9 +634,9 @@ namespace DORRIVIK.Shared.Backend
         /// </summary>
         /// <param name="account">The account<see cref="AccountBO"/></param>
         /// <param name="mandant">The mandant<see cref="MandantBO"/></param>
-        /// <param name="medikationid">The medikationid<see cref="Guid"/></param>
+        /// <param name="globalid">The globalid<see cref="Guid"/></param>
         /// <returns>The <see cref="Task{ServiceResponse{FreiheitMassnahmeBO}}"/></returns>
-        public async Task<ServiceResponse<FreiheitMassnahmeBO>> GetFreiheitMassnahme(AccountBO account, MandantBO mandant, Guid medikationid)
+        public async Task<ServiceResponse<FreiheitMassnahmeBO>> GetFreiheitMassnahme(AccountBO account, MandantBO mandant, Guid globalid)
         {
             this.PrepareBackendCall();
 
@@ -645,7 +645,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
 
-                FreiheitMassnahmeDefBO fm = db.Table<FreiheitMassnahmeDefBO>().Where(x => x.GlobalID == medikationid).FirstOrDefault();
+                FreiheitMassnahmeDefBO fm = db.Table<FreiheitMassnahmeDefBO>().Where(x => x.GlobalID == globalid).FirstOrDefault();
                 if (fm != null)
                 {
                     string reftyp = ReferenceFromEnum.FreiheitMassnahme.GetStringValue();
