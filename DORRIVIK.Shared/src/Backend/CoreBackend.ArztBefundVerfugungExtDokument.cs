@@ -322,21 +322,21 @@ namespace DORRIVIK.Shared.Backend
 					// The lookup item is matched by ID from the lookup cache, not from the local
 					// database.
 					var reaitem = DORRIVIKApplicationSource.Application.GetLookUpItemCache(LookUpTypeEnum.Reanimation)?.FirstOrDefault(x => x.BO.ID == item_def.ReanimationID);
-					var currenzaitem = DORRIVIKApplicationSource.Application.DB.Table<BewohnerDefBO>().Where(x => x.ID == item_def.BewohnerID)?.FirstOrDefault();
-					if (currenzaitem != null && reaitem != null)
+					var bewohner_def = DORRIVIKApplicationSource.Application.DB.Table<BewohnerDefBO>().Where(x => x.ID == item_def.BewohnerID)?.FirstOrDefault();
+					if (bewohner_def != null && reaitem != null)
 					{
 						if (reaitem.BO.ValueName == "YES")
-							currenzaitem.REA = true;
+							bewohner_def.REA = true;
 						else if (reaitem.BO.ValueName == "NO")
-							currenzaitem.REA = false;
+							bewohner_def.REA = false;
 						else
-							currenzaitem.REA = null;
+							bewohner_def.REA = null;
 
-						DORRIVIKApplicationSource.Application.DB.Update(currenzaitem);
+						DORRIVIKApplicationSource.Application.DB.Update(bewohner_def);
 
 						// Listeners are told the resident changed, so views showing the
 						// resuscitation status can reload it.
-						EventBroadcaster.Current.FireEventAsync(new LocalBOChangedEventArgs() { ChangedBOs = new List<object>() { new BewohnerBO(currenzaitem) } });
+						EventBroadcaster.Current.FireEventAsync(new LocalBOChangedEventArgs() { ChangedBOs = new List<object>() { new BewohnerBO(bewohner_def) } });
 					}
 				}
 

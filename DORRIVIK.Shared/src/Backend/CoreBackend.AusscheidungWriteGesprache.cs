@@ -63,8 +63,8 @@ namespace DORRIVIK.Shared.Backend
                     int nextid = 0;
                     // Checks whether the table has any rows, because calling Min on an empty table
                     // fails instead of returning a value.
-                    AusscheidungDefBO min_id = db.Table<AusscheidungDefBO>().ToList().FirstOrDefault();
-                    if (min_id != null)
+                    AusscheidungDefBO firstentry = db.Table<AusscheidungDefBO>().ToList().FirstOrDefault();
+                    if (firstentry != null)
                     {
                         // Counts down from the lowest existing ID. For example, lowest IDs of -3,
                         // 12 and 1 give -4, 11 and 0.
@@ -211,18 +211,18 @@ namespace DORRIVIK.Shared.Backend
 
                 // Rows with a negative ID are created locally and not yet confirmed. They are
                 // listed whatever their date, so unsynced entries never drop out of view.
-                TableQuery<GespracheDefBO> Qres1 = db.Table<GespracheDefBO>().Where(x => x.BewohnerID == bewohnerid && (x.GespracheDatum >= datefrom || x.ID < 0));
+                TableQuery<GespracheDefBO> itemquery = db.Table<GespracheDefBO>().Where(x => x.BewohnerID == bewohnerid && (x.GespracheDatum >= datefrom || x.ID < 0));
                 if (onlyactive)
                 {
-                    Qres1 = Qres1.Where(x => x.IsActive == true);
+                    itemquery = itemquery.Where(x => x.IsActive == true);
                 }
-                foreach (var item in Qres1.ToList())
+                foreach (var item in itemquery.ToList())
                 {
                     // Only care-report entries created from a conversation note are matched, by
                     // ReferenceFrom as well as GlobalID.
                     string reftyp = ReferenceFromEnum.Gesprache.GetStringValue();
-                    var Qres2 = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item.GlobalID && x.ReferenceFrom == reftyp).ToList();
-                    retval.Add(new GespracheBO(item, Qres2.FirstOrDefault()));
+                    var pbs = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item.GlobalID && x.ReferenceFrom == reftyp).ToList();
+                    retval.Add(new GespracheBO(item, pbs.FirstOrDefault()));
                 }
             }
 
@@ -322,12 +322,12 @@ namespace DORRIVIK.Shared.Backend
             {
                 SQLiteConnection db = DORRIVIKApplicationSource.Application.DB;
 
-                var Qres1 = db.Table<GespracheDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
-                if (Qres1 != null)
+                var item_def = db.Table<GespracheDefBO>().Where(x => x.GlobalID == gsprid).FirstOrDefault();
+                if (item_def != null)
                 {
                     string reftyp = ReferenceFromEnum.Gesprache.GetStringValue();
-                    var Qres2 = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == Qres1.GlobalID && x.ReferenceFrom == reftyp).ToList();
-                    return new ServiceResponse<GespracheBO>(new GespracheBO(Qres1, Qres2.FirstOrDefault()));
+                    var pbs = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp).ToList();
+                    return new ServiceResponse<GespracheBO>(new GespracheBO(item_def, pbs.FirstOrDefault()));
                 }
             }
 
@@ -412,8 +412,8 @@ namespace DORRIVIK.Shared.Backend
                 {
                     // Lowest ID from DB minus one (or -1)
                     int nextid = 0;
-                    GespracheDefBO min_id = db.Table<GespracheDefBO>().ToList().FirstOrDefault();
-                    if (min_id != null)
+                    GespracheDefBO firstentry = db.Table<GespracheDefBO>().ToList().FirstOrDefault();
+                    if (firstentry != null)
                     {
                         nextid = db.Table<GespracheDefBO>().Min(x => x.ID) - 1;
                     }
@@ -625,16 +625,16 @@ namespace DORRIVIK.Shared.Backend
 
                 // Negative IDs are local, unsynced findings and are always included, whatever
                 // their date.
-                TableQuery<ArztBefundDefBO> Qres1 = db.Table<ArztBefundDefBO>().Where(x => x.BewohnerID == bewohnerid && (x.ArztBefundDatum >= datefrom || x.ID < 0));
+                TableQuery<ArztBefundDefBO> itemquery = db.Table<ArztBefundDefBO>().Where(x => x.BewohnerID == bewohnerid && (x.ArztBefundDatum >= datefrom || x.ID < 0));
                 if (onlyactive)
                 {
-                    Qres1 = Qres1.Where(x => x.IsActive == true);
+                    itemquery = itemquery.Where(x => x.IsActive == true);
                 }
-                foreach (var item in Qres1.ToList())
+                foreach (var item in itemquery.ToList())
                 {
                     string reftyp = ReferenceFromEnum.ArztBefund.GetStringValue();
-                    var Qres2 = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item.GlobalID && x.ReferenceFrom == reftyp).ToList();
-                    retval.Add(new ArztBefundBO(item, Qres2.FirstOrDefault()));
+                    var pbs = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == item.GlobalID && x.ReferenceFrom == reftyp).ToList();
+                    retval.Add(new ArztBefundBO(item, pbs.FirstOrDefault()));
                 }
             }
 

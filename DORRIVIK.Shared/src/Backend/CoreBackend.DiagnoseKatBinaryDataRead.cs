@@ -245,7 +245,7 @@ namespace DORRIVIK.Shared.Backend
       if(account == null || mandant == null)
         return new ServiceResponse<Stream>(ServiceErrorCodeEnum.GeneralError);
 
-      Guid? globalid = null;
+      Guid? localid = null;
       ServiceResponse<Stream> res = null;
       DateTimeOffset? lastupd = null;
       DateTimeOffset? maxvali = null;
@@ -263,9 +263,9 @@ namespace DORRIVIK.Shared.Backend
           {
             res = new ServiceResponse<Stream>(bindat);
             maxvali = def.ValidAt;
-            // globalid takes the local row ID, not GlobalID, and the queued request refers to the
+            // localid takes the local row ID, not GlobalID, and the queued request refers to the
             // local record by it.
-            globalid = def.ID;
+            localid = def.ID;
 
             lastupd = def.ModifiedOn;
             // MinValue means the row was never modified. It is passed on as null, so the request
@@ -307,7 +307,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 8;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
-                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: globalid, mustbedone: false);
+                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
           }
           else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
           {
@@ -319,7 +319,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 7;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
-                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, contentglobalid: globalid, mustbedone: false);
+                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
           }
           else
           {
@@ -331,7 +331,7 @@ namespace DORRIVIK.Shared.Backend
             int apiversion = 1;
 
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
-                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, contentglobalid: globalid, mustbedone: false);
+                                                  lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
           }
         }
       }
@@ -343,7 +343,7 @@ namespace DORRIVIK.Shared.Backend
     {
       this.PrepareBackendCall();
 
-      Guid? idld = null;
+      Guid? localid = null;
       DateTimeOffset? maxvali = null;
       // Without minage the age check is skipped and the request is always queued, with no stamp
       // and no local ID.
@@ -361,19 +361,19 @@ namespace DORRIVIK.Shared.Backend
               return;
 
             maxvali = def.ValidAt;
-            idld = def.ID;
+            localid = def.ID;
           }
           else
           {
             maxvali = null;
-            idld = null;
+            localid = null;
           }
         }
       }
       else
       {
         maxvali = null;
-        idld = null;
+        localid = null;
       }
 
       // Unlike GetBinaryData, this method does not check the connection mode, and it also supports
@@ -388,7 +388,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 9;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level9.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level9.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
       }
       else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
       {
@@ -400,7 +400,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 8;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
       }
       else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
       {
@@ -412,7 +412,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 7;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level7.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
       }
       else
       {
@@ -424,7 +424,7 @@ namespace DORRIVIK.Shared.Backend
         int apiversion = 1;
 
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
-                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, contentglobalid: idld, mustbedone: false);
+                                              maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
       }
     }
 

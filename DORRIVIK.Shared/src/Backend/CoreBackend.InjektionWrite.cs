@@ -39,14 +39,14 @@ namespace DORRIVIK.Shared.Backend
 				//A.1: Injektion
 				inj_def = conn.Table<InjektionDefBO> ().Where (x => x.GlobalID == itemtowrite.GlobalID).FirstOrDefault ();
 				if (inj_def != null) {
-					List<InjektionTimeEntryDefBO> timentries = conn.Table<InjektionTimeEntryDefBO> ().Where (x => x.InjektionGuid == inj_def.GlobalID).ToList ();
-					List<InjektionCustomEntryDefBO> jiktjnentries = conn.Table<InjektionCustomEntryDefBO> ().Where (x => x.InjektionGuid == inj_def.GlobalID).ToList ();
+					List<InjektionTimeEntryDefBO> oldtimeentries = conn.Table<InjektionTimeEntryDefBO> ().Where (x => x.InjektionGuid == inj_def.GlobalID).ToList ();
+					List<InjektionCustomEntryDefBO> oldcustomentries = conn.Table<InjektionCustomEntryDefBO> ().Where (x => x.InjektionGuid == inj_def.GlobalID).ToList ();
 
 					var inj_rep = conn.Table<PflegeberichtDefBO> ().Where (x => x.ReferenceGuid == inj_def.GlobalID).ToList ().FirstOrDefault ();
 
 					// Snapshot taken before Merge, because it becomes the "old" payload of the
 					// update request.
-					inj_originaldata_bo = new InjektionBO (inj_def.Copy (), timentries, jiktjnentries);
+					inj_originaldata_bo = new InjektionBO (inj_def.Copy (), oldtimeentries, oldcustomentries);
 
 					inj_def.Merge (itemtowrite.BO);
 					inj_def.IncreaseVersion ();

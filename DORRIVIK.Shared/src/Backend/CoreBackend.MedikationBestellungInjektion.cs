@@ -335,7 +335,7 @@ namespace DORRIVIK.Shared.Backend
             int minapiversion = 1;
 
             //+++++++++++++++++++
-            var newlop = WebQueueProcessor.Current.EnqueueItem(
+            var queueitemid = WebQueueProcessor.Current.EnqueueItem(
                     method,
                     ressource,
                     options,
@@ -394,7 +394,7 @@ namespace DORRIVIK.Shared.Backend
                     minage: null,
                     content: null,
                     contentforundo: null,
-                    predecessorid: newlop,
+                    predecessorid: queueitemid,
                     contentglobalid: null,
                     serialgroupid: null,
                     mustbedone: true);

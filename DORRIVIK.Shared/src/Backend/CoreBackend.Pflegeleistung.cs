@@ -181,7 +181,7 @@ namespace DORRIVIK.Shared.Backend
             PflegeleistungBO itemtowrite, Guid? serialgroupid = null)
         {
             PrepareBackendCall();
-            PflegeleistungBO resultitem = null;
+            PflegeleistungBO olditem = null;
             PflegeleistungDefBO pldef;
             List<PflegeleistungTimeEntryDefBO> times = new List<PflegeleistungTimeEntryDefBO>();
             PflegeberichtDefBO epitem = null;
@@ -201,10 +201,10 @@ namespace DORRIVIK.Shared.Backend
                     // Unlike the read methods, this lookup does not filter on ReferenceFrom, so
                     // any care report pointing at this GlobalID can be picked.
                     var ep = db.Table<PflegeberichtDefBO>().Where(x => x.ReferenceGuid == pldef.GlobalID).ToList().FirstOrDefault();
-                    // The snapshot is copied before Merge changes pldef, so resultitem keeps the
+                    // The snapshot is copied before Merge changes pldef, so olditem keeps the
                     // stored state from before this write and is queued with the POST next to the
                     // new content.
-                    resultitem = new PflegeleistungBO(pldef.Copy(), zeit, ep);
+                    olditem = new PflegeleistungBO(pldef.Copy(), zeit, ep);
 
                     pldef.Merge(itemtowrite.BO);
                     pldef.IncreaseVersion();
@@ -277,7 +277,7 @@ namespace DORRIVIK.Shared.Backend
                        null, 1, EDKMApplicationSource.Application.SprachCode,
                        OperationTypeEnum.PflegeleistungUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR),
                        false, null, RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level11.RRFactory.GetPflegeleistungRR(itemtowrite)),
-                       resultitem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level11.RRFactory.GetPflegeleistungRR(resultitem)), null,
+                       olditem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level11.RRFactory.GetPflegeleistungRR(olditem)), null,
                        pldef.GlobalID, serialgroupid, false);
 
                     // The list refresh names the POST as its predecessor request, so the server
@@ -306,7 +306,7 @@ namespace DORRIVIK.Shared.Backend
                        null, 1, EDKMApplicationSource.Application.SprachCode,
                        OperationTypeEnum.PflegeleistungUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR),
                        false, null, RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(itemtowrite)),
-                       resultitem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(resultitem)), null,
+                       olditem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(olditem)), null,
                        pldef.GlobalID, serialgroupid, false);
 
                 int qid3 = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,

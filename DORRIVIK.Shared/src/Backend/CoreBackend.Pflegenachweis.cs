@@ -276,14 +276,14 @@ namespace DORRIVIK.Shared.Backend
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegenachweiss";
                     string query = string.Empty;
                     string langCode = EDKMApplicationSource.Application.SprachCode;
-                    string serializedordervocag = rr.SerializeToJson();
+                    string body = rr.SerializeToJson();
                     int apilevel = 3;
                     prio = 1;
                     // The returned queue ID is passed as predecessor to the following download, so
                     // the list refresh is chained after this POST.
                     int newwqid = WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio,
                         langCode, OperationTypeEnum.PflegenachweisUpdate, typeof(RR.V1_Level3.PflegenachweisRR), false,
-                        null, serializedordervocag, backupcontent,
+                        null, body, backupcontent,
                         null, rr.GlobalID, serialgroupid, false);
 
 // download after post
@@ -319,12 +319,12 @@ url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.Enc
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegenachweiss";
                     string query = string.Empty;
                     string langCode = EDKMApplicationSource.Application.SprachCode;
-                    string serializedordervocag = rr.SerializeToJson();
+                    string body = rr.SerializeToJson();
                     int apilevel = 1;
                     prio = 1;
                     int newwqid = WebQueueProcessor.Current.EnqueueItem(method, url, query, apilevel, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio,
                         langCode, OperationTypeEnum.PflegenachweisUpdate, typeof(RR.V1_Level1.PflegenachweisRR), false,
-                        null, serializedordervocag, backupcontent,
+                        null, body, backupcontent,
                         null, rr.GlobalID, serialgroupid, false);
 
                     // download after post

@@ -36,7 +36,7 @@ namespace DORRIVIK.Shared.Backend
                 // month.
                 Int32 monat_skip = (serie.BO.BeginnDatum.Day > serie.BO.M_Am_N_Tag.Value) ? 1 : 0;
 
-                Boolean date_correct;
+                Boolean date_invalid;
                 // Moves forward one month at a time until a month holds day M_Am_N_Tag; the
                 // DateTimeOffset constructor throws for a day like 31 in a 30-day month, so the
                 // catch keeps the loop running and the try exits it.
@@ -55,15 +55,15 @@ namespace DORRIVIK.Shared.Backend
                         current_serie_date = new DateTimeOffset(year, month, day, 0, 0, 0, 0, serie.BO.BeginnDatum.Offset);
 
                         //Kontrolle ob es gültig ist - am 31 Februar wirft eine exception
-                        date_correct = false;
+                        date_invalid = false;
                     }
                     catch
                     {
-                        date_correct = true;
+                        date_invalid = true;
                     }
                     monat_skip++;
                 }
-                while (date_correct);
+                while (date_invalid);
 
 
 

@@ -174,13 +174,13 @@ namespace DORRIVIK.Shared.Backend
 					// VerordnungID. Both the record itself and its original are excluded. A null
 					// Bis means open-ended. Ranges overlap when each starts before the other ends,
 					// so [1st,10th) and [10th,…) do not clash.
-					VerordnungDefBO anyVeron = DORRIVIKApplicationSource.Application.DB.Table<VerordnungDefBO>()
+					VerordnungDefBO conflicting = DORRIVIKApplicationSource.Application.DB.Table<VerordnungDefBO>()
 						.Where(x => x.BewohnerID == verordnung.BewohnerID && x.VerordnungID == verordnung.VerordnungID && x.IsActive && x.GlobalID != verordnung.GlobalID && x.GlobalID != originalVerordnungID)
 						.FirstOrDefault(x => (!verordnung.BO.Bis.HasValue || x.Von < verordnung.BO.Bis.Value) 
 						                        && (!x.Bis.HasValue || verordnung.BO.Von < x.Bis.Value));
 
 					// The result is true when no conflict was found, and false when one was.
-					if (anyVeron != null) {
+					if (conflicting != null) {
 						return new ServiceResponse<bool> (false);
 					} else {
 						return new ServiceResponse<bool> (true);

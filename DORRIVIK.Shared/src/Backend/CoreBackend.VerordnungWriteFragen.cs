@@ -458,12 +458,12 @@ namespace DORRIVIK.Shared.Backend
                 return new ServiceResponse<List<Tuple<FragenBO, BewohnerBO>>>(res.ErrorCode, res.ErrorMessage);
             }
 
-            foreach (var duser in res.Payload)
+            foreach (var bewohner in res.Payload)
             {
-                var fragens = await this.GetFragenList(account, mandant, duser.ID, onlyactive);
+                var fragens = await this.GetFragenList(account, mandant, bewohner.ID, onlyactive);
                 foreach (var fragen in fragens.Payload.Where(y => !onlynotanswered || y.BO.ErledigtDatum == null))
                 {
-                    resdata.Add(new Tuple<FragenBO, BewohnerBO>(fragen, duser));
+                    resdata.Add(new Tuple<FragenBO, BewohnerBO>(fragen, bewohner));
                 }
             }
 

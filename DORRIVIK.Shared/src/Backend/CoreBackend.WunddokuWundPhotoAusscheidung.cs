@@ -132,8 +132,8 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 				else
 				{//Insert
 					int newid = 0;
-					WunddokuDefBO minimumId_def = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
-					if (minimumId_def != null)
+					WunddokuDefBO firstentry = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
+					if (firstentry != null)
 						newid = (int) db.Table<WunddokuDefBO>().Min(x => x.ID) - 1;
 					// Min - 1 stays zero or positive whenever every stored ID is at least 1, so
 					// the ID is forced down to -1.
@@ -144,8 +144,8 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 					item_def.ResetVersionInfo();
 				
 					//WundNr
-					minimumId_def = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
-					if (minimumId_def != null)
+					firstentry = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
+					if (firstentry != null)
 						newid = (int) db.Table<WunddokuDefBO>().Max(x => x.WundNr.GetValueOrDefault()) + 1;
 					else
 						newid = 1;
@@ -376,8 +376,8 @@ public async Task<ServiceResponse<WundPhotoBO>> WriteWundPhoto(AccountBO account
 				else
 				{//Insert
 					int newid = 0;
-					WundPhotoDefBO minimumId_def = db.Table<WundPhotoDefBO>().ToList().FirstOrDefault();
-					if (minimumId_def != null)
+					WundPhotoDefBO firstentry = db.Table<WundPhotoDefBO>().ToList().FirstOrDefault();
+					if (firstentry != null)
 						newid = (int) db.Table<WundPhotoDefBO>().Min(x => x.ID) - 1;
 					// This uses the same negative local-ID rule as for wound records: with an
 					// empty table or only positive IDs the ID is -1, otherwise one below the

@@ -41,13 +41,13 @@ namespace DORRIVIK.Shared.Backend
                     // Sorting happens in the query. The highest recorded VersionNumber is the
                     // current one, because every upgrade appends a new row instead of replacing
                     // the old one.
-                    var versionNumber = db.Table<DBVersionDefBO>().OrderByDescending(x => x.VersionNumber).ToList().FirstOrDefault();
+                    var versionrow = db.Table<DBVersionDefBO>().OrderByDescending(x => x.VersionNumber).ToList().FirstOrDefault();
                     // With no version row the database counts as version 0, so every step below
                     // runs.
                     long curVerNo = 0;
 
-                    if (versionNumber != null)
-                        curVerNo = versionNumber.VersionNumber;
+                    if (versionrow != null)
+                        curVerNo = versionrow.VersionNumber;
 
 
                     // Steps are cumulative and run in ascending order. A database at version 20
@@ -779,14 +779,14 @@ namespace DORRIVIK.Shared.Backend
                     {
                         // No previous row means this run built the database from scratch, which
                         // the note records instead of a step name.
-                        if (versionNumber == null)
-                            versionNumber = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = "Database created.", Deleted = false, VersionNumber = CurrentDBVersion };
+                        if (versionrow == null)
+                            versionrow = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = "Database created.", Deleted = false, VersionNumber = CurrentDBVersion };
                         else
-                            versionNumber = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = versions, Deleted = false, VersionNumber = CurrentDBVersion };
+                            versionrow = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = versions, Deleted = false, VersionNumber = CurrentDBVersion };
                         // ID and GlobalID are set to fresh Guids before the insert.
-                        versionNumber.ID = Guid.NewGuid();
-                        versionNumber.GlobalID = Guid.NewGuid();
-                        db.Insert(versionNumber);
+                        versionrow.ID = Guid.NewGuid();
+                        versionrow.GlobalID = Guid.NewGuid();
+                        db.Insert(versionrow);
                     }
                 }
 
@@ -802,11 +802,11 @@ namespace DORRIVIK.Shared.Backend
                     // queue database reads as version 0.
                     db.CreateTable<DBVersionDefBO>();
 
-                    var versionNumber = db.Table<DBVersionDefBO>().OrderByDescending(x => x.VersionNumber).ToList().FirstOrDefault();
+                    var versionrow = db.Table<DBVersionDefBO>().OrderByDescending(x => x.VersionNumber).ToList().FirstOrDefault();
                     long curVerNo = 0;
 
-                    if (versionNumber != null)
-                        curVerNo = versionNumber.VersionNumber;
+                    if (versionrow != null)
+                        curVerNo = versionrow.VersionNumber;
 
                     // Only 22, 23 and 31 touch the WebQueueItem table; the other steps merely name
                     // the version in the note.
@@ -915,13 +915,13 @@ namespace DORRIVIK.Shared.Backend
                     // database.
                     if (curVerNo < CurrentDBVersion)
                     {
-                        if (versionNumber == null)
-                            versionNumber = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = "Database created.", Deleted = false, VersionNumber = CurrentDBVersion };
+                        if (versionrow == null)
+                            versionrow = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = "Database created.", Deleted = false, VersionNumber = CurrentDBVersion };
                         else
-                            versionNumber = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = versions, Deleted = false, VersionNumber = CurrentDBVersion };
-                        versionNumber.ID = Guid.NewGuid();
-                        versionNumber.GlobalID = Guid.NewGuid();
-                        db.Insert(versionNumber);
+                            versionrow = new DBVersionDefBO { MigratedOn = DateTimeOffset.Now, VersionNote = versions, Deleted = false, VersionNumber = CurrentDBVersion };
+                        versionrow.ID = Guid.NewGuid();
+                        versionrow.GlobalID = Guid.NewGuid();
+                        db.Insert(versionrow);
                     }
 
 
