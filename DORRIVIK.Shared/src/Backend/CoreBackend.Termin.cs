@@ -16,7 +16,7 @@ namespace DORRIVIK.Shared.Backend
         {
             PrepareBackendCall();
 
-            DateTimeOffset? maxvaliiditytimestamp_client = null;
+            DateTimeOffset? maxvaliditytimestamp_client = null;
             var result = new List<TerminBO>();
 
             /* Get all appropriate appointments from the db */
@@ -25,7 +25,7 @@ namespace DORRIVIK.Shared.Backend
             lock (Application.DBLock)
             {
                 var dbcon = Application.DB;
-                maxvaliiditytimestamp_client = GetMaxValidityTimestamp(dbcon, typeof(TerminDefBO), $"BewohnerID={bewohnerid}");
+                maxvaliditytimestamp_client = GetMaxValidityTimestamp(dbcon, typeof(TerminDefBO), $"BewohnerID={bewohnerid}");
                 // Rows with a negative ID are kept whatever their end date; the series rows
                 // created in WriteTermin get IDs below zero, so such rows are not dropped by the
                 // DateFrom window.
@@ -58,7 +58,7 @@ namespace DORRIVIK.Shared.Backend
                 // With a stored validity timestamp the server can send only what changed, so no
                 // query parameters are needed. Without one, the request asks for the whole window
                 // of active appointments.
-                if (maxvaliiditytimestamp_client != null)
+                if (maxvaliditytimestamp_client != null)
                 {
                     queryparams = ""; // new validity timestamp will be passed as argument to webqueueprocessor
                 }
@@ -82,7 +82,7 @@ namespace DORRIVIK.Shared.Backend
                                             apilevel: 1,
                                             username: Application.CurrentUser.BO.Login,
                                             password: Application.CurrentUser.BO.Password,
-                                            modifiedsince: maxvaliiditytimestamp_client,
+                                            modifiedsince: maxvaliditytimestamp_client,
                                             priority: 1,
                                             language: sprache,
                                             operationtype: OperationTypeEnum.TerminList,
@@ -94,7 +94,7 @@ namespace DORRIVIK.Shared.Backend
                                             predecessorid: null,
                                             contentglobalid: null,
                                             serialgroupid: null,
-                                            mustbedone: maxvaliiditytimestamp_client == null
+                                            mustbedone: maxvaliditytimestamp_client == null
                                        );
             }
 
@@ -163,13 +163,13 @@ namespace DORRIVIK.Shared.Backend
             Guid? originalserie_guid = null;
             var termin_guid = termin.GlobalID;
 
-            DateTimeOffset? maxvaliiditytimestamp_client = null;
+            DateTimeOffset? maxvaliditytimestamp_client = null;
 
             lock (Application.DBLock)
             {
                 var dbcon = Application.DB;
 
-                maxvaliiditytimestamp_client = GetMaxValidityTimestamp(dbcon, typeof(TerminDefBO), $"BewohnerID={termin.BewohnerID}");
+                maxvaliditytimestamp_client = GetMaxValidityTimestamp(dbcon, typeof(TerminDefBO), $"BewohnerID={termin.BewohnerID}");
 
                 // Series handling is skipped when only this single appointment is to be saved.
                 if (termin.Serie != null && onlytermin == false)
@@ -367,7 +367,7 @@ namespace DORRIVIK.Shared.Backend
             // A refresh of the resident's list is queued after the updates and linked to the last
             // one. The same rule applies as in GetTerminList: a full window only when no validity
             // timestamp exists.
-            if (maxvaliiditytimestamp_client == null)
+            if (maxvaliditytimestamp_client == null)
             {
                 queryparams = $"OnlyActive=true&DateFrom={DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
             }
@@ -383,7 +383,7 @@ namespace DORRIVIK.Shared.Backend
                                             apilevel: 1,
                                             username: Application.CurrentUser.BO.Login,
                                             password: Application.CurrentUser.BO.Password,
-                                            modifiedsince: maxvaliiditytimestamp_client,
+                                            modifiedsince: maxvaliditytimestamp_client,
                                             priority: 1,
                                             language: language,
                                             operationtype: OperationTypeEnum.TerminList,

@@ -477,10 +477,10 @@ namespace DORRIVIK.Shared.Backend
         /// </summary>
         /// <param name="account">The account<see cref="AccountBO"/></param>
         /// <param name="mandant">The mandant<see cref="MandantBO"/></param>
-        /// <param name="itemtowite">The itemtowite<see cref="BezugsPersonBO"/></param>
+        /// <param name="itemtowrite">The itemtowrite<see cref="BezugsPersonBO"/></param>
         /// <param name="serialgroupid">The serialgroupid<see cref="Guid?"/></param>
         /// <returns>The <see cref="Task{ServiceResponse{BezugsPersonBO}}"/></returns>
-        public async Task<ServiceResponse<BezugsPersonBO>> WriteBezugsPerson(AccountBO account, MandantBO mandant, BezugsPersonBO itemtowite, Guid? serialgroupid = null)
+        public async Task<ServiceResponse<BezugsPersonBO>> WriteBezugsPerson(AccountBO account, MandantBO mandant, BezugsPersonBO itemtowrite, Guid? serialgroupid = null)
         {
             this.PrepareBackendCall();
 
@@ -493,20 +493,20 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
-                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={itemtowite.BewohnerID}");
+                maxvalidity = this.GetMaxValidityTimestamp(db, typeof(BezugsPersonDefBO), $"BewohnerID={itemtowrite.BewohnerID}");
 
-                item_def = db.Table<BezugsPersonDefBO>().Where(x => x.GlobalID == itemtowite.GlobalID).FirstOrDefault();
+                item_def = db.Table<BezugsPersonDefBO>().Where(x => x.GlobalID == itemtowrite.GlobalID).FirstOrDefault();
                 if (item_def != null)
                 {
                     // This snapshot is taken before Merge. It becomes the dirty content sent with
                     // the upload.
                     olddata = new BezugsPersonBO(item_def.Copy());
-                    item_def.Merge(itemtowite.BO);
+                    item_def.Merge(itemtowrite.BO);
                     item_def.IncreaseVersion();
                     db.Update(item_def);
                     // The caller's object takes the stored ID, so the serialized payload matches
                     // the database row.
-                    itemtowite.BO.ID = item_def.ID;
+                    itemtowrite.BO.ID = item_def.ID;
                 }
                 else
                 {
@@ -525,7 +525,7 @@ namespace DORRIVIK.Shared.Backend
 
                     // The caller's instance is cloned, so the temporary ID and the reset version
                     // stay on the stored copy only.
-                    item_def = itemtowite.BO.Clone();
+                    item_def = itemtowrite.BO.Clone();
                     item_def.ID = tempid;
                     item_def.ResetVersionInfo();
                     db.Insert(item_def);
@@ -534,7 +534,7 @@ namespace DORRIVIK.Shared.Backend
 
             // web queue execution
             HttpMethod method = HttpMethod.Post;
-            var ritowrite = RRFactory.GetBezugsPersonRR(itemtowite);
+            var ritowrite = RRFactory.GetBezugsPersonRR(itemtowrite);
 
             string dirtycontent = "NewContentCreated";
             if (olddata != null)
@@ -553,7 +553,7 @@ namespace DORRIVIK.Shared.Backend
             // with it.
             int queueitemid = WebQueueProcessor.Current.EnqueueItem(method, transaddress, transparameters, transversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, null, prio, language, OperationTypeEnum.BezugsPersonUpdate, typeof(RR.V1_Level1.BezugsPersonRR), false, null, transcontent, dirtycontent, null, ritowrite.GlobalID, serialgroupid, false);
 
-            transaddress = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{itemtowite.BewohnerID.ToString().EncodeURLString()}/BezugsPersons";
+            transaddress = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{itemtowrite.BewohnerID.ToString().EncodeURLString()}/BezugsPersons";
             transparameters = string.Empty;
             if (maxvalidity == null)
             {
