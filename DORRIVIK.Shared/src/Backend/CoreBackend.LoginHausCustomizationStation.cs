@@ -40,7 +40,7 @@ namespace DORRIVIK.Shared.Backend
             WebResponse<MitarbeiterRR> response=await this.GetAsync<MitarbeiterRR>( client, account.URL, path, urlextension );
             if(response.Message.IsSuccessStatusCode)
             {
-              serveruser=response.Payload as MitarbeiterRR;
+              serveruser=response.Payload;
               // The server record and the plain password go to the handler under the database
               // lock, so the local row is written before the lookup below reads it.
               lock(EDKMApplicationSource.Application.DBLock)

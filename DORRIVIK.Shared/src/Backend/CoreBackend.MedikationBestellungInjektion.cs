@@ -117,7 +117,7 @@ namespace DORRIVIK.Shared.Backend
             MedikationBO before = null;
             List<MedikationTimeEntryDefBO> savedzeit = new List<MedikationTimeEntryDefBO>();
             List<MedikationCustomEntryDefBO> savedcustom = new List<MedikationCustomEntryDefBO>();
-            var savedpb = (PflegeberichtDefBO)null;
+            PflegeberichtDefBO savedpb = null;
             DateTimeOffset? maxValidity;
             MedikationDefBO existing;
 

@@ -213,7 +213,7 @@ namespace DORRIVIK.Shared.Backend
 				jc,
 				oldcontent,
 				null,
-				(Guid)itemRR.GlobalID,
+				itemRR.GlobalID,
         serialgroupid,
         false);
 
@@ -563,7 +563,7 @@ namespace DORRIVIK.Shared.Backend
 				jc,
 				oldcontent,
 				null,
-				(Guid)itemRR.GlobalID,
+				itemRR.GlobalID,
         serialgroupid,
         false);
 

@@ -33,8 +33,8 @@ namespace DORRIVIK.Shared.Backend
             {
                 SQLiteConnection conn = EDKMApplicationSource.Application.DB;
                 // The filter limits the validity lookup to this resident's rows.
-                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozDienstDefBO), string.Format("BewohnerID={0}", (int)bewohnerid));
-                var items_def = conn.Table<SozDienstDefBO>().Where(x => (x.BewohnerID == (int)bewohnerid && 
+                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozDienstDefBO), string.Format("BewohnerID={0}", bewohnerid));
+                var items_def = conn.Table<SozDienstDefBO>().Where(x => (x.BewohnerID == bewohnerid && 
                                                                             (x.SozDienstDatum >= datefrom || x.ID < 0)));
                 if (onlyactive)
                 {
@@ -69,10 +69,10 @@ namespace DORRIVIK.Shared.Backend
                     // so a full load is requested: active entries from midnight UTC,
                     // MOB_DaysGeneralPast days back. Example: with 30 days on the 15th, DateFrom
                     // is midnight UTC sixteen days into the previous month.
-                    reqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * (int)(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast)));
+                    reqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
                 }
                 WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
-                                                       string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/SozDiensts", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), ((int)bewohnerid).ToString().EncodeURLString()),
+                                                       string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/SozDiensts", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), bewohnerid.ToString().EncodeURLString()),
                                                        reqpara,
                                                        1,
                                                        EDKMApplicationSource.Application.CurrentUser.BO.Login,
@@ -153,7 +153,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection conn = EDKMApplicationSource.Application.DB;
-                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozDienstDefBO), string.Format("BewohnerID={0}", (int)itemtowrite.BewohnerID));
+                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozDienstDefBO), string.Format("BewohnerID={0}", itemtowrite.BewohnerID));
                 item_def = conn.Table<SozDienstDefBO>().Where(x => x.GlobalID == itemtowrite.GlobalID).FirstOrDefault();
                 if (item_def != null)
                 {
@@ -263,7 +263,7 @@ namespace DORRIVIK.Shared.Backend
             }
             else
             {
-                refreshreqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * (int)(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast)));
+                refreshreqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
             }
 
             WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
@@ -302,8 +302,8 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection conn = EDKMApplicationSource.Application.DB;
-                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozBetreuDefBO), string.Format("BewohnerID={0}", (int)bewohnerid));
-                var items_def = conn.Table<SozBetreuDefBO>().Where(x => (x.BewohnerID == (int)bewohnerid && 
+                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozBetreuDefBO), string.Format("BewohnerID={0}", bewohnerid));
+                var items_def = conn.Table<SozBetreuDefBO>().Where(x => (x.BewohnerID == bewohnerid && 
                                                                             (x.SozBetreuDatum >= datefrom || x.ID < 0)));
                 if (onlyactive)
                 {
@@ -329,10 +329,10 @@ namespace DORRIVIK.Shared.Backend
                 }
                 else
                 {
-                    reqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * (int)(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast)));
+                    reqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
                 }
                 WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
-                                                       string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/SozBetreus", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), ((int)bewohnerid).ToString().EncodeURLString()),
+                                                       string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/SozBetreus", account.BO.DAC.EncodeURLString(), mandant.BO.MandID.EncodeURLString(), bewohnerid.ToString().EncodeURLString()),
                                                        reqpara,
                                                        1,
                                                        EDKMApplicationSource.Application.CurrentUser.BO.Login,
@@ -412,7 +412,7 @@ namespace DORRIVIK.Shared.Backend
             lock (EDKMApplicationSource.Application.DBLock)
             {
                 SQLiteConnection conn = EDKMApplicationSource.Application.DB;
-                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozBetreuDefBO), string.Format("BewohnerID={0}", (int)itemtowrite.BewohnerID));
+                maxvalts = GetMaxValidityTimestamp(conn, typeof(SozBetreuDefBO), string.Format("BewohnerID={0}", itemtowrite.BewohnerID));
                 item_def = conn.Table<SozBetreuDefBO>().Where(x => x.GlobalID == itemtowrite.GlobalID).FirstOrDefault();
                 if (item_def != null)
                 {
@@ -502,7 +502,7 @@ namespace DORRIVIK.Shared.Backend
             }
             else
             {
-                refreshreqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * (int)(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast)));
+                refreshreqpara = string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
             }
 
             WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,

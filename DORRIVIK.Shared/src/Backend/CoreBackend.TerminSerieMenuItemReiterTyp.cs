@@ -322,7 +322,7 @@ namespace DORRIVIK.Shared.Backend
                 if (newItemID >= 0)
                 { newItemID = -1; }
 
-                item_def = termin.BO.Clone() as TerminDefBO;
+                item_def = termin.BO.Clone();
                 item_def.ID = newItemID;
                 item_def.ResetVersionInfo();
 

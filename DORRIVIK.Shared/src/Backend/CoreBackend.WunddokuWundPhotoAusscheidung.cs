@@ -134,7 +134,7 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 					int newid = 0;
 					WunddokuDefBO firstentry = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
 					if (firstentry != null)
-						newid = (int) db.Table<WunddokuDefBO>().Min(x => x.ID) - 1;
+						newid = db.Table<WunddokuDefBO>().Min(x => x.ID) - 1;
 					// Min - 1 stays zero or positive whenever every stored ID is at least 1, so
 					// the ID is forced down to -1.
 					if (newid >= 0) newid = -1;
@@ -146,7 +146,7 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 					//WundNr
 					firstentry = db.Table<WunddokuDefBO>().ToList().FirstOrDefault();
 					if (firstentry != null)
-						newid = (int) db.Table<WunddokuDefBO>().Max(x => x.WundNr.GetValueOrDefault()) + 1;
+						newid = db.Table<WunddokuDefBO>().Max(x => x.WundNr.GetValueOrDefault()) + 1;
 					else
 						newid = 1;
 					item_def.WundNr = newid;
@@ -378,7 +378,7 @@ public async Task<ServiceResponse<WundPhotoBO>> WriteWundPhoto(AccountBO account
 					int newid = 0;
 					WundPhotoDefBO firstentry = db.Table<WundPhotoDefBO>().ToList().FirstOrDefault();
 					if (firstentry != null)
-						newid = (int) db.Table<WundPhotoDefBO>().Min(x => x.ID) - 1;
+						newid = db.Table<WundPhotoDefBO>().Min(x => x.ID) - 1;
 					// This uses the same negative local-ID rule as for wound records: with an
 					// empty table or only positive IDs the ID is -1, otherwise one below the
 					// smallest ID.
