@@ -421,8 +421,7 @@ namespace DORRIVIK.Shared.Backend
 
 			var value = GetLocalList<ExtDokumentDefBO, ExtDokumentBO>(DORRIVIKApplicationSource.Application.DB, rawcond);
 
-			ServiceResponse<List<ExtDokumentBO>> svcresult = new ServiceResponse<List<ExtDokumentBO>>(value);
-			return svcresult;
+			return new ServiceResponse<List<ExtDokumentBO>>(value);
 		}
 
 		/// <summary>

@@ -565,7 +565,7 @@ namespace DORRIVIK.Shared.Backend
 
             int minapiversion = 1;
 
-            var opid = WebQueueProcessor.Current.EnqueueItem(
+            return WebQueueProcessor.Current.EnqueueItem(
 
                 method,
                 ressource,
@@ -586,8 +586,6 @@ namespace DORRIVIK.Shared.Backend
                 contentglobalid: null,
                 serialgroupid: serialgroupid,
                 mustbedone: mustbedone);
-
-            return opid;
 
         }
 

@@ -303,8 +303,7 @@ namespace DORRIVIK.Shared.Backend
 
         public async Task<ServiceResponse<List<MedikationBO>>> GetMedikationList(AccountBO account, MandantBO mandant, int bewohnerid, DateTimeOffset validfrom, DateTimeOffset validto, bool onlyactive)
         {
-            ServiceResponse<List<MedikationBO>> retVal = await GetAllMedikationBOs(bewohnerid, validfrom, validto, onlyactive, account, mandant);
-            return retVal;
+            return await GetAllMedikationBOs(bewohnerid, validfrom, validto, onlyactive, account, mandant);
         }
 
         /// <summary>
@@ -324,8 +323,7 @@ namespace DORRIVIK.Shared.Backend
 
             string languagecode = DORRIVIKApplicationSource.Application.SprachCode;
             int reqapiversion = 1;
-            int itemid = WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, languagecode, OperationTypeEnum.MedikationList, typeof(RR.V1_Level1.MedikationRR), true, null, null, null, predecessorid, null, serialgroupid, mustbedone);
-            return itemid;
+            return WebQueueProcessor.Current.EnqueueItem(method, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, languagecode, OperationTypeEnum.MedikationList, typeof(RR.V1_Level1.MedikationRR), true, null, null, null, predecessorid, null, serialgroupid, mustbedone);
         }
 
         /// <summary>

@@ -34,37 +34,34 @@ namespace DORRIVIK.Shared.Backend
             // passed must match the RR type from that namespace.
             if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
             {
-                int qid = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
+                return WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                     string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
                     RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                     query,
                    11, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, EDKMApplicationSource.Application.SprachCode,
                    OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR), true, null, predecessorid: predecessorid,
                    serialgroupid: serialgroupid, mustbedone: mustbedone);
-                return qid;
             }
 
             if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 3)
             {
-                int qid = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
+                return WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                     string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
                     RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                     query,
                    3, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, EDKMApplicationSource.Application.SprachCode,
                    OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level3.PflegeleistungRR), true, null, predecessorid: predecessorid,
                    serialgroupid: serialgroupid, mustbedone: mustbedone);
-                return qid;
             }
 
             // Accounts below API level 3 fall through to level 1.
-            int qid1 = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
+            return WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                    string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
                    RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(bewohnerid.ToString())),
                    query,
                   1, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, prio, EDKMApplicationSource.Application.SprachCode,
                   OperationTypeEnum.PflegeleistungList, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR), true, null, predecessorid: predecessorid,
                   serialgroupid: serialgroupid, mustbedone: mustbedone);
-            return qid1;
         }
 
         /// <summary>
@@ -283,7 +280,7 @@ namespace DORRIVIK.Shared.Backend
                     // The list refresh names the POST as its predecessor request, so the server
                     // copy is only re-read after the update request. mustbedone is always true
                     // here.
-                    int qid1 = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
+                    WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                         string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
                         RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())),
                         query,
@@ -309,7 +306,7 @@ namespace DORRIVIK.Shared.Backend
                        olditem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(olditem)), null,
                        pldef.GlobalID, serialgroupid, false);
 
-                int qid3 = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
+                WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                     string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
                     RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(mandant.BO.MandID), RESTUtil.EncodeURLString(itemtowrite.BewohnerID.ToString())),
                     query,

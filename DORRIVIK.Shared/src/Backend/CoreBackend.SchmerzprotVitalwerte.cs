@@ -163,8 +163,7 @@ namespace DORRIVIK.Shared.Backend
 			var itemRR = RRFactory.GetSchmerzprotRR(itemtowrite);
 			if (itemtowrite.Pflegebericht != null)
 			{
-				var PBEintragRR = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
-				itemRR.Pflegebericht = PBEintragRR;
+				itemRR.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 			}
 			// Marker sent as the old content when nothing was stored before, meaning the write is
 			// an insert.
@@ -174,8 +173,7 @@ namespace DORRIVIK.Shared.Backend
 				var pb_oldcontent = RRFactory.GetSchmerzprotRR(currentitem_bo);
 				if (currentitem_bo.Pflegebericht != null)
 				{
-					var PBEintragRR = RRFactory.GetPflegeberichtRR(currentitem_bo.Pflegebericht);
-					pb_oldcontent.Pflegebericht = PBEintragRR;
+					pb_oldcontent.Pflegebericht = RRFactory.GetPflegeberichtRR(currentitem_bo.Pflegebericht);
 				}
 
 				// The old state, including its linked report, is serialized from the copy taken
@@ -245,9 +243,8 @@ namespace DORRIVIK.Shared.Backend
 
 
 			// Create response with current BO
-            SchmerzprotBO resultBO = new SchmerzprotBO(schmerzprot_def, currentitemPb_bo);
             // The response is built from the stored row, not from the item passed in.
-            return new ServiceResponse<SchmerzprotBO>(resultBO);
+            return new ServiceResponse<SchmerzprotBO>(new SchmerzprotBO(schmerzprot_def, currentitemPb_bo));
 		}
 
 		#endregion
@@ -519,8 +516,7 @@ namespace DORRIVIK.Shared.Backend
 			var itemRR = RRFactory.GetVitalwerteRR(itemtowrite);
 			if (itemtowrite.Pflegebericht != null)
 			{
-				var PBEintragRR = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
-				itemRR.Pflegebericht = PBEintragRR;
+				itemRR.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 			}
 			string oldcontent = "NewContentCreated";
 			if (currentitem_bo != null)
@@ -528,8 +524,7 @@ namespace DORRIVIK.Shared.Backend
 				var pb_oldcontent = RRFactory.GetVitalwerteRR(currentitem_bo);
 				if (currentitem_bo.Pflegebericht != null)
 				{
-					var PBEintragRR = RRFactory.GetPflegeberichtRR(currentitem_bo.Pflegebericht);
-					pb_oldcontent.Pflegebericht = PBEintragRR;
+					pb_oldcontent.Pflegebericht = RRFactory.GetPflegeberichtRR(currentitem_bo.Pflegebericht);
 				}
 
 				oldcontent = RESTUtil.SerializeToJson(pb_oldcontent);
@@ -591,8 +586,7 @@ namespace DORRIVIK.Shared.Backend
 				OperationTypeEnum.VitalwerteList, typeof(VitalwerteRR), true, null, null, null, refid, null, null, true);
 
 			// Create response with current BO
-			VitalwerteBO resultBO = new VitalwerteBO(item_def, currentitemPB_bo);
-      return new ServiceResponse<VitalwerteBO>(resultBO);
+      return new ServiceResponse<VitalwerteBO>(new VitalwerteBO(item_def, currentitemPB_bo));
 		}
 
 		#endregion    

@@ -105,8 +105,7 @@ namespace DORRIVIK.Shared.Backend
                 {
                     var reftyp = ReferenceFromEnum.SozDienst.GetStringValue();
                     var pbs = conn.Table<PflegeberichtDefBO>().Where(x => (x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp)).ToList();
-                    var result = new SozDienstBO(item_def, pbs.FirstOrDefault());
-                    return new ServiceResponse<SozDienstBO>(result);
+                    return new ServiceResponse<SozDienstBO>(new SozDienstBO(item_def, pbs.FirstOrDefault()));
                 }
                 else
                 {
@@ -365,8 +364,7 @@ namespace DORRIVIK.Shared.Backend
                 {
                     var reftyp = ReferenceFromEnum.SozBetreu.GetStringValue();
                     var pbs = conn.Table<PflegeberichtDefBO>().Where(x => (x.ReferenceGuid == item_def.GlobalID && x.ReferenceFrom == reftyp)).ToList();
-                    var result = new SozBetreuBO(item_def, pbs.FirstOrDefault());
-                    return new ServiceResponse<SozBetreuBO>(result);
+                    return new ServiceResponse<SozBetreuBO>(new SozBetreuBO(item_def, pbs.FirstOrDefault()));
                 }
                 else
                 {

@@ -113,8 +113,7 @@ namespace DORRIVIK.Shared.Backend
                 {
                     var res = dbcon.Table<TerminResourceDefBO>().Where(x => x.TerminGUID == tempTermin.GlobalID).ToList();
                     var serie = dbcon.Table<TerminSerieDefBO>().Where(x => x.GlobalID == tempTermin.SerieGUID).FirstOrDefault();
-                    var result = new ServiceResponse<TerminBO>(new TerminBO(tempTermin, res, serie));
-                    return result;
+                    return new ServiceResponse<TerminBO>(new TerminBO(tempTermin, res, serie));
                 }
                 else
                 {
@@ -146,9 +145,7 @@ namespace DORRIVIK.Shared.Backend
 
             // The appointment is only built in memory here and is not stored until WriteTermin is
             // called.
-            var termin = new TerminBO(termindef, null, null);
-
-            return new ServiceResponse<TerminBO>(termin);
+            return new ServiceResponse<TerminBO>(new TerminBO(termindef, null, null));
         }
 
         public async Task<ServiceResponse<TerminBO>> WriteTermin(AccountBO account, MandantBO mandant, TerminBO termin, bool onlytermin, bool applytowholeserie, Guid? serialgroupid = null)

@@ -220,7 +220,7 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 			if (modifiedsince.HasValue) urlparam = String.Empty;
 			else urlparam = String.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast));
 
-			var queueitemidFullListCall = WebQueueProcessor.Current.EnqueueItem(
+			WebQueueProcessor.Current.EnqueueItem(
 				System.Net.Http.HttpMethod.Get,
 				urlpath,
 				urlparam,
@@ -292,7 +292,7 @@ public async Task<ServiceResponse<List<WundPhotoBO>>> GetWundPhotoList(AccountBO
 				String language = DORRIVIKApplicationSource.Application.SprachCode;
 				int apilevel = 1;
 				int prio = 1;
-				int queueitemid = WebQueueProcessor.Current.EnqueueItem(
+				WebQueueProcessor.Current.EnqueueItem(
 					methodtype,
 					urlpath,
 					urlparam,
@@ -458,7 +458,7 @@ public async Task<ServiceResponse<WundPhotoBO>> WriteWundPhoto(AccountBO account
 			if (modifiedsince.HasValue) urlparam = String.Format("WundNr={0}", RESTUtil.EncodeURLString(itemtowrite.BO.WundNr.ToString()));
 			else urlparam = String.Format("WundNr={0}&OnlyActive=true&DateFrom={1:O}", RESTUtil.EncodeURLString(itemtowrite.BO.WundNr.ToString()), DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysWundPhotoPast));
 
-			var queueitemidFullListCall = WebQueueProcessor.Current.EnqueueItem(
+			WebQueueProcessor.Current.EnqueueItem(
 				System.Net.Http.HttpMethod.Get,
 				urlpath,
 				urlparam,
@@ -536,7 +536,7 @@ public async Task<ServiceResponse<List<AusscheidungBO>>> GetAusscheidungList(Acc
 				var language = DORRIVIKApplicationSource.Application.SprachCode;
 				int apilevel = 1;
 				int prio = 1;
-				int queueitemid = WebQueueProcessor.Current.EnqueueItem(
+				WebQueueProcessor.Current.EnqueueItem(
 					methodtype,
 					urlpath,
 					urlparam,
