@@ -158,7 +158,7 @@ namespace DORRIVIK.Shared.Backend
 
 			// "NewContentCreated" marks an insert; for an update, the JSON of the state before
 			// merging is sent instead, so the earlier content goes with the request.
-			var undocontent = "NewContentCreated";
+			var undocontent = WebQueueProcessor.NewContentCreated;
 
 			if (itemtocompare != null)
 			{
@@ -346,7 +346,7 @@ namespace DORRIVIK.Shared.Backend
 
 				var rr_item = RRFactory.GetVerfugungRR(itemtowrite);
 
-				var undocontent = "NewContentCreated";
+				var undocontent = WebQueueProcessor.NewContentCreated;
 				if (itemtocompare != null)
 					undocontent = RESTUtil.SerializeToJson(RRFactory.GetVerfugungRR(itemtocompare));
 
@@ -541,7 +541,7 @@ namespace DORRIVIK.Shared.Backend
 
 			var rr_item = RRFactory.GetExtDokumentRR(extdokument);
 
-			var undocontent = "NewContentCreated";
+			var undocontent = WebQueueProcessor.NewContentCreated;
 			if (itemtocompare != null)
 				undocontent = RESTUtil.SerializeToJson(RRFactory.GetExtDokumentRR(itemtocompare));
 

@@ -103,7 +103,7 @@ namespace DORRIVIK.Shared.Backend
             }
             // This marker stands for "no previous state". It is replaced by the serialized
             // pre-edit copy when an existing row was updated.
-            string undocontent = "NewContentCreated";
+            string undocontent = WebQueueProcessor.NewContentCreated;
             if (olddata != null)
             {
                 AusscheidungRR req2 = RRFactory.GetAusscheidungRR(olddata);
@@ -530,7 +530,7 @@ namespace DORRIVIK.Shared.Backend
                 }
                 // On older API versions a brand-new note is sent with the "NewContentCreated"
                 // marker as its previous state.
-                string undocontent = "NewContentCreated";
+                string undocontent = WebQueueProcessor.NewContentCreated;
                 if (olddata != null)
                 {
                     Level5.GespracheRR req2 = Level5.RRFactory.GetGespracheRR(olddata);

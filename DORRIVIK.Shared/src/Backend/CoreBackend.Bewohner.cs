@@ -295,7 +295,7 @@ namespace DORRIVIK.Shared.Backend
             var queue_rr = RRFactory.GetBewohnerGesundheitInfoRR(new BewohnerBO(singleEntry));
             // Fallback undo marker. Because a missing resident returns above, beforeEntry is never
             // null at this point and this value is always replaced.
-            var queue_undodata = "NewContentCreated";
+            var queue_undodata = WebQueueProcessor.NewContentCreated;
             if (beforeEntry != null)
                 queue_undodata = RESTUtil.SerializeToJson(RRFactory.GetBewohnerGesundheitInfoRR(new BewohnerBO(beforeEntry)));
 

@@ -58,7 +58,7 @@ namespace DORRIVIK.Shared.Backend
 			// Step 2: Update local files in FileSystem
 
 			// full File
-			string fullfilefilepath = Path.Combine(DORRIVIKApplicationSource.Application.BinFolderPath, $"{binarydata.GlobalID}_{binarydata.BO.DataType.GetStringValue()}{"_full"}");
+			string fullfilefilepath = Path.Combine(DORRIVIKApplicationSource.Application.BinFolderPath, $"{binarydata.GlobalID}_{binarydata.BO.DataType.GetStringValue()}{Constants.FullBinDataFilenameAdorner}");
 			// The file is only rewritten once the old one is gone. If it still exists after the
 			// retries, the old content stays on disk, while the database row above is already
 			// updated and the upload is still queued.
@@ -88,7 +88,7 @@ namespace DORRIVIK.Shared.Backend
 			}
 
 			// alternative file
-			string alternativefilefilepath = Path.Combine(DORRIVIKApplicationSource.Application.BinFolderPath, $"{binarydata.GlobalID}_{binarydata.BO.DataType.GetStringValue()}{"_alt"}");
+			string alternativefilefilepath = Path.Combine(DORRIVIKApplicationSource.Application.BinFolderPath, $"{binarydata.GlobalID}_{binarydata.BO.DataType.GetStringValue()}{Constants.AlternativeBinDataFilenameAdorner}");
 			if (DeleteFile(alternativefilefilepath))
 			{
 				if (!string.IsNullOrEmpty(alternativedata))
@@ -129,7 +129,7 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level9.BinaryDataRR remoteobj = RR.V1_Level9.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string undocontent = "NewContentCreated";
+				string undocontent = WebQueueProcessor.NewContentCreated;
 				if (existingbo != null)
 				{
 					// For an update, the undo content carries the serialized previous state.
@@ -154,7 +154,7 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level8.BinaryDataRR remoteobj = RR.V1_Level8.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string undocontent = "NewContentCreated";
+				string undocontent = WebQueueProcessor.NewContentCreated;
 				if (existingbo != null)
 				{
 					undocontent = RESTUtil.SerializeToJson(RR.V1_Level8.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
@@ -172,7 +172,7 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level7.BinaryDataRR remoteobj = RR.V1_Level7.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string undocontent = "NewContentCreated";
+				string undocontent = WebQueueProcessor.NewContentCreated;
 				if (existingbo != null)
 				{
 					undocontent = RESTUtil.SerializeToJson(RR.V1_Level7.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));
@@ -190,7 +190,7 @@ namespace DORRIVIK.Shared.Backend
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level1.BinaryDataRR remoteobj = RR.V1_Level1.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
-				string undocontent = "NewContentCreated";
+				string undocontent = WebQueueProcessor.NewContentCreated;
 				if (existingbo != null)
 				{
 					undocontent = RESTUtil.SerializeToJson(RR.V1_Level1.RRFactory.GetBinaryDataRR(existingbo, fulldata, alternativedata));

@@ -182,7 +182,7 @@ namespace DORRIVIK.Shared.Backend
             var payload = RRFactory.GetBwFachpersonRR(itemtowrite);
             // This marker is sent as the undo payload when the item did not exist locally, so
             // there is no earlier state to restore.
-            var undopld = "NewContentCreated";
+            var undopld = WebQueueProcessor.NewContentCreated;
 
             if (originalItem != null)
                 undopld = RESTUtil.SerializeToJson(RRFactory.GetBwFachpersonRR(originalItem));
@@ -408,7 +408,7 @@ namespace DORRIVIK.Shared.Backend
             if (itemtowrite.Pflegebericht != null)
                 payload.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 
-            var undopld = "NewContentCreated";
+            var undopld = WebQueueProcessor.NewContentCreated;
 
             if (originalItem != null)
             {

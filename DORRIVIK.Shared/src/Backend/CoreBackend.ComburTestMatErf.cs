@@ -175,7 +175,7 @@ namespace DORRIVIK.Shared.Backend
                 
                 // This marker takes the place of the original content when no earlier local
                 // version exists.
-                string orgitemjson = "NewContentCreated";
+                string orgitemjson = WebQueueProcessor.NewContentCreated;
                 if (item_backup != null)
                 {
                     DORRIVIK.Shared.Backend.RR.V1_Level12.ComburTestRR orgitemrr = DORRIVIK.Shared.Backend.RR.V1_Level12.RRFactory.GetComburTestRR(item_backup);
@@ -233,7 +233,7 @@ namespace DORRIVIK.Shared.Backend
                     itemtowriterr.Pflegebericht = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
                 }
                 
-                string orgitemjson = "NewContentCreated";
+                string orgitemjson = WebQueueProcessor.NewContentCreated;
                 if (item_backup != null)
                 {
                     DORRIVIK.Shared.Backend.RR.V1_Level1.ComburTestRR orgitemrr = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetComburTestRR(item_backup);
@@ -471,7 +471,7 @@ namespace DORRIVIK.Shared.Backend
                 itemtowriterr.Pflegebericht = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
             }
             
-            string orgitemjson = "NewContentCreated";
+            string orgitemjson = WebQueueProcessor.NewContentCreated;
             if (item_backup != null)
             {
                 DORRIVIK.Shared.Backend.RR.V1_Level1.MatErfRR orgitemrr = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetMatErfRR(item_backup);

@@ -156,7 +156,7 @@ namespace DORRIVIK.Shared.Backend
 				{
 					apicall.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 				}
-				string undocontent = "NewContentCreated";
+				string undocontent = WebQueueProcessor.NewContentCreated;
 				// fm_bo is set only when the measure already existed locally; then the undo content
 				// holds the JSON of the state before this write instead of the "NewContentCreated"
 				// marker.
@@ -357,7 +357,7 @@ namespace DORRIVIK.Shared.Backend
 				{
 					apicall.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 				}
-				string undocontent = "NewContentCreated";
+				string undocontent = WebQueueProcessor.NewContentCreated;
 				if (al_bo != null)
 				{
 					var al_backend_def = DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetAnfallsLeidenRR(al_bo);

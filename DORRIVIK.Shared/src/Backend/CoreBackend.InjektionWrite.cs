@@ -155,7 +155,7 @@ namespace DORRIVIK.Shared.Backend
 
 			// Marks a new record to the webqueue. An existing one sends its earlier JSON state
 			// instead.
-			string oldinjdata = "NewContentCreated";
+			string oldinjdata = WebQueueProcessor.NewContentCreated;
 			if (inj_originaldata_bo != null)
 				oldinjdata = RESTUtil.SerializeToJson (RRFactory.GetInjektionRR (inj_originaldata_bo));
 

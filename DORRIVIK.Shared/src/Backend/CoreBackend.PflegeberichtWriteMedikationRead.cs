@@ -134,7 +134,7 @@ namespace DORRIVIK.Shared.Backend
                     HttpMethod method = HttpMethod.Post;
                     var rr = RRFactory.GetPflegeberichtRR(pb);
 
-                    string serializedpbrr = "NewContentCreated";
+                    string serializedpbrr = WebQueueProcessor.NewContentCreated;
                     if (aufbewobo != null) { serializedpbrr = RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
                     string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
@@ -165,7 +165,7 @@ namespace DORRIVIK.Shared.Backend
                     HttpMethod method = HttpMethod.Post;
                     var rr = RR.V1_Level11.RRFactory.GetPflegeberichtRR(pb);
                
-                            string serializedpbrr = "NewContentCreated";
+                            string serializedpbrr = WebQueueProcessor.NewContentCreated;
                     if (aufbewobo != null) { serializedpbrr = RR.V1_Level11.RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
                     string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
@@ -187,7 +187,7 @@ namespace DORRIVIK.Shared.Backend
                     HttpMethod method = HttpMethod.Post;
                     var rr = RR.V1_Level6.RRFactory.GetPflegeberichtRR(pb);
 
-                    string serializedpbrr = "NewContentCreated";
+                    string serializedpbrr = WebQueueProcessor.NewContentCreated;
                     if (aufbewobo != null) { serializedpbrr = RR.V1_Level6.RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
                     string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";
@@ -209,7 +209,7 @@ namespace DORRIVIK.Shared.Backend
                     HttpMethod method = HttpMethod.Post;
                     var rr = RR.V1_Level1.RRFactory.GetPflegeberichtRR(pb);
 
-                    string serializedpbrr = "NewContentCreated";
+                    string serializedpbrr = WebQueueProcessor.NewContentCreated;
                     if (aufbewobo != null) { serializedpbrr = RR.V1_Level6.RRFactory.GetPflegeberichtRR(aufbewobo).SerializeToJson(); }
                     string query = string.Empty;
                     string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Pflegeberichts";

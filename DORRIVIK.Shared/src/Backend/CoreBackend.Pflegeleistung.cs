@@ -274,7 +274,7 @@ namespace DORRIVIK.Shared.Backend
                        null, 1, EDKMApplicationSource.Application.SprachCode,
                        OperationTypeEnum.PflegeleistungUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level11.PflegeleistungRR),
                        false, null, RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level11.RRFactory.GetPflegeleistungRR(itemtowrite)),
-                       olditem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level11.RRFactory.GetPflegeleistungRR(olditem)), null,
+                       olditem == null ? WebQueueProcessor.NewContentCreated : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level11.RRFactory.GetPflegeleistungRR(olditem)), null,
                        pldef.GlobalID, serialgroupid, false);
 
                     // The list refresh names the POST as its predecessor request, so the server
@@ -303,7 +303,7 @@ namespace DORRIVIK.Shared.Backend
                        null, 1, EDKMApplicationSource.Application.SprachCode,
                        OperationTypeEnum.PflegeleistungUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level1.PflegeleistungRR),
                        false, null, RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(itemtowrite)),
-                       olditem == null ? "NewContentCreated" : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(olditem)), null,
+                       olditem == null ? WebQueueProcessor.NewContentCreated : RESTUtil.SerializeToJson(DORRIVIK.Shared.Backend.RR.V1_Level1.RRFactory.GetPflegeleistungRR(olditem)), null,
                        pldef.GlobalID, serialgroupid, false);
 
                 WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,

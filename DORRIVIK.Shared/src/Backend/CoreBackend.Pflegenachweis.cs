@@ -257,7 +257,7 @@ namespace DORRIVIK.Shared.Backend
             if (sendtoserver)
             {
                 HttpMethod method = System.Net.Http.HttpMethod.Post;
-                string backupcontent = "NewContentCreated";
+                string backupcontent = WebQueueProcessor.NewContentCreated;
                 int prio;
 
                 if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 3)

@@ -167,7 +167,7 @@ namespace DORRIVIK.Shared.Backend
 			}
 			// Marker sent as the old content when nothing was stored before, meaning the write is
 			// an insert.
-			string oldcontent = "NewContentCreated";
+			string oldcontent = WebQueueProcessor.NewContentCreated;
 			if (currentitem_bo != null)
 			{
 				var pb_oldcontent = RRFactory.GetSchmerzprotRR(currentitem_bo);
@@ -518,7 +518,7 @@ namespace DORRIVIK.Shared.Backend
 			{
 				itemRR.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
 			}
-			string oldcontent = "NewContentCreated";
+			string oldcontent = WebQueueProcessor.NewContentCreated;
 			if (currentitem_bo != null)
 			{
 				var pb_oldcontent = RRFactory.GetVitalwerteRR(currentitem_bo);

@@ -210,7 +210,7 @@ namespace DORRIVIK.Shared.Backend
             }
             // Marker sent in place of the previous content when no local row existed, so the queue
             // can tell a creation from an update.
-            var undocontent = "NewContentCreated";
+            var undocontent = WebQueueProcessor.NewContentCreated;
             if (oldversion != null)
             {
                 var payloadorg = RRFactory.GetSozDienstRR(oldversion);
@@ -452,7 +452,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 payload.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
             }
-            var undocontent = "NewContentCreated";
+            var undocontent = WebQueueProcessor.NewContentCreated;
             if (oldversion != null)
             {
                 var payloadorg = RRFactory.GetSozBetreuRR(oldversion);

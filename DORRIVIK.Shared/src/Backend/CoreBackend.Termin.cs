@@ -321,7 +321,7 @@ namespace DORRIVIK.Shared.Backend
                 {
                     // This marker stands in for the original object when there is no previous
                     // state to compare against.
-                    terminrroriginal_serialized = "NewContentCreated";
+                    terminrroriginal_serialized = WebQueueProcessor.NewContentCreated;
                 }
                 else
                 {

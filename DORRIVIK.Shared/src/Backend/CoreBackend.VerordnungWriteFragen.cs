@@ -193,7 +193,7 @@ namespace DORRIVIK.Shared.Backend
 
             // New orders send this marker as history. Updates send the JSON of the state read
             // before the merge.
-            string history = "NewContentCreated";
+            string history = WebQueueProcessor.NewContentCreated;
             if (prevversion != null)
             {
                 var prev = RRFactory.GetVerordnungRR(prevversion);
@@ -627,7 +627,7 @@ namespace DORRIVIK.Shared.Backend
                 postobj.Pflegebericht = RRFactory.GetPflegeberichtRR(itemtowrite.Pflegebericht);
             }
 
-            string history = "NewContentCreated";
+            string history = WebQueueProcessor.NewContentCreated;
             if (prevversion != null)
             {
                 var prev = RRFactory.GetFragenRR(prevversion);

@@ -172,7 +172,7 @@ public async Task<ServiceResponse<WunddokuBO>> WriteWunddoku(AccountBO account, 
 
 			// This marker is sent as the old content when no stored row existed, so the queue can
 			// tell a create from an update.
-			String oldContent = "NewContentCreated";
+			String oldContent = WebQueueProcessor.NewContentCreated;
 			if (oldItemBO != null)
 			{
 				var oldItemRR = RRFactory.GetWunddokuRR(oldItemBO);
@@ -404,7 +404,7 @@ public async Task<ServiceResponse<WundPhotoBO>> WriteWundPhoto(AccountBO account
 			var requestRR = RRFactory.GetWundPhotoRR(itemtowrite);
 			if (woundnr.HasValue) requestRR.WundNr = woundnr.Value;
 
-			String oldContent = "NewContentCreated";
+			String oldContent = WebQueueProcessor.NewContentCreated;
 			if (oldItemBO != null)
 				oldContent = RESTUtil.SerializeToJson(RRFactory.GetWundPhotoRR(oldItemBO));
 

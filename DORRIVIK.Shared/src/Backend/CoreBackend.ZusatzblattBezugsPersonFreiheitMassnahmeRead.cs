@@ -270,7 +270,7 @@ namespace DORRIVIK.Shared.Backend
 
             // New records send this fixed marker as dirty content. Existing ones send the JSON of
             // their state before the change, including the linked care report if there was one.
-            string dirtycontent = "NewContentCreated";
+            string dirtycontent = WebQueueProcessor.NewContentCreated;
             if (olddata != null)
             {
                 RR.V1_Level1.ZusatzblattRR old = RRFactory.GetZusatzblattRR(olddata);
@@ -536,7 +536,7 @@ namespace DORRIVIK.Shared.Backend
             HttpMethod method = HttpMethod.Post;
             var ritowrite = RRFactory.GetBezugsPersonRR(itemtowrite);
 
-            string dirtycontent = "NewContentCreated";
+            string dirtycontent = WebQueueProcessor.NewContentCreated;
             if (olddata != null)
             {
                 dirtycontent = RRFactory.GetBezugsPersonRR(olddata).SerializeToJson();

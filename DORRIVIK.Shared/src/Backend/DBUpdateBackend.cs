@@ -698,7 +698,7 @@ namespace DORRIVIK.Shared.Backend
                             bo.ID = Guid.NewGuid();
                             db.Update(bo);
 
-                            var suffixFull = "_full";
+                            var suffixFull = Constants.FullBinDataFilenameAdorner;
                             // Old layout is "<GlobalID>_full". New layout puts the data type's
                             // string value in between: "<GlobalID>_<type>_full". For a GlobalID g
                             // and a type string t, "g_full" becomes "g_t_full".
@@ -716,7 +716,7 @@ namespace DORRIVIK.Shared.Backend
 
                             // Same renaming for the "_alt" copy of each file, e.g. "g_alt" becomes
                             // "g_t_alt".
-                            var suffixAlt = "_alt";
+                            var suffixAlt = Constants.AlternativeBinDataFilenameAdorner;
                             var fpAlt = Path.Combine(binfolderpath, $"{bo.GlobalID}{suffixAlt}");
                             var fpAltNew = Path.Combine(binfolderpath, $"{bo.GlobalID}_{bo.DataType.GetStringValue()}{suffixAlt}");
 
