@@ -329,7 +329,7 @@ namespace DORRIVIK.Shared.Backend
             List<ComburTestBO> result = new List<ComburTestBO>();
 
             // Local rows count back MOB_DaysComburtestPast whole days from the current time. The
-            // server query at line 302 counts back from midnight UTC, so the two windows can
+            // server query below counts back from midnight UTC, so the two windows can
             // differ by part of a day.
             DateTimeOffset datefrom = DateTimeOffset.Now - new TimeSpan(EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysComburtestPast, 0, 0, 0);
 

@@ -200,7 +200,7 @@ namespace DORRIVIK.Shared.Backend
                 // wound therefore matches only if its start equals the minimum date.
                 var founds = db.Table<WunddokuDefBO>().Where(x => x.BewohnerID == bewohnerid && ((((x.WunddokuDatum <= validto && (x.GultigBisDatum == null || (x.GultigVonDatum < x.GultigBisDatum))) || (validfrom <= x.GultigBisDatum && (x.GultigBisDatum == null || x.GultigVonDatum < x.GultigBisDatum)))) && x.ID >= 0));
                 if (onlyactive) founds = founds.Where(x => x.IsActive);
-                // A wound counts as not cured only while GheiltAm is null.
+                // A wound counts as not cured only while VerheiltDatum is null.
                 if (onlynotcured) founds = founds.Where(x => x.VerheiltDatum == null);
                 foreach (var wun in founds.ToList())
                 {
