@@ -1042,27 +1042,27 @@ namespace DORRIVIK.Shared.Backend.RR.V1_Level1
 
         #region Verfuegung
 
-        public static VerfugungRR GetVerfugungRR(VerfugungBO gespr)
+        public static VerfugungRR GetVerfugungRR(VerfugungBO verfugung)
         {
             var rr = new VerfugungRR();
-            rr.ID = gespr.BO.ID;
-            rr.GlobalID = gespr.BO.GlobalID;
-            rr.BewohnerID = gespr.BO.BewohnerID;
-            rr.Von = gespr.BO.Von;
-            rr.Bis = gespr.BO.Bis;
-            rr.ReanimationID = gespr.BO.ReanimationID;
-            rr.ReanimationBemerkung = gespr.BO.ReanimationBemerkung;
-            rr.IntensitatID = gespr.BO.IntensitatID;
-            rr.IntensitatBemerkung = gespr.BO.IntensitatBemerkung;
-            rr.VerfugungID = gespr.BO.VerfugungID;
-            rr.VerfugungBemerkung = gespr.BO.VerfugungBemerkung;
-            rr.ExtDokumentID = gespr.BO.ExtDokumentID;
-            rr.IsActive = gespr.BO.IsActive;
-            rr.LoschBemerkung = gespr.BO.LoschBemerkung;
-            rr.CreatedOn = gespr.BO.CreatedOn;
-            rr.ModifiedOn = gespr.BO.ModifiedOn;
-            rr.CreatedBy = gespr.BO.CreatedBy;
-            rr.ModifiedBy = gespr.BO.ModifiedBy;
+            rr.ID = verfugung.BO.ID;
+            rr.GlobalID = verfugung.BO.GlobalID;
+            rr.BewohnerID = verfugung.BO.BewohnerID;
+            rr.Von = verfugung.BO.Von;
+            rr.Bis = verfugung.BO.Bis;
+            rr.ReanimationID = verfugung.BO.ReanimationID;
+            rr.ReanimationBemerkung = verfugung.BO.ReanimationBemerkung;
+            rr.IntensitatID = verfugung.BO.IntensitatID;
+            rr.IntensitatBemerkung = verfugung.BO.IntensitatBemerkung;
+            rr.VerfugungID = verfugung.BO.VerfugungID;
+            rr.VerfugungBemerkung = verfugung.BO.VerfugungBemerkung;
+            rr.ExtDokumentID = verfugung.BO.ExtDokumentID;
+            rr.IsActive = verfugung.BO.IsActive;
+            rr.LoschBemerkung = verfugung.BO.LoschBemerkung;
+            rr.CreatedOn = verfugung.BO.CreatedOn;
+            rr.ModifiedOn = verfugung.BO.ModifiedOn;
+            rr.CreatedBy = verfugung.BO.CreatedBy;
+            rr.ModifiedBy = verfugung.BO.ModifiedBy;
             return rr;
         }
 
