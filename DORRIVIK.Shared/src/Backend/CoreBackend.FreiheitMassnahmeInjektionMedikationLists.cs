@@ -20,7 +20,7 @@ namespace DORRIVIK.Shared.Backend
             this.PrepareBackendCall();
 
             //-------------[ Fetch from Database ]---------
-            DateTimeOffset? validfrom = null;
+            DateTimeOffset? maxvalidity = null;
             List<FreiheitMassnahmeBO> currentlist = new List<FreiheitMassnahmeBO>();
             // Start of the look-back window. With MOB_DaysGeneralPast = 30, a measure that ended
             // 31 days ago is left out, and one that ended 29 days ago is kept.
@@ -53,7 +53,7 @@ namespace DORRIVIK.Shared.Backend
                     currentlist.Add(new FreiheitMassnahmeBO(x, details, pflegeberichte.FirstOrDefault()));
                 }
                 //Find Max Timestamp
-                validfrom = GetMaxValidityTimestamp(db, typeof(FreiheitMassnahmeDefBO), $"BewohnerID={bewohnerid}");
+                maxvalidity = GetMaxValidityTimestamp(db, typeof(FreiheitMassnahmeDefBO), $"BewohnerID={bewohnerid}");
             }
 
             //----------update--------------
@@ -67,15 +67,15 @@ namespace DORRIVIK.Shared.Backend
                 HttpMethod httpmethod = HttpMethod.Get;
                 string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/FreiheitMassnahmes";
                 string parameters = String.Empty;
-                if (validfrom != null)
+                if (maxvalidity != null)
                     parameters = string.Empty;
                 else //No items in queue
                     parameters = $"OnlyActive=true&DateFrom={(DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * (EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast))):O}";
 
                 string lang = EDKMApplicationSource.Application.SprachCode;
                 int prio = 1;
-                WebQueueProcessor.Current.EnqueueItem(httpmethod, url, parameters, 1, Application.CurrentUser.BO.Login, Application.CurrentUser.BO.Password, validfrom, prio, lang, DORRIVIK.Shared.WebQueue.OperationTypeEnum.FreiheitMassnahmeList, typeof(FreiheitMassnahmeRR), 
-                   true, default(TimeSpan?), null, null, default(int?), default(Guid?), default(Guid?), validfrom == null);
+                WebQueueProcessor.Current.EnqueueItem(httpmethod, url, parameters, 1, Application.CurrentUser.BO.Login, Application.CurrentUser.BO.Password, maxvalidity, prio, lang, DORRIVIK.Shared.WebQueue.OperationTypeEnum.FreiheitMassnahmeList, typeof(FreiheitMassnahmeRR), 
+                   true, default(TimeSpan?), null, null, default(int?), default(Guid?), default(Guid?), maxvalidity == null);
 
                 #endregion
             }
@@ -88,7 +88,7 @@ namespace DORRIVIK.Shared.Backend
         {
             this.PrepareBackendCall();
 
-            DateTimeOffset? variantvalidfrom = null;
+            DateTimeOffset? maxvalidity = null;
             List<InjektionBO> currentlist = new List<InjektionBO>();          
 
             lock (EDKMApplicationSource.Application.DBLock)
@@ -96,7 +96,7 @@ namespace DORRIVIK.Shared.Backend
                 SQLite.SQLiteConnection db = EDKMApplicationSource.Application.DB;
 
                 //Find Max Timestamp
-                variantvalidfrom = GetMaxValidityTimestamp(db, typeof(InjektionDefBO), $"BewohnerID={bewohnerid}");
+                maxvalidity = GetMaxValidityTimestamp(db, typeof(InjektionDefBO), $"BewohnerID={bewohnerid}");
                 
                 // Von must be strictly before validto. An injection that starts exactly at validto
                 // is left out, but one that ends exactly at validfrom is kept.
@@ -119,7 +119,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 // The null timestamp check is passed as the full-download flag, the same rule as
                 // in the restraint-measure query.
-                ScheduleInjektionUpdate(account, mandant, bewohnerid, variantvalidfrom, null, null, variantvalidfrom == null, 1);
+                ScheduleInjektionUpdate(account, mandant, bewohnerid, maxvalidity, null, null, maxvalidity == null, 1);
             }
             return ret;
         }
@@ -129,7 +129,7 @@ namespace DORRIVIK.Shared.Backend
         {
             this.PrepareBackendCall();
 
-            DateTimeOffset? variantvalidfrom = null;
+            DateTimeOffset? maxvalidity = null;
             List<MedikationBO> currentlist = new List<MedikationBO>();
 
             lock (EDKMApplicationSource.Application.DBLock)
@@ -150,7 +150,7 @@ namespace DORRIVIK.Shared.Backend
                     currentlist.Add(new MedikationBO(x, entries, customentries, pflegeberichte.FirstOrDefault()));
                 }
                 //Find Max Timestamp
-                variantvalidfrom = GetMaxValidityTimestamp(db, typeof(MedikationDefBO), $"BewohnerID={bewohnerid}");
+                maxvalidity = GetMaxValidityTimestamp(db, typeof(MedikationDefBO), $"BewohnerID={bewohnerid}");
             }
             ServiceResponse<List<MedikationBO>> ret = new ServiceResponse<List<MedikationBO>>(currentlist);
 
@@ -159,7 +159,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 // A null timestamp means no medication is stored locally, so a full download is
                 // requested.
-                ScheduleMedikationUpdate(account, mandant, bewohnerid, variantvalidfrom, null, null, variantvalidfrom == null, 1);
+                ScheduleMedikationUpdate(account, mandant, bewohnerid, maxvalidity, null, null, maxvalidity == null, 1);
             }
             return ret;
         }
