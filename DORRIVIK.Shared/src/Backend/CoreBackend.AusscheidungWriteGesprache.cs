@@ -233,7 +233,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 // Accounts that support API version 5 or higher get the Level5 response type and API
                 // level 5. All others use the older types and level 1.
-                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
+                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V5)
                 {
                     string url = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/Gespraches";
                     string urlparams = string.Empty;
@@ -440,7 +440,7 @@ namespace DORRIVIK.Shared.Backend
             int apilevel, prio;
             // Version 5 or higher uses the Level5 request types and API level 5, and
             // sends null instead of the "NewContentCreated" marker when there is no earlier state.
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V5)
             {
                 Level5.GespracheRR req = Level5.RRFactory.GetGespracheRR(itemtowrite);
                 if (itemtowrite.Pflegebericht != null)

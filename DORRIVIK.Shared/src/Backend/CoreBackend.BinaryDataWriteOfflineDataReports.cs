@@ -125,7 +125,7 @@ namespace DORRIVIK.Shared.Backend
 			}
 
 			// Step 4: write to webqueue
-			if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 9)
+			if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V9)
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level9.BinaryDataRR remoteobj = RR.V1_Level9.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
@@ -150,7 +150,7 @@ namespace DORRIVIK.Shared.Backend
 				// been queued at this point.
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
-			else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
+			else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V8)
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level8.BinaryDataRR remoteobj = RR.V1_Level8.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
@@ -168,7 +168,7 @@ namespace DORRIVIK.Shared.Backend
 
 				return new ServiceResponse<int>(ServiceErrorCodeEnum.NoError, string.Empty, queueentryid);
 			}
-			else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+			else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
 			{
 				HttpMethod method = HttpMethod.Post;
 				RR.V1_Level7.BinaryDataRR remoteobj = RR.V1_Level7.RRFactory.GetBinaryDataRR(binarydata, fulldata, alternativedata);
@@ -377,7 +377,7 @@ namespace DORRIVIK.Shared.Backend
 					// MOB_ReportRefreshInterval minutes. TimeSpan(0, 0, n, 0) means n minutes:
 					// with an interval of 30, a report answered 20 minutes ago is served locally
 					// and one answered 40 minutes ago is refreshed.
-					if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion < 8 || 
+					if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion < (int)ApiVersionEnum.V8 || 
 						!forcerequesttoserver && (!string.IsNullOrEmpty(localdownloadbase64) && (string.IsNullOrEmpty(localdownloadbase64) || localdownloaddate.HasValue && ((DateTimeOffset.Now - localdownloaddate.Value) <= new TimeSpan(0, 0, DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_ReportRefreshInterval, 0)))))
 					{
 						// return local result, no webcall to backend here

@@ -164,7 +164,7 @@ namespace DORRIVIK.Shared.Backend
             // Accounts whose server supports API level 12 get the Level12 request shapes. All
             // others use Level1. Both branches queue the same two steps: the write, then a list
             // refresh.
-            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
             {
                 DORRIVIK.Shared.Backend.RR.V1_Level12.ComburTestRR itemtowriterr = DORRIVIK.Shared.Backend.RR.V1_Level12.RRFactory.GetComburTestRR(itemtowrite);
                 

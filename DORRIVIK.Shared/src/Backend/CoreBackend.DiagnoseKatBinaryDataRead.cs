@@ -66,7 +66,7 @@ namespace DORRIVIK.Shared.Backend
       {
         // API 2 and later serve categories per DAC. Older servers need the client in the path, so
         // no refresh is queued for them when mandant was passed as null.
-        if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+        if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
         {
           // GET /DACs/{dac}/DiagnoseKats         
           HttpMethod hm = HttpMethod.Get;
@@ -156,7 +156,7 @@ namespace DORRIVIK.Shared.Backend
 
       if(res != null && DORRIVIKApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected) // we want to get an update
       {
-        if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+        if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
         {
           // GET /DACs/{dac}/DiagnoseKats         
           HttpMethod hm = HttpMethod.Get;
@@ -221,7 +221,7 @@ namespace DORRIVIK.Shared.Backend
           // Only an unknown ID on an API 2 or later server triggers a fetch. On older servers
           // nothing is queued. The fetch passes a null stamp and mustbedone true, as for a
           // first load.
-          if(def == null && DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+          if(def == null && DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
           {
             // GET /DACs/{dac}/DiagnoseKats         
             HttpMethod hm = HttpMethod.Get;
@@ -297,7 +297,7 @@ namespace DORRIVIK.Shared.Backend
         {
           // The highest supported version is chosen first: 8, then 7, then 1. The request is the
           // same each time; only the version number and the response type differ.
-          if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
+          if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V8)
           {
             // GET /DACs/{dac}/Mandants/{mandid}/BinaryData         
             HttpMethod hm = HttpMethod.Get;
@@ -309,7 +309,7 @@ namespace DORRIVIK.Shared.Backend
             WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, user.BO.Login, user.BO.Password,
                                                   lastupd, 4, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
           }
-          else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+          else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
           {
             // GET /DACs/{dac}/Mandants/{mandid}/BinaryData         
             HttpMethod hm = HttpMethod.Get;
@@ -378,7 +378,7 @@ namespace DORRIVIK.Shared.Backend
 
       // Unlike GetBinaryData, this method does not check the connection mode, and it also supports
       // API 9.
-      if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 9)
+      if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V9)
       {
         // GET /DACs/{dac}/Mandants/{mandid}/BinaryData         
         HttpMethod hm = HttpMethod.Get;
@@ -390,7 +390,7 @@ namespace DORRIVIK.Shared.Backend
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
                                               maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level9.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
       }
-      else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
+      else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V8)
       {
         // GET /DACs/{dac}/Mandants/{mandid}/BinaryData         
         HttpMethod hm = HttpMethod.Get;
@@ -402,7 +402,7 @@ namespace DORRIVIK.Shared.Backend
         WebQueueProcessor.Current.EnqueueItem(hm, resource, para, apiversion, login, password,
                                               maxvali, prio, culturename, OperationTypeEnum.BinaryDataUpdate, typeof(DORRIVIK.Shared.Backend.RR.V1_Level8.BinaryDataRR), false, contentglobalid: localid, mustbedone: false);
       }
-      else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+      else if(DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
       {
         // GET /DACs/{dac}/Mandants/{mandid}/BinaryData         
         HttpMethod hm = HttpMethod.Get;

@@ -133,7 +133,7 @@ namespace DORRIVIK.Shared.Backend
 					// API version checks run from highest to lowest so the newest endpoint and
 					// response type the account supports is used. Versions 2 and up share the
 					// DAC-wide route, and only version 1 needs the unit in the path.
-					if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+					if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
 					{
 
 						string query = String.Empty;
@@ -150,7 +150,7 @@ namespace DORRIVIK.Shared.Backend
 							OperationTypeEnum.LeiKatList, typeof(RR.V1_Level7.LeiKatRR), true,
 							null, null, null, null, null, null, !ts.HasValue);
 					}
-					else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
+					else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V5)
 					{
 
 						string query = String.Empty;
@@ -165,7 +165,7 @@ namespace DORRIVIK.Shared.Backend
 							OperationTypeEnum.LeiKatList, typeof(RR.V1_Level5.LeiKatRR), true,
 							null, null, null, null, null, null, !ts.HasValue);
 					}
-					else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+					else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
 					{
 						string query2 = String.Empty;
 
@@ -255,7 +255,7 @@ namespace DORRIVIK.Shared.Backend
 					// there is no ID lookup route, so nothing is queued.
 					if (tmp == null)
 					{
-						if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+						if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
 						{
 							// The request is scoped to a single ID with no timestamp, so the queue
 							// fetches this one entry regardless of local validity.
@@ -266,7 +266,7 @@ namespace DORRIVIK.Shared.Backend
 								null, null, null, null, null, null, false);
 						}
 
-						else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
+						else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V5)
 						{
 							string query = String.Format("ID={0}", id);
 							WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, String.Format("/DACs/{0}/LeiKats", RESTUtil.EncodeURLString(account.BO.DAC)),
@@ -274,7 +274,7 @@ namespace DORRIVIK.Shared.Backend
 								OperationTypeEnum.LeiKatList, typeof(RR.V1_Level5.LeiKatRR), true,
 								null, null, null, null, null, null, false);
 						}
-						else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+						else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
 						{
 							string query = String.Format("ID={0}", id);
 							WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, String.Format("/DACs/{0}/LeiKats", RESTUtil.EncodeURLString(account.BO.DAC)),
@@ -339,7 +339,7 @@ namespace DORRIVIK.Shared.Backend
 				{
 					// Unlike SearchFachPerson, the version 2 path here passes false as the last
 					// argument even when no timestamp exists.
-					if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+					if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
 					{
 						string query = String.Empty;
 
@@ -470,7 +470,7 @@ namespace DORRIVIK.Shared.Backend
 			{
 				if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
 				{
-					if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+					if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
 					{
 						string query = String.Empty;
 
@@ -530,7 +530,7 @@ namespace DORRIVIK.Shared.Backend
 					// supports API version 2 or higher. Otherwise nothing is queued.
 					if (tmp == null)
 					{
-						if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+						if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
 						{
 							string query = String.Format("ID={0}", id);
 							WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, String.Format("/DACs/{0}/FachPersons", RESTUtil.EncodeURLString(account.BO.DAC)),

@@ -199,7 +199,7 @@ namespace DORRIVIK.Shared.Backend
 
         // API version 1 has no endpoint across all mandants, so the mandant IDs are collected
         // while the lock is held and queried one by one further down.
-        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion==1)
+        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion==(int)ApiVersionEnum.V1)
         {
           mandantstoretrieve.AddRange( database.Table<MandantDefBO>().Select((x) => x.MandID) );
         }
@@ -207,7 +207,7 @@ namespace DORRIVIK.Shared.Backend
 
       if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
       {
-        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
+        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=(int)ApiVersionEnum.V2)
         {
           HttpMethod method=HttpMethod.Get;
           string path=String.Format( "/DACs/{0}/Hauses", account.BO.DAC.EncodeURLString() );
@@ -269,7 +269,7 @@ namespace DORRIVIK.Shared.Backend
           // cannot both pass the check at once while holding it.
           if(EDKMApplicationSource.Application.DB.Table<HausDefBO>().Where((x) => x.ID == id).ToList().FirstOrDefault()==null)
           {
-            if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
+            if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=(int)ApiVersionEnum.V2)
             {
               HttpMethod method=HttpMethod.Get;
               string path=String.Format( "/DACs/{0}/Hauses", account.BO.DAC.EncodeURLString() );
@@ -317,7 +317,7 @@ namespace DORRIVIK.Shared.Backend
         }
        } 
 
-      if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=12)
+      if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=(int)ApiVersionEnum.V12)
       {
           if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
           {
@@ -382,7 +382,7 @@ namespace DORRIVIK.Shared.Backend
         }
        } 
 
-      if( EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=12 )
+      if( EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=(int)ApiVersionEnum.V12 )
       { 
         if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
         {
@@ -436,7 +436,7 @@ namespace DORRIVIK.Shared.Backend
           return new ServiceResponse<List<StationBO>>(ServiceErrorCodeEnum.GeneralError);
         }
 
-        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion==1)
+        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion==(int)ApiVersionEnum.V1)
         {
           mandantstoretrieve.AddRange( database.Table<MandantDefBO>().Select((x) => x.MandID) );
         }
@@ -444,7 +444,7 @@ namespace DORRIVIK.Shared.Backend
 
       if(EDKMApplicationSource.Application.WebQueueOperationMode==ConnectionModeEnum.OccasionallyConnected)
       {
-        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
+        if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=(int)ApiVersionEnum.V2)
         {
           HttpMethod method=HttpMethod.Get;
           string path=String.Format( "/DACs/{0}/Stations", account.BO.DAC.EncodeURLString() );
@@ -499,7 +499,7 @@ namespace DORRIVIK.Shared.Backend
         {
           if(EDKMApplicationSource.Application.DB.Table<StationDefBO>().Where((x) => x.ID == id).ToList().FirstOrDefault()==null)
           {
-            if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=2)
+            if(EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion>=(int)ApiVersionEnum.V2)
             {
               HttpMethod method=HttpMethod.Get;
               string path=String.Format( "/DACs/{0}/Stations", account.BO.DAC.EncodeURLString() );

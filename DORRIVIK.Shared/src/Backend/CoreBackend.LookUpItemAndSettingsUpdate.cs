@@ -48,7 +48,7 @@ namespace DORRIVIK.Shared.Backend
                         // The highest supported level wins, and each branch names the response
                         // type of that level. With MaxApiVersion 5 the level 4 request is queued.
                         // Below level 2 nothing is queued, even when the entry is missing.
-                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
+                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V6)
                         {
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
@@ -59,7 +59,7 @@ namespace DORRIVIK.Shared.Backend
                             WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level6.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
-                        else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
+                        else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V4)
                         {
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
@@ -70,7 +70,7 @@ namespace DORRIVIK.Shared.Backend
                             WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level4.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
-                        else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                        else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                         {
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
@@ -94,7 +94,7 @@ namespace DORRIVIK.Shared.Backend
 
             // Lookup by value name is only offered from API level 4 on, so lower levels return
             // before any backend preparation.
-            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion < 4) return;
+            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion < (int)ApiVersionEnum.V4) return;
 
             PrepareBackendCall();
 
@@ -112,7 +112,7 @@ namespace DORRIVIK.Shared.Backend
                     {
                         // Level 6 and level 4 are the only branches here, because the early return
                         // already excludes anything below 4.
-                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
+                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V6)
                         {
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));
@@ -125,7 +125,7 @@ namespace DORRIVIK.Shared.Backend
                             WebQueueProcessor.Current.EnqueueItem(method, path, querystring, maxapilevel, login, password, null, 3, sprachcode, OperationTypeEnum.LookUpList,
                                 typeof(DORRIVIK.Shared.Backend.RR.V1_Level6.LookupItemRR), true, null, null, null, null, null, null, true);
                         }
-                        else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
+                        else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V4)
                         {
                             var method = HttpMethod.Get;
                             var path = String.Format("/DACs/{0}/LookUps/{1}", RESTUtil.EncodeURLString(account.BO.DAC), RESTUtil.EncodeURLString(lookupname));

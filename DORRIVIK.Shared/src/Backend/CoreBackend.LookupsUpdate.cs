@@ -64,7 +64,7 @@ namespace DORRIVIK.Shared.Backend
                     // query string is empty and the timestamp drives a delta request that may
                     // fail. For example, a list with nothing stored gets "OnlyActive=true" and
                     // mustbedone true.
-                    if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
+                    if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V6)
                     {
                         // Each branch overwrites backendCallID, so after the loop it names the
                         // last lookup type enqueued, not the first.
@@ -85,7 +85,7 @@ namespace DORRIVIK.Shared.Backend
                             true,
                             mustbedone: validityTimeStamp == null);
                     }
-                    else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
+                    else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V4)
                     {
                         backendCallID = WebQueueProcessor.Current.EnqueueItem(
                         HttpMethod.Get,
@@ -104,7 +104,7 @@ namespace DORRIVIK.Shared.Backend
                             true,
                             mustbedone: validityTimeStamp == null);
                     }
-                    else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                    else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                     {
                         backendCallID = WebQueueProcessor.Current.EnqueueItem(
                         HttpMethod.Get,
@@ -169,7 +169,7 @@ namespace DORRIVIK.Shared.Backend
             // the level 5 result type. Unlike the lookup lists, these requests are sent with the
             // current user's login and password, are enqueued in every queue mode, and need
             // not be done.
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
             {
                 // Links this request to the last lookup request through the value seeded just
                 // above.
@@ -190,7 +190,7 @@ namespace DORRIVIK.Shared.Backend
                     predecessorid: lastUpdateItemId,
                     mustbedone: false);
             }
-            else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
+            else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V5)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -209,7 +209,7 @@ namespace DORRIVIK.Shared.Backend
                     predecessorid: lastUpdateItemId,
                     mustbedone: false);
             }
-            else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -264,7 +264,7 @@ namespace DORRIVIK.Shared.Backend
             // The remaining catalogues differ only between level 2 and above and level 1. Each
             // section re-reads its own table's newest validity time under the lock before
             // enqueueing.
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -314,7 +314,7 @@ namespace DORRIVIK.Shared.Backend
                 validityTimeStamp = this.GetMaxValidityTimestamp(db, typeof(FachPersonDefBO));
             }
 
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -364,7 +364,7 @@ namespace DORRIVIK.Shared.Backend
                 validityTimeStamp = this.GetMaxValidityTimestamp(db, typeof(SchichtDefBO));
             }
 
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -415,7 +415,7 @@ namespace DORRIVIK.Shared.Backend
                 validityTimeStamp = this.GetMaxValidityTimestamp(db, typeof(PlSchichtDefBO));
             }
 
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -465,7 +465,7 @@ namespace DORRIVIK.Shared.Backend
                 validityTimeStamp = this.GetMaxValidityTimestamp(db, typeof(PflegeStufeDefBO));
             }
 
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -515,7 +515,7 @@ namespace DORRIVIK.Shared.Backend
                 validityTimeStamp = this.GetMaxValidityTimestamp(db, typeof(ReiterTypDefBO));
             }
 
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,
@@ -565,7 +565,7 @@ namespace DORRIVIK.Shared.Backend
                 validityTimeStamp = this.GetMaxValidityTimestamp(db, typeof(DiagnoseKatDefBO));
             }
 
-            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+            if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
             {
                 lastUpdateItemId = WebQueueProcessor.Current.EnqueueItem(
                 HttpMethod.Get,

@@ -485,7 +485,7 @@ namespace DORRIVIK.Shared.Backend
 
             // Order lines need server API version 10 or higher. Older accounts get null, not a
             // ServiceResponse.
-            if (account.BO.MaxApiVersion < 10)
+            if (account.BO.MaxApiVersion < (int)ApiVersionEnum.V10)
             {
                 return null;
             }

@@ -45,7 +45,7 @@ namespace DORRIVIK.Shared.Backend
           List<ReiterTypDefBO> reiteritempresent = EDKMApplicationSource.Application.DB.Table<ReiterTypDefBO>().Where( x => x.GlobalID == globalid ).ToList();
           // Only servers at version 2 or higher accept a single-item query by GUID, so older
           // accounts queue nothing and the item stays missing.
-          if ( (reiteritempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
+          if ( (reiteritempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2) )
           {
             var method = HttpMethod.Get;
             var path = string.Format("/DACs/{0}/ReiterTyps", RESTUtil.EncodeURLString(account.BO.DAC));
@@ -109,7 +109,7 @@ namespace DORRIVIK.Shared.Backend
       // enqueue.
       if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
       {
-        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
         {
           var method = HttpMethod.Get;
           var path = string.Format("/DACs/{0}/PflegeStufes", RESTUtil.EncodeURLString(account.BO.DAC));
@@ -162,7 +162,7 @@ namespace DORRIVIK.Shared.Backend
         lock (EDKMApplicationSource.Application.DBLock)
         {
           List<PflegeStufeDefBO> itempresent = EDKMApplicationSource.Application.DB.Table<PflegeStufeDefBO>().Where( x => x.ID == id ).ToList();
-          if ( (itempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
+          if ( (itempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2) )
           {
             var method = HttpMethod.Get;
             var path = string.Format( "/DACs/{0}/PflegeStufes", RESTUtil.EncodeURLString( account.BO.DAC ) );
@@ -213,7 +213,7 @@ namespace DORRIVIK.Shared.Backend
 
       if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
       {
-        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
         {
           var method = HttpMethod.Get;
           var path = string.Format("/DACs/{0}/RaumGerats", RESTUtil.EncodeURLString(account.BO.DAC));
@@ -260,7 +260,7 @@ namespace DORRIVIK.Shared.Backend
         lock (EDKMApplicationSource.Application.DBLock)
         {
           List<RaumGeratDefBO> itempresent = EDKMApplicationSource.Application.DB.Table<RaumGeratDefBO>().Where( x => x.ID == id ).ToList();
-          if ( (itempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2) )
+          if ( (itempresent.FirstOrDefault() == null) && (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2) )
           {
             var method = HttpMethod.Get;
             var path = string.Format( "/DACs/{0}/RaumGerats", RESTUtil.EncodeURLString( account.BO.DAC ) );
@@ -331,7 +331,7 @@ namespace DORRIVIK.Shared.Backend
       // Version branches run from highest to lowest and each one returns, so the first level the
       // account reaches picks both the RR type and the required version. A new level must go above
       // every lower one or it is never reached.
-      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
+      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V11)
       {
         var method = HttpMethod.Get;
         var path = string.Format( "/DACs/{0}/LeiKats", RESTUtil.EncodeURLString( account.BO.DAC ) );
@@ -348,7 +348,7 @@ namespace DORRIVIK.Shared.Backend
         // The queue's return value is handed back unchanged to the caller.
         return DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path, arguments, (int)requiredversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, 3, requestlanguage, OperationTypeEnum.LeiKatList, typeof( DORRIVIK.Shared.Backend.RR.V1_Level11.LeiKatRR ), true, predecessorid: predecessorid, serialgroupid: serialgroupid, mustbedone: mustbedone);
       }
-      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 7)
+      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V7)
       {
         var method = HttpMethod.Get;
         var path = string.Format( "/DACs/{0}/LeiKats", RESTUtil.EncodeURLString( account.BO.DAC ) );
@@ -361,7 +361,7 @@ namespace DORRIVIK.Shared.Backend
         var requiredversion = ApiVersionEnum.V7;
         return DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path, arguments, (int)requiredversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, 3, requestlanguage, OperationTypeEnum.LeiKatList, typeof( DORRIVIK.Shared.Backend.RR.V1_Level7.LeiKatRR ), true, predecessorid: predecessorid, serialgroupid: serialgroupid, mustbedone: mustbedone );
       }
-      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 5)
+      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V5)
       {
         var method = HttpMethod.Get;
         var path = string.Format( "/DACs/{0}/LeiKats", RESTUtil.EncodeURLString( account.BO.DAC ) );
@@ -374,7 +374,7 @@ namespace DORRIVIK.Shared.Backend
         var requiredversion = ApiVersionEnum.V5;
         return DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.EnqueueItem( method, path, arguments, (int)requiredversion, EDKMApplicationSource.Application.CurrentUser.BO.Login, EDKMApplicationSource.Application.CurrentUser.BO.Password, modifiedsince, 3, requestlanguage, OperationTypeEnum.LeiKatList, typeof( DORRIVIK.Shared.Backend.RR.V1_Level5.LeiKatRR ), true, predecessorid: predecessorid, serialgroupid: serialgroupid, mustbedone: mustbedone );
       }
-      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+      if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
       {
         var method = HttpMethod.Get;
         var path = string.Format( "/DACs/{0}/LeiKats", RESTUtil.EncodeURLString( account.BO.DAC ) );

@@ -129,7 +129,7 @@ namespace DORRIVIK.Shared.Backend
                 // The branch picks the highest request/response format the account's server
                 // supports. Each branch sends the same two requests, differing only in payload
                 // type and the requested API version.
-                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
                 {
                     HttpMethod method = HttpMethod.Post;
                     var rr = RRFactory.GetPflegeberichtRR(pb);
@@ -160,7 +160,7 @@ namespace DORRIVIK.Shared.Backend
                     // reloaded after the upload has been processed.
                     WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(PflegeberichtRR), true, null, null, null, itemid, null, null, true);
                 }
-                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
+                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V11)
                 {
                     HttpMethod method = HttpMethod.Post;
                     var rr = RR.V1_Level11.RRFactory.GetPflegeberichtRR(pb);
@@ -182,7 +182,7 @@ namespace DORRIVIK.Shared.Backend
 
                     WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get, url, query, reqapiversion, DORRIVIKApplicationSource.Application.CurrentUser.BO.Login, DORRIVIKApplicationSource.Application.CurrentUser.BO.Password, contentfrom, prio, languagecode, OperationTypeEnum.PflegeberichtList, typeof(RR.V1_Level11.PflegeberichtRR), true, null, null, null, itemid, null, null, true);
                 }
-                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
+                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V6)
                 {
                     HttpMethod method = HttpMethod.Post;
                     var rr = RR.V1_Level6.RRFactory.GetPflegeberichtRR(pb);

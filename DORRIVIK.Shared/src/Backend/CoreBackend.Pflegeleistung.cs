@@ -32,7 +32,7 @@ namespace DORRIVIK.Shared.Backend
             // The level checks run from highest to lowest and the first match returns, so each
             // request uses the newest level the account's MaxApiVersion allows. The level number
             // passed must match the RR type from that namespace.
-            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
+            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V11)
             {
                 return WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                     string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
@@ -43,7 +43,7 @@ namespace DORRIVIK.Shared.Backend
                    serialgroupid: serialgroupid, mustbedone: mustbedone);
             }
 
-            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 3)
+            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V3)
             {
                 return WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                     string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/Pflegeleistungs",
@@ -264,7 +264,7 @@ namespace DORRIVIK.Shared.Backend
                 int qid;
                 // This checks for 11 or higher. Accounts below 11 go to level 1, even at levels 3
                 // to 10, which SchedulePflegeLeistungUpdate serves with level 3.
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V11)
                 {
                     qid = WebQueueProcessor.Current.EnqueueItem(HttpMethod.Post,
                         string.Format("/DACs/{0}/Mandants/{1}/Pflegeleistungs",
@@ -367,7 +367,7 @@ namespace DORRIVIK.Shared.Backend
                     string.Format("OnlyActive=true&DateFrom={0:O}", DateTimeOffset.Now.UtcDateTime.Date.AddDays(-1 * EDKMApplicationSource.Application.CurrentAccountSettings.MOB_DaysComburtestPast));
 
                 // Combur tests need level 12. Accounts at levels 1 to 11 use level 1.
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 12)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
                 {
                     WebQueueProcessor.Current.EnqueueItem(HttpMethod.Get,
                         string.Format("/DACs/{0}/Mandants/{1}/Bewohners/{2}/ComburTests",

@@ -21,7 +21,7 @@ namespace DORRIVIK.Shared.Backend
         {
             // Picks the request format by the server's highest API level: 11 and above, 3 to 10,
             // otherwise level 1. Each branch pairs its apilevel with the matching RR type.
-            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 11)
+            if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V11)
             {
                 HttpMethod method = HttpMethod.Get;
                 string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Pflegenachweiss";
@@ -40,7 +40,7 @@ namespace DORRIVIK.Shared.Backend
                     langCode, OperationTypeEnum.PflegenachweisList, typeof(RR.V1_Level11.PflegenachweisRR), true,
                     null, null, null, predecessorid, null, serialgroupid, mustbedone);
             }
-            else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 3)
+            else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V3)
             {
                 HttpMethod method = System.Net.Http.HttpMethod.Get;
                 string url = $"/DACs/{account.BO.DAC.EncodeURLString()}/Mandants/{mandant.BO.MandID.EncodeURLString()}/Bewohners/{bewohnerid.ToString().EncodeURLString()}/Pflegenachweiss";
@@ -260,7 +260,7 @@ namespace DORRIVIK.Shared.Backend
                 string backupcontent = WebQueueProcessor.NewContentCreated;
                 int prio;
 
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 3)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V3)
                 {
                     RR.V1_Level3.PflegenachweisRR rr = RR.V1_Level3.RRFactory.GetPflegenachweisRR(itemtowrite);
                     if (itemtowrite.Pflegebericht != null)

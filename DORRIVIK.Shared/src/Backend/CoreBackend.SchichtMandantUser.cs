@@ -61,7 +61,7 @@ namespace DORRIVIK.Shared.Backend
 
             if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                 {
                     String endpaddress = String.Format("/DACs/{0}/PlSchichts", RESTUtil.EncodeURLString(account.BO.DAC));
                     String args = String.Empty;
@@ -125,7 +125,7 @@ namespace DORRIVIK.Shared.Backend
                     PlSchichtDefBO def = EDKMApplicationSource.Application.DB.Table<PlSchichtDefBO>().Where(x => x.ID == id).ToList().FirstOrDefault();
                     if (def == null)
                     {
-                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                         {
                             String endpaddress = String.Format("/DACs/{0}/PlSchichts", RESTUtil.EncodeURLString(account.BO.DAC));
                             String args = String.Format("ID={0}", id);
@@ -194,7 +194,7 @@ namespace DORRIVIK.Shared.Backend
 
             if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                 {
                     String endpaddress = String.Format("/DACs/{0}/Schichts", RESTUtil.EncodeURLString(account.BO.DAC));
                     String args = String.Empty;
@@ -267,7 +267,7 @@ namespace DORRIVIK.Shared.Backend
                     SchichtDefBO def = EDKMApplicationSource.Application.DB.Table<SchichtDefBO>().Where(x => x.ID == id).ToList().FirstOrDefault();
                     if (def == null)
                     {
-                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                        if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                         {
                             String endpaddress = String.Format("/DACs/{0}/Schichts", RESTUtil.EncodeURLString(account.BO.DAC));
                             String args = String.Format("ID={0}", id);
@@ -487,7 +487,7 @@ namespace DORRIVIK.Shared.Backend
 
             if (EDKMApplicationSource.Application.WebQueueOperationMode == ConnectionModeEnum.OccasionallyConnected)
             {
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                 {
                     String endpaddress = String.Format("/DACs/{0}/Mitarbeiters", RESTUtil.EncodeURLString(account.BO.DAC));
                     String args = String.Empty;
@@ -578,7 +578,7 @@ namespace DORRIVIK.Shared.Backend
                         lastsync = null;
                     }
                     
-                    if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                    if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                     {
                         String endpaddress = String.Format("/DACs/{0}/Mitarbeiters", RESTUtil.EncodeURLString(account.BO.DAC));
                         String args;

@@ -402,7 +402,7 @@ namespace DORRIVIK.Shared.Backend
 
                     // Report views are added only when the account supports API version 8 or
                     // higher.
-                    if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 8)
+                    if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V8)
                     { implemented.Add("STANDARDPFLEGEPLAN_RPT"); implemented.Add("MEDIKATION_RPT"); implemented.Add("MEDIKATION2_RPT"); implemented.Add("MEDIKATION_R_RPT"); implemented.Add("VERORDNUNG_RPT"); implemented.Add("BIOGRAPHIE_RPT"); implemented.Add("DIAGNOSEN_RPT"); implemented.Add("FLEXMEDDIAG_RPT");  }
 
                     ret = new ServiceResponse<List<MenuItemBO>>(new List<MenuItemBO>(defs.Where(x => x.IsFolder || (!x.IsFolder && implemented.Contains(x.ViewID))).Select(x => new MenuItemBO(x))));
@@ -470,7 +470,7 @@ namespace DORRIVIK.Shared.Backend
             {
                 // API version 2 and above fetch tab types across all mandants; older servers need
                 // the mandant path, which requires a non-null mandant.
-                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                 {
                     WebQueueProcessor.Current.EnqueueItem(
                         HttpMethod.Get,

@@ -397,7 +397,7 @@ namespace DORRIVIK.Shared.Backend
                     // A resident download is queued only when the resident is missing from the
                     // local cache and the account's API version is at least 2. It uses the Level2
                     // response type.
-                    if (storedb == null && EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                    if (storedb == null && EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                     {
                         // no data and api version 2
                         HttpMethod method = HttpMethod.Get;

@@ -585,7 +585,7 @@ namespace DORRIVIK.Shared.Backend
                 // The branches go from the highest API level down, so each account uses the
                 // richest endpoint it supports. Levels 2 and up use a DAC-wide lookup URL, and
                 // level 1 uses a per-mandant URL.
-                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 6)
+                if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V6)
                 {
                     HttpMethod rtype;
                     string url;
@@ -610,7 +610,7 @@ namespace DORRIVIK.Shared.Backend
                     // 6.
                     WebQueueProcessor.Current.EnqueueItem(rtype, url, query, minapilevel, null, null, maxValidTimestamp, 3, sprachcode, OperationTypeEnum.LookUpList, typeof(RR.V1_Level6.LookupItemRR), true, null, null, null, null, null, null, !maxValidTimestamp.HasValue);
                 }
-                else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 4)
+                else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V4)
                 {
                     HttpMethod rtype;
                     string url;
@@ -630,7 +630,7 @@ namespace DORRIVIK.Shared.Backend
 
                     WebQueueProcessor.Current.EnqueueItem(rtype, url, query, minapilevel, null, null, maxValidTimestamp, 3, sprachcode, OperationTypeEnum.LookUpList, typeof(RR.V1_Level4.LookupItemRR), true, null, null, null, null, null, null, !maxValidTimestamp.HasValue);
                 }
-                else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= 2)
+                else if (EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                 {
                     HttpMethod rtype;
                     string url;
