@@ -203,13 +203,13 @@ namespace DORRIVIK.Shared.Backend
                     // The table lookup and the enqueue both run under DBLock, so the existence
                     // check and the enqueue stay together under the lock.
                     var singleEntry = sqlConn.Table<BewohnerDefBO>().Where(x => x.ID == id).ToList().FirstOrDefault();
-                    if (singleEntry == null && DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)APIVersion.V2)
+                    if (singleEntry == null && DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                     {
                         HttpMethod queue_method = HttpMethod.Get;
                         string queue_apiurl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Bewohners";
                         string queue_params = $"ID={id}";
                         string queue_sprachcode = DORRIVIKApplicationSource.Application.SprachCode;
-                        int queue_maxapiversion = (int)APIVersion.V2;
+                        int queue_maxapiversion = (int)ApiVersionEnum.V2;
                         WebQueueProcessor.Current.EnqueueItem(
                                     queue_method,
                                     queue_apiurl,

@@ -58,7 +58,7 @@ namespace DORRIVIK.Shared.Backend
                 // The branches are checked from highest to lowest version and the first match
                 // wins. Each branch fixes both the request version and the matching response type,
                 // so these two must change together. An account below V1 gets no request.
-                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)APIVersion.V12)
+                if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V12)
                 {
                     HttpMethod queue_method = HttpMethod.Get;
                     var queue_apiurl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/Pflegeberichts";
@@ -70,7 +70,7 @@ namespace DORRIVIK.Shared.Backend
                     if (entriesMaxTimestamp == null)
                         queue_params = $"OnlyActive=true&DateFrom={datefrom_v12.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
                     string queue_sprachcode = DORRIVIKApplicationSource.Application.SprachCode;
-                    int queue_maxapiversion = (int)APIVersion.V12;
+                    int queue_maxapiversion = (int)ApiVersionEnum.V12;
                     WebQueueProcessor.Current.EnqueueItem(
                                 queue_method,
                                 queue_apiurl,
@@ -92,7 +92,7 @@ namespace DORRIVIK.Shared.Backend
                                 null,
                                 entriesMaxTimestamp == null);
                 }
-                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)APIVersion.V11)
+                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V11)
                 {
                     HttpMethod queue_method = HttpMethod.Get;
                     var queue_apiurl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/Pflegeberichts";
@@ -101,7 +101,7 @@ namespace DORRIVIK.Shared.Backend
                     if (entriesMaxTimestamp == null)
                         queue_params = $"OnlyActive=true&DateFrom={datefrom_v11.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
                     string queue_sprachcode = DORRIVIKApplicationSource.Application.SprachCode;
-                    int queue_maxapiversion = (int)APIVersion.V11;
+                    int queue_maxapiversion = (int)ApiVersionEnum.V11;
                     WebQueueProcessor.Current.EnqueueItem(
                                 queue_method,
                                 queue_apiurl,
@@ -123,7 +123,7 @@ namespace DORRIVIK.Shared.Backend
                                 null,
                                 entriesMaxTimestamp == null);
                 }
-                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)APIVersion.V6)
+                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V6)
                 {
                     HttpMethod queue_method = HttpMethod.Get;
                     var queue_apiurl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/Pflegeberichts";
@@ -132,7 +132,7 @@ namespace DORRIVIK.Shared.Backend
                     if (entriesMaxTimestamp == null)
                         queue_params = $"OnlyActive=true&DateFrom={datefrom_v6.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
                     string queue_sprachcode = DORRIVIKApplicationSource.Application.SprachCode;
-                    int queue_maxapiversion = (int)APIVersion.V6;
+                    int queue_maxapiversion = (int)ApiVersionEnum.V6;
                     WebQueueProcessor.Current.EnqueueItem(
                                 queue_method,
                                 queue_apiurl,
@@ -154,7 +154,7 @@ namespace DORRIVIK.Shared.Backend
                                 null,
                                 entriesMaxTimestamp == null);
                 }
-                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)APIVersion.V1)
+                else if (DORRIVIKApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V1)
                 {
                     HttpMethod queue_method = HttpMethod.Get;
                     var queue_apiurl = $"/DACs/{RESTUtil.EncodeURLString(account.BO.DAC)}/Mandants/{RESTUtil.EncodeURLString(mandant.BO.MandID)}/Bewohners/{RESTUtil.EncodeURLString(bewohnerid.ToString())}/Pflegeberichts";
@@ -163,7 +163,7 @@ namespace DORRIVIK.Shared.Backend
                     if (entriesMaxTimestamp == null)
                         queue_params = $"OnlyActive=true&DateFrom={datefrom_v1.UtcDateTime.Date.AddDays(-1 * DORRIVIKApplicationSource.Application.CurrentAccountSettings.MOB_DaysGeneralPast):O}";
                     string queue_sprachcode = DORRIVIKApplicationSource.Application.SprachCode;
-                    int queue_maxapiversion = (int)APIVersion.V1;
+                    int queue_maxapiversion = (int)ApiVersionEnum.V1;
                     WebQueueProcessor.Current.EnqueueItem(
                                 queue_method,
                                 queue_apiurl,
