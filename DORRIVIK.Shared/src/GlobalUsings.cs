@@ -3,4 +3,3 @@ global using EDKMApplicationSource = DORRIVIK.Shared.DORRIVIKApplicationSource;
 global using DORRIVIKBackendBase = DORRIVIK.Shared.Backend.EDKMBackendBase;
 global using EDKMSettings = DORRIVIK.Shared.DORRIVIKSettings;
 global using EDKMData = DORRIVIK.Shared.DORRIVIKData;
-global using APIVersion = DORRIVIK.Shared.ApiVersionEnum;
