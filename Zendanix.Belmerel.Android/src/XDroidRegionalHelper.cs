@@ -28,7 +28,13 @@ namespace Zendanix.Belmerel.Android
                     : string.Format("{{0:N{0}}}", decimalplaces);
 
                 // Uses the current culture, so the currency symbol and separators follow the
-                // user's locale.
+                // user's locale; without currencysymbol the amount is written with an empty symbol.
+                if (currency && !currencysymbol)
+                {
+                    var numberformat = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
+                    numberformat.CurrencySymbol = string.Empty;
+                    return string.Format(numberformat, format, value).Trim();
+                }
                 return string.Format(format, value);
             }
             else return defaulttext;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Android.App;
 using Android.OS;
 using Xunit;
@@ -7,7 +8,7 @@ using Zendanix.Belmerel.Shared;
 namespace DORRIVIK.Tests.DroidFramework
 {
     /// <summary>
-    /// XDroidApplicationBase's device services read the stand-in device.
+    /// XDroidApplicationBase's device services read the stand-in device; its regional helper formats amounts.
     /// </summary>
     [Collection("BelmerelApplication")]
     public class DeviceTests : DroidTest
@@ -36,6 +37,18 @@ namespace DORRIVIK.Tests.DroidFramework
                 Assert.Equal(PowerStatusEnum.Pluged | PowerStatusEnum.USBPower | PowerStatusEnum.Charging, power.Status);
 
                 Assert.Equal(DeviceFormEnum.Phone, app.CurrentDeviceForm);
+
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    Assert.Equal("12,50 €", app.RegionalHelper.FormatNumber(12.5m, true, 2, ""));
+                    Assert.Equal("12,50", app.RegionalHelper.FormatNumber(12.5m, true, false, 2, ""));
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
             }
             finally
             {
