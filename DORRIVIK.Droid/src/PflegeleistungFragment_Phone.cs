@@ -296,12 +296,12 @@ namespace DORRIVIK.Droid
             {
 
                 case (int)PlaningTypeEnum.Bedarf:
-                    intervalIcon.Visibility = ViewStates.Visible;
+                    onDemandIcon.Visibility = ViewStates.Visible;
                     RenderBedarf(view, item);
                     break;
 
                 case (int)PlaningTypeEnum.Intervall:
-                    onDemandIcon.Visibility = ViewStates.Visible;
+                    intervalIcon.Visibility = ViewStates.Visible;
                     RenderIntervall(view, item);
                     break;
 

@@ -14,7 +14,7 @@ namespace DORRIVIK.Tests.Host
     [Collection("Host")]
     public class ScreenFaultsHostTests
     {
-        /// <summary>The splash shows its log only on a tap of the logo; care planning lists a row of each planning kind.</summary>
+        /// <summary>The splash shows its log only on a tap of the logo; care planning lists a row of each planning kind, marked with its icon.</summary>
         [Fact]
         public void PhoneSplashLogAndCarePlanning()
         {
@@ -40,6 +40,10 @@ namespace DORRIVIK.Tests.Host
             app.LogIn();
             app.OpenResident("Leistungsplanung");
             host.Until("txtpflegeTab_mo TextView \"x\"");
+            // each row is marked with the icon of its own planning kind
+            string list = host.Until("txtdesc TextView \"Lagern\"");
+            Assert.Matches("interval View hidden\n *ondemand View\n[^\\[]*txtdesc TextView \"Salbe\"", list);
+            Assert.Matches("interval View\n *ondemand View hidden\n[^\\[]*txtdesc TextView \"Lagern\"", list);
             host.Do("tap OnDemandButton");
             host.Do("tap OnIntervalButton");
             host.Until("txtbedarf_bemerk TextView \"bei Juckreiz\"");
