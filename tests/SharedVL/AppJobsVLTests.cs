@@ -70,5 +70,24 @@ namespace DORRIVIK.Tests.SharedVL
                 Assert.Equal("Bettgitter", host.DB.Table<FreiheitMassnahmeDefBO>().Single().EinschrArtBemerkung);
             }
         }
+
+        /// <summary>
+        /// A conversation saved against a server below API 5 is queued in the serial group the caller names, as on newer servers.
+        /// </summary>
+        [Fact]
+        public void ConversationOnAnOlderServerIsQueuedInTheCallersSerialGroup()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                host.App.SetupGet(a => a.CurrentAccount).Returns(new AccountBO(new AccountDefBO { Name = "test", DAC = "DAC", URL = "http://127.0.0.1:9", MaxApiVersion = 4 }));
+                var talk = app.CoreBackend.CreateGesprache(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                var group = System.Guid.NewGuid();
+                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk, group).Wait();
+
+                Assert.Equal(group, app.WebQueue.Single(x => x.OperationType == OperationTypeEnum.GespracheUpdate).SerialGroupID);
+            }
+        }
     }
 }

@@ -567,7 +567,7 @@ namespace DORRIVIK.Shared.Backend
                     undocontent,
                     predecessorid: null,
                     contentglobalid: req.GlobalID,
-                    serialgroupid: null,
+                    serialgroupid,
                     mustbedone: false
                 );
 
