@@ -89,5 +89,24 @@ namespace DORRIVIK.Tests.SharedVL
                 Assert.Equal(group, app.WebQueue.Single(x => x.OperationType == OperationTypeEnum.GespracheUpdate).SerialGroupID);
             }
         }
+
+        /// <summary>
+        /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start.
+        /// </summary>
+        [Fact]
+        public void WoundListForAPeriodHoldsOnlyTheWoundsOverlappingIt()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var day = new System.DateTimeOffset(2026, 6, 10, 0, 0, 0, System.TimeSpan.Zero);
+                foreach (var (nr, from, to) in new (int, int, int?)[] { (1, -5, 5), (2, -5, null), (3, 3, 20), (4, -20, -10) })
+                    host.DB.Insert(new WunddokuDefBO { ID = nr, GlobalID = System.Guid.NewGuid(), BewohnerID = 7, WundNr = nr, WunddokuDatum = day.AddDays(from), GultigVonDatum = day.AddDays(from), GultigBisDatum = to == null ? (System.DateTimeOffset?)null : day.AddDays(to.Value), IsActive = true });
+
+                var shown = app.CoreBackend.GetWunddokuList(app.CurrentAccount, app.CurrentMandant, 7, true, false, day.AddDays(-1), day.AddDays(1)).Result.Payload;
+                Assert.Equal(new int?[] { 1, 2 }, shown.Select(x => x.BO.WundNr).OrderBy(x => x));
+            }
+        }
     }
 }
