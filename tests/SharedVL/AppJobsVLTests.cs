@@ -108,5 +108,24 @@ namespace DORRIVIK.Tests.SharedVL
                 Assert.Equal(new int?[] { 1, 2 }, shown.Select(x => x.BO.WundNr).OrderBy(x => x));
             }
         }
+
+        /// <summary>
+        /// A contact that a downloaded row refers to and that the device lacks is fetched as a contact, whatever residents it holds.
+        /// </summary>
+        [Fact]
+        public void MissingContactIsFetchedAsAContact()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                host.App.SetupGet(a => a.WebQueueOperationMode).Returns(ConnectionModeEnum.OccasionallyConnected);
+                host.AddBewohner(5, "Brunner");
+                app.CoreBackend.ScheduleBezugsPersonUpdateIfNotPresent(app.CurrentAccount, "amu", "demo", 5);
+
+                var fetch = app.WebQueue.Single();
+                Assert.Equal((OperationTypeEnum.BezugsPersonList, "/DACs/DAC/BezugsPersons", "ID=5"), (fetch.OperationType, fetch.Path, fetch.Query));
+            }
+        }
     }
 }

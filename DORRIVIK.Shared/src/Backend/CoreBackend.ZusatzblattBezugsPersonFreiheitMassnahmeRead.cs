@@ -392,23 +392,23 @@ namespace DORRIVIK.Shared.Backend
             {
                 lock (EDKMApplicationSource.Application.DBLock)
                 {
-                    //// are bewohner data present in cache ?
-                    var storedb = EDKMApplicationSource.Application.DB.Table<BewohnerDefBO>().Where(x => x.ID == id).ToList().FirstOrDefault();
-                    // A resident download is queued only when the resident is missing from the
-                    // local cache and the account's API version is at least 2. It uses the Level2
-                    // response type.
+                    //// are bezugsperson data present in cache ?
+                    var storedb = EDKMApplicationSource.Application.DB.Table<BezugsPersonDefBO>().Where(x => x.ID == id).ToList().FirstOrDefault();
+                    // A contact download is queued only when the contact is missing from the
+                    // local cache and the account's API version is at least 2. It uses the Level1
+                    // response type, the only one contacts have.
                     if (storedb == null && EDKMApplicationSource.Application.CurrentAccount.BO.MaxApiVersion >= (int)ApiVersionEnum.V2)
                     {
                         // no data and api version 2
                         HttpMethod method = HttpMethod.Get;
-                        string address = $"/DACs/{account.BO.DAC.EncodeURLString()}/Bewohners";
+                        string address = $"/DACs/{account.BO.DAC.EncodeURLString()}/BezugsPersons";
                         string parameters = $"ID={id}";
                         string language = EDKMApplicationSource.Application.SprachCode;
                         // This value goes into the version argument of EnqueueItem, the same
                         // position that holds 1 in the other calls here. The request runs with
                         // priority 3 instead of 1.
                         int apilevel = 2;
-                        WebQueueProcessor.Current.EnqueueItem(method, address, parameters, apilevel, login, password, null, 3, language, OperationTypeEnum.BewohnerList, typeof(RR.V1_Level2.BewohnerRR), true, null, null, null, null, null, null, true);
+                        WebQueueProcessor.Current.EnqueueItem(method, address, parameters, apilevel, login, password, null, 3, language, OperationTypeEnum.BezugsPersonList, typeof(RR.V1_Level1.BezugsPersonRR), true, null, null, null, null, null, null, true);
                     }
                 }
             }
