@@ -83,7 +83,7 @@ namespace DORRIVIK.Shared
 
 		
         [DataMember]
-		[ReferenceField(LookUpTypeEnum.FachpBezug)]
+		[ReferenceField(LookUpTypeEnum.BewohnerBezug)]
 		public int?  BezugID
 		{
 			get { return _bezugID;}

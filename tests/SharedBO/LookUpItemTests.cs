@@ -41,5 +41,25 @@ namespace DORRIVIK.Tests.SharedBO
             Assert.Equal("Frau", Assert.Single(new LookUpItemCache(LookUpTypeEnum.Anrede).ActiveItems).BO.Bezeichnung);
             Assert.Empty(backend.GetLookUpItems(app.Object.CurrentAccount, TestApp.Mandant("M9"), LookUpTypeEnum.Anrede, true).Result.Payload);
         }
+
+        /// <summary>
+        /// A contact person arriving with a relation the device lacks asks for that entry of the
+        /// resident relation list, the list its name is shown from.
+        /// </summary>
+        [Fact]
+        public void ContactPersonsMissingRelationIsFetchedFromTheListItIsShownFrom()
+        {
+            var app = TestApp.Create(TestApp.Mandant("M1"));
+            Assert.False(new DBUpdateBackend().CheckAndUpdateDB(System.IO.Path.GetTempPath()).Result.HasError);
+            app.SetupGet(a => a.CoreBackend).Returns(new CoreBackend());
+            app.SetupGet(a => a.WebQueueOperationMode).Returns(ConnectionModeEnum.OccasionallyConnected);
+            app.SetupGet(a => a.WebQueue).Returns(new System.Collections.Generic.List<WebQueueItem>());
+            app.SetupGet(a => a.WebQueueLock).Returns(new object());
+            app.SetupGet(a => a.UITaskScheduler).Returns(System.Threading.Tasks.TaskScheduler.Default);
+
+            new BezugsPersonHandler().ProcessObject(new L1.BezugsPersonRR { ID = 4, BewohnerID = 3, BezugID = 149, Name = "Huber", GlobalID = System.Guid.NewGuid(), IsActive = true }, "u", "p");
+            var get = Assert.Single(app.Object.WebQueue, x => x.Path.Contains("/LookUps/"));
+            Assert.Equal(("/DACs/DAC/LookUps/BEWBEZUG", "ID=149"), (get.Path, get.Query));
+        }
     }
 }
