@@ -87,7 +87,7 @@ namespace DORRIVIK.Shared
 
 
 		[DataMember()]
-		[ReferenceField(LookUpTypeEnum.SozBetreu)]
+		[ReferenceField(LookUpTypeEnum.SozDienst)]
 		public int? SozDienstID
 		{
 			get { return _sozDienstID; }

@@ -359,7 +359,7 @@ namespace DORRIVIK.Shared
         }
 
         [DataMember]
-        [ReferenceField(LookUpTypeEnum.Atem)]
+        [ReferenceField(LookUpTypeEnum.O2)]
         public int? O2ID
         {
             get { return _O2ID; }

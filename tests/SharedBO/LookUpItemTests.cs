@@ -43,11 +43,12 @@ namespace DORRIVIK.Tests.SharedBO
         }
 
         /// <summary>
-        /// A contact person arriving with a relation the device lacks asks for that entry of the
-        /// resident relation list, the list its name is shown from.
+        /// A record arriving with a lookup entry the device lacks asks for that entry of the list
+        /// its name is shown from: a contact person's relation, a vital sign's oxygen remark, a
+        /// social service entry's kind.
         /// </summary>
         [Fact]
-        public void ContactPersonsMissingRelationIsFetchedFromTheListItIsShownFrom()
+        public void MissingLookUpIsFetchedFromTheListItIsShownFrom()
         {
             var app = TestApp.Create(TestApp.Mandant("M1"));
             Assert.False(new DBUpdateBackend().CheckAndUpdateDB(System.IO.Path.GetTempPath()).Result.HasError);
@@ -58,8 +59,10 @@ namespace DORRIVIK.Tests.SharedBO
             app.SetupGet(a => a.UITaskScheduler).Returns(System.Threading.Tasks.TaskScheduler.Default);
 
             new BezugsPersonHandler().ProcessObject(new L1.BezugsPersonRR { ID = 4, BewohnerID = 3, BezugID = 149, Name = "Huber", GlobalID = System.Guid.NewGuid(), IsActive = true }, "u", "p");
-            var get = Assert.Single(app.Object.WebQueue, x => x.Path.Contains("/LookUps/"));
-            Assert.Equal(("/DACs/DAC/LookUps/BEWBEZUG", "ID=149"), (get.Path, get.Query));
+            new VitalwerteHandler().ProcessObject(new L1.VitalwerteRR { ID = 5, BewohnerID = 3, O2ID = 7, GlobalID = System.Guid.NewGuid(), IsActive = true }, "u", "p");
+            new SozDienstHandler().ProcessObject(new L1.SozDienstRR { ID = 6, BewohnerID = 3, SozDienstID = 8, GlobalID = System.Guid.NewGuid(), IsActive = true }, "u", "p");
+            var gets = app.Object.WebQueue.Where(x => x.Path.Contains("/LookUps/")).Select(x => x.Path.Substring(x.Path.LastIndexOf('/') + 1) + "?" + x.Query);
+            Assert.Equal(new[] { "BEWBEZUG?ID=149", "VITAL_O2?ID=7", "SOZDIENST?ID=8" }, gets);
         }
     }
 }
