@@ -193,6 +193,25 @@ namespace DORRIVIK.Tests.SharedVL
             }
         }
 
+        /// <summary>The day view stepped past Sunday takes the week on with it, and back past Monday back again.</summary>
+        [Fact]
+        public void AppointmentsWeekFollowsTheDayStepped()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var vl = host.Show(new TerminVL(), "BewohnerID=7");
+                var monday = vl.MondayDate;
+                vl.TodayDate = monday.AddDays(6);
+                vl.PlusDayCommand.Execute(null);
+                Assert.Equal((monday.AddDays(7), monday.AddDays(7)), (vl.TodayDate, vl.MondayDate));
+                vl.MinusDayCommand.Execute(null);
+                Assert.Equal((monday.AddDays(6), monday), (vl.TodayDate, vl.MondayDate));
+                SpinWait.SpinUntil(() => !vl.LongActionInProgress, 5000);
+            }
+        }
+
         static (T, HashSet<string>) Restore<T>(T left, T back) where T : ViewLogicBase
         {
             var state = new Dictionary<string, object>();

@@ -1151,7 +1151,7 @@ namespace DORRIVIK.Shared.VL
         private void OnPlusDayCommand()
         {
             TodayDate = TodayDate.AddDays(1.0);
-            if (TodayDate < MondayDate) OnLeftCommand();
+            if (TodayDate > MondayDate.AddDays(6.0)) OnRightCommand();
         }
         /// <summary>
         /// Moves the day view one day back. The week is shifted only under the condition shown.
@@ -1159,7 +1159,7 @@ namespace DORRIVIK.Shared.VL
         private void OnMinusDayCommand()
         {
             TodayDate = TodayDate.AddDays(-1.0);
-            if (TodayDate > MondayDate.AddDays(6.0)) OnRightCommand();
+            if (TodayDate < MondayDate) OnLeftCommand();
         }
         /// <summary>
         /// Insert, update, tab and delete rights come from the user's access rights for this view.
