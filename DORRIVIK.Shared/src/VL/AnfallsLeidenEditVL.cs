@@ -235,16 +235,14 @@ namespace DORRIVIK.Shared.VL
                 // active.
                 var response = await DORRIVIKApplicationSource.Application.CoreBackend.WriteAnfallsLeiden(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalANFALL, saveid);
                 if (response == null || response.HasError) {
-                    // If response is null, reading ErrorCode throws before the message box is
-                    // shown.
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 };
                 // The same saveid is reused so this write joins the same queue group as the
                 // deactivation above.
                 response = await DORRIVIKApplicationSource.Application.CoreBackend.WriteAnfallsLeiden(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentANFALL, saveid);
                 if (response == null || response.HasError) {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 };
                 OriginalANFALL.AcceptChanges();

@@ -275,7 +275,7 @@ namespace DORRIVIK.Shared.VL
         if ((response == null) || (response.HasError))
         {
           // If our original was not stored successfully, save operation fails
-          await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response.ErrorCode));
+          await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError));
           return false;
         }
 
@@ -288,7 +288,7 @@ namespace DORRIVIK.Shared.VL
         if ((response == null) || (response.HasError))
         {
           // If our current was not stored successfully, save operation fails
-          await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response.ErrorCode));
+          await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError));
           return false;
         }
 

@@ -264,7 +264,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (deactivateres == null || deactivateres.HasError)
 				{
-					await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(deactivateres.ErrorCode), String.Empty);
+					await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(deactivateres?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError), String.Empty);
 					return false;
 				}
 				else
@@ -273,7 +273,7 @@ namespace DORRIVIK.Shared.VL
 
 					if (createres == null || createres.HasError)
 					{
-						await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(createres.ErrorCode), String.Empty);
+						await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(createres?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError), String.Empty);
 						return false;
 					}
 				}

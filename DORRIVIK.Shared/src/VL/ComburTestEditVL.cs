@@ -330,13 +330,13 @@ namespace DORRIVIK.Shared.VL
                 var result = await EDKMApplicationSource.Application.CoreBackend.WriteComburTest(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, OriginalCT, saveid);
                 if ((result == null) || (result.HasError))
                 {
-                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(result.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(result?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
                 result = await EDKMApplicationSource.Application.CoreBackend.WriteComburTest(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, CurrentCT, saveid);
                 if ((result == null) || (result.HasError))
                 {
-                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(result.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(result?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
                 OriginalCT.AcceptChanges();

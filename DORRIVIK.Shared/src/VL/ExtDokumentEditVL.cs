@@ -262,7 +262,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (response == null || response.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), String.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
                     return false;
                 }
                 // This second write stores the new version with the file content. When no new file
@@ -275,7 +275,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (response == null || response.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), String.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
                     return false;
                 }
                 // Change tracking is reset only after both writes succeed. On any failure both

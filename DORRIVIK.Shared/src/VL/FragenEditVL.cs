@@ -291,9 +291,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (response == null || response.HasError)
                 {
-                    // A null response falls into this branch too, and response.ErrorCode is then
-                    // read on null.
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), String.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 
                     return false;
                 }
@@ -303,7 +301,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (response == null || response.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), String.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
                     return false;
                 }
 

@@ -269,14 +269,14 @@ namespace DORRIVIK.Shared.VL
                 var x = await DORRIVIKApplicationSource.Application.CoreBackend.WriteGesprache(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, this.OriginalGESP,saveid);
                 if (x == null || x.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(x.ErrorCode),string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(x?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError),string.Empty, MessageButton.OK);
                     return false;
                 }
 
                 x =  await DORRIVIKApplicationSource.Application.CoreBackend.WriteGesprache(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentGESP,saveid);
                 if (x == null || x.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(x.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(x?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
                 // Both objects are only marked unchanged after both writes succeed; if either

@@ -374,14 +374,14 @@ namespace DORRIVIK.Shared.VL
           var m = await DORRIVIKApplicationSource.Application.CoreBackend.WriteInjektion(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalINJ,false, saveid);
           if (m == null || m.HasError == true)
           {
-            await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(m.ErrorCode), string.Empty, MessageButton.OK);
+            await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(m?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
             return false;
           }
         }
         var r = await DORRIVIKApplicationSource.Application.CoreBackend.WriteInjektion(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentINJ, ignoreconflict, saveid);
         if (r == null || r.HasError == true)
         {
-          await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(r.ErrorCode), string.Empty, MessageButton.OK);
+          await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(r?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
           return false;
         }
         CurrentINJ.AcceptChanges();

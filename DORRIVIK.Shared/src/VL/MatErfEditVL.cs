@@ -253,9 +253,7 @@ namespace DORRIVIK.Shared.VL
                 var resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteMatErf(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalME, saveid);
                 if (resp == null || resp.HasError)
                 {
-                    // When resp is null, resp.ErrorCode throws here instead of showing the
-                    // message.
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
 
@@ -263,7 +261,7 @@ namespace DORRIVIK.Shared.VL
                 resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteMatErf(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentME, saveid);
                 if (resp == null || resp.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
 

@@ -526,9 +526,7 @@ namespace DORRIVIK.Shared.VL
 
                     if (r == null || r.HasError)
                     {
-                        // When r is null, r.ErrorCode is read anyway, so this branch only shows a
-                        // message for a response that has an error.
-                        await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(r.ErrorCode),
+                        await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(r?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError),
                                                   string.Empty,
                                                   MessageButton.OK);
                         return false;
@@ -542,7 +540,7 @@ namespace DORRIVIK.Shared.VL
                                                                                             CurrentMED, ignoreconflict, saveid);
                 if (s == null || s.HasError)
                 {
-                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(s.ErrorCode), 
+                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(s?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), 
                                               string.Empty, 
                                               MessageButton.OK);
                     return false;

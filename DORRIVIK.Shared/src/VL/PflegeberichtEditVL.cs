@@ -307,7 +307,7 @@ namespace DORRIVIK.Shared.VL
                 );
                 if(save1 == null || save1.HasError)
                 {
-                    await this.ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(save1.ErrorCode));
+                    await this.ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(save1?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError));
                     return false;
                 }
 
@@ -320,7 +320,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (save == null || save.HasError)
                 {
-                    await this.ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(save.ErrorCode));
+                    await this.ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(save?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError));
                     return false;
                 }
                 // Both objects are marked unchanged only after both writes succeeded; on failure

@@ -281,14 +281,14 @@ namespace DORRIVIK.Shared.VL
             var resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, this.OriginalSCHMPROT, saveid);
             if (resp == null || resp.HasError)
             {
-               await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
+               await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                return false;
             }
 
             resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentSCHMPROT, saveid);
             if (resp == null || resp.HasError)
             {
-               await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
+               await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                return false;
             }
             OriginalSCHMPROT.AcceptChanges();

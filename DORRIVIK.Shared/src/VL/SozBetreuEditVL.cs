@@ -439,7 +439,7 @@ namespace DORRIVIK.Shared.VL
                     serialID);
                 if (response2 == null || response2.HasError)
                 {
-                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response2.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response2?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
 
@@ -451,7 +451,7 @@ namespace DORRIVIK.Shared.VL
                     serialID);
                 if (response2 == null || response2.HasError)
                 {
-                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response2.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response2?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
 

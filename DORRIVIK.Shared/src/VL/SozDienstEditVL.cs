@@ -264,9 +264,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (this_r == null || this_r.HasError)
 				{
-					// this_r may be null here, in which case reading ErrorCode throws before the
-					// message is shown.
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(this_r.ErrorCode), string.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(this_r?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 					return false;
 				}
 				// Reached only after the old entry was written, so a failure here leaves the old
@@ -275,7 +273,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (this_r == null || this_r.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(this_r.ErrorCode), string.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(this_r?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 					return false;
 				}
 				// Change tracking is reset on both objects only after both writes succeeded.

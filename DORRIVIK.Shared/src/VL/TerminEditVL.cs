@@ -257,19 +257,17 @@ namespace DORRIVIK.Shared.VL
                     this.OriginalTERMIN.Serie.BO.IsActive = false;
                 }
                 
-                // When the response itself is null, the error branch still reads
-                // serviceResponse.ErrorCode.
                 var serviceResponse = await DORRIVIKApplicationSource.Application.CoreBackend.WriteTermin(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalTERMIN,_onlytermin, false, saveid);
 
                 if (serviceResponse == null || serviceResponse.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
                 serviceResponse = await DORRIVIKApplicationSource.Application.CoreBackend.WriteTermin(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentTERMIN,_onlytermin,false, saveid);
                 if (serviceResponse == null || serviceResponse.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse?.ErrorCode ?? Backend.ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
 

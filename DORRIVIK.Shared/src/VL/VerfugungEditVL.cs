@@ -327,9 +327,7 @@ namespace DORRIVIK.Shared.VL
 
                     if (hres == null || hres.HasError == true)
                     {
-                        // The message uses hres.ErrorCode, which is only reachable when hres is
-                        // not null.
-                        await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(hres.ErrorCode), string.Empty, MessageButton.OK);
+                        await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(hres?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                         return false;
                     }
 
@@ -345,7 +343,7 @@ namespace DORRIVIK.Shared.VL
 
                     if (hres == null || hres.HasError == true)
                     {
-                        await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(hres.ErrorCode), string.Empty, MessageButton.OK);
+                        await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(hres?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                         return false;
                     }
 

@@ -430,14 +430,14 @@ namespace DORRIVIK.Shared.VL
                     ServiceResponse<VerordnungBO> response = await DORRIVIKApplicationSource.Application.CoreBackend.WriteVerordnung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalVERORD, saveid);
                     if (response == null || response.HasError)
                     {
-                        await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), string.Empty, MessageButton.OK);
+                        await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                         return false;
                     }
                 }
                 ServiceResponse<VerordnungBO> response2 = await DORRIVIKApplicationSource.Application.CoreBackend.WriteVerordnung(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentVERORD, saveid);
                 if (response2 == null || response2.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response2.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(response2?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
                 // Accepting changes only after both writes succeed keeps the page reporting

@@ -428,7 +428,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (pbresponse == null || pbresponse.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(pbresponse.ErrorCode), string.Empty, MessageButton.Ok);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(pbresponse?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.Ok);
                     return false;
                 }
 
@@ -436,7 +436,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (pbresponse == null || pbresponse.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(pbresponse.ErrorCode), string.Empty, MessageButton.Ok);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(pbresponse?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.Ok);
                     return false;
                 }
 

@@ -551,7 +551,7 @@ namespace DORRIVIK.Shared.VL
 					var serviceResponse = await DORRIVIKApplicationSource.Application.CoreBackend.WriteWunddoku(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalWD, saveid.Value);
 					if ((serviceResponse == null) || (serviceResponse.HasError))
 					{
-						await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse.ErrorCode), string.Empty, MessageButton.OK);
+						await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 						return false;
 					}
 
@@ -560,7 +560,7 @@ namespace DORRIVIK.Shared.VL
 					serviceResponse = await DORRIVIKApplicationSource.Application.CoreBackend.WriteWunddoku(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentWD, saveid.Value);
 					if ((serviceResponse == null) || (serviceResponse.HasError))
 					{
-						await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse.ErrorCode), string.Empty, MessageButton.OK);
+						await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(serviceResponse?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 						return false;
 					}
 
