@@ -121,11 +121,9 @@ namespace DORRIVIK.Shared.VL
                 (t) =>
                 {
                     AnfallsLeidenBO currI = CurrentANFALL;
-                    if (t.IsFaulted)
+                    if (t.IsFaulted || t.Result == null)
                         return;
 
-                    // A null result from LoadAnfallsLeidenList (backend error) reaches SyncList
-                    // here unchanged.
                     List<AnfallsLeidenBO> synclist = t.Result;
 
                     AnfallsLeidenList.SyncList(

@@ -105,7 +105,7 @@ namespace DORRIVIK.Shared.VL
 				ArztBefundBO tmpitem = CurrentARZTBEFUND;
 
 				// On failure the shown list stays as it was.
-				if (t1.IsFaulted)
+				if (t1.IsFaulted || t1.Result == null)
 				{
 					return;
 				}

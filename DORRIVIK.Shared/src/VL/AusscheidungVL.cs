@@ -136,7 +136,7 @@ namespace DORRIVIK.Shared.VL
                 // the selected row was dropped.
                 AusscheidungBO tmpitem = CurrentAUSSCH;
 
-                if (t.IsFaulted)
+                if (t.IsFaulted || t.Result == null)
                 {
                     return;
                 }

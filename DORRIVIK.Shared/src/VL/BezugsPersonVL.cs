@@ -139,7 +139,7 @@ namespace DORRIVIK.Shared.VL
                 var cr = CurrentBEZPERS;
 
                 // On a failed load the list is left as it was.
-                if (t.IsFaulted)
+                if (t.IsFaulted || t.Result == null)
                     return;
 
                 var list = t.Result;

@@ -112,7 +112,7 @@ namespace DORRIVIK.Shared.VL
                 // The selection is captured before syncing so it can be checked afterwards.
                 var tmpitem = CurrentBWFACHPERSON;
                 // On a failed load the current list is left unchanged.
-                if (t.IsFaulted)
+                if (t.IsFaulted || t.Result == null)
                     return;
 
                 var blist = t.Result;

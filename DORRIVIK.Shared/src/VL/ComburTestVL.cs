@@ -168,7 +168,7 @@ namespace DORRIVIK.Shared.VL
 
                 // A failed load leaves the list and the selection untouched, so a backend error
                 // keeps showing stale entries rather than clearing them.
-                if (t.IsFaulted)
+                if (t.IsFaulted || t.Result == null)
                 return;
 
                 var newlist = t.Result;

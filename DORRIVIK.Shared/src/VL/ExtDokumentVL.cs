@@ -126,7 +126,7 @@ namespace DORRIVIK.Shared.VL
 			return LoadExtDokumentList(_bewohnerid).ContinueWith((t) =>
 			{
 					ExtDokumentBO tmpitem = CurrentEXTDOK;
-					if(t.IsFaulted)
+					if(t.IsFaulted || t.Result == null)
 					{
 						return;
 					}

@@ -105,7 +105,7 @@ namespace DORRIVIK.Shared.VL
                     // list once items have been removed.
                     FragenBO tmpitem = CurrentFRG;
                     // On a failed load the current list and selection stay as they were.
-                    if (t.IsFaulted)
+                    if (t.IsFaulted || t.Result == null)
                         return;
                     List<FragenBO> data = t.Result;
                     FragenList.SyncList(data

@@ -178,7 +178,7 @@ namespace DORRIVIK.Shared.VL
         // removed adapter.
         FMAdapter tmpitem = CurrentFM;
 
-				if (t.IsFaulted)
+				if (t.IsFaulted || t.Result == null)
 					return;
 
 				List<FMAdapter> itl = t.Result;
@@ -199,8 +199,8 @@ namespace DORRIVIK.Shared.VL
 			// get FreiheitMassnahmen
       ServiceResponse<List<FreiheitMassnahmeBO>> responseRoot = await DORRIVIKApplicationSource.Application.CoreBackend.GetFreiheitMassnahmeList(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, bewohnerid, true);
 			
-      // Returns null rather than an empty list on a failed call. RefreshFreiheitMassnahmes reads
-      // t.Result without a null check, and OnLoadDataAsync enumerates the result directly.
+      // Returns null rather than an empty list on a failed call. RefreshFreiheitMassnahmes skips
+      // a null t.Result, while OnLoadDataAsync enumerates the result directly.
       if (responseRoot == null || responseRoot.HasError)
         return null;
 

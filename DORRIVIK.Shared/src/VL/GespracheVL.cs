@@ -113,7 +113,7 @@ namespace DORRIVIK.Shared.VL {
 
 				GespracheBO tmpitem = CurrentGESP;
 
-				if (t.IsFaulted) return;
+				if (t.IsFaulted || t.Result == null) return;
 				var refreshed = t.Result;
 
 				GespracheList.SyncList(refreshed,

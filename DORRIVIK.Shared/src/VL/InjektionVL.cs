@@ -154,7 +154,7 @@ namespace DORRIVIK.Shared.VL
 
                     // On a faulted load the list, the selection and the filter flags are left
                     // untouched, and the error is not reported.
-                    if (t.IsFaulted)
+                    if (t.IsFaulted || t.Result == null)
                         return;
                     
 					var lst = t.Result;

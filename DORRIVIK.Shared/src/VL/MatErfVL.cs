@@ -147,11 +147,9 @@ namespace DORRIVIK.Shared.VL
 							// against the reconciled list afterwards.
 							var tmpitem = CurrentME;
 
-							if (t.IsFaulted)
+							if (t.IsFaulted || t.Result == null)
 								return;
 
-							// When the load returns null (backend error), that null is passed to
-							// SyncList.
 							List<MatErfBO> list = t.Result;
 
 							MatErfList.SyncList (list, x => x.GlobalID, 

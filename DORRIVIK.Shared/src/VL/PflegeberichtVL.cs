@@ -101,7 +101,7 @@ namespace DORRIVIK.Shared.VL
                 // the list and the selection unchanged.
                 var lastCurrentPB = CurrentPB;
 
-                if (t.IsFaulted) return;
+                if (t.IsFaulted || t.Result == null) return;
 
                 List<PflegeberichtBO> serverpflegebericht_list = t.Result;
 

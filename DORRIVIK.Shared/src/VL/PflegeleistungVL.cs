@@ -156,7 +156,7 @@ namespace DORRIVIK.Shared.VL
 
                 // A failed load leaves the current list and selection as they are, so a failed
                 // refresh never empties the screen.
-                if (t.IsFaulted) return;
+                if (t.IsFaulted || t.Result == null) return;
                 else
                 {
                     List<PflegeleistungAdapter> itemList = t.Result;

@@ -126,7 +126,7 @@ namespace DORRIVIK.Shared.VL
                 {
                     var scmp = CurrentSCHMPROT;
 
-                    if (!t.IsFaulted)
+                    if (!t.IsFaulted && t.Result != null)
                     {
                         var list = t.Result;
 

@@ -214,13 +214,11 @@ namespace DORRIVIK.Shared.VL
 					var tmpitem = CurrentSOZBETREU;
 
 					// A failed load leaves the current list untouched.
-					if (t.IsFaulted)
+					if (t.IsFaulted || t.Result == null)
 					{
 						return;
 					}
 
-					// t.Result may be null when the backend reported an error, since
-					// LoadSozBetreuList returns null in that case.
 					var newlist = t.Result;
 					SozBetreuList.SyncList(newlist, x => x.GlobalID,
                         (target, source) =>

@@ -189,7 +189,7 @@ namespace DORRIVIK.Shared.VL
                     // removed.
                     var tmpitem = this.CurrentSOZDIENST;
                     // A failed load leaves the current list untouched.
-                    if (t.IsFaulted) return;
+                    if (t.IsFaulted || t.Result == null) return;
                     var list = t.Result;
                     SozDienstList.SyncList(list,
                         x => x.GlobalID,

@@ -122,7 +122,7 @@ namespace DORRIVIK.Shared.VL
             {
                 var tmpitem = CURRENTSP;
                 // On a failed load the current list and selection stay as they are.
-                if (t.IsFaulted)
+                if (t.IsFaulted || t.Result == null)
                     return;
                 List<SturzProtokollBO> resultList = t.Result;
                 SturzProtokollList.SyncList(resultList, x => x.GlobalID, (target, source) =>

@@ -161,13 +161,12 @@ namespace DORRIVIK.Shared.VL
         protected Task RefreshTermins()
         {
             // The continuation runs on the UI scheduler because it changes TerminList, which the
-            // views are bound to. If the load faults, the list is left as it is. A completed load
-            // that returned null reaches SyncList unchanged.
+            // views are bound to. If the load faults or returns null, the list is left as it is.
             return LoadTerminList(_bewohnerid).ContinueWith(t =>
             {
                 /* aktuelles Item merken */
                 TerminBO tmpitem = CurrentTERMIN;
-                if (t.IsFaulted) return;
+                if (t.IsFaulted || t.Result == null) return;
                 var newitems = t.Result;
                 /* Neue Termins einfuegen - vorhandene Termins updaten */
                 TerminList.SyncList(newitems,x => x.GlobalID,

@@ -146,7 +146,7 @@ namespace DORRIVIK.Shared.VL
                     // On a failed load the list and the current item are left as they were; the
                     // current item is captured above so the check below can compare against the
                     // state before the sync.
-                    if (t.IsFaulted)
+                    if (t.IsFaulted || t.Result == null)
                         return;
 
                     var src = t.Result;
@@ -182,7 +182,7 @@ namespace DORRIVIK.Shared.VL
                 {
                     var tmpitem = CurrentEXTDOK;
 
-                    if (t.IsFaulted)
+                    if (t.IsFaulted || t.Result == null)
                         return;
 
                     var src = t.Result;

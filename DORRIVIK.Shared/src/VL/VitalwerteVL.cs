@@ -424,7 +424,7 @@ namespace DORRIVIK.Shared.VL
 				// selected entry.
 				var tmpitem = CurrentVW;
 				// A failed load leaves the list as it was.
-				if (t.IsFaulted) return;
+				if (t.IsFaulted || t.Result == null) return;
 
 				var res = t.Result;
 				// Entries are matched by GlobalID. An existing row is merged only when the loaded

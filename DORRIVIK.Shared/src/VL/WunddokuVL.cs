@@ -146,9 +146,9 @@ namespace DORRIVIK.Shared.VL
             // the view is bound to.
             return LoadWunddokuList(_bewohnerid).ContinueWith((t) =>
             {
-                // A failed load leaves the current list untouched. LoadWunddokuList returns null
-                // on a backend error, not a fault, so t.Result can still be null below.
-                if (t.IsFaulted)
+                // A failed load, or the null LoadWunddokuList returns on a backend error, leaves
+                // the current list untouched.
+                if (t.IsFaulted || t.Result == null)
                     return;
 
                 // Remember the selection before syncing, so afterwards we can tell whether the

@@ -110,11 +110,9 @@ namespace DORRIVIK.Shared.VL
                 (t) =>
                 {
                     ZusatzblattBO currI = CurrentZUSATZBLATT;
-                    if (t.IsFaulted)
+                    if (t.IsFaulted || t.Result == null)
                         return;
 
-                    // A null result from LoadZusatzblattList (backend error) reaches SyncList
-                    // here unchanged.
                     List<ZusatzblattBO> synclist = t.Result;
 
                     ZusatzblattList.SyncList(
