@@ -282,7 +282,7 @@ namespace DORRIVIK.Shared.VL
             }
             set
             {
-                // While the status is Loaded, search input is ignored and the filter is not
+                // While the status is Loading, search input is ignored and the filter is not
                 // rebuilt.
                 if (String.Equals(value, this.FullTextSearch) || this.Status == EnumViewLogicState.Loading)
                     return;
