@@ -1313,7 +1313,7 @@ namespace DORRIVIK.Droid
             SetupViewVisibilityBinding(txt, item, "ShowBlutzucker");
             SetupTextViewBinding(txt, item, "Item.BlutzuckerText");
 
-            txt = convertView.FindViewById<TextView>(Resource.Id.blutdruckDiaLabel);
+            txt = convertView.FindViewById<TextView>(Resource.Id.blutzuckerLabel);
             RemoveBindings(txt);
             SetupViewVisibilityBinding(txt, item, "ShowBlutzucker");
             UICustMgr.CustomizeElement(this, txt, "VitalwerteView_Blutzucker", "Blutzucker:", "VitalwerteDialog", "lblZucker");

@@ -108,6 +108,27 @@ namespace DORRIVIK.Tests.Host
             UntilActiveOnServer(app, "FreiheitMassnahmes", "Entlassen");
         }
 
+        /// <summary>The tablet's vital signs list labels a measurement's blood pressure and blood sugar each with its own label, shown with its value.</summary>
+        [Fact]
+        public void TabletVitalSignsListLabelsBloodPressureAndSugar()
+        {
+            using var app = new AppSession();
+            var host = app.Host;
+            string now = "{\"DateTime\": \"/Date(" + DateTimeOffset.Now.ToUnixTimeMilliseconds() + ")/\", \"OffsetMinutes\": 0}";
+            app.Api("Mandants/M1/Vitalwertes", "{\"ID\": 0, \"BewohnerID\": 3, \"VitalwerteDatum\": " + now + ", \"MessungDatum\": " + now + ", \"BlutdruckSys\": 120, \"BlutdruckDia\": 80, \"Blutzucker\": 6, \"IsActive\": true}");
+            app.LogIn();
+            app.OpenResident("Vitalwerte");
+            host.Until("fragment VitalwerteFragment");
+            host.Do("tap listviewButton");
+            host.Until("blutdruck ListView rows=1");
+            host.Do("tap blutdruck_btn");
+            string screen = host.Until("blutdruckText TextView \"120/80 mmHg\"\n");
+            Assert.Contains("blutdruckDiaLabel TextView \"Blutdruck\"\n", screen);
+            Assert.Contains("blutzuckerLabel TextView \"Blutzucker\" hidden", screen);
+            host.Do("tap blutzucker_btn");
+            Assert.Contains("blutzuckerLabel TextView \"Blutzucker\"\n", host.Until("blutzuckerText TextView \"6.00 mmol/l\"\n"));
+        }
+
         /// <summary>Waits until an active row of the resident's collection on the server holds the value.</summary>
         static void UntilActiveOnServer(AppSession app, string collection, string value)
         {
