@@ -555,13 +555,13 @@ namespace DORRIVIK.Droid
 
             // Weekday headers are keyed by form, grid and control ID so a customization can rename
             // each day column individually; the second argument is the fallback text.
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle1), "InjektionView_MonColumn", "Mo", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "mo");
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle2), "InjektionView_DieColumn", "Di", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "di");
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle3), "InjektionView_MitColumn", "Mi", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "mi");
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle4), "InjektionView_DonColumn", "Do", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "do");
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle5), "InjektionView_FreColumn", "Fr", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "fr");
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle6), "InjektionView_SamColumn", "Sa", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "sa");
-            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle7), "InjektionView_SonColumn", "So", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "so");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle1_header), "InjektionView_MonColumn", "Mo", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "mo");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle2_header), "InjektionView_DieColumn", "Di", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "di");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle3_header), "InjektionView_MitColumn", "Mi", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "mi");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle4_header), "InjektionView_DonColumn", "Do", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "do");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle5_header), "InjektionView_FreColumn", "Fr", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "fr");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle6_header), "InjektionView_SamColumn", "Sa", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "sa");
+            UICustMgr.CustomizeElement(this, view.FindViewById<TextView>(Resource.Id.zeittabelle7_header), "InjektionView_SonColumn", "So", f_id: "InjektionForm", grd_id: "cdotGrid3", ctrl_id: "so");
         }
 
         private View RenderIntervall(View view1, InjektionVL.InjAdapter item)

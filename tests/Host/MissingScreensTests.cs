@@ -150,8 +150,8 @@ namespace DORRIVIK.Tests.Host
         }
 
         /// <summary>
-        /// An injection added on the phone with amounts in its time table is listed with them; a second device (a fresh
-        /// install) lists it and an on-demand injection of the server.
+        /// An injection added on the phone with amounts in its time table is listed with them and its weekdays (marked
+        /// under the day headers); a second device (a fresh install) lists it and an on-demand injection of the server.
         /// </summary>
         [Fact]
         public void PhoneInjectionsListedHereAndOnASecondDevice()
@@ -170,9 +170,13 @@ namespace DORRIVIK.Tests.Host
             host.Until("txtMedikamentName EditText \"Ibuprofen 400 mg Tabletten\"");
             EnterNumber(host, "tblItemAmount#0", "1");
             EnterNumber(host, "tblItemAmount#2", "2");
+            host.Do("tap InjektionEditView_TableDi");
             ChooseProfessional(host, "btnFachPersonBrowse");
             host.Do("tap InjektionEditView_Save");
-            host.Until("tag3menge TextView \"2\"");
+            string screen = host.Until("tag3menge TextView \"2\"");
+            Assert.Contains("zeittabelle1 TextView \"x\"", screen);
+            Assert.Contains("zeittabelle2 TextView \"\"", screen);
+            Assert.Contains("zeittabelle1_header TextView \"Mo.\"", screen);
             app.UntilOnServer("Mandants/M1/Bewohners/3/Injektions", "\"Menge\": 2.0");
 
             string now = "{\"DateTime\": \"/Date(" + DateTimeOffset.Now.AddDays(-1).ToUnixTimeMilliseconds() + ")/\", \"OffsetMinutes\": 0}";
