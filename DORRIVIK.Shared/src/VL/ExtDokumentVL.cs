@@ -429,7 +429,7 @@ namespace DORRIVIK.Shared.VL
 				ServiceResponse<ExtDokumentBO> response = await EDKMApplicationSource.Application.CoreBackend.WriteExtDokument(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, current, null);
 				if (response == null || response.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response.ErrorCode), String.Empty);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(response?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty);
 					current.BO.Bis = orig;
 					current.BO.ModifiedBy = origbyid;
 					current.BO.ModifiedOn = origon;

@@ -622,7 +622,7 @@ namespace DORRIVIK.Shared.VL
 
         if (resp == null || resp.HasError)
         {
-          await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
+          await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
           // Roll back every field set above, including the attached care report, after a failed
           // write.
           fm.BO.Bis = oldbis;
@@ -673,7 +673,7 @@ namespace DORRIVIK.Shared.VL
         var resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteFreiheitMassnahme(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, fm, null);
         if (resp == null || resp.HasError)
         {
-          await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp.ErrorCode), string.Empty, MessageButton.OK);
+          await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
           fm.DetailEntries.Remove(fmd);
           return;
         }

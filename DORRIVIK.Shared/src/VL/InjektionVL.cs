@@ -693,7 +693,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 					return;
 				}
 			}
@@ -745,7 +745,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 
                     inj.BO.Bis = oldbis;
                     inj.BO.AbgesetztID = oldabg;
@@ -785,7 +785,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 
                     inj.BO.VisiertID = oldvis;
                     inj.BO.VisiertDatum = oldvisdat;

@@ -703,7 +703,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 					return;
 				}
 			}
@@ -755,7 +755,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 
                     med.BO.Bis = oldbis;
                     med.BO.AbgesetztID = oldabg;
@@ -832,7 +832,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 
                     med.BO.Bis = oldbis;
                     med.BO.VorzeitigID = oldvabg;
@@ -874,7 +874,7 @@ namespace DORRIVIK.Shared.VL
 
 				if (res == null || res.HasError)
 				{
-					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res.ErrorCode), String.Empty, MessageButton.OK);
+					await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(res?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.OK);
 
                     med.BO.VisiertID = oldvis;
                     med.BO.VisiertDatum = oldvisdat;

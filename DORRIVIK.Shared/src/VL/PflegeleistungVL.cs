@@ -620,7 +620,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (result == null || result.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 
                     return;
                 }
@@ -676,7 +676,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (result == null || result.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 
                     // Rolls back so the displayed row matches the stored state again after a
                     // failed write.
@@ -734,7 +734,7 @@ namespace DORRIVIK.Shared.VL
 
                 if (result == null || result.HasError)
                 {
-                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result.ErrorCode), string.Empty, MessageButton.OK);
+                    await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(result?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
 
                     pl.BO.Bis = oldbis;
                     pl.BO.VorzeitigID = oldvabg;

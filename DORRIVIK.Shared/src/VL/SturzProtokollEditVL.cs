@@ -895,7 +895,7 @@ namespace DORRIVIK.Shared.VL
                 var r = await EDKMApplicationSource.Application.CoreBackend.WriteSturzProtokoll(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, CurrentSP);
                 if (r == null || r.HasError)
                 {
-                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(r.ErrorCode), String.Empty, MessageButton.Ok);
+                    await ShowMessageBoxAsync(EDKMApplicationSource.Application.ResolveErrorMessage(r?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), String.Empty, MessageButton.Ok);
                     return false;
                 }
                 CurrentSP.AcceptChanges();
