@@ -75,7 +75,7 @@ namespace DORRIVIK.Shared.VL
                     BezugspersonList.Clear();
                     // LoadBezugsPersonList returns null on a backend error, so AddRange is handed
                     // null here.
-                    BezugspersonList.AddRange((await LoadBezugsPersonList(_bewohnerid)).Where(x => x.BO.IsActive));
+                    BezugspersonList.AddRange((await LoadBezugsPersonList(_bewohnerid) ?? new List<BezugsPersonBO>()).Where(x => x.BO.IsActive));
                     CurrentFRG = (await  DORRIVIKApplicationSource.Application.CoreBackend.CreateFragen(
                                                                 DORRIVIKApplicationSource.Application.CurrentAccount, 
                                                                 DORRIVIKApplicationSource.Application.CurrentMandant,
@@ -94,11 +94,11 @@ namespace DORRIVIK.Shared.VL
                 if (CurrentFRG != null)
                 {
                     BezugspersonList.Clear();
-                    BezugspersonList.AddRange((await LoadBezugsPersonList(CurrentFRG.BO.BewohnerID)));
+                    BezugspersonList.AddRange((await LoadBezugsPersonList(CurrentFRG.BO.BewohnerID) ?? new List<BezugsPersonBO>()));
                     // _bewohnerid is still 0 when the record is opened by FragenID, and then no
                     // second request is made.
                     if (_bewohnerid != 0)
-                    foreach (var item in await LoadBezugsPersonList(_bewohnerid))
+                    foreach (var item in await LoadBezugsPersonList(_bewohnerid) ?? new List<BezugsPersonBO>())
                     {
                         BezugspersonList.Add(item);
                     }

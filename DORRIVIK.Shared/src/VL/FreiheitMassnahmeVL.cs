@@ -153,7 +153,7 @@ namespace DORRIVIK.Shared.VL
 			int.TryParse(Parameters["BewohnerID"], out _bewohnerid);
 
       FreiheitMassnahmeList.Clear();
-      foreach (var it in await LoadFreiheitMassnahmeList(_bewohnerid))
+      foreach (var it in await LoadFreiheitMassnahmeList(_bewohnerid) ?? new List<FMAdapter>())
         FreiheitMassnahmeList.Add(it);
 		}
 
@@ -200,7 +200,7 @@ namespace DORRIVIK.Shared.VL
       ServiceResponse<List<FreiheitMassnahmeBO>> responseRoot = await DORRIVIKApplicationSource.Application.CoreBackend.GetFreiheitMassnahmeList(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, bewohnerid, true);
 			
       // Returns null rather than an empty list on a failed call. RefreshFreiheitMassnahmes skips
-      // a null t.Result, while OnLoadDataAsync enumerates the result directly.
+      // a null t.Result, and OnLoadDataAsync then adds nothing.
       if (responseRoot == null || responseRoot.HasError)
         return null;
 

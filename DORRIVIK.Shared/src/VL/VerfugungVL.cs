@@ -106,14 +106,14 @@ namespace DORRIVIK.Shared.VL
             int.TryParse(Parameters["BewohnerID"], out _bewohnerid);
 
             VerfugungList.Clear();
-            // If the load failed, LoadVerfugungList returns null and the foreach throws; the same
+            // If the load failed, LoadVerfugungList returns null and the list stays empty; the same
             // holds for extdoklist below.
-            foreach (var l in await LoadVerfugungList(_bewohnerid))
+            foreach (var l in await LoadVerfugungList(_bewohnerid) ?? new List<VerfugungBO>())
             {
                 VerfugungList.Add(l);
             }
 
-            var extdoklist = await LoadExtDokumentList(_bewohnerid);
+            var extdoklist = await LoadExtDokumentList(_bewohnerid) ?? new List<ExtDokumentBO>();
             // Held while the list is replaced because ScheduleUpdateBinaryData and the sync
             // iterate or modify the same collection under this lock.
             lock (_extdok_lock)

@@ -109,7 +109,7 @@ namespace DORRIVIK.Shared.VL
 
             this.WunddokuList.Clear();
 
-            foreach (var item in await LoadWunddokuList(_bewohnerid))
+            foreach (var item in await LoadWunddokuList(_bewohnerid) ?? new List<WunddokuBO>())
             {
                 this.WunddokuList.Add(item);
             }
