@@ -222,8 +222,13 @@ namespace DORRIVIK.Droid
         private View RenderGridItem(PflegeleistungVL.PflegeleistungAdapter item, int position, IEnumerable<PflegeleistungVL.PflegeleistungAdapter> items, View convertView, ViewGroup parent)
         {
             View view = convertView;
-            if (view == null)
+            // A recycled row is taken only for a plan of the kind it showed: each kind fills its own
+            // cells, so the cells of another kind would keep the previous plan's values.
+            if (view == null || view.Tag?.ToString() != item.Item.BO.PlaningType.ToString())
+            {
                 view = ((Activity)this.Activity).LayoutInflater.Inflate(Resource.Layout.pflegeleistungen_listitem, null);
+                view.Tag = item.Item.BO.PlaningType.ToString();
+            }
             // Tapping the row runs OpenCommand with this row's adapter item as the parameter.
             SetupClickBinding(view, commandLogic: this.Logic.OpenCommand, parameter: item);
 

@@ -14,7 +14,7 @@ namespace DORRIVIK.Tests.Host
     [Collection("Host")]
     public class ScreenFaultsHostTests
     {
-        /// <summary>The splash shows its log only on a tap of the logo; care planning lists a row of each planning kind, marked with its icon.</summary>
+        /// <summary>The splash shows its log only on a tap of the logo; care planning lists a row of each planning kind, marked with its icon, and a filtered list shows no other kind's values.</summary>
         [Fact]
         public void PhoneSplashLogAndCarePlanning()
         {
@@ -44,10 +44,14 @@ namespace DORRIVIK.Tests.Host
             string list = host.Until("txtdesc TextView \"Lagern\"");
             Assert.Matches("interval View hidden\n *ondemand View\n[^\\[]*txtdesc TextView \"Salbe\"", list);
             Assert.Matches("interval View\n *ondemand View hidden\n[^\\[]*txtdesc TextView \"Lagern\"", list);
+            Assert.Contains("txtbedarf_bemerk TextView \"bei Juckreiz\"", list);
+            Assert.Contains("txtintervall_menge TextView \"7\"", list);
+            // with the on-demand and interval plans filtered out, the timetable rows show none of their values
             host.Do("tap OnDemandButton");
             host.Do("tap OnIntervalButton");
-            host.Until("txtbedarf_bemerk TextView \"bei Juckreiz\"");
-            host.Until("txtintervall_menge TextView \"7\"");
+            list = host.Until("pflegeleistungenList ListView rows=2");
+            Assert.DoesNotContain("bei Juckreiz", list);
+            Assert.DoesNotContain("txtintervall_menge TextView \"7\"", list);
         }
 
         /// <summary>
