@@ -91,7 +91,8 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
-        /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start.
+        /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start,
+        /// and the wounds not yet on the server.
         /// </summary>
         [Fact]
         public void WoundListForAPeriodHoldsOnlyTheWoundsOverlappingIt()
@@ -101,11 +102,11 @@ namespace DORRIVIK.Tests.SharedVL
                 var host = new VLTestHost();
                 var app = host.App.Object;
                 var day = new System.DateTimeOffset(2026, 6, 10, 0, 0, 0, System.TimeSpan.Zero);
-                foreach (var (nr, from, to) in new (int, int, int?)[] { (1, -5, 5), (2, -5, null), (3, 3, 20), (4, -20, -10) })
+                foreach (var (nr, from, to) in new (int, int, int?)[] { (1, -5, 5), (2, -5, null), (3, 3, 20), (4, -20, -10), (-1, 3, 20) })
                     host.DB.Insert(new WunddokuDefBO { ID = nr, GlobalID = System.Guid.NewGuid(), BewohnerID = 7, WundNr = nr, WunddokuDatum = day.AddDays(from), GultigVonDatum = day.AddDays(from), GultigBisDatum = to == null ? (System.DateTimeOffset?)null : day.AddDays(to.Value), IsActive = true });
 
                 var shown = app.CoreBackend.GetWunddokuList(app.CurrentAccount, app.CurrentMandant, 7, true, false, day.AddDays(-1), day.AddDays(1)).Result.Payload;
-                Assert.Equal(new int?[] { 1, 2 }, shown.Select(x => x.BO.WundNr).OrderBy(x => x));
+                Assert.Equal(new int?[] { -1, 1, 2 }, shown.Select(x => x.BO.WundNr).OrderBy(x => x));
             }
         }
 

@@ -194,11 +194,11 @@ namespace DORRIVIK.Shared.Backend
                 SQLiteConnection db = EDKMApplicationSource.Application.DB;
                 maxvalto = GetMaxValidityTimestamp(db, typeof(WunddokuDefBO), String.Format("BewohnerID={0}", bewohnerid));
 
-                // Unlike the other lists, negative-ID rows are excluded here, not let through. A
+                // As in the other lists, negative-ID rows (not yet on the server) are let through. A
                 // row must start by validto and, unless GultigBis is null, end no earlier than
                 // validfrom. With validto left at default, a wound therefore matches only if its
                 // start equals the minimum date.
-                var founds = db.Table<WunddokuDefBO>().Where(x => x.BewohnerID == bewohnerid && ((((x.WunddokuDatum <= validto && (x.GultigBisDatum == null || (x.GultigVonDatum < x.GultigBisDatum))) && ((x.GultigBisDatum == null || validfrom <= x.GultigBisDatum) && (x.GultigBisDatum == null || x.GultigVonDatum < x.GultigBisDatum)))) && x.ID >= 0));
+                var founds = db.Table<WunddokuDefBO>().Where(x => x.BewohnerID == bewohnerid && ((((x.WunddokuDatum <= validto && (x.GultigBisDatum == null || (x.GultigVonDatum < x.GultigBisDatum))) && ((x.GultigBisDatum == null || validfrom <= x.GultigBisDatum) && (x.GultigBisDatum == null || x.GultigVonDatum < x.GultigBisDatum)))) || x.ID < 0));
                 if (onlyactive) founds = founds.Where(x => x.IsActive);
                 // A wound counts as not cured only while VerheiltDatum is null.
                 if (onlynotcured) founds = founds.Where(x => x.VerheiltDatum == null);
