@@ -99,7 +99,10 @@ namespace DORRIVIK.Tests.Storage
             Assert.Equal("hello world", await Read(a));
             await Assert.ThrowsAnyAsync<StorageException>(() => docs.CreateFileAsync("a.txt", CollisionOptions.FailIfExists));
             Assert.Equal("hello world", await Read(await docs.CreateFileAsync("a.txt", CollisionOptions.ReturnIfExists)));
-            Assert.Equal("a_.txt", (await docs.CreateFileAsync("a.txt", CollisionOptions.GenerateUniqueName)).Filename);
+            var copy = await docs.CreateFileAsync("a.txt", CollisionOptions.GenerateUniqueName);
+            Assert.Equal("a_.txt", copy.Filename);
+            // two files read at once each read their own
+            Assert.Equal(new[] { "hello world", "" }, await Task.WhenAll(Read(a), Read(copy)));
 
             // save-as in the picker: to a new name, then over a.txt once the user confirms (the file is written anew)
             Assert.Equal("b.txt", (await SaveAs(docs, "b")).Filename);

@@ -91,6 +91,12 @@ namespace Zendanix.Belmerel.Shared.OAuth
 
         private int _maxRetryCount = _defaultRetryCount;
         private int _retryDelay = _defaultRetryDelay;
+        /// <summary>
+        /// Custom headers stand on DefaultRequestHeaders, which every request of this instance carries, from
+        /// AddCustomHeaders until the attempt's finally takes them off: an attempt with custom headers holds this, so
+        /// such attempts go one at a time and none carries the headers of another.
+        /// </summary>
+        private readonly SemaphoreSlim _customHeadersLock = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// creates the request headers for OAuth
@@ -119,17 +125,25 @@ namespace Zendanix.Belmerel.Shared.OAuth
         }
 
         /// <summary>
-        /// Pass the same dictionary given to AddCustomHeaders, so the same keys are taken off.
+        /// Pass the same dictionary given to AddCustomHeaders, so the same keys are taken off. Then the next attempt
+        /// with custom headers may go on: this releases _customHeadersLock, which the attempt took before its try.
         /// </summary>
         protected void RemoveCustomHeaders(Dictionary<string, string> customheaders)
         {
-            foreach (var key in customheaders.Keys)
+            try
             {
-                // Remove drops every value under the key. A header of the same name that was on
-                // DefaultRequestHeaders before the call is therefore gone afterwards too. Removing
-                // a key that was never added only returns false, so the finally stays harmless
-                // when AddCustomHeaders stopped part way or was never reached.
-                DefaultRequestHeaders.Remove(key);
+                foreach (var key in customheaders.Keys)
+                {
+                    // Remove drops every value under the key. A header of the same name that was on
+                    // DefaultRequestHeaders before the call is therefore gone afterwards too. Removing
+                    // a key that was never added only returns false, so the finally stays harmless
+                    // when AddCustomHeaders stopped part way or was never reached.
+                    DefaultRequestHeaders.Remove(key);
+                }
+            }
+            finally
+            {
+                _customHeadersLock.Release();
             }
         }
 
@@ -168,6 +182,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     // This is checked on every pass. A sign-in that threw is tried again on the
@@ -263,6 +281,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -319,6 +341,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -375,6 +401,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -429,6 +459,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -484,6 +518,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -539,6 +577,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -595,6 +637,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -650,6 +696,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -705,6 +755,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -761,6 +815,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -816,6 +874,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -870,6 +932,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -925,6 +991,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -979,6 +1049,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1034,6 +1108,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1090,6 +1168,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1146,6 +1228,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1203,6 +1289,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1257,6 +1347,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1316,6 +1410,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1373,6 +1471,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
@@ -1431,6 +1533,10 @@ namespace Zendanix.Belmerel.Shared.OAuth
             var retrycounter = 1;
             while (true)
             {
+                if (customheaders != null)
+                {
+                    await _customHeadersLock.WaitAsync();
+                }
                 try
                 {
                     if (!_authenticator.IsAuthenticated)
