@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using SMBLibrary;
 using SMBLibrary.Authentication.GSSAPI;
 using SMBLibrary.Authentication.NTLM;
@@ -160,7 +161,8 @@ namespace DORRIVIK.Tests.Storage
 
         /// <summary>
         /// The first sign-in opens the browser and keeps the account; a second authenticator on the same storage needs
-        /// no browser (Google's refreshes its token); a cancelled sign-in fails and the file calls then fail too.
+        /// no browser (Google's refreshes its token); a cancelled sign-in fails and the file calls then fail too; a kept token that
+        /// the host refuses is replaced by a new sign-in.
         /// </summary>
         [Theory]
         [InlineData("dropbox")]
@@ -191,6 +193,12 @@ namespace DORRIVIK.Tests.Storage
             var cancelled = SignIn(cancel: true);
             Assert.False(await cancelled.Authenticate());
             await Assert.ThrowsAsync<RemoteServiceException>(() => ListRoot(cancelled));
+            if (provider == "dropbox")
+            {
+                // a kept token that the host no longer takes: the call signs in again and goes through with the new token
+                await storage.SetAsync("app", JsonConvert.SerializeObject(new OAuth2Account { AccessToken = "revoked", AccessTokenSchema = "bearer" }));
+                await ListRoot(SignIn());
+            }
         }
     }
 }

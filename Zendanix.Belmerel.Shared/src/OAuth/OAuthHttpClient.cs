@@ -304,6 +304,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.GetAsync(requestUri);
                         }
                     }
@@ -364,6 +365,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.GetAsync(requestUri, completionOptions);
                         }
                     }
@@ -424,6 +426,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.GetAsync(requestUri, completionOptions, cancellationToken);
                         }
                     }
@@ -482,6 +485,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.GetAsync(requestUri, completionOptions, cancellationToken);
                         }
                     }
@@ -541,6 +545,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PostAsync(requestUri, content);
                         }
                     }
@@ -600,6 +605,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PostAsync(requestUri, content);
                         }
                     }
@@ -660,6 +666,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PostAsync(requestUri, content, cancellationToken);
                         }
                     }
@@ -719,6 +726,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PostAsync(requestUri, content, cancellationToken);
                         }
                     }
@@ -778,6 +786,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PutAsync(requestUri, content);
                         }
                     }
@@ -838,6 +847,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PutAsync(requestUri, content, cancellationToken);
                         }
                     }
@@ -897,6 +907,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.PutAsync(requestUri, content, cancellationToken);
                         }
                     }
@@ -955,6 +966,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.DeleteAsync(requestUri);
                         }
                     }
@@ -1014,6 +1026,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.DeleteAsync(requestUri, cancellationToken);
                         }
                     }
@@ -1072,6 +1085,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.DeleteAsync(requestUri, cancellationToken);
                         }
                     }
@@ -1131,6 +1145,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(CloneRequest(request));
                         }
                     }
@@ -1191,6 +1206,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(CloneRequest(request), cancellationToken);
                         }
                     }
@@ -1251,6 +1267,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(CloneRequest(request), completionOption);
                         }
                     }
@@ -1312,6 +1329,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(CloneRequest(request), completionOption, cancellationToken);
                         }
                     }
@@ -1375,6 +1393,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content });
                         }
                     }
@@ -1436,6 +1455,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content });
                         }
                     }
@@ -1498,6 +1518,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content }, cancellationToken);
                         }
                     }
@@ -1560,6 +1581,7 @@ namespace Zendanix.Belmerel.Shared.OAuth
                     {
                         if (await _authenticator.Authenticate(true))
                         {
+                            SetupOAuthHeaders();
                             return await base.SendAsync(new HttpRequestMessage(new HttpMethod("PATCH"), requestUri) { Content = content }, cancellationToken);
                         }
                     }
