@@ -1231,6 +1231,7 @@ namespace DORRIVIK.Droid
 
             // ---------------Pulsrow--------------
             txt = convertView.FindViewById<TextView>(Resource.Id.pulsText);
+            RemoveBindings(txt);
             // Each measure block binds its visibility to one Show flag, together with its value,
             // trend arrow and warning.
             SetupViewVisibilityBinding(txt, item, "ShowPuls");
