@@ -1184,6 +1184,7 @@ namespace DORRIVIK.Droid
 
             // The tag colour is converted from the tag's colour value. With no tag, the row falls
             // back to the normal list background.
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1195,6 +1196,7 @@ namespace DORRIVIK.Droid
                 // The colour converter gets the UI language as its culture argument.
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text2));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text2), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1569,6 +1571,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1666,6 +1669,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1718,6 +1722,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1770,6 +1775,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1822,6 +1828,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1874,6 +1881,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1924,6 +1932,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1971,6 +1980,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2023,6 +2033,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2075,6 +2086,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2127,6 +2139,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2179,6 +2192,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)

@@ -693,6 +693,7 @@ namespace DORRIVIK.Droid
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             // Ereignis Details
+            RemoveBindings(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -708,6 +709,7 @@ namespace DORRIVIK.Droid
                     }
                 });
            
+            RemoveBindings(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRectright));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRectright), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                     {
@@ -1086,6 +1088,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1175,6 +1178,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1221,6 +1225,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1267,6 +1272,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1313,6 +1319,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1360,6 +1367,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1405,6 +1413,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1450,6 +1459,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1496,6 +1506,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1542,6 +1553,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1588,6 +1600,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1634,6 +1647,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
