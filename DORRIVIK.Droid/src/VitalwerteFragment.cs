@@ -1584,15 +1584,9 @@ namespace DORRIVIK.Droid
             }));
             // A long press opens a popup with details, edit and tag. Each action runs the matching
             // command for this entry.
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1622,6 +1616,19 @@ namespace DORRIVIK.Droid
             SetupTextViewBinding(txt, item, "Item.CreatedBy");
 
             return convertView;
+        }
+
+        /// <summary>
+        /// The long press on a measure list row. The row's Tag holds the entry it shows now, so a
+        /// recycled row opens the popup once, for its current entry.
+        /// </summary>
+        private void ChartItem_LongClick(object sender, View.LongClickEventArgs e)
+        {
+            View view = (View)sender;
+            PopupMenu menu = new PopupMenu(Activity, view);
+
+            ShowPopupMenu(menu, (view.Tag as TagContent<VitalwerteVL.VWAdapter>).Content);
+            menu.Show();
         }
 
         /// <summary>
@@ -1680,15 +1687,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1733,15 +1734,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1786,15 +1781,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1839,15 +1828,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1892,15 +1875,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1943,14 +1920,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1991,15 +1963,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2044,15 +2010,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2097,15 +2057,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2150,15 +2104,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2203,15 +2151,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);

@@ -1102,13 +1102,9 @@ namespace DORRIVIK.Droid
                     }
                 });
             // A long press opens the details, edit and tag menu for this row's item.
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1125,6 +1121,18 @@ namespace DORRIVIK.Droid
             view.FindViewById<TextView>(Resource.Id.documented_by).Text = item.Item.CreatedBy;
 
             return view;
+        }
+
+        /// <summary>
+        /// The long press on a detail row. The row's Tag holds the item it shows now, so a reused
+        /// row opens the menu once, for its current item.
+        /// </summary>
+        private void DetailItem_LongClick(object sender, View.LongClickEventArgs e)
+        {
+            View view = (View)sender;
+            Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
+            ShowPopupMenu(menu, (view.Tag as TagContent<VitalwerteVL.VWAdapter>).Content);
+            menu.Show();
         }
 
         /// <summary>
@@ -1191,13 +1199,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1238,13 +1242,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1285,13 +1285,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1332,13 +1328,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1380,13 +1372,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1426,13 +1414,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1472,13 +1456,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1519,13 +1499,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1566,13 +1542,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1613,13 +1585,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1660,13 +1628,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
