@@ -1184,6 +1184,7 @@ namespace DORRIVIK.Droid
 
             // The tag colour is converted from the tag's colour value. With no tag, the row falls
             // back to the normal list background.
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1195,6 +1196,7 @@ namespace DORRIVIK.Droid
                 // The colour converter gets the UI language as its culture argument.
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text2));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text2), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1231,6 +1233,7 @@ namespace DORRIVIK.Droid
 
             // ---------------Pulsrow--------------
             txt = convertView.FindViewById<TextView>(Resource.Id.pulsText);
+            RemoveBindings(txt);
             // Each measure block binds its visibility to one Show flag, together with its value,
             // trend arrow and warning.
             SetupViewVisibilityBinding(txt, item, "ShowPuls");
@@ -1568,6 +1571,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1580,15 +1584,9 @@ namespace DORRIVIK.Droid
             }));
             // A long press opens a popup with details, edit and tag. Each action runs the matching
             // command for this entry.
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1618,6 +1616,19 @@ namespace DORRIVIK.Droid
             SetupTextViewBinding(txt, item, "Item.CreatedBy");
 
             return convertView;
+        }
+
+        /// <summary>
+        /// The long press on a measure list row. The row's Tag holds the entry it shows now, so a
+        /// recycled row opens the popup once, for its current entry.
+        /// </summary>
+        private void ChartItem_LongClick(object sender, View.LongClickEventArgs e)
+        {
+            View view = (View)sender;
+            PopupMenu menu = new PopupMenu(Activity, view);
+
+            ShowPopupMenu(menu, (view.Tag as TagContent<VitalwerteVL.VWAdapter>).Content);
+            menu.Show();
         }
 
         /// <summary>
@@ -1665,6 +1676,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1675,15 +1687,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1717,6 +1723,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1727,15 +1734,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1769,6 +1770,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1779,15 +1781,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1821,6 +1817,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1831,15 +1828,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1873,6 +1864,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1883,15 +1875,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1923,6 +1909,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1933,14 +1920,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -1970,6 +1952,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -1980,15 +1963,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2022,6 +1999,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2032,15 +2010,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2074,6 +2046,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2084,15 +2057,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2126,6 +2093,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2136,15 +2104,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);
@@ -2178,6 +2140,7 @@ namespace DORRIVIK.Droid
         {
             if (convertView == null) convertView = Activity.LayoutInflater.Inflate(Resource.Layout.VitalwerteChartListItem, null);
 
+            RemoveBindings(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text));
             SetupSetterBinding<ReiterTypBO, RelativeLayout>(convertView.FindViewById<RelativeLayout>(Resource.Id.reitertyp_text), item, "Item.ReiterTyp", new Action<ReiterTypBO, RelativeLayout>((reiter, ll) =>
             {
                 if (reiter == null)
@@ -2188,15 +2151,9 @@ namespace DORRIVIK.Droid
 
                 ll.SetBackgroundColor((Android.Graphics.Color)_colorCnv.Convert(reiter.BO.Color, null, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
             }));
-            convertView.LongClick += (sender, e) =>
-            {
-                PopupMenu menu = new PopupMenu(Activity, convertView);
-                var vwAdapter = item;
-
-                ShowPopupMenu(menu, vwAdapter);
-                menu.Show();
-
-            };
+            convertView.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            convertView.LongClick -= ChartItem_LongClick;
+            convertView.LongClick += ChartItem_LongClick;
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             TextView txt = convertView.FindViewById<TextView>(Resource.Id.pulsDate);

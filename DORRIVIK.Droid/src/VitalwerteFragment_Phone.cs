@@ -693,6 +693,7 @@ namespace DORRIVIK.Droid
             SetupClickBinding(convertView, Logic.OpenCommand, item.Item.BO.GlobalID);
 
             // Ereignis Details
+            RemoveBindings(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -708,6 +709,7 @@ namespace DORRIVIK.Droid
                     }
                 });
            
+            RemoveBindings(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRectright));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRectright), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                     {
@@ -1086,6 +1088,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1099,13 +1102,9 @@ namespace DORRIVIK.Droid
                     }
                 });
             // A long press opens the details, edit and tag menu for this row's item.
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1122,6 +1121,18 @@ namespace DORRIVIK.Droid
             view.FindViewById<TextView>(Resource.Id.documented_by).Text = item.Item.CreatedBy;
 
             return view;
+        }
+
+        /// <summary>
+        /// The long press on a detail row. The row's Tag holds the item it shows now, so a reused
+        /// row opens the menu once, for its current item.
+        /// </summary>
+        private void DetailItem_LongClick(object sender, View.LongClickEventArgs e)
+        {
+            View view = (View)sender;
+            Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
+            ShowPopupMenu(menu, (view.Tag as TagContent<VitalwerteVL.VWAdapter>).Content);
+            menu.Show();
         }
 
         /// <summary>
@@ -1175,6 +1186,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1187,13 +1199,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1221,6 +1229,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1233,13 +1242,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1267,6 +1272,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1279,13 +1285,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1313,6 +1315,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1325,13 +1328,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1360,6 +1359,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1372,13 +1372,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1405,6 +1401,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1417,13 +1414,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1450,6 +1443,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1462,13 +1456,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1496,6 +1486,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1508,13 +1499,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1542,6 +1529,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1554,13 +1542,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1588,6 +1572,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1600,13 +1585,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
@@ -1634,6 +1615,7 @@ namespace DORRIVIK.Droid
                 view = Activity.LayoutInflater.Inflate(Resource.Layout.vitalwerteTest_item, null);
             }
 
+            RemoveBindings(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect));
             SetupSetterBinding<DORRIVIK.Shared.ReiterTypBO, Android.Widget.RelativeLayout>(view.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.colorRect), item, "Item.ReiterTyp",
                 (reiter, ll) =>
                 {
@@ -1646,13 +1628,9 @@ namespace DORRIVIK.Droid
                         ll.SetBackgroundColor(_colorCnv.Convert(reiter.BO.Color, null, System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName));
                     }
                 });
-            view.LongClick += (object sender, View.LongClickEventArgs e) =>
-            {
-                Android.Widget.PopupMenu menu = new Android.Widget.PopupMenu(Activity, view);
-                VitalwerteVL.VWAdapter vwa = item;
-                ShowPopupMenu(menu, vwa);
-                menu.Show();
-            };
+            view.Tag = new TagContent<VitalwerteVL.VWAdapter>(item);
+            view.LongClick -= DetailItem_LongClick;
+            view.LongClick += DetailItem_LongClick;
 
             SetupClickBinding(view, Logic.OpenCommand, item.Item.BO.GlobalID);
 
