@@ -91,6 +91,28 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
+        /// A conversation edited against a server below API 5 is queued with its earlier state in the same (older) shape as the change.
+        /// </summary>
+        [Fact]
+        public void ConversationEditedOnAnOlderServerKeepsItsEarlierStateInTheOlderShape()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                host.App.SetupGet(a => a.CurrentAccount).Returns(new AccountBO(new AccountDefBO { Name = "test", DAC = "DAC", URL = "http://127.0.0.1:9", MaxApiVersion = 4 }));
+                var talk = app.CoreBackend.CreateGesprache(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk).Wait();
+                talk.BO.Ist = "later";
+                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk).Wait();
+
+                var edit = app.WebQueue.Last(x => x.OperationType == OperationTypeEnum.GespracheUpdate);
+                System.Func<string, string[]> names = json => Newtonsoft.Json.Linq.JObject.Parse(json).Properties().Select(x => x.Name).OrderBy(x => x).ToArray();
+                Assert.Equal(names(edit.Content), names(edit.ContentForUndo));
+            }
+        }
+
+        /// <summary>
         /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start,
         /// and the wounds not yet on the server.
         /// </summary>

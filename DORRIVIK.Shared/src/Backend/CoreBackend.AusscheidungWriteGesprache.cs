@@ -533,10 +533,10 @@ namespace DORRIVIK.Shared.Backend
                 string undocontent = WebQueueProcessor.NewContentCreated;
                 if (olddata != null)
                 {
-                    Level5.GespracheRR req2 = Level5.RRFactory.GetGespracheRR(olddata);
+                    GespracheRR req2 = RRFactory.GetGespracheRR(olddata);
                     if (olddata.Pflegebericht != null)
                     {
-                        req2.Pflegebericht = Level5.RRFactory.GetPflegeberichtRR(olddata.Pflegebericht);
+                        req2.Pflegebericht = RRFactory.GetPflegeberichtRR(olddata.Pflegebericht);
                     }
                     undocontent = RESTUtil.SerializeToJson(req2);
                 }
