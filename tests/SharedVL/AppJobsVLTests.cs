@@ -113,6 +113,28 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
+        /// A daily appointment series saved with neither an end date nor a count, as the repeat dialog starts, is laid out over the days
+        /// ahead that the app looks at, and the series stays open-ended.
+        /// </summary>
+        [Fact]
+        public void OpenEndedSeriesIsLaidOutOverTheDaysAhead()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.T, T_Alle_N_Tage = 1, IsActive = true });
+                var first = termin.TerminVon;
+                app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false).Wait();
+
+                var days = host.DB.Table<TerminDefBO>().ToList().Select(x => x.TerminVon.Date).OrderBy(x => x).ToList();
+                Assert.Equal(Enumerable.Range(0, app.CurrentAccountSettings.MOB_DaysGeneralFuture + 1).Select(x => first.Date.AddDays(x)), days);
+                Assert.Null(host.DB.Table<TerminSerieDefBO>().Single().EndDatum);
+            }
+        }
+
+        /// <summary>
         /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start,
         /// and the wounds not yet on the server.
         /// </summary>

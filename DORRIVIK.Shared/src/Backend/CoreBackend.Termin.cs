@@ -263,19 +263,28 @@ namespace DORRIVIK.Shared.Backend
                 if (termin.BO.IsActive && serie_result?.ID < 0)
                 {
                     List<Tuple<DateTimeOffset, DateTimeOffset>> occurences = new List<Tuple<DateTimeOffset, DateTimeOffset>>();
+                    // A series with neither an end date nor a count is laid out as far ahead as the
+                    // app looks (MOB_DaysGeneralFuture days after this appointment); the series
+                    // itself stays open-ended.
+                    var serie = termin.Serie;
+                    if (serie.BO.EndDatum == null && serie.BO.Serienanzahl == null)
+                    {
+                        serie = new TerminSerieBO(serie.BO.Clone());
+                        serie.BO.EndDatum = termin.TerminVon.AddDays(Application.CurrentAccountSettings.MOB_DaysGeneralFuture);
+                    }
                     switch (serie_result.Wiederholung)
                     {
                         case TerminWiederholungTypeEnum.T:
-                            GenerateTaglich(termin, termin.Serie, occurences);
+                            GenerateTaglich(termin, serie, occurences);
                             break;
                         case TerminWiederholungTypeEnum.W:
-                            GenerateWochentlich(termin, termin.Serie, occurences);
+                            GenerateWochentlich(termin, serie, occurences);
                             break;
                         case TerminWiederholungTypeEnum.M:
-                            GenerateMonatlich(termin, termin.Serie, occurences);
+                            GenerateMonatlich(termin, serie, occurences);
                             break;
                         case TerminWiederholungTypeEnum.J:
-                            GenerateJahrlich(termin, termin.Serie, occurences);
+                            GenerateJahrlich(termin, serie, occurences);
                             break;
                     }
 
