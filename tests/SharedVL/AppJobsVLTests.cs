@@ -135,6 +135,24 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
+        /// A weekly appointment series with a count and no weekday ticked is saved as the one appointment.
+        /// </summary>
+        [Fact]
+        public void WeeklySeriesWithoutWeekdaysIsSavedAsTheOneAppointment()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.W, W_Alle_N_Wochen = 1, Serienanzahl = 3, IsActive = true });
+                app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false).Wait();
+
+                Assert.Single(host.DB.Table<TerminDefBO>().ToList());
+            }
+        }
+
+        /// <summary>
         /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start,
         /// and the wounds not yet on the server.
         /// </summary>

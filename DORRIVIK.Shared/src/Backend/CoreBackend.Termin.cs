@@ -490,11 +490,13 @@ namespace DORRIVIK.Shared.Backend
 
         /// <summary>
         /// Fills the list with the dates of a weekly series on the weekdays that are checked, in
-        /// every Nth week. A weekday flag that is null counts as not checked.
+        /// every Nth week. A weekday flag that is null counts as not checked; with no weekday
+        /// checked nothing is added.
         /// </summary>
         private void GenerateWochentlich(TerminBO termin, TerminSerieBO serie, List<Tuple<DateTimeOffset, DateTimeOffset>> occurences)
         {
-            if ((serie.BO.W_Alle_N_Wochen != null) && (serie.BO.W_Alle_N_Wochen != 0))
+            if ((serie.BO.W_Alle_N_Wochen != null) && (serie.BO.W_Alle_N_Wochen != 0) &&
+                new[] { serie.BO.W_Mo, serie.BO.W_Di, serie.BO.W_Mi, serie.BO.W_Do, serie.BO.W_Fr, serie.BO.W_Sa, serie.BO.W_So }.Any(x => x == true))
             {
                 var last = 1;
                 var enddate = serie.BO.EndDatum == null ? (DateTimeOffset?)null : new DateTimeOffset(serie.BO.EndDatum.Value.Year, serie.BO.EndDatum.Value.Month, serie.BO.EndDatum.Value.Day, 0, 0, 0, 0, serie.BO.EndDatum.Value.Offset).AddDays(1).AddSeconds(-1);
