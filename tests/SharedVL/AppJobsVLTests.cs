@@ -153,6 +153,24 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
+        /// A monthly appointment series on a day that no month has (32) is saved as the one appointment.
+        /// </summary>
+        [Fact]
+        public void MonthlySeriesOnADayNoMonthHasIsSavedAsTheOneAppointment()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.M, M_Jedes_N_Monat = 1, M_Am_N_Tag = 32, Serienanzahl = 3, IsActive = true });
+
+                Assert.True(System.Threading.Tasks.Task.Run(() => app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false)).Wait(System.TimeSpan.FromSeconds(30)));
+                Assert.Single(host.DB.Table<TerminDefBO>().ToList());
+            }
+        }
+
+        /// <summary>
         /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start,
         /// and the wounds not yet on the server.
         /// </summary>

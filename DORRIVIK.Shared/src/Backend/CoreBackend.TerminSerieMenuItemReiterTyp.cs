@@ -18,7 +18,9 @@ namespace DORRIVIK.Shared.Backend
         private void GenerateMonatlich(TerminBO termin, TerminSerieBO serie, List<Tuple<DateTimeOffset, DateTimeOffset>> occurences)
         {
             //Am bestimmten Tag am bestimmten Monat
-            if (serie.BO.M_Am_N_Tag != null && serie.BO.M_Am_N_Tag != 0 &&
+            // A day that no month has adds nothing; the search for the first month below would
+            // not end.
+            if (serie.BO.M_Am_N_Tag != null && serie.BO.M_Am_N_Tag > 0 && serie.BO.M_Am_N_Tag <= 31 &&
                 serie.BO.M_Jedes_N_Monat != null && serie.BO.M_Jedes_N_Monat != 0)
             {
                 Int32 serie_counter = 1;
