@@ -91,6 +91,86 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
+        /// A conversation edited against a server below API 5 is queued with its earlier state in the same (older) shape as the change.
+        /// </summary>
+        [Fact]
+        public void ConversationEditedOnAnOlderServerKeepsItsEarlierStateInTheOlderShape()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                host.App.SetupGet(a => a.CurrentAccount).Returns(new AccountBO(new AccountDefBO { Name = "test", DAC = "DAC", URL = "http://127.0.0.1:9", MaxApiVersion = 4 }));
+                var talk = app.CoreBackend.CreateGesprache(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk).Wait();
+                talk.BO.Ist = "later";
+                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk).Wait();
+
+                var edit = app.WebQueue.Last(x => x.OperationType == OperationTypeEnum.GespracheUpdate);
+                System.Func<string, string[]> names = json => Newtonsoft.Json.Linq.JObject.Parse(json).Properties().Select(x => x.Name).OrderBy(x => x).ToArray();
+                Assert.Equal(names(edit.Content), names(edit.ContentForUndo));
+            }
+        }
+
+        /// <summary>
+        /// A daily appointment series saved with neither an end date nor a count, as the repeat dialog starts, is laid out over the days
+        /// ahead that the app looks at, and the series stays open-ended.
+        /// </summary>
+        [Fact]
+        public void OpenEndedSeriesIsLaidOutOverTheDaysAhead()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.T, T_Alle_N_Tage = 1, IsActive = true });
+                var first = termin.TerminVon;
+                app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false).Wait();
+
+                var days = host.DB.Table<TerminDefBO>().ToList().Select(x => x.TerminVon.Date).OrderBy(x => x).ToList();
+                Assert.Equal(Enumerable.Range(0, app.CurrentAccountSettings.MOB_DaysGeneralFuture + 1).Select(x => first.Date.AddDays(x)), days);
+                Assert.Null(host.DB.Table<TerminSerieDefBO>().Single().EndDatum);
+            }
+        }
+
+        /// <summary>
+        /// A weekly appointment series with a count and no weekday ticked is saved as the one appointment.
+        /// </summary>
+        [Fact]
+        public void WeeklySeriesWithoutWeekdaysIsSavedAsTheOneAppointment()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.W, W_Alle_N_Wochen = 1, Serienanzahl = 3, IsActive = true });
+                app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false).Wait();
+
+                Assert.Single(host.DB.Table<TerminDefBO>().ToList());
+            }
+        }
+
+        /// <summary>
+        /// A monthly appointment series on a day that no month has (32) is saved as the one appointment.
+        /// </summary>
+        [Fact]
+        public void MonthlySeriesOnADayNoMonthHasIsSavedAsTheOneAppointment()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var app = host.App.Object;
+                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.M, M_Jedes_N_Monat = 1, M_Am_N_Tag = 32, Serienanzahl = 3, IsActive = true });
+
+                Assert.True(System.Threading.Tasks.Task.Run(() => app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false)).Wait(System.TimeSpan.FromSeconds(30)));
+                Assert.Single(host.DB.Table<TerminDefBO>().ToList());
+            }
+        }
+
+        /// <summary>
         /// The wound list for a period holds the wounds that start by its end and, unless open-ended, end no earlier than its start,
         /// and the wounds not yet on the server.
         /// </summary>

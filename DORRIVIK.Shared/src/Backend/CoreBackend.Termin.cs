@@ -263,19 +263,28 @@ namespace DORRIVIK.Shared.Backend
                 if (termin.BO.IsActive && serie_result?.ID < 0)
                 {
                     List<Tuple<DateTimeOffset, DateTimeOffset>> occurences = new List<Tuple<DateTimeOffset, DateTimeOffset>>();
+                    // A series with neither an end date nor a count is laid out as far ahead as the
+                    // app looks (MOB_DaysGeneralFuture days after this appointment); the series
+                    // itself stays open-ended.
+                    var serie = termin.Serie;
+                    if (serie.BO.EndDatum == null && serie.BO.Serienanzahl == null)
+                    {
+                        serie = new TerminSerieBO(serie.BO.Clone());
+                        serie.BO.EndDatum = termin.TerminVon.AddDays(Application.CurrentAccountSettings.MOB_DaysGeneralFuture);
+                    }
                     switch (serie_result.Wiederholung)
                     {
                         case TerminWiederholungTypeEnum.T:
-                            GenerateTaglich(termin, termin.Serie, occurences);
+                            GenerateTaglich(termin, serie, occurences);
                             break;
                         case TerminWiederholungTypeEnum.W:
-                            GenerateWochentlich(termin, termin.Serie, occurences);
+                            GenerateWochentlich(termin, serie, occurences);
                             break;
                         case TerminWiederholungTypeEnum.M:
-                            GenerateMonatlich(termin, termin.Serie, occurences);
+                            GenerateMonatlich(termin, serie, occurences);
                             break;
                         case TerminWiederholungTypeEnum.J:
-                            GenerateJahrlich(termin, termin.Serie, occurences);
+                            GenerateJahrlich(termin, serie, occurences);
                             break;
                     }
 
@@ -481,11 +490,13 @@ namespace DORRIVIK.Shared.Backend
 
         /// <summary>
         /// Fills the list with the dates of a weekly series on the weekdays that are checked, in
-        /// every Nth week. A weekday flag that is null counts as not checked.
+        /// every Nth week. A weekday flag that is null counts as not checked; with no weekday
+        /// checked nothing is added.
         /// </summary>
         private void GenerateWochentlich(TerminBO termin, TerminSerieBO serie, List<Tuple<DateTimeOffset, DateTimeOffset>> occurences)
         {
-            if ((serie.BO.W_Alle_N_Wochen != null) && (serie.BO.W_Alle_N_Wochen != 0))
+            if ((serie.BO.W_Alle_N_Wochen != null) && (serie.BO.W_Alle_N_Wochen != 0) &&
+                new[] { serie.BO.W_Mo, serie.BO.W_Di, serie.BO.W_Mi, serie.BO.W_Do, serie.BO.W_Fr, serie.BO.W_Sa, serie.BO.W_So }.Any(x => x == true))
             {
                 var last = 1;
                 var enddate = serie.BO.EndDatum == null ? (DateTimeOffset?)null : new DateTimeOffset(serie.BO.EndDatum.Value.Year, serie.BO.EndDatum.Value.Month, serie.BO.EndDatum.Value.Day, 0, 0, 0, 0, serie.BO.EndDatum.Value.Offset).AddDays(1).AddSeconds(-1);
