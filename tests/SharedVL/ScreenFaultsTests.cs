@@ -1,12 +1,17 @@
+using System;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using Xunit;
+using Zendanix.Belmerel.Shared;
+using DORRIVIK.Shared;
+using DORRIVIK.Shared.VL;
 using DORRIVIK.Shared.WebQueue;
 
 namespace DORRIVIK.Tests.SharedVL
 {
     /// <summary>
-    /// What the queue dialog lists beside the header's up counter.
+    /// What the queue dialog lists beside the header's up counter; the seizures list's search and Reiter.
     /// </summary>
     [Collection("BelmerelApplication")]
     public class ScreenFaultsTests
@@ -26,6 +31,25 @@ namespace DORRIVIK.Tests.SharedVL
                 var listed = WebQueueProcessor.Current.GetPendingWriteItems().Select(x => x.ID);
                 Assert.Equal(new[] { 1, 2 }, listed);
                 Assert.Equal(2, WebQueueProcessor.Current.GetPendingWritesCount());
+            }
+        }
+
+        /// <summary>The seizures search set to null (no text) shows every record again.</summary>
+        [Fact]
+        public void SeizuresSearchClearedToNullShowsEveryRecord()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                host.DB.Insert(new AnfallsLeidenDefBO { ID = 1, GlobalID = Guid.NewGuid(), BewohnerID = 7, AnfallsDatum = DateTimeOffset.Now.AddDays(-1), Ort = "Klinik", IsActive = true });
+                host.DB.Insert(new AnfallsLeidenDefBO { ID = 2, GlobalID = Guid.NewGuid(), BewohnerID = 7, AnfallsDatum = DateTimeOffset.Now, Ort = "Zimmer", IsActive = true });
+
+                var vl = host.Show(new AnfallsLeidenVL(), "BewohnerID=7");
+                vl.FullTextSearch = "kli";
+                Assert.Equal("Klinik", Assert.Single(vl.FilteredAnfallsLeidenList).BO.Ort);
+                vl.FullTextSearch = null;
+                Assert.Equal(2, vl.FilteredAnfallsLeidenList.Count());
             }
         }
     }

@@ -309,7 +309,7 @@ namespace DORRIVIK.Shared.VL
 
             // Lower-casing both sides gives a case-insensitive substring match. For example "kl"
             // matches an Ort of "Klinik".
-            string fulltextsearch = FullTextSearch.ToLower();
+            string fulltextsearch = FullTextSearch?.ToLower();
 
             if (String.IsNullOrEmpty(FullTextSearch))
             {

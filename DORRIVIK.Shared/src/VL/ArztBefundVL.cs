@@ -281,7 +281,7 @@ namespace DORRIVIK.Shared.VL
 		void UpdateFilter()
 		{
 			Predicate<ArztBefundBO> fulltextcond;
-			string fulltextsearch = FullTextSearch.ToLower();
+			string fulltextsearch = FullTextSearch?.ToLower();
 
 			// An empty search shows every item.
 			if (String.IsNullOrEmpty(FullTextSearch))

@@ -438,7 +438,7 @@ namespace DORRIVIK.Shared.VL
 
             // The search is case-insensitive: the term and each field are lower-cased before
             // Contains.
-            var fulltextsearch = FullTextSearch.ToLower();
+            var fulltextsearch = FullTextSearch?.ToLower();
 
             // An empty search shows every row. A row matches if any of the four text fields
             // contains the term.

@@ -730,7 +730,7 @@ namespace DORRIVIK.Shared.VL
                 Predicate<BewohnerBO> fulltextcond;
                 // The search is case-insensitive through ToLower. It matches a substring of the
                 // first name, last name or room. Empty fields are skipped, not matched.
-                var matchtext = this.FullTextSearch.ToLower();
+                var matchtext = this.FullTextSearch?.ToLower();
 
                 if (string.IsNullOrEmpty(this.FullTextSearch))
                 {

@@ -343,7 +343,7 @@ namespace DORRIVIK.Shared.VL
         /// </summary>
         private void UpdateFilter()
         {
-            var txtlower = FullTextSearch.ToLower();
+            var txtlower = FullTextSearch?.ToLower();
             Predicate<BezugsPersonBO> fulltextcond;
 
 

@@ -361,7 +361,7 @@ namespace DORRIVIK.Shared.VL
 
             // Matching is case-insensitive substring search over the professional's name, the
             // employee's name and the remark. Empty fields never match.
-            var fulltextsearch = FullTextSearch.ToLower();
+            var fulltextsearch = FullTextSearch?.ToLower();
             if (string.IsNullOrEmpty(FullTextSearch))
             {
                 fulltextcond = (ComburTestBO b) => true;

@@ -371,7 +371,7 @@ namespace DORRIVIK.Shared.VL
 		{
 			// Search is a case-insensitive substring match on DokumentName or DokumentUrsprung; an
 			// empty term shows every document.
-			string fulltextsearch = FullTextSearch.ToLower();
+			string fulltextsearch = FullTextSearch?.ToLower();
 			Predicate<ExtDokumentBO> fulltextcond;
 
 			if (String.IsNullOrEmpty(FullTextSearch))

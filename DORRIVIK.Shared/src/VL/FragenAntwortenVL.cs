@@ -681,7 +681,7 @@ namespace DORRIVIK.Shared.VL
 
 
             //Create FullTextSearch filter
-            var fulltextsearch = FullTextSearch.ToLower();
+            var fulltextsearch = FullTextSearch?.ToLower();
             Predicate<Tuple<FragenBO, BewohnerBO>> fulltextcond;
 
             // An empty search matches every entry. Otherwise a hit in the question, answer,

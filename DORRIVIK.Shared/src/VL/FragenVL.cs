@@ -315,7 +315,7 @@ namespace DORRIVIK.Shared.VL
             Predicate<FragenBO> fulltextcond;
             // Lower-casing both sides gives a case-insensitive match; for example "Arzt" finds
             // "arzt" in an answer.
-            String fulltextsearch = this.FullTextSearch.ToLower();
+            String fulltextsearch = this.FullTextSearch?.ToLower();
             // An empty search term lets every item through.
             if (String.IsNullOrEmpty(this.FullTextSearch))
                 fulltextcond = (b) => true;

@@ -323,7 +323,7 @@ namespace DORRIVIK.Shared.VL
 
 			// Matching is a case-insensitive substring test across type, reason, remarks,
 			// early-end data and every review's participants, findings and decision.
-			string fulltextsearch = FullTextSearch.ToLower();
+			string fulltextsearch = FullTextSearch?.ToLower();
 
 			if (string.IsNullOrEmpty(FullTextSearch))
       {

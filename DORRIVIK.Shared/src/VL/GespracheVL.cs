@@ -256,7 +256,7 @@ namespace DORRIVIK.Shared.VL {
 
 		void UpdateFilter() {
 
-			string fulltextsearch = FullTextSearch.ToLower ();
+			string fulltextsearch = FullTextSearch?.ToLower ();
 
 			Predicate<GespracheBO> fulltextcond;
 

@@ -481,10 +481,9 @@ namespace DORRIVIK.Shared.VL
 			// The search term is lower-cased once with the current culture. Each field is
 			// lower-cased the same way and matched as a substring. For example, "asp" matches
 			// "Aspirin".
-			string fulltextsearch = FullTextSearch.ToLower();
+			string fulltextsearch = FullTextSearch?.ToLower();
 
-			// An empty search matches everything. FullTextSearch starts as String.Empty; a null
-			// set through the setter would throw at ToLower above.
+			// An empty or null search matches everything; FullTextSearch starts as String.Empty.
 			if (String.IsNullOrEmpty(FullTextSearch))
 			{
 				return (InjAdapter b) =>

@@ -400,7 +400,7 @@ namespace DORRIVIK.Shared.VL
 
 	        // Lower-casing both sides makes the match case-insensitive; an empty search matches
 	        // every entry.
-	        string fulltextsearch = FullTextSearch.ToLower();
+	        string fulltextsearch = FullTextSearch?.ToLower();
 
 	        Predicate<MatErfBO> fulltextcond = (b) => { return true; };
 

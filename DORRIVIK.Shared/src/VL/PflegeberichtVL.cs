@@ -291,7 +291,7 @@ namespace DORRIVIK.Shared.VL
 
             // Both the search text and each field are lowercased before Contains, so matching
             // ignores case. For example, "Sturz" matches "sturz im Bad".
-            string fulltextsearch = FullTextSearch.ToLower();
+            string fulltextsearch = FullTextSearch?.ToLower();
 
             // An empty search lets every report through.
             if (String.IsNullOrEmpty(FullTextSearch))

@@ -439,7 +439,7 @@ namespace DORRIVIK.Shared.VL
         {
             // The search is case-insensitive because both the search text and the fields it checks
             // are lowercased. For example, "Verb" matches "Verbandwechsel".
-            string fulltextsearch = FullTextSearch.ToLower();
+            string fulltextsearch = FullTextSearch?.ToLower();
 
             Predicate<PflegeleistungAdapter> fulltextcond;
 

@@ -468,7 +468,7 @@ namespace DORRIVIK.Shared.VL
 
 			// The search term and each field are both lowercased, which makes the match
 			// case-insensitive. An empty term lets every entry through.
-			var fulltextsearch = FullTextSearch.ToLower();
+			var fulltextsearch = FullTextSearch?.ToLower();
 
 			if (String.IsNullOrEmpty(FullTextSearch))
 			{

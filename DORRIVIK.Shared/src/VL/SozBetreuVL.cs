@@ -374,7 +374,7 @@ namespace DORRIVIK.Shared.VL
 			Predicate<SozBetreuBO> fulltextcond;
 			// Both the search text and the candidate fields are lowercased, so matching ignores
 			// case. An empty search matches every entry.
-			var fulltextsearch = FullTextSearch.ToLower();
+			var fulltextsearch = FullTextSearch?.ToLower();
 			if (string.IsNullOrEmpty(FullTextSearch))
 			{
 				fulltextcond = (b => true);

@@ -95,7 +95,7 @@ namespace DORRIVIK.Shared.VL
         {
 	    #region FullTextSearch condition
 	    // Lowered once here and compared against lowered fields, so "Arzt" matches "arzt".
-	    string fulltextsearch = FullTextSearch.ToLower();
+	    string fulltextsearch = FullTextSearch?.ToLower();
 	    Predicate<SozDienstBO> fulltextcond;
 	    // An empty search shows every entry.
 	    if (string.IsNullOrEmpty(FullTextSearch))	

@@ -335,7 +335,7 @@ namespace DORRIVIK.Shared.VL
         {
             Predicate<SturzProtokollBO> fulltextcond;
 
-            var fulltextsearch = FullTextSearch.ToLower();
+            var fulltextsearch = FullTextSearch?.ToLower();
 
             // An empty search text shows every report.
             if (String.IsNullOrEmpty(FullTextSearch))

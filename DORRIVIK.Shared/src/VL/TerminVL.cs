@@ -660,7 +660,7 @@ namespace DORRIVIK.Shared.VL
             // The search text is lower-cased once, outside the predicate. Each field is
             // lower-cased per item and tested for containment, so the search ignores case. An
             // empty search matches everything.
-            var fulltextsearch = FullTextSearch.ToLower();
+            var fulltextsearch = FullTextSearch?.ToLower();
             Predicate<TerminBO> fulltextcond;
             if (string.IsNullOrEmpty(FullTextSearch))
             {

@@ -2480,7 +2480,7 @@ namespace DORRIVIK.Shared.VL
 			Predicate<VWAdapter> fulltextcond;
 			// The filters capture this lowercased search text at call time. A filter built earlier
 			// keeps the text it was built with.
-			var fulltextsearch = this.FullTextSearch.ToLower();
+			var fulltextsearch = this.FullTextSearch?.ToLower();
 			if (String.IsNullOrEmpty(this.FullTextSearch))
 			{
 				// An empty search lets every entry pass. Otherwise an entry passes when any of its

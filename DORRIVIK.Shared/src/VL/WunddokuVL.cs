@@ -548,7 +548,7 @@ namespace DORRIVIK.Shared.VL
         {
             // Matching is case-insensitive substring search on the text fields. WundNr must match
             // the whole trimmed search text, so "1" does not match wound 12.
-            var fulltextsearch = this.FullTextSearch.ToLower();
+            var fulltextsearch = this.FullTextSearch?.ToLower();
 
             Predicate<WunddokuBO> fulltextcond;
 

@@ -279,7 +279,7 @@ namespace DORRIVIK.Shared.VL
 
             // Lower-casing both sides gives a case-insensitive substring match. For example "kl"
             // matches a Bemerkung of "Klinik".
-            string fulltextsearch = FullTextSearch.ToLower();
+            string fulltextsearch = FullTextSearch?.ToLower();
 
             if (String.IsNullOrEmpty(FullTextSearch))
             {
