@@ -52,5 +52,38 @@ namespace DORRIVIK.Tests.SharedVL
                 Assert.Equal(2, vl.FilteredAnfallsLeidenList.Count());
             }
         }
+
+        /// <summary>
+        /// A Reiter set on a seizure record with a save still queued joins that record's queue group, so a save made
+        /// after it is sent after it and not beside it.
+        /// </summary>
+        [Fact]
+        public void SeizureReiterSetIsQueuedInTheRecordsGroup()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var rights = new[] { new AccessRightDefBO { ItemName = "ANFALLSLEIDEN", Show = true, Insert = true, Update = true, Reiterset = true, IsActive = true } };
+                host.App.SetupGet(a => a.CurrentUser).Returns(new UserBO(new UserDefBO { ID = 1, Login = "amu", Kuerzel = "AMU", IsActive = true }, rights));
+                var app = host.App.Object;
+                var anfall = app.CoreBackend.CreateAnfallsLeiden(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
+                anfall.BO.Ort = "Klinik";
+                app.CoreBackend.WriteAnfallsLeiden(app.CurrentAccount, app.CurrentMandant, anfall, WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(anfall.GlobalID, anfall.GlobalID)).Wait();
+
+                var vl = host.Show(new AnfallsLeidenVL(), "BewohnerID=7");
+                vl.EnableDisable();
+                var reiter = Guid.NewGuid();
+                host.Answer = args => { if (args is BrowseReiterTypArgs r) { r.ReiterTypID = reiter; r.Chosen = true; } return true; };
+                vl.ReiterCommand.Execute(anfall.GlobalID);
+                Assert.True(SpinWait.SpinUntil(() => app.WebQueue.Count(x => x.OperationType == OperationTypeEnum.AnfallsLeidenUpdate) == 2, 5000));
+                var reiterwrite = app.WebQueue.Last(x => x.OperationType == OperationTypeEnum.AnfallsLeidenUpdate);
+
+                anfall.BO.ReiterTypID = reiter;
+                anfall.BO.Ort = "Zimmer";
+                app.CoreBackend.WriteAnfallsLeiden(app.CurrentAccount, app.CurrentMandant, anfall, WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(anfall.GlobalID, anfall.GlobalID)).Wait();
+                Assert.Equal(reiterwrite.ID, app.WebQueue.Last(x => x.OperationType == OperationTypeEnum.AnfallsLeidenUpdate).Predecessor);
+            }
+        }
     }
 }

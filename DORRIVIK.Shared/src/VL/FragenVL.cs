@@ -383,7 +383,8 @@ namespace DORRIVIK.Shared.VL
                 if (args.ReiterTypID != null)
                 {
                     item.BO.ReiterTypID = args.ReiterTypID;
-                    var result = await DORRIVIKApplicationSource.Application.CoreBackend.WriteFragen(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item);
+                    var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
+                    var result = await DORRIVIKApplicationSource.Application.CoreBackend.WriteFragen(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item, serialgroupid);
                     if (result == null || result.HasError)
                         return;
                     // The server's copy is merged back so fields set on save reach the shown item.
@@ -394,7 +395,8 @@ namespace DORRIVIK.Shared.VL
                     if (await this.ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.GetStringTranslation("Global_ReallyClearReiter", "Really clear the Reiter?"), String.Empty, MessageButton.YesNo) != MessageResult.Yes)
                         return;
                     item.BO.ReiterTypID = null;
-                    var result = await DORRIVIKApplicationSource.Application.CoreBackend.WriteFragen(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item);
+                    var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
+                    var result = await DORRIVIKApplicationSource.Application.CoreBackend.WriteFragen(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item, serialgroupid);
                     if (result == null || result.HasError)
                         return;
                     item.BO.Merge(result.Payload.BO);

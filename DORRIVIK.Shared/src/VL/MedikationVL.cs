@@ -902,7 +902,8 @@ namespace DORRIVIK.Shared.VL
 					item.Item.BO.ReiterTypID = args.ReiterTypID;
 
 					// save it in DB
-					var res = await EDKMApplicationSource.Application.CoreBackend.WriteMedikation(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected);
+					var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.Item.GlobalID, item.Item.GlobalID);
+					var res = await EDKMApplicationSource.Application.CoreBackend.WriteMedikation(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected, serialgroupid);
 
 					if (res == null || res.HasError)
 						return;
@@ -921,7 +922,8 @@ namespace DORRIVIK.Shared.VL
 					item.Item.BO.ReiterTypID = null;
 
 					// save it in DB
-					var res = await EDKMApplicationSource.Application.CoreBackend.WriteMedikation(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected);
+					var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.Item.GlobalID, item.Item.GlobalID);
+					var res = await EDKMApplicationSource.Application.CoreBackend.WriteMedikation(EDKMApplicationSource.Application.CurrentAccount, EDKMApplicationSource.Application.CurrentMandant, item.Item, item.Item.BO.Rejected, serialgroupid);
 
 					if (res == null || res.HasError)
 						return;

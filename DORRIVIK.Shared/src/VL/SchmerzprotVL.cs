@@ -537,7 +537,8 @@ namespace DORRIVIK.Shared.VL
                 {
                     item.Item.BO.ReiterTypID = args.ReiterTypID;
 
-                    var rsp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item.Item);
+                    var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.Item.GlobalID, item.Item.GlobalID);
+                    var rsp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item.Item, serialgroupid);
                     // A failed write returns early, but ReiterTypID has already been changed on
                     // the local object.
                     if (rsp == null || rsp.HasError)
@@ -557,7 +558,8 @@ namespace DORRIVIK.Shared.VL
 
                     item.Item.BO.ReiterTypID = null;
 
-                    var rsp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item.Item);
+                    var serialgroupid = WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.Item.GlobalID, item.Item.GlobalID);
+                    var rsp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteSchmerzprot(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, item.Item, serialgroupid);
                     if (rsp == null || rsp.HasError)
                         return;
 

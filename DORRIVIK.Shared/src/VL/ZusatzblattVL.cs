@@ -356,12 +356,14 @@ namespace DORRIVIK.Shared.VL
                 if (args.ReiterTypID != null)
                 {
                     // The local object is changed before the write. On failure it returns early,
-                    // keeping the new value without calling EnableDisable.
+                    // keeping the new value without calling EnableDisable. The write joins the
+                    // record's pending queue group, as the clearing below does.
+                    var serialgroupid = DORRIVIK.Shared.WebQueue.WebQueueProcessor.Current.ObtainSerialGroupIDFromGlobalContentID(item.GlobalID, item.GlobalID);
                     item.BO.ReiterTypID = args.ReiterTypID;
                     var response = await EDKMApplicationSource.Application.CoreBackend.WriteZusatzblatt(
                                      EDKMApplicationSource.Application.CurrentAccount,
                                      EDKMApplicationSource.Application.CurrentMandant,
-                                     item, null);
+                                     item, serialgroupid);
 
                     if (response == null || response.HasError == true)
                         return;
