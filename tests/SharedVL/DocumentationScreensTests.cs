@@ -212,6 +212,26 @@ namespace DORRIVIK.Tests.SharedVL
             }
         }
 
+        /// <summary>A multi-day entry covering the day shown offers its edit, tab and delete actions in the day view too.</summary>
+        [Fact]
+        public void AppointmentsDayListOffersTheMultiDayEntrysActions()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                host.AddBewohner(7, "Muster");
+                var rights = new[] { new AccessRightDefBO { ItemName = "TERMIN", Show = true, Insert = true, Update = true, Reiterset = true, IsActive = true } };
+                host.App.SetupGet(a => a.CurrentUser).Returns(new UserBO(new UserDefBO { ID = 1, Login = "amu", Kuerzel = "AMU", IsActive = true }, rights));
+                host.DB.Insert(new TerminDefBO { ID = 1, GlobalID = Guid.NewGuid(), BewohnerID = 7, TerminVon = DateTime.Today.AddDays(-1), TerminBis = DateTime.Today.AddDays(1), Bemerkung = "Kur", IsActive = true });
+
+                var vl = host.Show(new TerminVL(), "BewohnerID=7");
+                Assert.True(SpinWait.SpinUntil(() => !vl.LongActionInProgress && vl.TodayMDTerminList.Any(), 5000));
+                Thread.Sleep(500);
+                vl.EnableDisable();
+                Assert.All(vl.TodayMDTerminList.ToList(), entry => Assert.Equal(("Kur", true, true, true), (entry.BO.Bemerkung, entry.EditEnabled, entry.ReiterEnabled, entry.DeleteEnabled)));
+            }
+        }
+
         static (T, HashSet<string>) Restore<T>(T left, T back) where T : ViewLogicBase
         {
             var state = new Dictionary<string, object>();

@@ -1230,6 +1230,12 @@ namespace DORRIVIK.Shared.VL
                 item.ReiterEnabled = ReiterCommand.Enabled;
                 item.DeleteEnabled = DeleteCommand.Enabled;
             }
+            foreach (var item in TodayMDTerminList)
+            {
+                item.EditEnabled = EditCommand.Enabled;
+                item.ReiterEnabled = ReiterCommand.Enabled;
+                item.DeleteEnabled = DeleteCommand.Enabled;
+            }
         }
     }
 }
