@@ -660,7 +660,7 @@ namespace DORRIVIK.Shared.VL
             // The search text is lower-cased once, outside the predicate. Each field is
             // lower-cased per item and tested for containment, so the search ignores case. An
             // empty search matches everything.
-            var fulltextsearch = FullTextSearch.ToLower();
+            var fulltextsearch = FullTextSearch?.ToLower();
             Predicate<TerminBO> fulltextcond;
             if (string.IsNullOrEmpty(FullTextSearch))
             {
@@ -1225,6 +1225,12 @@ namespace DORRIVIK.Shared.VL
                 item.DeleteEnabled = DeleteCommand.Enabled;
             }
             foreach (var item in SundayMDTerminList)
+            {
+                item.EditEnabled = EditCommand.Enabled;
+                item.ReiterEnabled = ReiterCommand.Enabled;
+                item.DeleteEnabled = DeleteCommand.Enabled;
+            }
+            foreach (var item in TodayMDTerminList)
             {
                 item.EditEnabled = EditCommand.Enabled;
                 item.ReiterEnabled = ReiterCommand.Enabled;
