@@ -53,5 +53,25 @@ namespace DORRIVIK.Tests.SharedVL
                 Assert.True(vl.OpenCommand.Enabled);
             }
         }
+
+        /// <summary>A professional's link edited keeps who created it and when; only the modified stamps are the editor's.</summary>
+        [Fact]
+        public void ProfessionalLinkEditedKeepsItsCreator()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var created = new DateTimeOffset(2024, 3, 1, 9, 0, 0, TimeSpan.Zero);
+                var link = new BwFachpersonDefBO { ID = 4, GlobalID = Guid.NewGuid(), BewohnerID = 7, FachPersonID = 1, FachpBezugID = 2, Bemerkung = "seit 2020", IsActive = true, CreatedBy = 5, CreatedOn = created, ModifiedBy = 5, ModifiedOn = created };
+                host.DB.Insert(link);
+
+                var vl = host.Show(new BwFachpersonEditVL(), "BwFachpersonID=" + link.GlobalID, "EditMode=1");
+                vl.CurrentBWFP.BO.Bemerkung = "seit 2021";
+                Assert.True(vl.SaveDataAsync().Result);
+
+                var stored = Assert.Single(host.DB.Table<BwFachpersonDefBO>().ToList());
+                Assert.Equal(("seit 2021", (int?)5, (DateTimeOffset?)created, (int?)1), (stored.Bemerkung, stored.CreatedBy, stored.CreatedOn, stored.ModifiedBy));
+            }
+        }
     }
 }

@@ -142,11 +142,14 @@ namespace DORRIVIK.Shared.VL
 
             // set audit
             CurrentBWFP.BO.ModifiedBy = Application.CurrentUser.ID;
-            // Created and modified stamps are all overwritten on every save, including edits of
-            // existing records.
+            // The modified stamps are set on every save; the created stamps only when the link is
+            // new, so an edit keeps its creator and creation time.
             CurrentBWFP.BO.ModifiedOn = DateTimeOffset.Now;
-            CurrentBWFP.BO.CreatedBy = Application.CurrentUser.ID;
-            CurrentBWFP.BO.CreatedOn = DateTimeOffset.Now;
+            if (IsCreateNewMode)
+            {
+                CurrentBWFP.BO.CreatedBy = Application.CurrentUser.ID;
+                CurrentBWFP.BO.CreatedOn = DateTimeOffset.Now;
+            }
 
             // save to database
             var res = await Application.CoreBackend.WriteBwFachperson(Application.CurrentAccount, Application.CurrentMandant, CurrentBWFP);
