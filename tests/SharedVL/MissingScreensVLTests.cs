@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -71,6 +72,35 @@ namespace DORRIVIK.Tests.SharedVL
 
                 var stored = Assert.Single(host.DB.Table<BwFachpersonDefBO>().ToList());
                 Assert.Equal(("seit 2021", (int?)5, (DateTimeOffset?)created, (int?)1), (stored.Bemerkung, stored.CreatedBy, stored.CreatedOn, stored.ModifiedBy));
+            }
+        }
+
+        /// <summary>
+        /// A day step on the proof of care builds the new day off the UI thread; the list the screen reads is changed
+        /// only on the UI thread, where it is enumerated and edited, and holds the day's entry afterwards.
+        /// </summary>
+        [Fact]
+        public void ProofOfCareDayStepChangesItsListOnlyOnTheUIThread()
+        {
+            lock (VLTestHost.Gate)
+            {
+                var host = new VLTestHost();
+                var ui = new ConcurrentExclusiveSchedulerPair().ExclusiveScheduler;
+                host.App.SetupGet(a => a.UITaskScheduler).Returns(ui);
+                host.App.SetupGet(a => a.CurrentPlanungTyp).Returns(new LookUpItemBO(new LookUpItemDefBO { ValueName = "STANDARD", IsActive = true }));
+                var tomorrow = new DateTimeOffset(DateTime.Today.AddDays(1));
+                var entry = new PflegenachweisDefBO { ID = 1, GlobalID = Guid.NewGuid(), BewohnerID = 7, PflegeleistungID = 3, PlanungTyp = "STANDARD", SollVon = tomorrow.AddHours(8), SollBis = tomorrow.AddHours(9), CreatedOn = DateTimeOffset.Now, IsActive = true };
+                host.DB.Insert(entry);
+
+                var vl = host.Show(new PflegenachweisVL(), "BewohnerID=7");
+                Assert.True(SpinWait.SpinUntil(() => vl.RightCommand.Enabled, 10000));
+                var offUI = new List<NotifyCollectionChangedAction>();
+                vl.PNList.CollectionChanged += (s, e) => { if (TaskScheduler.Current != ui) offUI.Add(e.Action); };
+
+                Task.Factory.StartNew(() => vl.RightCommand.Execute(null), CancellationToken.None, TaskCreationOptions.None, ui).Wait();
+                Assert.True(SpinWait.SpinUntil(() => vl.RightCommand.Enabled, 10000));
+                Assert.Empty(offUI);
+                Assert.Equal(entry.GlobalID, Assert.Single(vl.PNList).GlobalID);
             }
         }
     }

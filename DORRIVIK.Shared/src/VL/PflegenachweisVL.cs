@@ -190,7 +190,7 @@ namespace DORRIVIK.Shared.VL
 							PN_PLPlus_List.PauseSourceSync();
 							PN_ALL_List.PauseSourceSync();
 
-							UpdatePLItem(changed, CurrentDate);
+							UpdatePLItem(changed, CurrentDate, PNList);
 
 							PN_PL_List.ResumeSourceSync();
 							PN_PLPlus_List.ResumeSourceSync();
@@ -218,7 +218,7 @@ namespace DORRIVIK.Shared.VL
 								PN_MED_List.PauseSourceSync();
 								PN_ALL_List.PauseSourceSync();
 
-								UpdateMEDItem(changed, CurrentDate);
+								UpdateMEDItem(changed, CurrentDate, PNList);
 
 								PN_MED_List.ResumeSourceSync();
 								PN_ALL_List.ResumeSourceSync();
@@ -242,7 +242,7 @@ namespace DORRIVIK.Shared.VL
 								PN_VERORD_List.PauseSourceSync();
 								PN_ALL_List.PauseSourceSync();
 
-								UpdateVERORDItem(changed, CurrentDate);
+								UpdateVERORDItem(changed, CurrentDate, PNList);
 
 								PN_VERORD_List.ResumeSourceSync();
 								PN_ALL_List.ResumeSourceSync();
@@ -268,7 +268,7 @@ namespace DORRIVIK.Shared.VL
 								PN_INJ_List.PauseSourceSync();
 								PN_ALL_List.PauseSourceSync();
 
-								UpdateINJItem(changed, CurrentDate);
+								UpdateINJItem(changed, CurrentDate, PNList);
 
 								PN_INJ_List.ResumeSourceSync();
 								PN_ALL_List.ResumeSourceSync();
@@ -351,13 +351,15 @@ namespace DORRIVIK.Shared.VL
 
 		/// <summary>
 		/// Rebuilds the day in two queued steps. The first runs on the default scheduler and loads
-		/// and generates the entries with all views paused. The second runs on the UI scheduler,
-		/// resumes the views and sets each section's On flag from its row count. The second step
-		/// must stay after the first, or the views would re-filter while PNList is still being
-		/// filled.
+		/// and generates the entries into a list of its own with all views paused. The second runs
+		/// on the UI scheduler, fills PNList from that list, resumes the views and sets each
+		/// section's On flag from its row count. PNList is changed only on the UI thread, where the
+		/// screen reads it. The second step must stay after the first, or the views would
+		/// re-filter while the day is still being built.
 		/// </summary>
 		void StartRefreshDay()
 		{
+			var pnlist = new ObservableCollection<PflegenachweisBO>();
 			StartNextBackgroundTask(
 				(() =>
 				{
@@ -378,7 +380,6 @@ namespace DORRIVIK.Shared.VL
 					//////////////////////////////////////////////////////////////////
 					//Load all existing PNList items of current day
 
-					PNList.Clear();
 					// LoadPflegenachweisList returns null on a backend error, and the foreach
 					// below would then throw outside the try block. The views would stay paused
 					// until the second step resumes them.
@@ -388,7 +389,7 @@ namespace DORRIVIK.Shared.VL
 						// Saved entries are merged into any matching row by GlobalID, and
 						// AcceptChanges clears the dirty state, so loaded data does not show as a
 						// local edit.
-						var foundpn = PNList.FirstOrDefault(x => x.GlobalID == pn.GlobalID);
+						var foundpn = pnlist.FirstOrDefault(x => x.GlobalID == pn.GlobalID);
 						if (foundpn != null)
 						{
 							foundpn.BO.Merge(pn.BO);
@@ -397,7 +398,7 @@ namespace DORRIVIK.Shared.VL
 						else
 						{
 							pn.AcceptChanges();
-							PNList.Add(pn);
+							pnlist.Add(pn);
 						}
 					}
 
@@ -431,7 +432,7 @@ namespace DORRIVIK.Shared.VL
 											case "FADEIN":
 												if (bbitem != null && (pl.BO.BeobachtungstypID == bbitem.BO.BeobachtungTypID || pl.BO.BeobachtungstypID == null))
 												{
-													UpdatePLItem(pl, effectivedate);
+													UpdatePLItem(pl, effectivedate, pnlist);
 													break;
 												}
 												break;
@@ -445,7 +446,7 @@ namespace DORRIVIK.Shared.VL
 												{
 													break;
 												}
-												UpdatePLItem(pl, effectivedate);
+												UpdatePLItem(pl, effectivedate, pnlist);
 												break;
 
 											// Any ValueName other than these three, or a behaviour
@@ -453,7 +454,7 @@ namespace DORRIVIK.Shared.VL
 											// off the list.
 											case "OVERRIDE_VERLAUF":
 												{
-													UpdatePLItem(pl, effectivedate);
+													UpdatePLItem(pl, effectivedate, pnlist);
 													break;
 												}
 										}
@@ -461,24 +462,24 @@ namespace DORRIVIK.Shared.VL
 								}
 								else
 								{
-									UpdatePLItem(pl, effectivedate);
+									UpdatePLItem(pl, effectivedate, pnlist);
 								}
 							}
 						}
 
 						foreach (var med in LoadMedikationList(effectivedate).Where(x => x.PlanLNErfType != LNErfassungstyp.ImLNAusblenden))
 						{
-							UpdateMEDItem(med, effectivedate);
+							UpdateMEDItem(med, effectivedate, pnlist);
 						}
 
 						foreach (var verord in LoadVerordnungList(effectivedate).Where(x => x.PlanLNErfType != LNErfassungstyp.ImLNAusblenden))
 						{
-							UpdateVERORDItem(verord, effectivedate);
+							UpdateVERORDItem(verord, effectivedate, pnlist);
 						}
 
 						foreach (var inj in LoadInjektionList(effectivedate).Where(x => x.PlanLNErfType != LNErfassungstyp.ImLNAusblenden))
 						{
-							UpdateINJItem(inj, effectivedate);
+							UpdateINJItem(inj, effectivedate, pnlist);
 						}
 
 					}
@@ -493,6 +494,12 @@ namespace DORRIVIK.Shared.VL
 				}, null),
 				(() =>
 				{
+					// The views are still paused, so filling PNList rebuilds each of them once, on
+					// resume.
+					PNList.Clear();
+					foreach (var pn in pnlist)
+						PNList.Add(pn);
+
 					PN_PL_List.ResumeSourceSync();
 					// Each section's On flag is read right after its view resumes, so Count
 					// reflects the new filter and data. Empty sections are collapsed.
@@ -511,11 +518,11 @@ namespace DORRIVIK.Shared.VL
 		}
 
 		/// <summary>
-		/// Adds the generated entries of one care service that are not yet in PNList. If the
+		/// Adds the generated entries of one care service that are not yet in pnlist. If the
 		/// service is inactive or not valid, its unsaved rows (ID 0) are removed instead, and
 		/// entries already saved stay.
 		/// </summary>
-		void UpdatePLItem(PflegeleistungBO pl, DateTimeOffset effectivedate)
+		void UpdatePLItem(PflegeleistungBO pl, DateTimeOffset effectivedate, ObservableCollection<PflegenachweisBO> pnlist)
 		{
 			if (pl.BO.IsActive && pl.BO.Gultig)
 			{
@@ -524,7 +531,7 @@ namespace DORRIVIK.Shared.VL
 				foreach (var timeframe in GeneratePNItems(CreatePNFromPL, pl, effectivedate).GroupBy(x => new Tuple<DateTimeOffset?, DateTimeOffset?>(x.BO.SollVon, x.BO.SollBis)))
 				{
 
-					var matchteditems = PNList.Where(x =>
+					var matchteditems = pnlist.Where(x =>
 						x.BO.PflegeleistungID.HasValue &&
 						timeframe.First().BO.PflegeleistungID.HasValue &&
 						x.BO.PflegeleistungID.Value == timeframe.First().BO.PflegeleistungID.Value &&
@@ -547,7 +554,7 @@ namespace DORRIVIK.Shared.VL
 						// in sync until the user edits it.
 						neededpnlist[i].BO.VersionSynced = neededpnlist[i].BO.Version;
 						neededpnlist[i].AcceptChanges();
-						PNList.Add(neededpnlist[i]);
+						pnlist.Add(neededpnlist[i]);
 					}
 				}
 			}
@@ -555,14 +562,14 @@ namespace DORRIVIK.Shared.VL
 			{
 				// Only rows with ID 0, which were generated and never saved, are removed. Saved
 				// records for the service are kept on the list.
-				foreach (var delpn in PNList.Where(x => x.BO.PflegeleistungID == pl.BO.ID).Where(x => x.BO.ID == 0).ToList())
+				foreach (var delpn in pnlist.Where(x => x.BO.PflegeleistungID == pl.BO.ID).Where(x => x.BO.ID == 0).ToList())
 				{
-					PNList.Remove(delpn);
+					pnlist.Remove(delpn);
 				}
 			}
 		}
 
-		void UpdateMEDItem(MedikationBO med, DateTimeOffset effectivedate)
+		void UpdateMEDItem(MedikationBO med, DateTimeOffset effectivedate, ObservableCollection<PflegenachweisBO> pnlist)
 		{
 			if (med.IsActive)
 			{
@@ -572,7 +579,7 @@ namespace DORRIVIK.Shared.VL
 					// entry has no time-table ID, by the same planned start and end. Either way it
 					// must fall on the same day. Unlike care services, only one entry is kept per
 					// match, so quantity-expanded duplicates beyond the first are not added.
-					var oldpn = PNList.FirstOrDefault(x => x.BO.MedikationID.HasValue && newpn.BO.MedikationID.HasValue &&
+					var oldpn = pnlist.FirstOrDefault(x => x.BO.MedikationID.HasValue && newpn.BO.MedikationID.HasValue &&
 										x.BO.MedikationID.Value == newpn.BO.MedikationID.Value &&
 										((newpn.BO.MED_ZeitID.HasValue && x.BO.MED_ZeitID.HasValue && x.BO.MED_ZeitID == newpn.BO.MED_ZeitID) ||
 										 (newpn.BO.MED_ZeitID == null && x.BO.SollVon == newpn.BO.SollVon && x.BO.SollBis == newpn.BO.SollBis)) &&
@@ -582,26 +589,26 @@ namespace DORRIVIK.Shared.VL
 					{
 						newpn.BO.VersionSynced = newpn.BO.Version;
 						newpn.AcceptChanges();
-						PNList.Add(newpn);
+						pnlist.Add(newpn);
 					}
 				}
 			}
 			else
 			{
-				foreach (var delpn in PNList.Where(x => x.BO.MedikationID == med.BO.ID).Where(x => x.BO.ID == 0).ToList())
+				foreach (var delpn in pnlist.Where(x => x.BO.MedikationID == med.BO.ID).Where(x => x.BO.ID == 0).ToList())
 				{
-					PNList.Remove(delpn);
+					pnlist.Remove(delpn);
 				}
 			}
 		}
 
-		void UpdateVERORDItem(VerordnungBO verord, DateTimeOffset effectivedate)
+		void UpdateVERORDItem(VerordnungBO verord, DateTimeOffset effectivedate, ObservableCollection<PflegenachweisBO> pnlist)
 		{
 			if (verord.IsActive)
 			{
 				foreach (var newpn in GeneratePNItems(CreatePNFromVERORD, verord, effectivedate).ToArray())
 				{
-					var oldpn = PNList.FirstOrDefault(x => x.BO.VerordnungID.HasValue && newpn.BO.VerordnungID.HasValue &&
+					var oldpn = pnlist.FirstOrDefault(x => x.BO.VerordnungID.HasValue && newpn.BO.VerordnungID.HasValue &&
 										x.BO.VerordnungID.Value == newpn.BO.VerordnungID.Value &&
 										((newpn.BO.VERORD_ZeitID.HasValue && x.BO.VERORD_ZeitID.HasValue && x.BO.VERORD_ZeitID == newpn.BO.VERORD_ZeitID) ||
 										 (newpn.BO.VERORD_ZeitID == null && x.BO.SollVon == newpn.BO.SollVon && x.BO.SollBis == newpn.BO.SollBis)) &&
@@ -611,26 +618,26 @@ namespace DORRIVIK.Shared.VL
 					{
 						newpn.BO.VersionSynced = newpn.BO.Version;
 						newpn.AcceptChanges();
-						PNList.Add(newpn);
+						pnlist.Add(newpn);
 					}
 				}
 			}
 			else
 			{
-				foreach (var delpn in PNList.Where(x => x.BO.VerordnungID == verord.BO.ID).Where(x => x.BO.ID == 0).ToList())
+				foreach (var delpn in pnlist.Where(x => x.BO.VerordnungID == verord.BO.ID).Where(x => x.BO.ID == 0).ToList())
 				{
-					PNList.Remove(delpn);
+					pnlist.Remove(delpn);
 				}
 			}
 		}
 
-		void UpdateINJItem(InjektionBO inj, DateTimeOffset effectivedate)
+		void UpdateINJItem(InjektionBO inj, DateTimeOffset effectivedate, ObservableCollection<PflegenachweisBO> pnlist)
 		{
 			if (inj.IsActive)
 			{
 				foreach (var newpn in GeneratePNItems(CreatePNFromINJ, inj, effectivedate).ToArray())
 				{
-					var oldpn = PNList.FirstOrDefault(x => x.BO.InjektionID.HasValue && newpn.BO.InjektionID.HasValue &&
+					var oldpn = pnlist.FirstOrDefault(x => x.BO.InjektionID.HasValue && newpn.BO.InjektionID.HasValue &&
 										x.BO.InjektionID.Value == newpn.BO.InjektionID.Value &&
 										((newpn.BO.INJ_ZeitID.HasValue && x.BO.INJ_ZeitID.HasValue && x.BO.INJ_ZeitID == newpn.BO.INJ_ZeitID) ||
 										 (newpn.BO.INJ_ZeitID == null && x.BO.SollVon == newpn.BO.SollVon && x.BO.SollBis == newpn.BO.SollBis)) &&
@@ -640,15 +647,15 @@ namespace DORRIVIK.Shared.VL
 					{
 						newpn.BO.VersionSynced = newpn.BO.Version;
 						newpn.AcceptChanges();
-						PNList.Add(newpn);
+						pnlist.Add(newpn);
 					}
 				}
 			}
 			else
 			{
-				foreach (var delpn in PNList.Where(x => x.BO.InjektionID == inj.BO.ID).Where(x => x.BO.ID == 0).ToList())
+				foreach (var delpn in pnlist.Where(x => x.BO.InjektionID == inj.BO.ID).Where(x => x.BO.ID == 0).ToList())
 				{
-					PNList.Remove(delpn);
+					pnlist.Remove(delpn);
 				}
 			}
 		}
