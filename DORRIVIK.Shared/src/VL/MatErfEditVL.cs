@@ -257,10 +257,13 @@ namespace DORRIVIK.Shared.VL
                     return false;
                 }
 
-                // If this write fails, the deactivation above has already been sent.
+                // If this write fails, the deactivation above has already been sent, so the old
+                // entry is written back active and the record stays as it was.
                 resp = await DORRIVIKApplicationSource.Application.CoreBackend.WriteMatErf(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, CurrentME, saveid);
                 if (resp == null || resp.HasError)
                 {
+                    OriginalME.BO.IsActive = true;
+                    await DORRIVIKApplicationSource.Application.CoreBackend.WriteMatErf(DORRIVIKApplicationSource.Application.CurrentAccount, DORRIVIKApplicationSource.Application.CurrentMandant, OriginalME, saveid);
                     await ShowMessageBoxAsync(DORRIVIKApplicationSource.Application.ResolveErrorMessage(resp?.ErrorCode ?? ServiceErrorCodeEnum.GeneralError), string.Empty, MessageButton.OK);
                     return false;
                 }
