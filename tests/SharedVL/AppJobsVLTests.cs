@@ -135,35 +135,20 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
-        /// A weekly appointment series with a count and no weekday ticked is saved as the one appointment.
+        /// A series that no date can follow is saved as the one appointment: weekly with a count and no weekday ticked, monthly on a
+        /// day that no month has (32).
         /// </summary>
-        [Fact]
-        public void WeeklySeriesWithoutWeekdaysIsSavedAsTheOneAppointment()
+        [Theory]
+        [InlineData(TerminWiederholungTypeEnum.W)]
+        [InlineData(TerminWiederholungTypeEnum.M)]
+        public void SeriesWithNoDateToFollowIsSavedAsTheOneAppointment(TerminWiederholungTypeEnum kind)
         {
             lock (VLTestHost.Gate)
             {
                 var host = new VLTestHost();
                 var app = host.App.Object;
                 var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
-                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.W, W_Alle_N_Wochen = 1, Serienanzahl = 3, IsActive = true });
-                app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false).Wait();
-
-                Assert.Single(host.DB.Table<TerminDefBO>().ToList());
-            }
-        }
-
-        /// <summary>
-        /// A monthly appointment series on a day that no month has (32) is saved as the one appointment.
-        /// </summary>
-        [Fact]
-        public void MonthlySeriesOnADayNoMonthHasIsSavedAsTheOneAppointment()
-        {
-            lock (VLTestHost.Gate)
-            {
-                var host = new VLTestHost();
-                var app = host.App.Object;
-                var termin = app.CoreBackend.CreateTermin(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
-                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = TerminWiederholungTypeEnum.M, M_Jedes_N_Monat = 1, M_Am_N_Tag = 32, Serienanzahl = 3, IsActive = true });
+                termin.Serie = new TerminSerieBO(new TerminSerieDefBO { GlobalID = System.Guid.NewGuid(), BeginnDatum = termin.TerminVon.Date, Wiederholung = kind, W_Alle_N_Wochen = 1, M_Jedes_N_Monat = 1, M_Am_N_Tag = 32, Serienanzahl = 3, IsActive = true });
 
                 Assert.True(System.Threading.Tasks.Task.Run(() => app.CoreBackend.WriteTermin(app.CurrentAccount, app.CurrentMandant, termin, false, false)).Wait(System.TimeSpan.FromSeconds(30)));
                 Assert.Single(host.DB.Table<TerminDefBO>().ToList());
