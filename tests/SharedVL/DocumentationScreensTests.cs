@@ -222,11 +222,13 @@ namespace DORRIVIK.Tests.SharedVL
                 host.AddBewohner(7, "Muster");
                 var rights = new[] { new AccessRightDefBO { ItemName = "TERMIN", Show = true, Insert = true, Update = true, Reiterset = true, IsActive = true } };
                 host.App.SetupGet(a => a.CurrentUser).Returns(new UserBO(new UserDefBO { ID = 1, Login = "amu", Kuerzel = "AMU", IsActive = true }, rights));
-                host.DB.Insert(new TerminDefBO { ID = 1, GlobalID = Guid.NewGuid(), BewohnerID = 7, TerminVon = DateTime.Today.AddDays(-1), TerminBis = DateTime.Today.AddDays(1), Bemerkung = "Kur", IsActive = true });
-
                 var vl = host.Show(new TerminVL(), "BewohnerID=7");
-                Assert.True(SpinWait.SpinUntil(() => !vl.LongActionInProgress && vl.TodayMDTerminList.Any(), 5000));
+                // the first load's date setters post filter updates (on the pool here): the entry comes with a second load
+                Assert.True(SpinWait.SpinUntil(() => !vl.LongActionInProgress, 5000));
                 Thread.Sleep(500);
+                host.DB.Insert(new TerminDefBO { ID = 1, GlobalID = Guid.NewGuid(), BewohnerID = 7, TerminVon = DateTime.Today.AddDays(-1), TerminBis = DateTime.Today.AddDays(1), Bemerkung = "Kur", IsActive = true });
+                vl.LoadDataAsync().Wait();
+                Assert.NotEmpty(vl.TodayMDTerminList);
                 vl.EnableDisable();
                 Assert.All(vl.TodayMDTerminList.ToList(), entry => Assert.Equal(("Kur", true, true, true), (entry.BO.Bemerkung, entry.EditEnabled, entry.ReiterEnabled, entry.DeleteEnabled)));
             }
