@@ -72,7 +72,8 @@ namespace DORRIVIK.Tests.SharedVL
         }
 
         /// <summary>
-        /// A conversation saved against a server below API 5 is queued in the serial group the caller names, as on newer servers.
+        /// A conversation saved against a server below API 5 is queued in the serial group the caller names, as on newer servers; an
+        /// edit of it is queued with its earlier state in the same (older) shape as the change.
         /// </summary>
         [Fact]
         public void ConversationOnAnOlderServerIsQueuedInTheCallersSerialGroup()
@@ -87,25 +88,9 @@ namespace DORRIVIK.Tests.SharedVL
                 app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk, group).Wait();
 
                 Assert.Equal(group, app.WebQueue.Single(x => x.OperationType == OperationTypeEnum.GespracheUpdate).SerialGroupID);
-            }
-        }
 
-        /// <summary>
-        /// A conversation edited against a server below API 5 is queued with its earlier state in the same (older) shape as the change.
-        /// </summary>
-        [Fact]
-        public void ConversationEditedOnAnOlderServerKeepsItsEarlierStateInTheOlderShape()
-        {
-            lock (VLTestHost.Gate)
-            {
-                var host = new VLTestHost();
-                var app = host.App.Object;
-                host.App.SetupGet(a => a.CurrentAccount).Returns(new AccountBO(new AccountDefBO { Name = "test", DAC = "DAC", URL = "http://127.0.0.1:9", MaxApiVersion = 4 }));
-                var talk = app.CoreBackend.CreateGesprache(app.CurrentAccount, app.CurrentMandant, 7).Result.Payload;
-                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk).Wait();
                 talk.BO.Ist = "later";
-                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk).Wait();
-
+                app.CoreBackend.WriteGesprache(app.CurrentAccount, app.CurrentMandant, talk, group).Wait();
                 var edit = app.WebQueue.Last(x => x.OperationType == OperationTypeEnum.GespracheUpdate);
                 System.Func<string, string[]> names = json => Newtonsoft.Json.Linq.JObject.Parse(json).Properties().Select(x => x.Name).OrderBy(x => x).ToArray();
                 Assert.Equal(names(edit.Content), names(edit.ContentForUndo));
